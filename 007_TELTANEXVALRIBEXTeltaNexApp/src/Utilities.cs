@@ -35,11 +35,36 @@ namespace TELTANEX.VALRIBEX.Storage
         Docked = 0x02,
     }
 
+    /// <summary>
+    /// Kinds of form. A product ORs the kinds it offers into FormsAvailable, so those are single
+    /// bits; products do not share sets of kinds, so bits of different products may coincide.
+    /// The other kinds only tag a form and are never combined.
+    /// </summary>
     public enum FormTypes : byte
     {
         TypeUnknown = 0x00,
         TypeNormal = 0x01,
         TypeTablet = 0x02,
         TypeSimple = 0x04,
+
+        // Tags
+        Navigation = 0x03,
+        Control = 0x05,
+        NoSetup = 0x06,
+        DeviceFormNum = 0x07,
+        Custom = 0x09,
+        productForm = 0x0A,
+        CrownProductDefault = 0x0B,
+
+        // Forms of the two-channel amplifier products
+        View = 0x08,
+        productFormAdvanced = 0x10,
+
+        // Forms of the second generation amplifier products
+        CrownProduct = 0x08,
+        CrownUtilityMonitor = 0x10,
+        CrownSoftLimitOnline = 0x20,
+        CrownPresets = 0x40,
+        CrownLevelsAndClipsQuickView = 0x80,
     }
 }

@@ -310,11 +310,11 @@ namespace TELTANEX.VALRIBEX.Controls
                 // is Simple.
                 menuEntry = CreateMenuEntry("&Basic", count, new EventHandler(OnClickSimple));
 
-                if (FormType == FormTypes.Full_Featured && menuEntry != null)
+                if (FormType == FormTypes.TypeNormal && menuEntry != null)
                     menuEntry.Enabled = false;
                 normalEntry = CreateMenuEntry("&Normal", count++, new EventHandler(OnClickNormal));
 
-                if (FormType == FormTypes.Simple && normalEntry != null)
+                if (FormType == FormTypes.TypeSimple && normalEntry != null)
                     normalEntry.Enabled = false;
 				// A separator is added only when the View menu already had items, to divide them
 				// from the mode entries.
@@ -427,20 +427,20 @@ namespace TELTANEX.VALRIBEX.Controls
         {
             // A click while already in the target mode does nothing. The menu state is switched
             // before the new panel is displayed.
-            if (FormType != FormTypes.Simple)                      // current type
+            if (FormType != FormTypes.TypeSimple)                      // current type
             {
                 UpdateModeMenu(true);
-                TeltaNexApplication.IDisplayPanel.DisplayPanel(Node.FormFactory(FormId, FormTypes.Simple));
+                TeltaNexApplication.IDisplayPanel.DisplayPanel(Node.FormFactory(FormId, FormTypes.TypeSimple));
             }
         }
 
 
         protected virtual void OnClickNormal(object sender, EventArgs e)
         {
-            if (FormType != FormTypes.Full_Featured)
+            if (FormType != FormTypes.TypeNormal)
             {
                 UpdateModeMenu(false);
-                TeltaNexApplication.IDisplayPanel.DisplayPanel(Node.FormFactory(FormId, FormTypes.Full_Featured));
+                TeltaNexApplication.IDisplayPanel.DisplayPanel(Node.FormFactory(FormId, FormTypes.TypeNormal));
             }
         }
 

@@ -1,0 +1,185 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace TELTANEX.VALRIBEX.Storage
+{
+    public delegate void NodeEventDelegate(Node node);
+    public delegate void NodesClearedEventDelegate();
+    public delegate void NodeAddressChangedHandler(ushort oldAddress, ushort newAddress);
+
+    /// <summary>
+    /// The registry of every device of the venue, by node address. There is one instance.
+    /// </summary>
+    public class NodeCollectionManager
+    {
+        private static NodeCollectionManager _instance = new NodeCollectionManager();
+        private static ISynchronizeInvoke _synchronizer;
+
+        private SortedList<ushort, Node> _nodes = new SortedList<ushort, Node>();
+        private NodeCollection _rootNodeCollection = new NodeCollection("");
+
+        /// <summary>
+        /// Raised after a node is added.
+        /// </summary>
+        public event NodeEventDelegate NodeAdded;
+
+        /// <summary>
+        /// Raised before a node is taken out, while it can still be found.
+        /// </summary>
+        public event NodeEventDelegate NodeRemoving;
+
+        public event NodesClearedEventDelegate NodesCleared;
+
+        private NodeCollectionManager()
+        {
+        }
+
+        public static NodeCollectionManager Instance
+        {
+            get { return _instance; }
+        }
+
+        /// <summary>
+        /// The UI thread, on which device data is handed to controls; null when there is none.
+        /// </summary>
+        public static ISynchronizeInvoke Synchronizer
+        {
+            get { return _synchronizer; }
+            set { _synchronizer = value; }
+        }
+
+        /// <summary>
+        /// The top node collection; enumerating it gives every node.
+        /// </summary>
+        public NodeCollection RootNodeCollection
+        {
+            get { return _rootNodeCollection; }
+        }
+
+        /// <summary>
+        /// Adds a node to the root collection. Throws ArgumentException when another node already
+        /// has its address.
+        /// </summary>
+        public void AddNode(Node node)
+        {
+            lock (_nodes)
+            {
+                if (_nodes.ContainsKey(node.Address))
+                {
+                    throw new ArgumentException("A device with address " + node.Address + " is already in the venue.");
+                }
+                _nodes.Add(node.Address, node);
+                _rootNodeCollection.Add(node);
+            }
+            if (NodeAdded != null)
+            {
+                NodeAdded(node);
+            }
+        }
+
+        /// <summary>
+        /// The node with an address, or null.
+        /// </summary>
+        public Node GetNodeByAddress(ushort address)
+        {
+            lock (_nodes)
+            {
+                Node node;
+                return _nodes.TryGetValue(address, out node) ? node : null;
+            }
+        }
+
+        /// <summary>
+        /// Takes the node with an address out of the venue. Returns false when there is none.
+        /// </summary>
+        public bool RemoveNode(ushort address)
+        {
+            Node node = GetNodeByAddress(address);
+            if (node == null)
+            {
+                return false;
+            }
+            if (NodeRemoving != null)
+            {
+                NodeRemoving(node);
+            }
+            lock (_nodes)
+            {
+                _nodes.Remove(address);
+                _rootNodeCollection.Remove(node);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Takes every node out of the venue.
+        /// </summary>
+        public void Clear()
+        {
+            lock (_nodes)
+            {
+                _nodes.Clear();
+                _rootNodeCollection = new NodeCollection("");
+            }
+            if (NodesCleared != null)
+            {
+                NodesCleared();
+            }
+        }
+
+        /// <summary>
+        /// The addresses of all nodes, in ascending order.
+        /// </summary>
+        public List<ushort> AddressList
+        {
+            get
+            {
+                lock (_nodes)
+                {
+                    return new List<ushort>(_nodes.Keys);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// A group of nodes in the venue, named by its workgroup path.
+    /// </summary>
+    public class NodeCollection : IEnumerable
+    {
+        private string _path;
+        private List<Node> _nodes = new List<Node>();
+
+        public NodeCollection(string path)
+        {
+            _path = path;
+        }
+
+        public string Path
+        {
+            get { return _path; }
+        }
+
+        public int Count
+        {
+            get { return _nodes.Count; }
+        }
+
+        public void Add(Node node)
+        {
+            _nodes.Add(node);
+        }
+
+        public bool Remove(Node node)
+        {
+            return _nodes.Remove(node);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return new List<Node>(_nodes).GetEnumerator();
+        }
+    }
+}
