@@ -266,7 +266,7 @@ namespace BandManager_WPF
                         TeltaNexLog.Log(0,
                                     logType.Error,
                                     logCategory.SystemEvent,
-                                    logPriority.Info,
+                                    logPriority.Informational,
                                     DateTime.Now,
                                     "Insufficient Privileges",
                                     "SA started with insufficient privileges. Crashes will ensue.");
@@ -289,7 +289,7 @@ namespace BandManager_WPF
                             TeltaNexLog.Log(0,
                                logType.Error,
                                logCategory.SystemEvent,
-                               logPriority.Info,
+                               logPriority.Informational,
                                DateTime.Now,
                                "Insufficient Privileges",
                                "The user confirmed to run SA with insufficient privileges. Networking will not function.");

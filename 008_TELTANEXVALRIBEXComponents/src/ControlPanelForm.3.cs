@@ -115,7 +115,7 @@ namespace TELTANEX.VALRIBEX.Components
                     // Tells CopySerializableControl that the copy does not carry the source name,
                     // so the copied data must not bring the old name back.
                     bCopiedName = false;
-                    TeltaNexLog.Log(0, logType.warning, logCategory.declaration, logPriority.low, DateTime.Now, "Invalid Control Name", "Designer automatically renamed control of type " + type.ToString() + " because it has an invalid or duplicate name.");
+                    TeltaNexLog.Log(0, logType.Warning, logCategory.declaration, logPriority.Low, DateTime.Now, "Invalid Control Name", "Designer automatically renamed control of type " + type.ToString() + " because it has an invalid or duplicate name.");
                 }
                 else
                 {

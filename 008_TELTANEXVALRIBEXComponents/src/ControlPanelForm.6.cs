@@ -420,7 +420,7 @@ namespace TELTANEX.VALRIBEX.Components
                     // finally block still stores whatever XML was written.
                     CleanoutReferences();
                     TeltaNexEventLog.TeltaNexLog.Log(0, TeltaNexEventLog.logType.Error,
-                        TeltaNexEventLog.logCategory.None, TeltaNexEventLog.logPriority.LowPriority,
+                        TeltaNexEventLog.logCategory.None, TeltaNexEventLog.logPriority.Low,
                         DateTime.Now, "UndoControl", e.ToString());
                 }
                 finally

@@ -164,7 +164,7 @@ namespace TELTANEX.VALRIBEX.Components
 			}
 			catch (Exception ex)
 			{
-				TeltaNexLog.Log(0, logType.primary, logCategory.system, logPriority.mediumPri, DateTime.Now, "Firmware Update", ex.ToString());
+				TeltaNexLog.Log(0, logType.primary, logCategory.System, logPriority.Medium, DateTime.Now, "Firmware Update", ex.ToString());
 			}
 		}
 
@@ -201,7 +201,7 @@ namespace TELTANEX.VALRIBEX.Components
 			}
 			catch (Exception ex)
 			{
-				TeltaNexLog.Log(0, logType.primary, logCategory.system, logPriority.mediumPri, DateTime.Now, "Firmware Update", ex.ToString());
+				TeltaNexLog.Log(0, logType.primary, logCategory.System, logPriority.Medium, DateTime.Now, "Firmware Update", ex.ToString());
 			}
 		}
 
@@ -236,7 +236,7 @@ namespace TELTANEX.VALRIBEX.Components
 			}
 			catch (Exception ex)
 			{
-				TeltaNexLog.Log(0, logType.primary, logCategory.system, logPriority.mediumPri, DateTime.Now, "Firmware Update", ex.ToString());
+				TeltaNexLog.Log(0, logType.primary, logCategory.System, logPriority.Medium, DateTime.Now, "Firmware Update", ex.ToString());
 			}
 		}
 
@@ -254,7 +254,7 @@ namespace TELTANEX.VALRIBEX.Components
 			}
 			catch (Exception ex)
 			{
-				TeltaNexLog.Log(0, logType.primary, logCategory.system, logPriority.mediumPri, DateTime.Now, "Firmware Update", ex.ToString());
+				TeltaNexLog.Log(0, logType.primary, logCategory.System, logPriority.Medium, DateTime.Now, "Firmware Update", ex.ToString());
 			}
 		}
 
@@ -284,7 +284,7 @@ namespace TELTANEX.VALRIBEX.Components
 			}
 			catch (Exception ex)
 			{
-				TeltaNexLog.Log(0, logType.primary, logCategory.system, logPriority.mediumPri, DateTime.Now, "Firmware Update", ex.ToString());
+				TeltaNexLog.Log(0, logType.primary, logCategory.System, logPriority.Medium, DateTime.Now, "Firmware Update", ex.ToString());
 			}
 		}
 

@@ -638,7 +638,7 @@ namespace TELTANEX.VALRIBEX.Components
 				}
 				else
 				{
-					TeltaNexLog.Log(new LogEntry(0, logType.Info, logCategory.TeltaNexApp, logPriority.Normal,
+					TeltaNexLog.Log(new LogEntry(0, logType.Information, logCategory.TeltaNexApp, logPriority.Normal,
 							DateTime.Now, "HiQnetExplorer", "Could not add device '" + node.SerialNumber.ToString() + "'. "));
 				}// if/else
 

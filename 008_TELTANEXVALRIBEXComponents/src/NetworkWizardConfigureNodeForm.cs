@@ -190,7 +190,7 @@ namespace TELTANEX.VALRIBEX.Components
             { }
             catch (Exception x)
             {
-                TeltaNexLog.Log(0, logType.NONE, logCategory.GENERAL, logPriority.LOW, DateTime.Now, "SendGetNetworkInfoProc", x.Message);
+                TeltaNexLog.Log(0, logType.NONE, logCategory.General, logPriority.Low, DateTime.Now, "SendGetNetworkInfoProc", x.Message);
             }
         }
 
@@ -505,7 +505,7 @@ namespace TELTANEX.VALRIBEX.Components
             }
             catch (Exception e)
             {
-                TeltaNexLog.Log(0, logType.ERROR, logCategory.GENERAL, logPriority.MED, DateTime.Now, "SendARP", e.Message);
+                TeltaNexLog.Log(0, logType.Error, logCategory.General, logPriority.Medium, DateTime.Now, "SendARP", e.Message);
             }
             // Both unmanaged buffers are freed even when the call fails, because the exception is
             // caught above.
@@ -709,7 +709,7 @@ namespace TELTANEX.VALRIBEX.Components
             catch (Exception x)
             {
                 // Any failure is logged and the dialog stays open, so the user can retry.
-                TeltaNexLog.Log(0, logType.ERROR, logCategory.GENERAL, logPriority.HIGH, DateTime.Now, "NW.okay_click", x.ToString());
+                TeltaNexLog.Log(0, logType.Error, logCategory.General, logPriority.High, DateTime.Now, "NW.okay_click", x.ToString());
             }
         }
 

@@ -13,6 +13,9 @@ namespace TELTANEX.VALRIBEX.Storage
     {
         public delegate void NodeOnlineStatusChangedHandler(Node node);
         public delegate void NodeNameChangedHandler(Node node, string oldName, string newName);
+        public delegate void NodeBusyStatusChangedHandler(Node node);
+        public delegate void NodeAddressChangedHandler(Node node);
+        public delegate void AttribChangeHandler(object sender);
 
         private ushort _address;
         private bool _online;
@@ -23,10 +26,33 @@ namespace TELTANEX.VALRIBEX.Storage
         private string _groupPath = "";
         private bool _isLocateOn;
         private bool _isDisposed;
+        private bool _busy;
+        private bool _isRemoved;
         private VirtualDeviceCollection _virtualDevices = new VirtualDeviceCollection();
+        private DeviceStates _currentDeviceState;
+        private bool _firmwareDeviceEventsEnabled;
+        private NodeFaultAttribute[] _faults;
+        private List<NodeFaultAttributeItem> _faultAttributeItems = new List<NodeFaultAttributeItem>();
+        private ushort _presetNumber;
 
         public event NodeOnlineStatusChangedHandler NodeOnlineStatusChanged;
         public event NodeNameChangedHandler NodeNameChanged;
+
+        /// <summary>
+        /// Raised when the device starts or stops being busy (loading or sending its data).
+        /// </summary>
+        public event NodeBusyStatusChangedHandler NodeBusyStatusChanged;
+
+        /// <summary>
+        /// Raised after the device was moved to another node address; Address is the new one.
+        /// </summary>
+        public event NodeAddressChangedHandler NodeAddressChanged;
+
+        /// <summary>
+        /// Raised when the value of one of the device's fault attributes changed (see
+        /// FaultAttributeItems). The sender is the node.
+        /// </summary>
+        public event AttribChangeHandler FaultAttributeChange;
 
         /// <param name="address">Node address</param>
         /// <param name="online">Whether the device is on the network</param>
@@ -41,6 +67,25 @@ namespace TELTANEX.VALRIBEX.Storage
         public ushort Address
         {
             get { return _address; }
+        }
+
+        /// <summary>
+        /// Gives the node a new address and tells the NodeAddressChanged listeners. Only the
+        /// registry calls this (NodeCollectionManager.ChangeNodeAddress), so that its index by
+        /// address stays right.
+        /// </summary>
+        internal void ChangeAddress(ushort newAddress)
+        {
+            if (_address == newAddress)
+            {
+                return;
+            }
+            _address = newAddress;
+            NodeAddressChangedHandler handler = NodeAddressChanged;
+            if (handler != null)
+            {
+                handler(this);
+            }
         }
 
         /// <summary>
@@ -114,6 +159,35 @@ namespace TELTANEX.VALRIBEX.Storage
             }
         }
 
+        /// <summary>
+        /// True while the device's data is being loaded or sent; controls leave it alone until
+        /// it is idle again.
+        /// </summary>
+        public bool Busy
+        {
+            get { return _busy; }
+            set
+            {
+                if (_busy != value)
+                {
+                    _busy = value;
+                    if (NodeBusyStatusChanged != null)
+                    {
+                        NodeBusyStatusChanged(this);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// True after the node was taken out of the venue.
+        /// </summary>
+        public bool IsRemoved
+        {
+            get { return _isRemoved; }
+            set { _isRemoved = value; }
+        }
+
         public IQMessaging Messaging
         {
             get { return _messaging; }
@@ -147,7 +221,7 @@ namespace TELTANEX.VALRIBEX.Storage
         public bool IsLocateOn
         {
             get { return _isLocateOn; }
-            set { _isLocateOn = value; }
+            set { SetLocateOn(value); }
         }
 
         /// <summary>
@@ -155,7 +229,219 @@ namespace TELTANEX.VALRIBEX.Storage
         /// </summary>
         public virtual void Locate(bool on)
         {
-            _isLocateOn = on;
+            SetLocateOn(on);
+        }
+
+        /// <summary>
+        /// Stores the locate state; a change is device-state activity, reported like a change of
+        /// CurrentDeviceState.
+        /// </summary>
+        private void SetLocateOn(bool on)
+        {
+            if (_isLocateOn != on)
+            {
+                _isLocateOn = on;
+                FireDeviceStateActivity();
+            }
+        }
+
+        /// <summary>
+        /// The device's current state flags (clipping, fault, warning, clock locks), as last
+        /// reported by the device. None while nothing was reported.
+        /// </summary>
+        public DeviceStates CurrentDeviceState
+        {
+            get { return _currentDeviceState; }
+        }
+
+        /// <summary>
+        /// Stores the state flags the device reported. When they differ from the current ones the
+        /// node manager's ObjectChanged listeners are told, with type
+        /// PFUSTATE.PFU_ACTIVITY_DEVSTATE.
+        /// </summary>
+        public void UpdateDeviceState(DeviceStates state)
+        {
+            if (_currentDeviceState != state)
+            {
+                _currentDeviceState = state;
+                FireDeviceStateActivity();
+            }
+        }
+
+        /// <summary>
+        /// Tells the listeners of the node manager's ObjectChanged that the device state
+        /// (CurrentDeviceState or IsLocateOn) changed.
+        /// </summary>
+        private void FireDeviceStateActivity()
+        {
+            NodeManager nm = NodeManager;
+            if (nm != null)
+            {
+                nm.FireObjectChanged(this, (ulong)PFUSTATE.PFU_ACTIVITY_DEVSTATE);
+            }
+        }
+
+        /// <summary>
+        /// True when the device's firmware reports its fault attributes by itself (device events);
+        /// otherwise the program fills FaultAttributeItems from Faults and asks the device for the
+        /// values (SendDeviceEventInitialState).
+        /// </summary>
+        public bool FirmwareDeviceEventsEnabled
+        {
+            get { return _firmwareDeviceEventsEnabled; }
+            protected set { _firmwareDeviceEventsEnabled = value; }
+        }
+
+        /// <summary>
+        /// The fault attributes this kind of device has, or null when it has none. Device models
+        /// set them.
+        /// </summary>
+        public NodeFaultAttribute[] Faults
+        {
+            get { return _faults; }
+            protected set { _faults = value; }
+        }
+
+        /// <summary>
+        /// The fault attributes being watched, with their last known values.
+        /// </summary>
+        public List<NodeFaultAttributeItem> FaultAttributeItems
+        {
+            get { return _faultAttributeItems; }
+        }
+
+        /// <summary>
+        /// Stores a fault attribute value the device reported. An attribute of Faults that is not
+        /// watched yet gets an item. The FaultAttributeChange listeners are told when a value
+        /// changed. Returns false when the attribute is not one of Faults.
+        /// </summary>
+        public bool SetFaultAttributeValue(ushort attribID, bool value)
+        {
+            NodeFaultAttribute fault = null;
+            if (_faults != null)
+            {
+                foreach (NodeFaultAttribute f in _faults)
+                {
+                    if (f.AttribID == attribID)
+                    {
+                        fault = f;
+                        break;
+                    }
+                }
+            }
+            if (fault == null)
+            {
+                return false;
+            }
+
+            bool changed = false;
+            bool found = false;
+            foreach (NodeFaultAttributeItem item in _faultAttributeItems)
+            {
+                if (item.NodeFaultAttribute.AttribID == attribID)
+                {
+                    found = true;
+                    if (item.Value != value)
+                    {
+                        item.Value = value;
+                        changed = true;
+                    }
+                }
+            }
+            if (!found)
+            {
+                NodeFaultAttributeItem item = new NodeFaultAttributeItem(fault);
+                item.Value = value;
+                _faultAttributeItems.Add(item);
+                changed = value;
+            }
+
+            if (changed)
+            {
+                AttribChangeHandler handler = FaultAttributeChange;
+                if (handler != null)
+                {
+                    handler(this);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Asks the device for the current values of all its fault attributes; the answers come
+        /// back through SetFaultAttributeValue. Does nothing when the device has no fault
+        /// attributes or there is no messaging channel.
+        /// </summary>
+        public virtual void SendDeviceEventInitialState()
+        {
+            if (_messaging == null || _faults == null || _faults.Length == 0)
+            {
+                return;
+            }
+            ATTRIB_DATA[] attribList = new ATTRIB_DATA[_faults.Length];
+            for (int i = 0; i < _faults.Length; i++)
+            {
+                attribList[i] = new ATTRIB_DATA();
+                attribList[i].ID = _faults[i].AttribID;
+                attribList[i].Type = eSvValueTypes.VT_BOOL;
+                attribList[i].Val = (int)0;
+            }
+            _messaging.SendGetAttributesInfo(attribList, new IQNetAddress(IQAddress));
+        }
+
+        /// <summary>
+        /// The number of the device preset last recalled, 0 when none was.
+        /// </summary>
+        public ushort PresetNumber
+        {
+            get { return _presetNumber; }
+            protected internal set { _presetNumber = value; }
+        }
+
+        /// <summary>
+        /// Mutes the whole device. A plain node has no mute; device models override this.
+        /// </summary>
+        public virtual void Mute()
+        {
+        }
+
+        /// <summary>
+        /// Unmutes the whole device. A plain node has no mute; device models override this.
+        /// </summary>
+        public virtual void UnMute()
+        {
+        }
+
+        /// <summary>
+        /// Solo without a channel. A plain node has no mute; device models override this.
+        /// </summary>
+        public virtual void Solo()
+        {
+        }
+
+        /// <summary>
+        /// Mutes one channel. Returns false when the device cannot (a plain node has no mute).
+        /// </summary>
+        public virtual bool Mute(int number, eChannelType type)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Unmutes one channel. Returns false when the device cannot (a plain node has no mute).
+        /// </summary>
+        public virtual bool UnMute(int number, eChannelType type)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Unmutes one channel and mutes the others of its type. Returns false when the device
+        /// cannot (a plain node has no mute).
+        /// </summary>
+        public virtual bool Solo(int number, eChannelType type)
+        {
+            return false;
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using TELTANEX.VALRIBEX.Networking;
 
 namespace TELTANEX.VALRIBEX.Storage
 {
@@ -19,6 +20,7 @@ namespace TELTANEX.VALRIBEX.Storage
 
         private SortedList<ushort, Node> _nodes = new SortedList<ushort, Node>();
         private NodeCollection _rootNodeCollection = new NodeCollection("");
+        private DiscoveryManager _discoveryManager;
 
         /// <summary>
         /// Raised after a node is added.
@@ -31,6 +33,11 @@ namespace TELTANEX.VALRIBEX.Storage
         public event NodeEventDelegate NodeRemoving;
 
         public event NodesClearedEventDelegate NodesCleared;
+
+        /// <summary>
+        /// Raised when a device was moved to another node address.
+        /// </summary>
+        public event NodeAddressChangedHandler NodeAddressChanged;
 
         private NodeCollectionManager()
         {
@@ -51,6 +58,16 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// Finds the devices on the network and keeps the network settings; null while the
+        /// program runs without a network.
+        /// </summary>
+        public DiscoveryManager DiscoveryManager
+        {
+            get { return _discoveryManager; }
+            set { _discoveryManager = value; }
+        }
+
+        /// <summary>
         /// The top node collection; enumerating it gives every node.
         /// </summary>
         public NodeCollection RootNodeCollection
@@ -64,6 +81,7 @@ namespace TELTANEX.VALRIBEX.Storage
         /// </summary>
         public void AddNode(Node node)
         {
+            node.IsRemoved = false;
             lock (_nodes)
             {
                 if (_nodes.ContainsKey(node.Address))
@@ -105,10 +123,45 @@ namespace TELTANEX.VALRIBEX.Storage
             {
                 NodeRemoving(node);
             }
+            node.IsRemoved = true;
             lock (_nodes)
             {
                 _nodes.Remove(address);
                 _rootNodeCollection.Remove(node);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Moves the node at oldAddress to newAddress (after the device was readdressed): the
+        /// node's NodeAddressChanged listeners are told, then this registry's NodeAddressChanged
+        /// listeners. Returns false when there is no node at oldAddress or another node already
+        /// has newAddress.
+        /// </summary>
+        public bool ChangeNodeAddress(ushort oldAddress, ushort newAddress)
+        {
+            Node node;
+            lock (_nodes)
+            {
+                if (!_nodes.TryGetValue(oldAddress, out node))
+                {
+                    return false;
+                }
+                if (oldAddress == newAddress)
+                {
+                    return true;
+                }
+                if (_nodes.ContainsKey(newAddress))
+                {
+                    return false;
+                }
+                _nodes.Remove(oldAddress);
+                _nodes.Add(newAddress, node);
+            }
+            node.ChangeAddress(newAddress);
+            if (NodeAddressChanged != null)
+            {
+                NodeAddressChanged(oldAddress, newAddress);
             }
             return true;
         }

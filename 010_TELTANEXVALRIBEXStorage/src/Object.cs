@@ -1,7 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
 using TELTANEX.VALRIBEX.Networking;
+using TELTANEX.VALRIBEX.TeltaNexEventLog;
+using TELTANEX.VALRIBEX.Utils;
 
 namespace TELTANEX.VALRIBEX.Storage
 {
@@ -14,6 +18,13 @@ namespace TELTANEX.VALRIBEX.Storage
     /// </summary>
     public class Object : ISVParent
     {
+        private const string OBJECT_TAG = "Object";
+        private const string SV_TAG = "StateVariable";
+        private const string CLASS_ID_TAG = "ClassID";
+        private const string ADDRESS_TAG = "Address";
+        private const string NAME_TAG = "Name";
+        private const string ID_TAG = "ID";
+
         private ushort _classID;
         private uint _address;
         private object _parent;
@@ -136,6 +147,91 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// Writes the object's parameter values as an "Object" element (class ID, object address
+        /// and name as attributes) holding one "StateVariable" element per variable (see
+        /// StateVariable.ToXml) and an "Object" element per child object, the way FromXml reads
+        /// them back.
+        /// </summary>
+        public virtual void ToXml(XmlTextWriter w)
+        {
+            w.WriteStartElement(OBJECT_TAG);
+            w.WriteAttributeString(CLASS_ID_TAG, _classID.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString(ADDRESS_TAG, _address.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString(NAME_TAG, _name ?? "");
+            foreach (StateVariable sv in _stateVariables)
+            {
+                sv.ToXml(w);
+            }
+            foreach (Object child in _objects)
+            {
+                child.ToXml(w);
+            }
+            w.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Reads parameter values written by ToXml from the "Object" element the reader is on,
+        /// which may come from another object of the same class: each "StateVariable" element
+        /// sets the variable with its ID, each child "Object" element the child object at its
+        /// address. Variables and child objects this object lacks are passed over. An element of
+        /// another class is not applied (the mismatch is logged). The reader is left on the
+        /// element's end tag (or on the element itself when it is empty).
+        /// </summary>
+        public virtual void FromXml(XmlTextReader r)
+        {
+            ushort classID = Safe.ToUShort(r.GetAttribute(CLASS_ID_TAG), _classID);
+            bool apply = classID == _classID;
+            if (!apply)
+            {
+                TeltaNexLog.Log(0, logType.Warning, logCategory.FileAccess, logPriority.Low, DateTime.Now, "Object file",
+                    "The saved values of object class " + classID + " were not loaded into " + _name +
+                    " (class " + _classID + ").");
+            }
+            if (r.IsEmptyElement)
+            {
+                return;
+            }
+            int depth = r.Depth;
+            while (r.Read())
+            {
+                if (r.NodeType == XmlNodeType.EndElement && r.Depth == depth)
+                {
+                    break;
+                }
+                // Only the element's own children are read; anything nested deeper belongs to an
+                // element that was passed over.
+                if (!apply || r.NodeType != XmlNodeType.Element || r.Depth != depth + 1)
+                {
+                    continue;
+                }
+                if (r.Name == SV_TAG)
+                {
+                    ushort id;
+                    if (ushort.TryParse(r.GetAttribute(ID_TAG), NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
+                    {
+                        StateVariable sv = _stateVariables[id];
+                        if (sv != null)
+                        {
+                            sv.FromXml(r);
+                        }
+                    }
+                }
+                else if (r.Name == OBJECT_TAG)
+                {
+                    uint address;
+                    if (uint.TryParse(r.GetAttribute(ADDRESS_TAG), NumberStyles.Integer, CultureInfo.InvariantCulture, out address))
+                    {
+                        Object child = _objects[address];
+                        if (child != null)
+                        {
+                            child.FromXml(r);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// Tells the listeners of ObjectChanged that this object changed.
         /// </summary>
         public void FireObjectChanged(object sender, ulong type)
@@ -193,6 +289,27 @@ namespace TELTANEX.VALRIBEX.Storage
             get { return new ArrayList((ICollection)_objects.Values); }
         }
 
+        /// <summary>
+        /// The objects in address order.
+        /// </summary>
+        public IEnumerable AddressOrderedCollection
+        {
+            get { return Collection; }
+        }
+
+        /// <summary>
+        /// The objects in name order.
+        /// </summary>
+        public IEnumerable NameOrderedCollection
+        {
+            get
+            {
+                List<Object> byName = new List<Object>(_objects.Values);
+                byName.Sort(delegate(Object a, Object b) { return string.Compare(a.Name, b.Name, StringComparison.CurrentCulture); });
+                return byName;
+            }
+        }
+
         public IEnumerator GetEnumerator()
         {
             return _objects.Values.GetEnumerator();
@@ -242,6 +359,14 @@ namespace TELTANEX.VALRIBEX.Storage
         public ArrayList Collection
         {
             get { return new ArrayList((ICollection)_stateVariables.Values); }
+        }
+
+        /// <summary>
+        /// The variables in ID order.
+        /// </summary>
+        public IEnumerable IDOrderedCollection
+        {
+            get { return Collection; }
         }
 
         public IEnumerator GetEnumerator()

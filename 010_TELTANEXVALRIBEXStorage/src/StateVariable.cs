@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Xml;
+using TELTANEX.VALRIBEX.TeltaNexEventLog;
 
 namespace TELTANEX.VALRIBEX.Storage
 {
@@ -15,9 +17,23 @@ namespace TELTANEX.VALRIBEX.Storage
     /// own unit (UnitType); an enumerated variable's unit value is the index of its unit string.
     /// UnitPosition is where the unit value lies between the range limits, from 0 to 1, on a
     /// logarithmic scale for frequencies.
+    ///
+    /// A variable may belong to a processing block together with other variables of its object,
+    /// its buddies (see ISVBuddies): BuddyGroup names the block, BudType the variable's role in
+    /// it and Buddies the parameter IDs of the block's variables.
     /// </summary>
-    public class StateVariable
+    public class StateVariable : ISVBuddies
     {
+        private const string SV_TAG = "StateVariable";
+        private const string ID_TAG = "ID";
+        private const string NAME_TAG = "Name";
+        private const string VALUE_TAG = "Value";
+
+        /// <summary>
+        /// The BuddyGroup of a variable that belongs to no processing block.
+        /// </summary>
+        private const BuddyProcessingGroups NO_BUDDY_GROUP = (BuddyProcessingGroups)int.MaxValue;
+
         private ushort _id;
         private ushort _classID;
         private string _name = "";
@@ -37,6 +53,9 @@ namespace TELTANEX.VALRIBEX.Storage
         private bool _developerIsReadable = true;
         private bool _developerIsWritable = true;
         private bool _isSensor;
+        private int[] _buddies;
+        private BuddyType _budType = BuddyType.None;
+        private BuddyProcessingGroups _buddyGroup = NO_BUDDY_GROUP;
 
         public event SvChangeHandler SvChanged;
 
@@ -78,6 +97,9 @@ namespace TELTANEX.VALRIBEX.Storage
             _developerIsReadable = sv._developerIsReadable;
             _developerIsWritable = sv._developerIsWritable;
             _isSensor = sv._isSensor;
+            _buddies = sv._buddies == null ? null : (int[])sv._buddies.Clone();
+            _budType = sv._budType;
+            _buddyGroup = sv._buddyGroup;
         }
 
         #region Identity
@@ -463,6 +485,14 @@ namespace TELTANEX.VALRIBEX.Storage
             return min + pos * (max - min);
         }
 
+        /// <summary>
+        /// The unit value after a nudge by an amount in the variable's unit.
+        /// </summary>
+        public double UnitBumpToUnitValue(double bump)
+        {
+            return UnitValue + bump;
+        }
+
         public string UnitPosToString(double pos, eSvUnits units, string format, bool appendAttribute)
         {
             return ValueToUnitStringAttributed(UnitPosToVal(pos), units, format, appendAttribute);
@@ -545,6 +575,28 @@ namespace TELTANEX.VALRIBEX.Storage
                     _min = 0;
                     _max = value.Length - 1;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The unit values of the entries of an enumerated variable, one per unit string (the
+        /// entry's index, which is how an enumerated value is kept); null for a variable without
+        /// unit strings.
+        /// </summary>
+        public double[] UnitValues
+        {
+            get
+            {
+                if (_unitStrings == null || _unitStrings.Length == 0)
+                {
+                    return null;
+                }
+                double[] values = new double[_unitStrings.Length];
+                for (int i = 0; i < values.Length; i++)
+                {
+                    values[i] = i;
+                }
+                return values;
             }
         }
 
@@ -723,6 +775,15 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// Reads text as a value in the variable's own unit (UnitType), limited to the range, as
+        /// UnitStringToValueAttributed does. Throws svException when the text is no value.
+        /// </summary>
+        public double UnitStringToValue(string text)
+        {
+            return UnitStringToValueAttributed(text, _unitType);
+        }
+
+        /// <summary>
         /// Returns the text of the value that the given text stands for, limited to the range;
         /// throws svException when the text is no value.
         /// </summary>
@@ -856,6 +917,175 @@ namespace TELTANEX.VALRIBEX.Storage
             { eSvUnits.CURRENT, "A" },
             { eSvUnits.Percent, "%" },
         };
+
+        #endregion
+
+        #region Buddies
+
+        /// <summary>
+        /// The parameter IDs of the variables of this variable's processing block, in its own
+        /// object (usually including its own ID); null when it belongs to no block.
+        /// </summary>
+        public int[] Buddies
+        {
+            get { return _buddies; }
+            set { _buddies = value; }
+        }
+
+        /// <summary>
+        /// The role this variable plays within its processing block.
+        /// </summary>
+        public BuddyType BudType
+        {
+            get { return _budType; }
+            set { _budType = value; }
+        }
+
+        /// <summary>
+        /// The processing block this variable belongs to; (BuddyProcessingGroups)int.MaxValue,
+        /// the value a new variable starts with, means none.
+        /// </summary>
+        public BuddyProcessingGroups BuddyGroup
+        {
+            get { return _buddyGroup; }
+            set { _buddyGroup = value; }
+        }
+
+        /// <summary>
+        /// True when the variable belongs to a known processing block and lists at least one
+        /// buddy, all with IDs a parameter can have.
+        /// </summary>
+        public bool HasValidBuddies()
+        {
+            if (_buddies == null || _buddies.Length == 0)
+            {
+                return false;
+            }
+            if (!Enum.IsDefined(typeof(BuddyProcessingGroups), _buddyGroup))
+            {
+                return false;
+            }
+            foreach (int id in _buddies)
+            {
+                if (id < 0 || id > ushort.MaxValue)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The number of buddies the variable lists (0 when none).
+        /// </summary>
+        public int GetBuddyCount()
+        {
+            return _buddies == null ? 0 : _buddies.Length;
+        }
+
+        /// <summary>
+        /// A copy of the buddies' parameter IDs, in the variable's own object; empty when none.
+        /// </summary>
+        public int[] GetBuddySVIDs()
+        {
+            return _buddies == null ? new int[0] : (int[])_buddies.Clone();
+        }
+
+        BuddyProcessingGroups ISVBuddiesBase.MyBuddyGroup
+        {
+            get { return _buddyGroup; }
+        }
+
+        BuddyType ISVBuddiesBase.MyBuddyType
+        {
+            get { return _budType; }
+        }
+
+        int[] ISVBuddies.MySVBuddies
+        {
+            get { return _buddies; }
+        }
+
+        #endregion
+
+        #region XML
+
+        /// <summary>
+        /// Writes the variable's ID, name and current value as an empty "StateVariable" element.
+        /// The value is written so that FromXml reads it back in any culture: numbers in the
+        /// invariant culture, blobs in base 64.
+        /// </summary>
+        public virtual void ToXml(XmlTextWriter w)
+        {
+            w.WriteStartElement(SV_TAG);
+            w.WriteAttributeString(ID_TAG, _id.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString(NAME_TAG, _name ?? "");
+            if (_value != null)
+            {
+                w.WriteAttributeString(VALUE_TAG, ValueToXmlText(_value));
+            }
+            w.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Sets the value written by ToXml from the "StateVariable" element the reader is on, and
+        /// tells the listeners when it changed. A variable that may not be written (a sensor or a
+        /// read-only variable) keeps its value, as does one whose saved value cannot be read
+        /// (which is logged). The reader is not moved.
+        /// </summary>
+        public virtual void FromXml(XmlTextReader r)
+        {
+            string text = r.GetAttribute(VALUE_TAG);
+            if (text == null || !IsWriteable)
+            {
+                return;
+            }
+            try
+            {
+                SetValue(this, XmlTextToValue(text));
+            }
+            catch (FormatException ex)
+            {
+                TeltaNexLog.Log(ex, "Reading the saved value of " + _name);
+            }
+            catch (OverflowException ex)
+            {
+                TeltaNexLog.Log(ex, "Reading the saved value of " + _name);
+            }
+        }
+
+        private static string ValueToXmlText(object value)
+        {
+            byte[] blob = value as byte[];
+            if (blob != null)
+            {
+                return Convert.ToBase64String(blob);
+            }
+            if (value is float || value is double)
+            {
+                return ((IFormattable)value).ToString("R", CultureInfo.InvariantCulture);
+            }
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+
+        private object XmlTextToValue(string text)
+        {
+            switch (_dataType)
+            {
+                case eSvValueTypes.SV_DT_STRING:
+                    return text;
+                case eSvValueTypes.SvTypeBlob:
+                    return Convert.FromBase64String(text);
+                case eSvValueTypes.VT_BOOL:
+                    bool b;
+                    if (bool.TryParse(text, out b))
+                    {
+                        return b;
+                    }
+                    break;
+            }
+            return double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
 
         #endregion
     }

@@ -97,6 +97,22 @@ namespace TELTANEX.VALRIBEX.Storage
     }
 
     /// <summary>
+    /// Why an object's listeners are told about it (the type argument of ObjectChanged). 4 is
+    /// an object that was deleted.
+    /// </summary>
+    public enum EventType : ulong
+    {
+        /// <summary>A control must be made for the object.</summary>
+        CreateControl = 1,
+        AddressChanged = 2,
+        /// <summary>The object's node was taken out of the venue.</summary>
+        Removed = 3,
+        /// <summary>The node's data was loaded and its objects can be linked.</summary>
+        LinkedDownload = 5,
+        AddedNewObjects = 6,
+    }
+
+    /// <summary>
     /// How a control moves through a variable's values.
     /// </summary>
     public enum eSvControlLaw

@@ -39,7 +39,7 @@ namespace TELTANEX.VALRIBEX.Storage
     /// <summary>
     /// One tick of a scale: its position in unit values, its label and whether it is a major tick.
     /// </summary>
-    public class TickData
+    public struct TickData
     {
         public bool major;
         public double position;

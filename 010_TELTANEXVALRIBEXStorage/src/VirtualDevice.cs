@@ -25,9 +25,54 @@ namespace TELTANEX.VALRIBEX.Storage
     /// </summary>
     public class NodeManager : VirtualDevice
     {
+        private ChannelTable _channelTable = new ChannelTable();
+        private VenueActionTable _possibleVenueActions = new VenueActionTable();
+        private VenueActionTable _venueTable = new VenueActionTable();
+
         public NodeManager(ushort classID, Node node)
             : base(classID, 0, node)
         {
+        }
+
+        /// <summary>
+        /// Runs a recall (a device preset) on the device: records it as the node's current
+        /// preset. Device models override it to apply the preset's values.
+        /// </summary>
+        public virtual bool SendRecall(byte action, ushort recallNum, byte vdIndex)
+        {
+            Node node = Node;
+            if (node == null)
+            {
+                return false;
+            }
+            node.PresetNumber = recallNum;
+            return true;
+        }
+
+        /// <summary>
+        /// The device's audio channels; device models fill it when they build their model.
+        /// </summary>
+        public ChannelTable ChannelTable
+        {
+            get { return _channelTable; }
+        }
+
+        /// <summary>
+        /// The local actions the device offers for venue recalls, by recall number (for example
+        /// one local preset recall per preset). Starts empty; device models fill it.
+        /// </summary>
+        public VenueActionTable PossibleVenueActions
+        {
+            get { return _possibleVenueActions; }
+        }
+
+        /// <summary>
+        /// The device's venue table: the action it performs for each venue recall number.
+        /// Starts empty.
+        /// </summary>
+        public VenueActionTable VenueTable
+        {
+            get { return _venueTable; }
         }
     }
 }

@@ -22,7 +22,7 @@ namespace TELTANEX.VALRIBEX.Controls
         {
             // The normal icon is used when the control is not attached. Every other attach mode
             // gets the red icon.
-            if (ctrl.ControlAttachMode == ControlAttachModes.NotAttached)
+            if (ctrl.ControlAttachMode == ControlAttachMode.Unattached)
                 pictureBox.Image = TeltaNexControl.alertIcon;
             else
                 pictureBox.Image = TeltaNexControl.alertIconRed;

@@ -6,12 +6,10 @@ namespace TELTANEX.VALRIBEX.Controls
     /// <summary>
     /// BrowserHistory
     /// </summary>
-    public class BrowserHistory
+    public partial class BrowserHistory
     {
         private List<BrowserHistoryItem> _backwardStack = new List<BrowserHistoryItem>();
         private List<BrowserHistoryItem> _forwardStack = new List<BrowserHistoryItem>();
-
-        public event BrowserPathChangedDelegate BrowserPathChanged;
 
         public void Update(ushort address, string tag, string destPanel, string destFormId)
         {

@@ -7,7 +7,7 @@ namespace TELTANEX.VALRIBEX.Controls
      /// <summary>
     /// History of control framework path
     /// </summary>
-    public class BrowserHistory
+    public partial class BrowserHistory
     {
         /// <summary>
         /// Maximum number of entries. When the list is full, the oldest entry is dropped.

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
 using TELTANEX.VALRIBEX.Storage;
+using Presets = TELTANEX.VALRIBEX.Storage.Presets;
 
 namespace TELTANEX.VALRIBEX.Controls
 {

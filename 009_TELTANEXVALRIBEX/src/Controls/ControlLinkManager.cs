@@ -579,7 +579,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 }
                 catch (Exception ex)
                 {
-                    TeltaNexLog.Log(n.Address, logType.Warn, logCategory.Controls, logPriority.Error, DateTime.Now, "Control Attach", ex.ToString());
+                    TeltaNexLog.Log(n.Address, logType.Warning, logCategory.Controls, logPriority.Error, DateTime.Now, "Control Attach", ex.ToString());
                 }
                 n.NodeBusyStatusChanged += new Node.NodeBusyStatusChangedHandler(NodeBusyStatusChanged);
             }
@@ -661,7 +661,7 @@ namespace TELTANEX.VALRIBEX.Controls
                                 }
                                 catch (Exception ex)
                                 {
-                                    TeltaNexLog.Log(0, logType.Warn, logCategory.Controls, logPriority.Normal, DateTime.Now, "CLM.NodeAddressChanged1", ex.ToString());
+                                    TeltaNexLog.Log(0, logType.Warning, logCategory.Controls, logPriority.Normal, DateTime.Now, "CLM.NodeAddressChanged1", ex.ToString());
                                 }
                             }
                         }
@@ -670,7 +670,7 @@ namespace TELTANEX.VALRIBEX.Controls
             }
             catch (Exception ex)
             {
-                TeltaNexLog.Log(0, logType.Warn, logCategory.Controls, logPriority.Normal, DateTime.Now, "CLM.NodeAddressChanged2", ex.ToString());
+                TeltaNexLog.Log(0, logType.Warning, logCategory.Controls, logPriority.Normal, DateTime.Now, "CLM.NodeAddressChanged2", ex.ToString());
             }
         }
 	}

@@ -5,14 +5,11 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Xml;
-using TELTANEX.VALRIBEX.Storage.Interfaces;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.Libraries.ImageLibrary;
 using TELTANEX.VALRIBEX.Controls.Interfaces;
 using TELTANEX.VALRIBEX.Utils;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
-using TELTANEX.VALRIBEX.AccessControl;
 
 namespace TELTANEX.VALRIBEX.Controls
 {
@@ -94,7 +91,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 System.ComponentModel.ComponentResourceManager resources = new
                     System.ComponentModel.ComponentResourceManager(typeof(CustomControlPanel));
                 _defaultBackgroundImage = (Image)(resources.GetObject("$this.BackgroundImage"));
-                _defaultImageInfo = ImageLibrarian.Instance.LookupResource("$CustomControlPanel:BackgroundImage", _defaultBackgroundImage, Resources.ResType.SPECIAL);
+                _defaultImageInfo = ImageLibrarian.Instance.LookupResource("$CustomControlPanel:BackgroundImage", _defaultBackgroundImage, ResType.SPECIAL);
                 _defaultImageInfo.Image = _defaultBackgroundImage;
             }
             // A panel made while a control is being created on a panel gets a dark scheme and no
@@ -317,7 +314,7 @@ namespace TELTANEX.VALRIBEX.Controls
         [Editor(typeof(System.Drawing.Design.FontEditor), typeof(System.Drawing.Design.UITypeEditor))]
         [Category("Appearance")]
         [Browsable(true)]
-        [TypeConverter(typeof(TELTANEX.VALRIBEX.Controls.TeltaNexFontContverter))]
+        [TypeConverter(typeof(TELTANEX.VALRIBEX.Utils.TeltaNexFontContverter))]
         [Description("The font for the text used by the form.")]
         public new Font Font
         {

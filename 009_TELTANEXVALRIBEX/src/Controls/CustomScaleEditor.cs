@@ -156,7 +156,7 @@ namespace TELTANEX.VALRIBEX.Controls
 					// this throws.
 					IDesignerHost host = (IDesignerHost)control.Container;
 					IUndoControl undo = (IUndoControl)host.GetService(typeof(IUndoControl));
-					undo.CreatePropertyChangedAction((object)control, "TickData",
+					undo.CreatePropertyChangedAction(control, "TickData",
 						copiedValues, customScale.TickData);
 					TeltaNexStorage.IsDirty = true;
 				}//if

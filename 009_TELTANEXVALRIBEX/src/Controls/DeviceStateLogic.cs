@@ -10,6 +10,7 @@ namespace TELTANEX.VALRIBEX.Controls {
     using System;
     using System.Threading;
     using TELTANEX.VALRIBEX.Storage.Presets;
+    using Action = System.Action;
 
     /// <summary>
     /// Trigger for a group of devices. Evaluate counts how many (device, event) pairs currently

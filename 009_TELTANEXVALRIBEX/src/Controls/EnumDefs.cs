@@ -14,7 +14,8 @@ namespace TELTANEX.VALRIBEX.Controls
 		/// Description text is what a property grid or list shows.
 		/// </summary>
 		[Description("Right or Bottom")] RIGHT_OR_BOTTOM = 0,
-		[Description("Left or Top")] LEFT_OR_TOP = 1
+		[Description("Left or Top")] LEFT_OR_TOP = 1,
+		[Description("None")] NONE = 2
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using TELTANEX.VALRIBEX.Storage;
+using System.Windows.Forms;
 
 namespace TELTANEX.VALRIBEX.Controls
 {

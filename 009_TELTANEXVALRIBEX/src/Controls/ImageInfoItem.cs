@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.ComponentModel;
-using TELTANEX.VALRIBEX.Graphics;
 using TELTANEX.VALRIBEX.Utils;
 
 namespace TELTANEX.VALRIBEX.Controls

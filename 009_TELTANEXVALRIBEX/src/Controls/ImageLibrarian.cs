@@ -8,7 +8,6 @@ using System.Xml;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.VALRIBEX.Graphics;
 
 
 namespace TELTANEX.VALRIBEX.Controls
@@ -140,7 +139,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 handle = ImageInfoItem.BogusHandle;
                 resourceName = "";
                 image = null;
-                TeltaNexLog.Log(new LogEntry(0, logType.SOFT, logCategory.ERROR, logPriority.MEDIUM, DateTime.Now, "Image Librarian", exc.Message));
+                TeltaNexLog.Log(new LogEntry(0, logType.SOFT, logCategory.Error, logPriority.Medium, DateTime.Now, "Image Librarian", exc.Message));
             }
             ImageInfoItem item = new ImageInfoItem(handle, resourceName, image, flipped, resType);
             return item;
@@ -375,7 +374,7 @@ namespace TELTANEX.VALRIBEX.Controls
             catch (Exception ex)
             {
                 string message = string.Format("MakeImageHash failed due to: {0}", ex.Message);
-                TeltaNexLog.Log(new LogEntry(0, logType.SOFT, logCategory.ERROR, logPriority.MEDIUM, DateTime.Now, "Image Librarian", message)); 
+                TeltaNexLog.Log(new LogEntry(0, logType.SOFT, logCategory.Error, logPriority.Medium, DateTime.Now, "Image Librarian", message)); 
                 return string.Empty;
             }
             finally

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Xml;
 
-using Wizard;
 
 namespace TELTANEX.VALRIBEX.Controls
 {

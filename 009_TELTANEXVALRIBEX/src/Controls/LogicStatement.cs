@@ -379,7 +379,7 @@ namespace TELTANEX.VALRIBEX.Controls
             // marks a rule whose file path is kept in ActivationAction. That path is copied into
             // ActivationAudioFile. In this branch SoundItem is not looked up and keeps whatever
             // value it had.
-            if (ActivationEvent != null && ActivationEvent.Replace(" ", "") == TELTANEX.VALRIBEX.ActionEvents.AudioFile.ToString())
+            if (ActivationEvent != null && ActivationEvent.Replace(" ", "") == ActionEvents.AudioFile.ToString())
             {
                 ActivationPlayAudio = true;
                 ActivationAudioFile = ActivationAction;
@@ -396,7 +396,7 @@ namespace TELTANEX.VALRIBEX.Controls
             // Uses the same AudioFile event check for deactivation, but only the play flag is set.
             // No file or sound is taken from it.
             if (DeactivationEvent != null &&
-                DeactivationEvent.Replace(" ", "") == TELTANEX.VALRIBEX.ActionEvents.AudioFile.ToString())
+                DeactivationEvent.Replace(" ", "") == ActionEvents.AudioFile.ToString())
             {
                 DeactivationPlayAudio = true;
             }

@@ -5,6 +5,7 @@ using TELTANEX.VALRIBEX.TeltaNexEventLog;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
 using TELTANEX.VALRIBEX.Controls.SystemControlFunctions;
+using Presets = TELTANEX.VALRIBEX.Storage.Presets;
 
 namespace TELTANEX.VALRIBEX.Controls
 {
@@ -449,7 +450,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 // exactly (case-sensitive).
                 logPriority lp = (logPriority)Enum.Parse(typeof(logPriority), newLogPriority);
                 logType lt = (logType)Enum.Parse(typeof(logType), newLogType);
-                TeltaNexLog.Log(0, lt, logCategory.SYSTEM, lp, DateTime.Now, TeltaNexStrings.APP_NAME + " Event", newLogMessage);
+                TeltaNexLog.Log(0, lt, logCategory.System, lp, DateTime.Now, TeltaNexStrings.APP_NAME + " Event", newLogMessage);
 
             }
         }
@@ -499,7 +500,7 @@ namespace TELTANEX.VALRIBEX.Controls
                     {
                         if (node.Busy == true)
                         {
-                            TeltaNexLog.Log(node.Address, logType.Fault, logCategory.SYSTEM, logPriority.Normal,
+                            TeltaNexLog.Log(node.Address, logType.Fault, logCategory.System, logPriority.Normal,
                                 DateTime.Now, "Node is busy", "An event was not executed because the node was busy");
                         }
                         else
@@ -524,7 +525,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 // found still gets the momentary call by address.
                 if (node != null && node.Busy == true)
                 {
-                    TeltaNexLog.Log(node.Address, logType.Fault, logCategory.SYSTEM, logPriority.Normal,
+                    TeltaNexLog.Log(node.Address, logType.Fault, logCategory.System, logPriority.Normal,
                         DateTime.Now, "Node is busy", "An event was not executed because the node was busy");
                     return;
                 }

@@ -45,14 +45,14 @@ namespace TELTANEX.VALRIBEX.Controls
                 switch (orientation)
                 {
                     case MeterOrientation.Bottom_to_Top:
-                        x = scalePosition == ScaleLoc.LEFT ? scaleLength - scaleSpace : 0;
+                        x = scalePosition == ScaleLoc.LEFT_OR_TOP ? scaleLength - scaleSpace : 0;
                         // Bottom-to-top meters grow upward, so 1 - percent places the maximum at y
                         // = 0 (top).
                         y = (float)((1d - percent) * size);
 
                         break;
                     case MeterOrientation.Top_to_Bottom:
-                        x = scalePosition == ScaleLoc.LEFT ? scaleLength - scaleSpace : 0;
+                        x = scalePosition == ScaleLoc.LEFT_OR_TOP ? scaleLength - scaleSpace : 0;
                         y = (float)(percent * size);
 
                         break;
@@ -60,11 +60,11 @@ namespace TELTANEX.VALRIBEX.Controls
                         x = (float)(percent * size);
                         // Horizontal labels are placed at half the scale space from the chosen
                         // edge; integer division drops the remainder, e.g. 15/2 is 7.
-                        y = scalePosition == ScaleLoc.LEFT ? scaleLength - scaleSpace/2 : scaleSpace/2;
+                        y = scalePosition == ScaleLoc.LEFT_OR_TOP ? scaleLength - scaleSpace/2 : scaleSpace/2;
                         break;
                     case MeterOrientation.Right_to_Left:
                         x = (float)((1d -percent) * size);
-                        y = scalePosition == ScaleLoc.LEFT ? scaleLength - scaleSpace / 2 : scaleSpace / 2;
+                        y = scalePosition == ScaleLoc.LEFT_OR_TOP ? scaleLength - scaleSpace / 2 : scaleSpace / 2;
                         break;
                 }
 

@@ -54,7 +54,7 @@ namespace TELTANEX.VALRIBEX.Controls
                     if (a == null)
                     {
                         string msg = "Unable to create control.  Could not find dll for assembly " + ctrlAssembly + ".";
-                        TeltaNexEventLog.TeltaNexLog.Log(0, TeltaNexEventLog.logType.HARD, TeltaNexEventLog.logCategory.ERROR, TeltaNexEventLog.logPriority.MEDIUM,
+                        TeltaNexEventLog.TeltaNexLog.Log(0, TeltaNexEventLog.logType.HARD, TeltaNexEventLog.logCategory.Error, TeltaNexEventLog.logPriority.Medium,
                                                                             DateTime.Now, "Custom Control Panels", msg);
                         throw new Exception(msg);
                     }

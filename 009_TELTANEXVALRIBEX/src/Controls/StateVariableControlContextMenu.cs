@@ -11,7 +11,6 @@ using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Controls.Interfaces;
 using TELTANEX.VALRIBEX.Graphs;
-using TELTANEX.VALRIBEX.Controls.Meters;
 
 
 namespace TELTANEX.VALRIBEX.Controls
@@ -333,7 +332,7 @@ namespace TELTANEX.VALRIBEX.Controls
             ControlType controlType;
 
             // if it's a sensor or binary state
-            if (sv.Flags == SVFLAGS.SVTypeReadOnly)
+            if (sv.Flags == SVFLAGS.READONLY)
             {
 
                 // sensor

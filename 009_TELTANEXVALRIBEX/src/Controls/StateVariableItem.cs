@@ -411,7 +411,7 @@ namespace TELTANEX.VALRIBEX.Controls
 			eControlCompatibility	ctrlType;
 			switch(sv.DataType)
 			{
-				case eSvValueTypes.String:
+				case eSvValueTypes.SV_DT_STRING:
 					ctrlType = eControlCompatibility.Text;
 					break;
 					
@@ -528,8 +528,8 @@ namespace TELTANEX.VALRIBEX.Controls
 					obj = clm.Object(iAddr);
 					if (obj == null)
 					{
-						TeltaNexLog.Log(0, logType.WARNING,
-							logCategory.FILE_PROCESSING, logPriority.MEDIUM, 
+						TeltaNexLog.Log(0, logType.Warning,
+							logCategory.FILE_PROCESSING, logPriority.Medium, 
 							DateTime.Now, "Control Attach", "Failed to attach control to device with address " + NodeAddr +
 							" at parameter " + ObjectAddrStr + ".  The control will not modify device values. ");
 					}
@@ -814,8 +814,8 @@ namespace TELTANEX.VALRIBEX.Controls
 						}
 						else
 						{
-							TeltaNexLog.Log(0, TeltaNexEventLog.logType.ERROR, TeltaNexEventLog.logCategory.FILE_PROCESSING,
-								TeltaNexEventLog.logPriority.HIGH, DateTime.Now, "Invalid Object Address", "");
+							TeltaNexLog.Log(0, TeltaNexEventLog.logType.Error, TeltaNexEventLog.logCategory.FILE_PROCESSING,
+								TeltaNexEventLog.logPriority.High, DateTime.Now, "Invalid Object Address", "");
 						}
 					}
 				}

@@ -8,9 +8,7 @@ using System.Drawing;
 using System.Drawing.Design;
 
 using TELTANEX.VALRIBEX.Storage;
-using IF = TELTANEX.VALRIBEX.TeltaNexApp.ISiblingManager.IFormNames;
 using TELTANEX.VALRIBEX.TeltaNexApp;
-using TELTANEX.TeltaNexUtil;
 #endregion
 
 namespace TELTANEX.VALRIBEX.Controls

@@ -16,7 +16,6 @@ using TELTANEX.VALRIBEX;
 using TELTANEX.VALRIBEX.Utils;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 using TELTANEX.VALRIBEX.Controls;
-using TELTANEX.VALRIBEX.ControlProcessing;
 
 namespace TELTANEX.VALRIBEX.Controls
 {

@@ -15,7 +15,7 @@ using TELTANEX.VALRIBEX.Utils;
 namespace TELTANEX.VALRIBEX.Controls
 {
 	[ToolboxOrder(34), TeltaNexControl, Designer(typeof(TeltaNexBaseDesigner))]
-	[global::System.Drawing.ToolboxBitmap(typeof(TELTANEX.VALRIBEX.Controls.resfinder), "TELTANEX.VALRIBEX.Controls.Images.BtnList.bmp"), ToolboxName("Button - MultiState")]
+	[global::System.Drawing.ToolboxBitmap(typeof(resfinder), "TELTANEX.VALRIBEX.Controls.Images.BtnList.bmp"), ToolboxName("Button - MultiState")]
 	public class TeltaNexBtnList : TELTANEX.VALRIBEX.Controls.TeltaNexSVControl, IHProParamsValuesControl, IDrawFastControl
 
 	{

@@ -136,7 +136,7 @@ namespace TELTANEX.VALRIBEX.Controls
                     else
                     {
                         /*ushort Address, logType LogType, logCategory LogCatagory, logPriority LogPriority, DateTime LogTimeStamp, string LoggingObject, string Message */
-                        TeltaNexLog.Log(0, logType.UNKNOWN, logCategory.SERVER_WARN, logPriority.LOW , DateTime.Now, "CheckBox On Value", "Invalid string format");
+                        TeltaNexLog.Log(0, logType.UNKNOWN, logCategory.SERVER_WARN, logPriority.Low , DateTime.Now, "CheckBox On Value", "Invalid string format");
                     }
                 }
 
@@ -176,7 +176,7 @@ namespace TELTANEX.VALRIBEX.Controls
                     else
                     {
                         /*ushort Address, logType LogType, logCategory LogCatagory, logPriority LogPriority, DateTime LogTimeStamp, string LoggingObject, string Message */
-                        TeltaNexLog.Log(0, logType.UNKNOWN, logCategory.SERVER_WARN, logPriority.LOW, DateTime.Now, "Checkbox On Value", "Invalid string format");
+                        TeltaNexLog.Log(0, logType.UNKNOWN, logCategory.SERVER_WARN, logPriority.Low, DateTime.Now, "Checkbox On Value", "Invalid string format");
                     }
                 }
 

@@ -355,7 +355,7 @@ namespace TELTANEX.VALRIBEX.Controls
 
 			if (MixedState)
 			{
-				dc.DrawImage(TeltaNexControl.AlertIconMixed, Size.Width - 40, TEXT_BOX_BORDER, TeltaNexControl.AlertIconMixed.Width, TeltaNexControl.AlertIconMixed.Height);
+				dc.DrawImage(AlertIconMixed, Size.Width - 40, TEXT_BOX_BORDER, AlertIconMixed.Width, AlertIconMixed.Height);
 			}
 
 			_textbox.DrawFast(dc); //lets textbox paint itself
@@ -377,11 +377,11 @@ namespace TELTANEX.VALRIBEX.Controls
 			{				
 				if (_controlAttachMode == ControlAttachMode.Attached)
 				{
-					dc.DrawImage(TeltaNexControl.AlertIcon, new Point(Size.Width - 40, TEXT_BOX_BORDER));
+					dc.DrawImage(AlertIcon, new Point(Size.Width - 40, TEXT_BOX_BORDER));
 				}
 				else if (_controlAttachMode == ControlAttachMode.Detached)
 				{
-					dc.DrawImage(TeltaNexControl.AlertIconRed, new Point(Size.Width - 40, TEXT_BOX_BORDER));
+					dc.DrawImage(AlertIconRed, new Point(Size.Width - 40, TEXT_BOX_BORDER));
 				}
 			}
 		}

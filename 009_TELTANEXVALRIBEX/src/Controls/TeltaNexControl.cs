@@ -17,10 +17,9 @@ using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 using System.Drawing.Imaging;
 using System.Collections.Generic;
-using TELTANEX.VALRIBEX.FilterMath;
-using TELTANEX.VALRIBEX.TeltaNexUtils;
 using System.Linq;
 using System.Runtime.InteropServices;
+using Presets = TELTANEX.VALRIBEX.Storage.Presets;
 
 namespace TELTANEX.VALRIBEX.Controls
 {
@@ -1116,7 +1115,7 @@ namespace TELTANEX.VALRIBEX.Controls
 			}
 			catch (Exception e)
 			{
-                TeltaNexLog.Log(0, logType.ERROR, logCategory.APP_ERRORS, logPriority.MEDIUM_PRIORITY, DateTime.Now, "Custom Control Panel", e.Message);
+                TeltaNexLog.Log(0, logType.Error, logCategory.APP_ERRORS, logPriority.Medium, DateTime.Now, "Custom Control Panel", e.Message);
 			}
 		}
 		
@@ -3198,15 +3197,15 @@ namespace TELTANEX.VALRIBEX.Controls
 	    {
 	        int rval;
 
-	        if (order == LayoutOrder.Forwards)
+	        if (order == LayoutOrder.Ascending)
 	        {
 	            // Sorts by the chosen axis and breaks ties with the other axis. Backwards order
 	            // swaps the operands, which reverses both.
-	            rval = (axis == LayoutAxis.Horizontal) ? Comparer<double>.Default.Compare(location1.X, location2.X) : Comparer<double>.Default.Compare(location1.Y, location2.Y);
+	            rval = (axis == LayoutAxis.X) ? Comparer<double>.Default.Compare(location1.X, location2.X) : Comparer<double>.Default.Compare(location1.Y, location2.Y);
 	            if (rval == 0)
 	            {
 	                // Compare the other axis.
-	                return (axis != LayoutAxis.Horizontal) ? Comparer<double>.Default.Compare(location1.X, location2.X) : Comparer<double>.Default.Compare(location1.Y, location2.Y);
+	                return (axis != LayoutAxis.X) ? Comparer<double>.Default.Compare(location1.X, location2.X) : Comparer<double>.Default.Compare(location1.Y, location2.Y);
 	            }
 	            else
 	            {
@@ -3215,11 +3214,11 @@ namespace TELTANEX.VALRIBEX.Controls
 	        }
 	        else
 	        {
-	            rval = (axis == LayoutAxis.Horizontal) ? Comparer<double>.Default.Compare(location2.X, location1.X) : Comparer<double>.Default.Compare(location2.Y, location1.Y);
+	            rval = (axis == LayoutAxis.X) ? Comparer<double>.Default.Compare(location2.X, location1.X) : Comparer<double>.Default.Compare(location2.Y, location1.Y);
 	            if (rval == 0)
 	            {
 	                // Compare the other axis.
-	                return (axis != LayoutAxis.Horizontal) ? Comparer<double>.Default.Compare(location2.X, location1.X) : Comparer<double>.Default.Compare(location2.Y, location1.Y);
+	                return (axis != LayoutAxis.X) ? Comparer<double>.Default.Compare(location2.X, location1.X) : Comparer<double>.Default.Compare(location2.Y, location1.Y);
 	            }
 	            else
 	            {

@@ -337,7 +337,7 @@ namespace TELTANEX.VALRIBEX.Controls
             // In the designer an alert icon shows when the meter is unattached or detached, unless
             // OverrideAlert is set.
             if (DesignMode && !OverrideAlert) { 
-				if (_controlAttachMode == ControlAttachMode.NoAttachMode)
+				if (_controlAttachMode == ControlAttachMode.Unattached)
 					dc.DrawImage(AlertIcon, Width/2 - AlertIcon.Width/2, 2 );
 				else if (_controlAttachMode == ControlAttachMode.Detached)
 					dc.DrawImage(AlertIconRed, Width/2 - AlertIconRed.Width/2, 2 );

@@ -601,7 +601,7 @@ namespace TELTANEX.VALRIBEX.Controls
             set
             {
                 m_DisplayScale = value;
-                if (m_customScaleMode == CustomScaleMode.Default)
+                if (m_customScaleMode == CustomScaleMode.None)
                 {
                     m_ScaleData = DefaultTickData;
                 }
@@ -726,7 +726,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 {
                     m_TickCount = value;
 
-                    if (m_customScaleMode == CustomScaleMode.Default)
+                    if (m_customScaleMode == CustomScaleMode.None)
                     {
                         m_ScaleData = DefaultTickData;
                     }
@@ -1287,7 +1287,7 @@ namespace TELTANEX.VALRIBEX.Controls
 
             // Only the generated default scale is rebuilt. A custom tick list the user entered is
             // kept as it is.
-            if (m_customScaleMode == CustomScaleMode.Default)
+            if (m_customScaleMode == CustomScaleMode.None)
             {
                 m_ScaleData = DefaultTickData;
             }
@@ -1414,7 +1414,7 @@ namespace TELTANEX.VALRIBEX.Controls
         {
             // Ticks are saved only in custom scale mode; the default ticks are always generated
             // again from the state variable.
-            if (m_customScaleMode != CustomScaleMode.Default && m_ScaleData != null && m_ScaleData.Length > 0)
+            if (m_customScaleMode != CustomScaleMode.None && m_ScaleData != null && m_ScaleData.Length > 0)
             {
                 w.WriteStartElement("ComplexProperties");
                 w.WriteAttributeString("Tag", "CustomScale");

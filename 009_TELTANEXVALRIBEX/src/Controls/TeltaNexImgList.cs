@@ -7,8 +7,6 @@ using System.Xml;
 using System.ComponentModel;
 using System.Windows.Forms;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.Localization;
-using TELTANEX.VALRIBEX.Browser;
 
 #endregion
 
@@ -411,7 +409,7 @@ namespace TELTANEX.VALRIBEX.Controls
 			// Display alert?
 			if (!OverrideAlert)
 			{ 
-				if (_controlAttachMode == ControlAttachMode.Layered)
+				if (_controlAttachMode == ControlAttachMode.Attached)
 				{ 
 					dc.DrawImage(AlertIcon, Width - AlertIcon.Width, 0);
 				}

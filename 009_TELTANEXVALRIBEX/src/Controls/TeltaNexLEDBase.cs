@@ -206,7 +206,7 @@ public abstract class TeltaNexLEDBase : TeltaNexSVControl
         dlg.CallingControl = this;
         // The popup shows image-list previews for image-list LEDs and colour previews for
         // everything else.
-        dlg.ControlPreferrence = ((this is TeltaNexImgList) ? PreferredControl.ImageList : PreferredControl.LedColor);
+        dlg.ControlPreferrence = ((this is TeltaNexImgList) ? PreferredControl.LED : PreferredControl.COLORLED);
         dlg.Generate();
         dlg.ShowDialog();
     }
@@ -405,7 +405,7 @@ public abstract class TeltaNexLEDBase : TeltaNexSVControl
                     }
                     catch (Exception e)
                     {
-                        TeltaNexLog.Log(0, logType.EVENT, logCategory.TELTANEX, logPriority.HIGH, DateTime.Now, "TeltaNexLEDBase", e.ToString());
+                        TeltaNexLog.Log(0, logType.Event, logCategory.TELTANEX, logPriority.High, DateTime.Now, "TeltaNexLEDBase", e.ToString());
                     }
 
                     try
@@ -421,7 +421,7 @@ public abstract class TeltaNexLEDBase : TeltaNexSVControl
                     }
                     catch (Exception e)
                     {
-                        TeltaNexLog.Log(0, logType.EVENT, logCategory.TELTANEX, logPriority.HIGH, DateTime.Now, "TeltaNexLEDBase", e.ToString());
+                        TeltaNexLog.Log(0, logType.Event, logCategory.TELTANEX, logPriority.High, DateTime.Now, "TeltaNexLEDBase", e.ToString());
                     }
 
                     // Cache value if used

@@ -238,7 +238,7 @@ public class TeltaNexLEDColor : TeltaNexLEDBase, IDrawFastControl
 
             if (!OverrideAlert)
             {
-                if (_controlAttachMode == ControlAttachMode.OK)
+                if (_controlAttachMode == ControlAttachMode.Attached)
                 {
                     dc.DrawImage(AlertIcon, Width - AlertIcon.Width, 0);
                 }

@@ -253,7 +253,7 @@ namespace TELTANEX.VALRIBEX.Controls
             {
                 // Assigned-address and detached states get different alert icons in the top-right
                 // corner.
-                if (_controlAttachMode == ControlAttachMode.IPAddressAssigned)
+                if (_controlAttachMode == ControlAttachMode.Attached)
                     dc.DrawImage(AlertIcon, Width - AlertIcon.Width, 0);
                 else if (_controlAttachMode == ControlAttachMode.Detached)
                     dc.DrawImage(AlertIconRed, Width - AlertIcon.Width, 0);

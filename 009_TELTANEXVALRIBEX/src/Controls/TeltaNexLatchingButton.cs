@@ -2,13 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using TELTANEX.VALRIBEX.App;
 using System.Drawing.Drawing2D;
 using System.Collections;
 using System.Reflection;
 using TELTANEX.VALRIBEX.Utils;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.Controls.TeltaNexInertControls;
 namespace TELTANEX.VALRIBEX.Controls
 {
     [ToolboxBitmap(typeof(resfinder), "TELTANEX.VALRIBEX.Controls.Images.ButtonLatching.png")]

@@ -10,11 +10,7 @@ using TELTANEX.VALRIBEX.Utils;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Controls.Keypad;
 
-using Infragistics.Win;
-using Infragistics.Win.UltraWinListView;
-using Infragistics.Win.UltraWinEditors;
 
-using IG.UIObjects;
 
 namespace TELTANEX.VALRIBEX.Controls
 {

@@ -15,7 +15,6 @@ using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Utils;
 
-using NetEq;
 
 namespace TELTANEX.VALRIBEX.Controls
 {
@@ -444,7 +443,7 @@ namespace TELTANEX.VALRIBEX.Controls
 						    MessageBox.Show(e.Message, "Parameter Max set error.",
 							    MessageBoxButtons.OK, MessageBoxIcon.Error);
 					    } else {
-						    TeltaNexLog.Log(0, logType.SYSTEM, logCategory.Hard, logPriority.HIGH, DateTime.Now,
+						    TeltaNexLog.Log(0, logType.System, logCategory.Hard, logPriority.High, DateTime.Now,
 							    "Parameter Max set error.", e.Message);
 					    }
 				    }
@@ -524,7 +523,7 @@ namespace TELTANEX.VALRIBEX.Controls
 						    MessageBox.Show(e.Message, "Parameter Max set error.",
 							    MessageBoxButtons.OK, MessageBoxIcon.Error);
 					    } else {
-						    TeltaNexLog.Log(0, logType.SYSTEM, logCategory.Hard, logPriority.HIGH, DateTime.Now,
+						    TeltaNexLog.Log(0, logType.System, logCategory.Hard, logPriority.High, DateTime.Now,
 							    "Parameter Max set error.", e.Message);
 					    }
 				    }

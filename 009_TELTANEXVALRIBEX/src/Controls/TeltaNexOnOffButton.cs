@@ -13,6 +13,7 @@ namespace TELTANEX.VALRIBEX.Controls
 	using TELTANEX.VALRIBEX.Utils;
 	using TELTANEX.VALRIBEX.Storage;
 	using TELTANEX.VALRIBEX.TeltaNexEventLog;
+	using Object = System.Object;
 
 	#region "OnOffButton documentation"
 	/// <summary> 
@@ -495,8 +496,8 @@ namespace TELTANEX.VALRIBEX.Controls
 						MessageBox.Show(e.Message, "Error: Invalid string format", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 					else 
-						TeltaNexEventLog.TeltaNexLog.Log(0, logType.ERROR, logCategory.ENGINEERING_CONFIGURATION,
-							logPriority.NORMAL, DateTime.Now, "OnOffButton On Set Error", e.Message);
+						TeltaNexEventLog.TeltaNexLog.Log(0, logType.Error, logCategory.ENGINEERING_CONFIGURATION,
+							logPriority.Normal, DateTime.Now, "OnOffButton On Set Error", e.Message);
 				}
 			} 
 		}
@@ -533,8 +534,8 @@ namespace TELTANEX.VALRIBEX.Controls
 						MessageBox.Show(e.Message, "Error: Invalid string format", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 					else 
-						TeltaNexEventLog.TeltaNexLog.Log(0, logType.ERROR, logCategory.ENGINEERING_CONFIGURATION,
-							logPriority.NORMAL, DateTime.Now, "OnOffButton Off Set Error", e.Message);
+						TeltaNexEventLog.TeltaNexLog.Log(0, logType.Error, logCategory.ENGINEERING_CONFIGURATION,
+							logPriority.Normal, DateTime.Now, "OnOffButton Off Set Error", e.Message);
 				}
 			}
 		}		
@@ -795,8 +796,8 @@ namespace TELTANEX.VALRIBEX.Controls
 					}
 					else
 					{
-						TeltaNexEventLog.TeltaNexLog.Log(0, logType.ERROR, logCategory.ENGINEERING_CONFIGURATION,
-							logPriority.NORMAL, DateTime.Now, "TeltaNexButton or derivative TimerInterval invalid", 
+						TeltaNexEventLog.TeltaNexLog.Log(0, logType.Error, logCategory.ENGINEERING_CONFIGURATION,
+							logPriority.Normal, DateTime.Now, "TeltaNexButton or derivative TimerInterval invalid", 
 							"The value for the Timer Interval should be no less than 0");
 					}
 				}
@@ -1457,7 +1458,7 @@ namespace TELTANEX.VALRIBEX.Controls
 			if(OverrideAlert == false)
 			{
 				// "directly" attached
-				if (_controlAttachMode == TELTANEX.VALRIBEX.Controls.ControlAttachMode.Directly)
+				if (_controlAttachMode == TELTANEX.VALRIBEX.Controls.ControlAttachMode.Attached)
 				{
 					// Directly attached controls show the normal alert icon and detached ones show
 					// the red one. Any other attach mode shows none.

@@ -7,8 +7,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Infragistics.Win.UltraWinGrid;
-using Infragistics.Win;
 using System.Collections.Generic;
 
 using TELTANEX.VALRIBEX.Storage;
@@ -17,6 +15,7 @@ using TELTANEX.VALRIBEX.Controls.SystemControlFunctions;
 using TELTANEX.VALRIBEX.Controls.Interfaces;
 using TELTANEX.VALRIBEX.Utils;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
+using TELTANEX.VALRIBEX.Storage.Presets;
 
 namespace TELTANEX.VALRIBEX.Controls
 	{
@@ -907,7 +906,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 float edge1 = breakpoint - 0.08f;
                 float edge2 = breakpoint + 0.08f;
                 cb.Positions = new float[]{0f, edge1, edge2, 1f};
-                LinearGradientBrush lgb = new LinearGradientBrush(ClientRectangle, m_cOffColor, m_cOnColor, 0);
+                LinearGradientBrush lgb = new LinearGradientBrush(ClientRectangle, m_cOffColor, m_cOnColor, 0f);
                 lgb.InterpolationColors = cb;
                 dc.FillRectangle(lgb, ClientRectangle);
                 lgb.Dispose();

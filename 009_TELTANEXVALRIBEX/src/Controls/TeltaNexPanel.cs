@@ -16,7 +16,6 @@ using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.Storage.Library;
 
 using TELTANEX.VALRIBEX.Graphs;
 using TELTANEX.VALRIBEX.Utils;

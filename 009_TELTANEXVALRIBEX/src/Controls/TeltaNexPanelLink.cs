@@ -16,6 +16,8 @@ using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.Controls.Interfaces;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
+using Object = System.Object;
+using Presets = TELTANEX.VALRIBEX.Storage.Presets;
 
 
 namespace TELTANEX.VALRIBEX.Controls

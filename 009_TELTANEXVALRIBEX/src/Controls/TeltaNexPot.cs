@@ -706,7 +706,7 @@ namespace TELTANEX.VALRIBEX.Controls
 
          if (!OverrideAlert)
          {
-            if (_controlAttachMode == ControlAttachMode.Detachable)
+            if (_controlAttachMode == ControlAttachMode.Attached)
             {
                dc.DrawImage(AlertIcon, Width - AlertIcon.Width - 2, 2);
             }

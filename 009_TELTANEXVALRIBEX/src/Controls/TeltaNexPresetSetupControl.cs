@@ -8,6 +8,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using TELTANEX.VALRIBEX.Utils;
+using TELTANEX.VALRIBEX.Storage.Presets;
 
 namespace TELTANEX.VALRIBEX.Controls
 {

@@ -661,7 +661,7 @@ namespace TELTANEX.VALRIBEX.Controls
 		{
 			if (!this.OverrideAlert)
 			{
-				if (_controlAttachMode == ControlAttachMode.SystemFunction)
+				if (_controlAttachMode == ControlAttachMode.Attached)
 				{
 					dc.DrawImage(this.AlertIcon, this.Width - AlertIcon.Width - 2, 2);
 					if ((_timer != null) && !_timer.Enabled)

@@ -127,7 +127,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 {
                     foreach (SystemFunction function in _systemFunctions)
                     {
-                        if (function.Type != SystemFunctionType.NoFunction)
+                        if (function.Type != SystemFunctionType.None)
                         {
                             function.ConnectionChanged -= new ConnectionChangedDelegate(SystemFunction_ConnectionChanged);
                         }
@@ -347,7 +347,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 // new value must hold fresh instances.
                 foreach (SystemFunction function in _systemFunctions)
                 {
-                    if (function.Type != SystemFunctionType.NoFunction)
+                    if (function.Type != SystemFunctionType.None)
                     {
                         function.ConnectionChanged -= new ConnectionChangedDelegate(SystemFunction_ConnectionChanged);
                     }
@@ -364,7 +364,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 AssessControlAttachMode();
                 foreach (SystemFunction function in _systemFunctions)
                 {
-                    if (function.Type != SystemFunctionType.NoFunction)
+                    if (function.Type != SystemFunctionType.None)
                     {
                         function.ConnectionChanged += new ConnectionChangedDelegate(SystemFunction_ConnectionChanged);
                     }
@@ -698,7 +698,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 {
                     // NoFunction entries are not checked at all and cannot make the control
                     // Detached.
-                    if (function.Type != SystemFunctionType.NoFunction)
+                    if (function.Type != SystemFunctionType.None)
                     {
                         function.CheckAccessControl(this);
                         if (function.IsConnected)
@@ -1494,7 +1494,7 @@ namespace TELTANEX.VALRIBEX.Controls
                             r.Read();
                             SystemFunction function = new SystemFunction();
                             _systemFunctions.Add(function.FromXml(r, this));
-                            if (function.Type != SystemFunctionType.NoFunction)
+                            if (function.Type != SystemFunctionType.None)
                             {
                                 function.ConnectionChanged += new ConnectionChangedDelegate(SystemFunction_ConnectionChanged);
                             }

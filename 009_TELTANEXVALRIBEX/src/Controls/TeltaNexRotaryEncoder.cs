@@ -9,7 +9,6 @@ using System.Windows.Forms;
 
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.FilterMath;
 using TELTANEX.VALRIBEX.Utils;
 
 using ToolboxName = TELTANEX.VALRIBEX.Controls.TeltaNexControlConstants.ToolboxName;
@@ -17,6 +16,7 @@ using ToolboxOrder = TELTANEX.VALRIBEX.Controls.TeltaNexControlConstants.Toolbox
 using ImageEditor = TELTANEX.VALRIBEX.Controls.ImageInfoEditor;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using System.Drawing.Design;
+using Object = System.Object;
 using System.Drawing.Drawing2D;
 
 namespace TELTANEX.VALRIBEX.Controls
@@ -723,7 +723,7 @@ namespace TELTANEX.VALRIBEX.Controls
 				{
 					if (DesignMode == false)
 					{
-						TeltaNexLog.Log((ushort)0, logType.GENERAL, logCategory.SV_ERROR, logPriority.LOW, DateTime.Now, "Parameter Rotary Max set error.", x.Message);
+						TeltaNexLog.Log((ushort)0, logType.General, logCategory.SV_ERROR, logPriority.Low, DateTime.Now, "Parameter Rotary Max set error.", x.Message);
 					}
 					else
 					{
@@ -777,7 +777,7 @@ namespace TELTANEX.VALRIBEX.Controls
 				{
 					if (DesignMode == false)
 					{
-						TeltaNexLog.Log((ushort)0, logType.GENERAL, logCategory.SV_ERROR, logPriority.LOW, DateTime.Now, "Parameter Rotary Min set error.", x.Message);
+						TeltaNexLog.Log((ushort)0, logType.General, logCategory.SV_ERROR, logPriority.Low, DateTime.Now, "Parameter Rotary Min set error.", x.Message);
 					}
 					else
 					{
@@ -831,7 +831,7 @@ namespace TELTANEX.VALRIBEX.Controls
 				{
 					if (DesignMode == false)
 					{
-						TeltaNexLog.Log((ushort)0, logType.GENERAL, logCategory.SV_ERROR, logPriority.LOW, DateTime.Now, "Parameter Meter Max set error.", x.Message);
+						TeltaNexLog.Log((ushort)0, logType.General, logCategory.SV_ERROR, logPriority.Low, DateTime.Now, "Parameter Meter Max set error.", x.Message);
 					}
 					else
 					{
@@ -885,7 +885,7 @@ namespace TELTANEX.VALRIBEX.Controls
 				{
 					if (DesignMode == false)
 					{
-						TeltaNexLog.Log((ushort)0, logType.GENERAL, logCategory.SV_ERROR, logPriority.LOW, DateTime.Now, "Parameter Meter Min set error.", x.Message);
+						TeltaNexLog.Log((ushort)0, logType.General, logCategory.SV_ERROR, logPriority.Low, DateTime.Now, "Parameter Meter Min set error.", x.Message);
 					}
 					else
 					{
@@ -1612,7 +1612,7 @@ namespace TELTANEX.VALRIBEX.Controls
 
 			if(!OverrideAlert )
 			{
-                if (_controlAttachMode == ControlAttachMode.OnCustomControlPanel)
+                if (_controlAttachMode == ControlAttachMode.Attached)
 				{
 					dc.DrawImage(AlertIcon, Width - AlertIcon.Width - 2, 2);
 				}
@@ -2519,7 +2519,7 @@ namespace TELTANEX.VALRIBEX.Controls
 			}
 			catch(svException x)
 			{
-				TeltaNexLog.Log(0, logType.GENERAL, logCategory.SV_ERROR, logPriority.MED, DateTime.Now, "Parameter Set Error", x.Message);
+				TeltaNexLog.Log(0, logType.General, logCategory.SV_ERROR, logPriority.Medium, DateTime.Now, "Parameter Set Error", x.Message);
 				ExceptionThrown =  true;
 			}
 		}

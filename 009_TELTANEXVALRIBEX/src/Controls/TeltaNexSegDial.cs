@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 using System.Drawing.Imaging;
 using System.Collections;
-using TELTANEX.VALRIBEX.Wizard;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
 
@@ -592,7 +591,7 @@ namespace TELTANEX.VALRIBEX.Controls
 					}
 					else
 					{
-						TELTANEX.VALRIBEX.TeltaNexEventLog.TeltaNexLog.Log(TELTANEX.VALRIBEX.TeltaNexEventLog.logEvents.Other, TELTANEX.VALRIBEX.TeltaNexEventLog.logType.Event, TELTANEX.VALRIBEX.TeltaNexEventLog.logCategory.Library, TELTANEX.VALRIBEX.TeltaNexEventLog.logPriority.Information, DateTime.Now, "SegMeter HighThresh Set Error", x.Message);
+						TELTANEX.VALRIBEX.TeltaNexEventLog.TeltaNexLog.Log(TELTANEX.VALRIBEX.TeltaNexEventLog.logEvents.Other, TELTANEX.VALRIBEX.TeltaNexEventLog.logType.Event, TELTANEX.VALRIBEX.TeltaNexEventLog.logCategory.Library, TELTANEX.VALRIBEX.TeltaNexEventLog.logPriority.Informational, DateTime.Now, "SegMeter HighThresh Set Error", x.Message);
 					}
 					// When the value is invalid, the stored string and the threshold fraction stay
 					// as they were, and no redraw is requested.
@@ -646,7 +645,7 @@ namespace TELTANEX.VALRIBEX.Controls
 					}
 					else
 					{
-						TELTANEX.VALRIBEX.TeltaNexEventLog.TeltaNexLog.Log(TELTANEX.VALRIBEX.TeltaNexEventLog.logEvents.Other, TELTANEX.VALRIBEX.TeltaNexEventLog.logType.Event, TELTANEX.VALRIBEX.TeltaNexEventLog.logCategory.Library, TELTANEX.VALRIBEX.TeltaNexEventLog.logPriority.Information, DateTime.Now, "SegMeter MidThresh Set Error", x.Message);
+						TELTANEX.VALRIBEX.TeltaNexEventLog.TeltaNexLog.Log(TELTANEX.VALRIBEX.TeltaNexEventLog.logEvents.Other, TELTANEX.VALRIBEX.TeltaNexEventLog.logType.Event, TELTANEX.VALRIBEX.TeltaNexEventLog.logCategory.Library, TELTANEX.VALRIBEX.TeltaNexEventLog.logPriority.Informational, DateTime.Now, "SegMeter MidThresh Set Error", x.Message);
 					}
 					return;
 				}
@@ -778,7 +777,7 @@ namespace TELTANEX.VALRIBEX.Controls
             
             if (!OverrideAlert)
             {
-                if (_controlAttachMode == ControlAttachMode.SVAttached)
+                if (_controlAttachMode == ControlAttachMode.Attached)
                 {
                     dc.DrawImage(AlertIcon, Width - AlertIcon.Width, 0);
                 }

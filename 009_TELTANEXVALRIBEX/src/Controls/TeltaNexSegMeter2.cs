@@ -9,7 +9,6 @@ using System.Drawing.Design;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System;
-using TELTANEX.VALRIBEX.Ext;
 using System.Xml;
 using System.Drawing.Drawing2D;
 
@@ -338,7 +337,7 @@ namespace TELTANEX.VALRIBEX.Controls
                     }
                     else
                     {
-                        TeltaNexLog.Log(0, logType.Error, logCategory.Control, logPriority.High, DateTime.Now, "GradMeter HighThresh Set Error", ex.Message);
+                        TeltaNexLog.Log(0, logType.Error, logCategory.Controls, logPriority.High, DateTime.Now, "GradMeter HighThresh Set Error", ex.Message);
                     }
                     return;
                 }
@@ -394,7 +393,7 @@ namespace TELTANEX.VALRIBEX.Controls
                     }
                     else
                     {
-                        TeltaNexLog.Log(0, logType.Error, logCategory.Control, logPriority.High, DateTime.Now, "GradMeter MidThresh Set Error", ex.Message);
+                        TeltaNexLog.Log(0, logType.Error, logCategory.Controls, logPriority.High, DateTime.Now, "GradMeter MidThresh Set Error", ex.Message);
                     }
                     return;
                 }

@@ -731,7 +731,7 @@ namespace TELTANEX.VALRIBEX.Controls
 
             }
 
-            if (m_BumpLocation != BumpLocation.Hide)
+            if (m_BumpLocation != BumpLocation.None)
             {
                 Image bumpup;
                 Image bumpdown;
@@ -1251,7 +1251,7 @@ namespace TELTANEX.VALRIBEX.Controls
             {
                 // The attach-mode icon is drawn in the top-right corner unless OverrideAlert is
                 // set.
-                if( this._controlAttachMode == ControlAttachMode.Automatic )
+                if( this._controlAttachMode == ControlAttachMode.Attached )
                 {
                     dc.DrawImage( this.AlertIcon, Width - this.AlertIcon.Width, 0 );
                 }

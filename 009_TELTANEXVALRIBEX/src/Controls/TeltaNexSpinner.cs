@@ -9,7 +9,6 @@ namespace TELTANEX.VALRIBEX.Controls
 
 	using TELTANEX.VALRIBEX.Utils;
 	using TELTANEX.VALRIBEX.Storage;
-	using TELTANEX.VALRIBEX.Parameters;
 	using TELTANEX.VALRIBEX.TeltaNexEventLog;
 
 	/// <summary> 
@@ -873,7 +872,7 @@ namespace TELTANEX.VALRIBEX.Controls
 					}
 				}
 			}
-			else if (m_InterfaceType == BumpInterface.Position)
+			else if (m_InterfaceType == BumpInterface.Percent)
 			{
 				StateVariable			sv		= GetPrimarySV();
 				if (sv != null)

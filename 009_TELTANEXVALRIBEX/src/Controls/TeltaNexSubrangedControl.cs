@@ -8,41 +8,9 @@ using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 
-using Wizard;
 
 namespace TELTANEX.VALRIBEX.Controls
 {
-	#region Enum Definitions
-
-	/// <summary>
-	/// Values that represent where the bumpbuttons are located.
-	/// </summary>
-	public enum BumpLocation
-	{
-		/// <summary>Indicates no bump buttons.</summary>
-		None,
-		/// <summary>Indicates bump buttons on the right side.</summary>
-		Right,
-		/// <summary>Indicates bump buttons on the left side.</summary>
-		Left
-	}
-
-	/// <summary>
-	/// Values that represent the behaviour of the interface. 
-	/// i.e. whether it moves the value, percent or the bump value.
-	/// </summary>
-	public enum BumpInterface
-	{
-		/// <summary>Behave as a percent control.</summary>
-		Percent,
-		/// <summary>Behave as a control that moves the value.</summary>
-		Value,
-		/// <summary>Behave as a bump control.</summary>
-		Bump
-	}
-
-	#endregion
-
 	/// <summary>
 	/// Provides common implementation for all Subranged Controls.
 	/// </summary>
@@ -249,7 +217,7 @@ namespace TELTANEX.VALRIBEX.Controls
 				catch (Exception ex)
 				{
 					if (DesignMode) MessageBox.Show(ex.Message, "Parameter Max set error.", MessageBoxButtons.OK, MessageBoxIcon.Error);
-					else TeltaNexLog.Log(0, logType.WARN, logCategory.USER_ERROR, logPriority.NORMAL, DateTime.Now, "Parameter Max set error.", ex.Message);
+					else TeltaNexLog.Log(0, logType.Warning, logCategory.USER_ERROR, logPriority.Normal, DateTime.Now, "Parameter Max set error.", ex.Message);
 				}
 			}
 		}
@@ -332,7 +300,7 @@ namespace TELTANEX.VALRIBEX.Controls
 				catch (Exception ex)
 				{
 					if (DesignMode) MessageBox.Show(ex.Message, "Parameter Min set error.", MessageBoxButtons.OK, MessageBoxIcon.Error);
-					else TeltaNexLog.Log(0, logType.WARN, logCategory.USER_ERROR, logPriority.NORMAL, DateTime.Now, "Parameter Min set error.", ex.Message);
+					else TeltaNexLog.Log(0, logType.Warning, logCategory.USER_ERROR, logPriority.Normal, DateTime.Now, "Parameter Min set error.", ex.Message);
 				}
 			}
 		}
@@ -415,7 +383,7 @@ namespace TELTANEX.VALRIBEX.Controls
 				if (!string.IsNullOrEmpty(m_MaxValStr) && (!InCustomControlPanel || m_MaxOverride))
 				{
 					try {	m_MaxVal = sv.UnitStringToValueAttributed(m_MaxValStr, GetSVUnits(sv)); }
-					catch (Exception ee) { TeltaNexLog.Log(0, logType.WARN, logCategory.USER_ERROR, logPriority.NORMAL, DateTime.Now, "Parameter Set Error", ee.Message); m_MaxVal = sv.UnitPosToVal(1); } 
+					catch (Exception ee) { TeltaNexLog.Log(0, logType.Warning, logCategory.USER_ERROR, logPriority.Normal, DateTime.Now, "Parameter Set Error", ee.Message); m_MaxVal = sv.UnitPosToVal(1); } 
 				}
 				else
 				{
@@ -433,7 +401,7 @@ namespace TELTANEX.VALRIBEX.Controls
 				if (!string.IsNullOrEmpty(m_MinValStr) && (!InCustomControlPanel || m_MinOverride))
 				{
 					try { m_MinVal = sv.UnitStringToValueAttributed(m_MinValStr, GetSVUnits(sv)); }
-					catch (Exception ee) { TeltaNexLog.Log(0, logType.WARN, logCategory.USER_ERROR, logPriority.NORMAL, DateTime.Now, "Parameter Set Error", ee.Message); m_MinVal = sv.UnitPosToVal(0); } 
+					catch (Exception ee) { TeltaNexLog.Log(0, logType.Warning, logCategory.USER_ERROR, logPriority.Normal, DateTime.Now, "Parameter Set Error", ee.Message); m_MinVal = sv.UnitPosToVal(0); } 
 				}
 				else
 				{

@@ -735,7 +735,7 @@ namespace TELTANEX.VALRIBEX.Controls
                         {
                             if (iscc.ConvertToCustomDelegate == null)
                             {
-                                TeltaNexLog.Log(0, logType.info, logCategory.warning, logPriority.urgent, DateTime.Now, "Convert To Custom", "The Convert To Custom delegate was not provided by the dll.");
+                                TeltaNexLog.Log(0, logType.Information, logCategory.Warning, logPriority.urgent, DateTime.Now, "Convert To Custom", "The Convert To Custom delegate was not provided by the dll.");
                                 continue;
                             }
                             isc = iscc.ConvertToCustomDelegate(c) as IXMLSerializableControl;

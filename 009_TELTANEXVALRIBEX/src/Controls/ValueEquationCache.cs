@@ -258,7 +258,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 if (!TeltaNexApplication.InCodeDom)
                     MessageBox.Show("Meter: Unable to Compile expression",err.ToString());
 
-				TeltaNexLog.Log((ushort)0, logType.ERROR, logCategory.OTHER, logPriority.LOW, DateTime.Now,
+				TeltaNexLog.Log((ushort)0, logType.Error, logCategory.OTHER, logPriority.Low, DateTime.Now,
 					"Compile Error", err.ToString());
                 return null;
             }

@@ -35,7 +35,7 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
                 foreach (Channel channel in nodeEntry.NodeManager.ChannelTable.Collection)
                 {
                     // Only output input channels.
-                    if (channel.Type == eChannelType.INPUT)
+                    if (channel.Type == eChannelType.Input)
                     {
                         string name = GetNodeChannelName(channel);
 
@@ -64,7 +64,7 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
 
             if (nodeEntry != null)
             {
-                Channel channel = nodeEntry.NodeManager.ChannelTable[channelNum, eChannelType.INPUT];
+                Channel channel = nodeEntry.NodeManager.ChannelTable[channelNum, eChannelType.Input];
 
                 return GetNodeChannelName(channel);
             }
@@ -93,7 +93,7 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
 
         public static PresetCollection GetPanelPresets(string panelName)
         {
-            FormId formId = TELTANEX.VALRIBEX.Storage.PanelPreset.PanelIdFromName(panelName);
+            FormId formId = TELTANEX.VALRIBEX.Storage.Presets.PanelPreset.PanelIdFromName(panelName);
 
             if (formId != null)
                 return TELTANEX.VALRIBEX.Storage.Presets.PanelPreset.GetPanelPresetCollection(formId);
@@ -112,7 +112,7 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
 
             string[] panels = TELTANEX.VALRIBEX.Storage.Presets.PanelPreset.GetPresetCustomPanelNames();
 
-            TELTANEX.VALRIBEX.Storage.PanelPreset preset = TELTANEX.VALRIBEX.Storage.PanelPreset.GetPreset(panelName, presetNumber);
+            TELTANEX.VALRIBEX.Storage.Presets.PanelPreset preset = TELTANEX.VALRIBEX.Storage.Presets.PanelPreset.GetPreset(panelName, presetNumber);
 
             if (preset != null)
             {
@@ -125,7 +125,7 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
 
             if (DialogResult.OK == spp.ShowDialog())
             {
-                preset = TELTANEX.VALRIBEX.Storage.PanelPreset.GetPreset(spp.PanelName, spp.PresetNumber);
+                preset = TELTANEX.VALRIBEX.Storage.Presets.PanelPreset.GetPreset(spp.PanelName, spp.PresetNumber);
 
                 if (preset != null)
                 {

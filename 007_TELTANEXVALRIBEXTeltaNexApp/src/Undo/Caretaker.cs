@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+
+namespace TELTANEX.VALRIBEX.SAEngine.Undo
+{
+    /// <summary>
+    /// The program's undo history: actions are added after they were done; Undo takes the last
+    /// one back and Redo does it again. Adding an action forgets what could be redone.
+    /// </summary>
+    public class Caretaker
+    {
+        private static readonly Caretaker _instance = new Caretaker();
+
+        private readonly Stack<ICommand> _undo = new Stack<ICommand>();
+        private readonly Stack<ICommand> _redo = new Stack<ICommand>();
+
+        private Caretaker()
+        {
+        }
+
+        public static Caretaker Instance
+        {
+            get { return _instance; }
+        }
+
+        public bool CanUndo
+        {
+            get { return _undo.Count > 0; }
+        }
+
+        public bool CanRedo
+        {
+            get { return _redo.Count > 0; }
+        }
+
+        /// <summary>
+        /// Records an action that has just been done.
+        /// </summary>
+        public void Add(ICommand command)
+        {
+            _undo.Push(command);
+            _redo.Clear();
+        }
+
+        public void Undo()
+        {
+            if (_undo.Count > 0)
+            {
+                ICommand command = _undo.Pop();
+                command.Unexecute();
+                _redo.Push(command);
+            }
+        }
+
+        public void Redo()
+        {
+            if (_redo.Count > 0)
+            {
+                ICommand command = _redo.Pop();
+                command.Execute();
+                _undo.Push(command);
+            }
+        }
+    }
+}

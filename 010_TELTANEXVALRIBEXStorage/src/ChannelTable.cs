@@ -1,0 +1,61 @@
+using System.Collections;
+
+namespace TELTANEX.VALRIBEX.Storage
+{
+    /// <summary>
+    /// The audio channels of a device (NodeManager.ChannelTable), in the order they were added.
+    /// A channel is found by its number and type.
+    /// </summary>
+    public class ChannelTable
+    {
+        private ArrayList _channels = new ArrayList();
+
+        /// <summary>
+        /// The channel with a number (Channel.Number) and type, or null.
+        /// </summary>
+        public Channel this[int number, eChannelType type]
+        {
+            get
+            {
+                foreach (Channel c in _channels)
+                {
+                    if (c.Number == number && c.Type == type)
+                    {
+                        return c;
+                    }
+                }
+                return null;
+            }
+        }
+
+        public int Count
+        {
+            get { return _channels.Count; }
+        }
+
+        /// <summary>
+        /// Adds a channel; one with the same number and type is replaced in its place.
+        /// </summary>
+        public void Add(Channel channel)
+        {
+            for (int i = 0; i < _channels.Count; i++)
+            {
+                Channel c = (Channel)_channels[i];
+                if (c.Number == channel.Number && c.Type == channel.Type)
+                {
+                    _channels[i] = channel;
+                    return;
+                }
+            }
+            _channels.Add(channel);
+        }
+
+        /// <summary>
+        /// A copy of the channels, in the order they were added.
+        /// </summary>
+        public ArrayList Collection
+        {
+            get { return new ArrayList(_channels); }
+        }
+    }
+}
