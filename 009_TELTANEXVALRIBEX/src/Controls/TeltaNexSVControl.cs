@@ -487,12 +487,28 @@ namespace TELTANEX.VALRIBEX.Controls
         }
 
         /// <summary>
-        /// A device or object of one of the items appeared or went away: binds the items again.
+        /// A device or object of one of the items went away or appeared: a removed one is let go
+        /// while the link table keeps the control, so it binds again when the device comes back;
+        /// otherwise the items are bound again.
         /// </summary>
         public virtual void ObjectChanged(System.Object Sender, TELTANEX.VALRIBEX.Storage.Object obj, ulong type)
         {
             if (IsDisposed)
             {
+                return;
+            }
+            if (type == (ulong)EventType.Removed || type == 4 /* Object was deleted */)
+            {
+                Unsubscribe();
+                foreach (StateVariableItem svi in _StateVariableItems)
+                {
+                    if (svi != null)
+                    {
+                        svi.Detach();
+                    }
+                }
+                AssessControlAttachMode();
+                InvalidateEx();
                 return;
             }
             Detach();
