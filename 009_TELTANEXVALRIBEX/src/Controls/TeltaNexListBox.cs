@@ -377,6 +377,9 @@ namespace TELTANEX.VALRIBEX.Controls
 		/// </summary>
 		private void TearDownControl()
 		{
+			// Closing the host form takes the focus from this list; once torn down it is no longer
+			// a child, so OnLostFocus does not close the form again while it is closing.
+			_isChild= false;
 			if( _comboParent != null )
 				_comboParent.ListBoxTeardown();
 			else if( _keyPadParent != null)

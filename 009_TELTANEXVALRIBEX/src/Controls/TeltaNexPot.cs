@@ -292,8 +292,7 @@ namespace TELTANEX.VALRIBEX.Controls
 		set
 		{
          // The start must stay above -180 and below the end, and the end must stay below 180 and
-         // above the start. Values that break this are silently ignored. Because of this,
-         // ResetKnobSE can leave one bound unchanged when the current pair blocks it.
+         // above the start. Values that break this are silently ignored.
          if ((value < m_EndPos) && (value > -180))
          {
 			   m_StartPos = value;
@@ -750,8 +749,8 @@ namespace TELTANEX.VALRIBEX.Controls
 
    public void ResetKnobSE()
    {
-      StartPos = -160;
-      EndPos   = 160;
+      m_StartPos = -160;
+      m_EndPos   = 160;
 		InvalidateEx();
    }
 

@@ -390,16 +390,7 @@ namespace TELTANEX.VALRIBEX.Controls
         /// </summary>
         public virtual void Detach()
         {
-            Unsubscribe();
-            foreach (StateVariableItem svi in _StateVariableItems)
-            {
-                if (svi == null)
-                {
-                    continue;
-                }
-                svi.RemoveFromCLM(this);
-                svi.Detach();
-            }
+            ReleaseItems(true);
             if (!IsDisposed)
             {
                 AssessControlAttachMode();
@@ -487,9 +478,31 @@ namespace TELTANEX.VALRIBEX.Controls
         }
 
         /// <summary>
+        /// Stops the change notifications and unbinds the items, which keep their addresses;
+        /// unlinked, they also leave the link table.
+        /// </summary>
+        private void ReleaseItems(bool unlink)
+        {
+            Unsubscribe();
+            foreach (StateVariableItem svi in _StateVariableItems)
+            {
+                if (svi == null)
+                {
+                    continue;
+                }
+                if (unlink)
+                {
+                    svi.RemoveFromCLM(this);
+                }
+                svi.Detach();
+            }
+        }
+
+        /// <summary>
         /// A device or object of one of the items went away or appeared: a removed one is let go
         /// while the link table keeps the control, so it binds again when the device comes back;
-        /// otherwise the items are bound again.
+        /// otherwise the same items are bound again. The control's own Detach, which clears what
+        /// was set on it for good (limits, scales), is not called.
         /// </summary>
         public virtual void ObjectChanged(System.Object Sender, TELTANEX.VALRIBEX.Storage.Object obj, ulong type)
         {
@@ -497,22 +510,17 @@ namespace TELTANEX.VALRIBEX.Controls
             {
                 return;
             }
-            if (type == (ulong)EventType.Removed || type == 4 /* Object was deleted */)
+            bool removed = type == (ulong)EventType.Removed || type == 4 /* Object was deleted */;
+            ReleaseItems(!removed);
+            if (removed)
             {
-                Unsubscribe();
-                foreach (StateVariableItem svi in _StateVariableItems)
-                {
-                    if (svi != null)
-                    {
-                        svi.Detach();
-                    }
-                }
                 AssessControlAttachMode();
                 InvalidateEx();
-                return;
             }
-            Detach();
-            AttachItems();
+            else
+            {
+                AttachItems();
+            }
         }
 
         #endregion
@@ -886,8 +894,8 @@ namespace TELTANEX.VALRIBEX.Controls
         }
 
         /// <summary>
-        /// Announces a change written to one item's parameter and gives the other parameters the
-        /// same position.
+        /// Announces a change written to one item's parameter and gives the other parameters of
+        /// the same control point the same position.
         /// </summary>
         protected void UpdateShadowSVs(StateVariableItem changed)
         {
@@ -898,7 +906,7 @@ namespace TELTANEX.VALRIBEX.Controls
             changed.SV.FireChangeNotification(this, eSvChangeType.SvValueChange);
             foreach (StateVariableItem svi in _StateVariableItems.ToArray())
             {
-                if (svi != null && svi != changed && svi.SV != null && svi.SV != changed.SV && svi.SV.IsWriteable)
+                if (svi != null && svi != changed && svi.nubIdx == changed.nubIdx && svi.SV != null && svi.SV != changed.SV && svi.SV.IsWriteable)
                 {
                     svi.SV.UnitPosition = changed.SV.UnitPosition;
                     svi.SV.FireChangeNotification(this, eSvChangeType.SvValueChange);
