@@ -113,6 +113,14 @@ namespace TELTANEX.VALRIBEX.Storage
             }
         }
 
+        /// <summary>
+        /// The product the device is, which is its class name.
+        /// </summary>
+        public string ProductName
+        {
+            get { return _className; }
+        }
+
         public string DeviceName
         {
             get { return _name; }

@@ -38,6 +38,26 @@ namespace TELTANEX.VALRIBEX.Storage
         /// Raised when a device was moved to another node address.
         /// </summary>
         public event NodeAddressChangedHandler NodeAddressChanged;
+        /// <summary>
+        /// Raised when a device's administrator password changed.
+        /// </summary>
+        public event AdminPassordChangedHandler NodeAdminPasswordChanged;
+        /// <summary>
+        /// Raised when the access to a device changed.
+        /// </summary>
+        public event NodeEventDelegate NodeAccessChanged;
+        /// <summary>
+        /// Raised when a device was renamed.
+        /// </summary>
+        public event NodeNameChangedDelegate NodeNameChanged;
+
+        /// <summary>
+        /// True when the signed-in user has no access to the device at this address.
+        /// </summary>
+        public bool IsDeviceLocked(ushort address)
+        {
+            return !AccessControlManager.HasAccess(address);
+        }
 
         private NodeCollectionManager()
         {

@@ -116,6 +116,18 @@ namespace TELTANEX.VALRIBEX.Storage
             }
         }
 
+        /// <summary>
+        /// The object's address within its device as text, "b2.b1.b0".
+        /// </summary>
+        public string ObjectAddress
+        {
+            get
+            {
+                FourByte fb = new FourByte(_address);
+                return fb.b2 + "." + fb.b1 + "." + fb.b0;
+            }
+        }
+
         public ObjectCollection Objects
         {
             get { return _objects; }

@@ -952,6 +952,14 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// True when one control can show both variables: same data type, range and unit.
+        /// </summary>
+        public bool IsStateVariablesCompatible(StateVariable sv)
+        {
+            return sv != null && sv.DataType == _dataType && sv.Min == _min && sv.Max == _max && sv.UnitType == _unitType;
+        }
+
+        /// <summary>
         /// True when the variable belongs to a known processing block and lists at least one
         /// buddy, all with IDs a parameter can have.
         /// </summary>

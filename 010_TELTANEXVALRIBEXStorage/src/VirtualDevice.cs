@@ -29,6 +29,15 @@ namespace TELTANEX.VALRIBEX.Storage
         private VenueActionTable _possibleVenueActions = new VenueActionTable();
         private VenueActionTable _venueTable = new VenueActionTable();
 
+        /// <summary>
+        /// True when the signed-in user may use this device function.
+        /// </summary>
+        public bool IsDoable(AccessControl.eNmPermissions permission)
+        {
+            Node node = Node;
+            return node == null || AccessControl.CheckPoint.IsAllowedDeviceFunction(node.Address, permission);
+        }
+
         public NodeManager(ushort classID, Node node)
             : base(classID, 0, node)
         {

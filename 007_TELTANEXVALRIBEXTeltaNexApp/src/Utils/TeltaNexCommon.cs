@@ -10,6 +10,14 @@ namespace TELTANEX.VALRIBEX.Utils
     public static class TeltaNexCommon
     {
         /// <summary>
+        /// True for a device of the PCM family, named by its class name.
+        /// </summary>
+        public static bool IsPCMDevice(string className)
+        {
+            return className != null && className.StartsWith("PCM", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// The text of an enum member's Description attribute, or its name when it has none.
         /// </summary>
         public static string GetEnumDescription(Enum value)

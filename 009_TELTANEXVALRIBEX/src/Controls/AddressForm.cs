@@ -232,7 +232,7 @@ namespace TELTANEX.VALRIBEX.Controls
             this._currentAssignments.AllowDrop = true;
             this._currentAssignments.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this._currentAssignments.ControlType = TELTANEX.VALRIBEX.Storage.eControlCompatibility.None;
+            this._currentAssignments.ControlType = TELTANEX.VALRIBEX.Controls.eControlCompatibility.None;
             this._currentAssignments.Location = new System.Drawing.Point(13, 370);
             this._currentAssignments.Name = "_currentAssignments";
             this._currentAssignments.Size = new System.Drawing.Size(828, 176);

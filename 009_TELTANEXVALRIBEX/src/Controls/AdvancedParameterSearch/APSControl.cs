@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Controls.Interfaces;
-using TELTANEX.VALRIBEX.Logging;
 
 namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using TELTANEX.VALRIBEX.Controls.Interfaces;
-using TELTANEX.VALRIBEX.Logging;
 using TELTANEX.VALRIBEX.Storage;
 
 namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch

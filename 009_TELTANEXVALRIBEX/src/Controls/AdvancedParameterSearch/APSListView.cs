@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using TELTANEX.VALRIBEX.Logging;
 using TELTANEX.VALRIBEX.Storage;
 
 namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch

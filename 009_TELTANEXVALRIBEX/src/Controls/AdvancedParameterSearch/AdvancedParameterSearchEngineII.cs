@@ -5,9 +5,6 @@ using System.Collections.Generic;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Networking;
 using System.Collections;
-using TELTANEX.VALRIBEX.RuleWizard;
-using TELTANEX.VALRIBEX.DoIt;
-using TELTANEX.VALRIBEX.Parameter;
 using TELTANEX.VALRIBEX.Utils;
 using TELTANEX.VALRIBEX.AccessControl;
 

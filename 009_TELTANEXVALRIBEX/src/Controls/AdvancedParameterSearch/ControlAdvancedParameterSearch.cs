@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.Controls.QNetAddress;
 
 namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
 {

@@ -173,7 +173,7 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
                     SVResult svResult = _searchEngine.SVResults[itemIndex] as SVResult;
                     // Without a curve type the row shows name and SV id; otherwise it lists the
                     // buddy SVs of the first usable address.
-                    if (_searchEngine.SearchCurveType == STDCurveType.STDCurveTypes_Undefined)
+                    if ((int)_searchEngine.SearchCurveType == Int32.MaxValue)
                     {
                         retVal = new ListViewItem(string.Format("{0} [{1}]", svResult.Name, svResult.SVId),-1);
                     }
