@@ -69,7 +69,7 @@ namespace TELTANEX.VALRIBEX.Controls
 		private int intervalCounter = 0;
 	
 		/// <summary> When intervalCounter equals this it's time to toggle </summary>
-		private int timerInterval = 60;
+		private int timerInterval = 0;
 
 		private System.Timers.Timer timeTimer;
 

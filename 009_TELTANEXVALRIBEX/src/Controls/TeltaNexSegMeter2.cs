@@ -744,7 +744,7 @@ namespace TELTANEX.VALRIBEX.Controls
             if (m_PeakHoldRemaining > 0f)
             {
                 m_PeakHoldRemaining -= (float)deltaSecs;
-                deltaSecs -= m_PeakHoldRemaining;
+                deltaSecs = -m_PeakHoldRemaining;
             }
             // The peak falls at m_PeakDecayRate percent per second and never below the live value.
             // At 10 and 0.05 s it falls 0.005 per frame.
@@ -1123,11 +1123,12 @@ namespace TELTANEX.VALRIBEX.Controls
                 pos = 1f - pos;
             }
             m_MeterPosition = pos;
-            // The peak is raised here too, so a new high is not missed when no animation step runs
-            // before the draw.
+            // The peak is raised here too, and its hold restarted, so a new high is not missed when
+            // no animation step runs before the draw.
             if (m_PeakPos < pos)
             {
                 m_PeakPos = pos;
+                m_PeakHoldRemaining = m_PeakHoldTime;
                 DidValueChange = true;
             }
         }
