@@ -349,9 +349,10 @@ namespace TELTANEX.VALRIBEX.Controls
                     // the right, as ToAngle gives.
                     Point center = new Point(Width / 2, Height / 2);
                     double angle = ToAngle(e.X - center.X, e.Y - center.Y);
-                    // Eight 45-degree sectors: under 45 is Down, 45 to 90 LowerRight, 90 to 135
-                    // Right, and on round to LowerLeft under 360.
-                    double[] angles = new double[] { 45, 90, 135, 180, 225, 270, 315, 360 };
+                    // Eight 45-degree sectors centred on their directions: under 22.5 is Down,
+                    // 22.5 to 67.5 LowerRight, 67.5 to 112.5 Right, and on round to LowerLeft
+                    // under 337.5.
+                    double[] angles = new double[] { 22.5, 67.5, 112.5, 157.5, 202.5, 247.5, 292.5, 337.5 };
                     PopupDirection[] dirs = new PopupDirection[8];
                     dirs[0] = PopupDirection.Down;
                     dirs[1] = PopupDirection.LowerRight;
@@ -361,7 +362,7 @@ namespace TELTANEX.VALRIBEX.Controls
                     dirs[5] = PopupDirection.UpperLeft;
                     dirs[6] = PopupDirection.Left;
                     dirs[7] = PopupDirection.LowerLeft;
-                    // Down is the fallback should no bound match.
+                    // Down is the fallback for 337.5 and over.
                     PopupDirection newDir = PopupDirection.Down;
                     for (int i = 0; i < angles.Length; i++)
                     {
