@@ -630,7 +630,7 @@ namespace TELTANEX.VALRIBEX.Controls
                     if (oldAddress == newAddress) return;
 
                     // Cycle through the object item collection
-                    List<ObjectItem> col = this._Links.Collection;
+                    List<ObjectItem> col = new List<ObjectItem>(this._Links.Collection);
                     foreach (ObjectItem oi in col)
                     {
                         if (oi != null && oi.IQAddress.node == oldAddress &&

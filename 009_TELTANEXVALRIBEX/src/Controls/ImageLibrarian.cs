@@ -519,7 +519,8 @@ namespace TELTANEX.VALRIBEX.Controls
                         {
                             ImageInfoItem item1 = (ImageInfoItem)dicientry.Value;
                             if (item.ResourceName == item1.ResourceName
-                                && item.ResType == item1.ResType)
+                                && item.ResType == item1.ResType
+                                && item.ImageHash == item1.ImageHash)
                             {
                                 found = item1.Handle;
                                 break;

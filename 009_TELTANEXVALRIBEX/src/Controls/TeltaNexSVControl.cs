@@ -501,8 +501,9 @@ namespace TELTANEX.VALRIBEX.Controls
         /// <summary>
         /// A device or object of one of the items went away or appeared: a removed one is let go
         /// while the link table keeps the control, so it binds again when the device comes back;
-        /// otherwise the same items are bound again. The control's own Detach, which clears what
-        /// was set on it for good (limits, scales), is not called.
+        /// otherwise the same items are bound again, those of a device given a new address (Sender
+        /// is its old one) at that address. The control's own Detach, which clears what was set on
+        /// it for good (limits, scales), is not called.
         /// </summary>
         public virtual void ObjectChanged(System.Object Sender, TELTANEX.VALRIBEX.Storage.Object obj, ulong type)
         {
@@ -519,6 +520,16 @@ namespace TELTANEX.VALRIBEX.Controls
             }
             else
             {
+                if (type == (ulong)EventType.AddressChanged && Sender is ushort && obj.Node != null)
+                {
+                    foreach (StateVariableItem svi in _StateVariableItems)
+                    {
+                        if (svi != null && svi.iAddr != null && svi.iAddr.node == (ushort)Sender)
+                        {
+                            svi.iAddr.node = obj.Node.Address;
+                        }
+                    }
+                }
                 AttachItems();
             }
         }
@@ -1008,8 +1019,9 @@ namespace TELTANEX.VALRIBEX.Controls
         /// </summary>
         public virtual void Readdress(Dictionary<ushort, ushort> addressMap)
         {
-            bool attached = _subscribed;
-            Detach();
+            bool subscribed = _subscribed;
+            bool bound = subscribed || _controlAttachMode == ControlAttachMode.Attached;
+            ReleaseItems(true);
             foreach (StateVariableItem svi in _StateVariableItems)
             {
                 ushort newAddr;
@@ -1018,9 +1030,22 @@ namespace TELTANEX.VALRIBEX.Controls
                     svi.iAddr.node = newAddr;
                 }
             }
-            if (attached)
+            Rebind(bound, subscribed);
+        }
+
+        /// <summary>
+        /// Binds the items again at their rewritten addresses when they were bound, and leaves a
+        /// control that was not taking notifications (as on a hidden tab page) without them.
+        /// </summary>
+        private void Rebind(bool bound, bool subscribed)
+        {
+            if (bound)
             {
                 AttachItems();
+                if (!subscribed)
+                {
+                    Unsubscribe();
+                }
             }
         }
 
@@ -1029,8 +1054,9 @@ namespace TELTANEX.VALRIBEX.Controls
         /// </summary>
         public virtual void BumpAddress(int bumpAmount, BumpType type)
         {
-            bool attached = _subscribed;
-            Detach();
+            bool subscribed = _subscribed;
+            bool bound = subscribed || _controlAttachMode == ControlAttachMode.Attached;
+            ReleaseItems(true);
             foreach (StateVariableItem svi in _StateVariableItems)
             {
                 if (svi == null || svi.iAddr == null)
@@ -1050,10 +1076,7 @@ namespace TELTANEX.VALRIBEX.Controls
                         break;
                 }
             }
-            if (attached)
-            {
-                AttachItems();
-            }
+            Rebind(bound, subscribed);
         }
 
         #endregion
