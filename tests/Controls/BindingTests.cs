@@ -10,25 +10,11 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
     /// ControlLinkManager): attach, value in, value out, range change, detach.
     /// </summary>
     [TestFixture]
-    public class BindingTests
+    public class BindingTests : DeviceTests
     {
-        private TestDevice _device;
-
         private static string Db(double value)
         {
             return value.ToString("0.##") + " dB";
-        }
-
-        [SetUp]
-        public void SetUp()
-        {
-            _device = new TestDevice();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            _device.Dispose();
         }
 
         [Test]

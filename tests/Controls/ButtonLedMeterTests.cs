@@ -18,21 +18,12 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
     /// 009R-4 (value equations).
     /// </summary>
     [TestFixture]
-    public class ButtonLedMeterTests
+    public class ButtonLedMeterTests : DeviceTests
     {
-        private TestDevice _device;
-
-        [SetUp]
-        public void SetUp()
-        {
-            _device = new TestDevice();
-        }
-
         [TearDown]
         public void TearDown()
         {
             TeltaNexMeterBase.StopMeters();
-            _device.Dispose();
         }
 
         private StateVariable Level

@@ -29,22 +29,8 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
     /// control factory (009R-1/2/3/7); panel window recycling (009P-6).
     /// </summary>
     [TestFixture]
-    public class ControlBaseTests
+    public class ControlBaseTests : DeviceTests
     {
-        private TestDevice _device;
-
-        [SetUp]
-        public void SetUp()
-        {
-            _device = new TestDevice();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            _device.Dispose();
-        }
-
         private static Image Png(Color color, int size)
         {
             using (Bitmap bm = new Bitmap(size, size))

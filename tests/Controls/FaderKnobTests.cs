@@ -16,24 +16,16 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
     /// encoder (009C-36).
     /// </summary>
     [TestFixture]
-    public class FaderKnobTests
+    public class FaderKnobTests : DeviceTests
     {
-        private TestDevice _device;
         private StateVariable _gain;
         private StateVariable _freq;
 
         [SetUp]
         public void SetUp()
         {
-            _device = new TestDevice();
             _gain = _device[TestDevice.GainId];
             _freq = _device[TestDevice.FreqId];
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            _device.Dispose();
         }
 
         /// <summary>

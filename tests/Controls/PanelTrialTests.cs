@@ -10,22 +10,8 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
     /// bound to one device's parameters, used together on one form.
     /// </summary>
     [TestFixture]
-    public class PanelTrialTests
+    public class PanelTrialTests : DeviceTests
     {
-        private TestDevice _device;
-
-        [SetUp]
-        public void SetUp()
-        {
-            _device = new TestDevice();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            _device.Dispose();
-        }
-
         [Test]
         public void ControlsOnOneDeviceFollowTheUserAndTheDevice()
         {

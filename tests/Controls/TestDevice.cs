@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Windows.Forms;
+using NUnit.Framework;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
@@ -88,6 +89,26 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
         public void Dispose()
         {
             NodeCollectionManager.Instance.RemoveNode(Address);
+        }
+    }
+
+    /// <summary>
+    /// Base of the fixtures that use the device: a new one for every test, removed after it.
+    /// </summary>
+    public abstract class DeviceTests
+    {
+        protected TestDevice _device;
+
+        [SetUp]
+        public void CreateDevice()
+        {
+            _device = new TestDevice();
+        }
+
+        [TearDown]
+        public void RemoveDevice()
+        {
+            _device.Dispose();
         }
     }
 

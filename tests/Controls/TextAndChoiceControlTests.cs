@@ -12,22 +12,8 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
     /// box's borderless pop-up host (009P-5).
     /// </summary>
     [TestFixture]
-    public class TextAndChoiceControlTests
+    public class TextAndChoiceControlTests : DeviceTests
     {
-        private TestDevice _device;
-
-        [SetUp]
-        public void SetUp()
-        {
-            _device = new TestDevice();
-        }
-
-        [TearDown]
-        public void TearDown()
-        {
-            _device.Dispose();
-        }
-
         /// <summary>
         /// Binds a control to items carrying one value string per state, as a saved button has.
         /// </summary>
