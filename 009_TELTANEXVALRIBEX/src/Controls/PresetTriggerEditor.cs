@@ -216,11 +216,17 @@ namespace TELTANEX.VALRIBEX.Controls
         }
 
         /// <summary>
-        /// Offers the action events ("Panel Preset", "Device Preset", ...) and an empty entry.
-        /// The rule engine ignores the spaces when it reads them.
+        /// Offers an empty entry and the names of an enum, as the rule engine reads them.
         /// </summary>
-        internal sealed class ActionEventConverter : StringConverter
+        internal abstract class EnumNamesConverter : StringConverter
         {
+            private readonly Type _enumType;
+
+            protected EnumNamesConverter(Type enumType)
+            {
+                _enumType = enumType;
+            }
+
             public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
             {
                 return true;
@@ -235,14 +241,34 @@ namespace TELTANEX.VALRIBEX.Controls
             {
                 List<string> values = new List<string>();
                 values.Add("");
-                foreach (string name in Enum.GetNames(typeof(ActionEvents)))
+                foreach (string name in Enum.GetNames(_enumType))
                 {
-                    values.Add(SplitWords(name));
+                    values.Add(Show(name));
                 }
                 return new StandardValuesCollection(values);
             }
 
-            private static string SplitWords(string name)
+            /// <summary>
+            /// The entry shown for an enum name; the name itself unless a converter says otherwise.
+            /// </summary>
+            protected virtual string Show(string name)
+            {
+                return name;
+            }
+        }
+
+        /// <summary>
+        /// Offers the action events ("Panel Preset", "Device Preset", ...). The rule engine
+        /// ignores the spaces when it reads them.
+        /// </summary>
+        internal sealed class ActionEventConverter : EnumNamesConverter
+        {
+            public ActionEventConverter()
+                : base(typeof(ActionEvents))
+            {
+            }
+
+            protected override string Show(string name)
             {
                 StringBuilder sb = new StringBuilder(name.Length + 4);
                 for (int i = 0; i < name.Length; i++)
@@ -260,48 +286,22 @@ namespace TELTANEX.VALRIBEX.Controls
         /// <summary>
         /// Offers the log types by their exact names, which the rule engine parses.
         /// </summary>
-        internal sealed class LogTypeConverter : StringConverter
+        internal sealed class LogTypeConverter : EnumNamesConverter
         {
-            public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
+            public LogTypeConverter()
+                : base(typeof(logType))
             {
-                return true;
-            }
-
-            public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
-            {
-                return true;
-            }
-
-            public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
-            {
-                List<string> values = new List<string>();
-                values.Add("");
-                values.AddRange(Enum.GetNames(typeof(logType)));
-                return new StandardValuesCollection(values);
             }
         }
 
         /// <summary>
         /// Offers the log priorities by their exact names, which the rule engine parses.
         /// </summary>
-        internal sealed class LogPriorityConverter : StringConverter
+        internal sealed class LogPriorityConverter : EnumNamesConverter
         {
-            public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
+            public LogPriorityConverter()
+                : base(typeof(logPriority))
             {
-                return true;
-            }
-
-            public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
-            {
-                return true;
-            }
-
-            public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
-            {
-                List<string> values = new List<string>();
-                values.Add("");
-                values.AddRange(Enum.GetNames(typeof(logPriority)));
-                return new StandardValuesCollection(values);
             }
         }
     }
