@@ -1,7 +1,4 @@
-using System;
-
 using TELTANEX.VALRIBEX.TeltaNexApp;
-using TELTANEX.VALRIBEX.TeltaNexEventLog;
 
 namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
 {
@@ -9,11 +6,11 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
     /// Closes the program. The host does the closing (and asks to save first, as it normally
     /// does).
     /// </summary>
-    public class CloseAppFunction : SystemFunction
+    public class CloseAppFunction : ApplicationCommandFunction
     {
         public CloseAppFunction()
+            : base(SystemFunctionType.CloseApp, "Close Application Error")
         {
-            _type = SystemFunctionType.CloseApp;
         }
 
         public override SystemFunction Copy()
@@ -23,25 +20,9 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
             return copy;
         }
 
-        /// <summary>
-        /// Does nothing while no host program has registered its commands.
-        /// </summary>
-        public override void Execute()
+        protected override void Run(IApplicationCommands commands)
         {
-            IApplicationCommands commands = TeltaNexApplication.ApplicationCommands;
-            if (commands == null)
-            {
-                return;
-            }
-
-            try
-            {
-                commands.CloseApplication();
-            }
-            catch (Exception ex)
-            {
-                TeltaNexLog.Log(ex, "Close Application Error");
-            }
+            commands.CloseApplication();
         }
     }
 }

@@ -1,18 +1,15 @@
-using System;
-
 using TELTANEX.VALRIBEX.TeltaNexApp;
-using TELTANEX.VALRIBEX.TeltaNexEventLog;
 
 namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
 {
     /// <summary>
     /// Opens the event log, through the host.
     /// </summary>
-    public class LaunchEventLogFunction : SystemFunction
+    public class LaunchEventLogFunction : ApplicationCommandFunction
     {
         public LaunchEventLogFunction()
+            : base(SystemFunctionType.LaunchEventLog, "Launch Panel Error")
         {
-            _type = SystemFunctionType.LaunchEventLog;
         }
 
         public override SystemFunction Copy()
@@ -22,25 +19,9 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
             return copy;
         }
 
-        /// <summary>
-        /// Does nothing while no host program has registered its commands.
-        /// </summary>
-        public override void Execute()
+        protected override void Run(IApplicationCommands commands)
         {
-            IApplicationCommands commands = TeltaNexApplication.ApplicationCommands;
-            if (commands == null)
-            {
-                return;
-            }
-
-            try
-            {
-                commands.ShowEventLog();
-            }
-            catch (Exception ex)
-            {
-                TeltaNexLog.Log(ex, "Launch Panel Error");
-            }
+            commands.ShowEventLog();
         }
     }
 }

@@ -1,18 +1,15 @@
-using System;
-
 using TELTANEX.VALRIBEX.TeltaNexApp;
-using TELTANEX.VALRIBEX.TeltaNexEventLog;
 
 namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
 {
     /// <summary>
     /// Opens the scheduler, through the host.
     /// </summary>
-    public class LaunchSchedulerFunction : SystemFunction
+    public class LaunchSchedulerFunction : ApplicationCommandFunction
     {
         public LaunchSchedulerFunction()
+            : base(SystemFunctionType.LaunchScheduler, "Launch Panel Error")
         {
-            _type = SystemFunctionType.LaunchScheduler;
         }
 
         public override SystemFunction Copy()
@@ -22,25 +19,9 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
             return copy;
         }
 
-        /// <summary>
-        /// Does nothing while no host program has registered its commands.
-        /// </summary>
-        public override void Execute()
+        protected override void Run(IApplicationCommands commands)
         {
-            IApplicationCommands commands = TeltaNexApplication.ApplicationCommands;
-            if (commands == null)
-            {
-                return;
-            }
-
-            try
-            {
-                commands.ShowScheduler();
-            }
-            catch (Exception ex)
-            {
-                TeltaNexLog.Log(ex, "Launch Panel Error");
-            }
+            commands.ShowScheduler();
         }
     }
 }

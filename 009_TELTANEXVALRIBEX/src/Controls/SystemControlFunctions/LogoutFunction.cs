@@ -1,18 +1,15 @@
-using System;
-
 using TELTANEX.VALRIBEX.TeltaNexApp;
-using TELTANEX.VALRIBEX.TeltaNexEventLog;
 
 namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
 {
     /// <summary>
     /// Logs the current user out, through the host.
     /// </summary>
-    public class LogoutFunction : SystemFunction
+    public class LogoutFunction : ApplicationCommandFunction
     {
         public LogoutFunction()
+            : base(SystemFunctionType.Logout, "Logout Error")
         {
-            _type = SystemFunctionType.Logout;
         }
 
         public override SystemFunction Copy()
@@ -22,25 +19,9 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
             return copy;
         }
 
-        /// <summary>
-        /// Does nothing while no host program has registered its commands.
-        /// </summary>
-        public override void Execute()
+        protected override void Run(IApplicationCommands commands)
         {
-            IApplicationCommands commands = TeltaNexApplication.ApplicationCommands;
-            if (commands == null)
-            {
-                return;
-            }
-
-            try
-            {
-                commands.Logout();
-            }
-            catch (Exception ex)
-            {
-                TeltaNexLog.Log(ex, "Logout Error");
-            }
+            commands.Logout();
         }
     }
 }

@@ -1,18 +1,15 @@
-using System;
-
 using TELTANEX.VALRIBEX.TeltaNexApp;
-using TELTANEX.VALRIBEX.TeltaNexEventLog;
 
 namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
 {
     /// <summary>
     /// Saves the open venue file, through the host.
     /// </summary>
-    public class SaveFileFunction : SystemFunction
+    public class SaveFileFunction : ApplicationCommandFunction
     {
         public SaveFileFunction()
+            : base(SystemFunctionType.SaveFile, "Save File Error")
         {
-            _type = SystemFunctionType.SaveFile;
         }
 
         public override SystemFunction Copy()
@@ -22,25 +19,9 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
             return copy;
         }
 
-        /// <summary>
-        /// Does nothing while no host program has registered its commands.
-        /// </summary>
-        public override void Execute()
+        protected override void Run(IApplicationCommands commands)
         {
-            IApplicationCommands commands = TeltaNexApplication.ApplicationCommands;
-            if (commands == null)
-            {
-                return;
-            }
-
-            try
-            {
-                commands.SaveFile();
-            }
-            catch (Exception ex)
-            {
-                TeltaNexLog.Log(ex, "Save File Error");
-            }
+            commands.SaveFile();
         }
     }
 }

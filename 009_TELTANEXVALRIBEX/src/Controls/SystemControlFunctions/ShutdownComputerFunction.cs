@@ -1,7 +1,4 @@
-using System;
-
 using TELTANEX.VALRIBEX.TeltaNexApp;
-using TELTANEX.VALRIBEX.TeltaNexEventLog;
 
 namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
 {
@@ -9,14 +6,14 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
     /// Shuts the computer down, or restarts it. The function never does this itself: it asks the
     /// host program, which closes the program properly first.
     /// </summary>
-    public class ShutdownComputerFunction : SystemFunction
+    public class ShutdownComputerFunction : ApplicationCommandFunction
     {
         private bool _restart;
 
         /// <param name="restart">Restart the computer instead of switching it off</param>
         public ShutdownComputerFunction(bool restart)
+            : base(SystemFunctionType.ShutdownComputer, "Shutdown Error")
         {
-            _type = SystemFunctionType.ShutdownComputer;
             _restart = restart;
         }
 
@@ -27,25 +24,9 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
             return copy;
         }
 
-        /// <summary>
-        /// Does nothing while no host program has registered its commands.
-        /// </summary>
-        public override void Execute()
+        protected override void Run(IApplicationCommands commands)
         {
-            IApplicationCommands commands = TeltaNexApplication.ApplicationCommands;
-            if (commands == null)
-            {
-                return;
-            }
-
-            try
-            {
-                commands.ShutdownComputer(_restart);
-            }
-            catch (Exception ex)
-            {
-                TeltaNexLog.Log(ex, "Shutdown Error");
-            }
+            commands.ShutdownComputer(_restart);
         }
     }
 }

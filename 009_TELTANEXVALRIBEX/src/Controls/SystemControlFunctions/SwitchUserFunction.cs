@@ -1,18 +1,15 @@
-using System;
-
 using TELTANEX.VALRIBEX.TeltaNexApp;
-using TELTANEX.VALRIBEX.TeltaNexEventLog;
 
 namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
 {
     /// <summary>
     /// Lets another user log in in place of the current one, through the host.
     /// </summary>
-    public class SwitchUserFunction : SystemFunction
+    public class SwitchUserFunction : ApplicationCommandFunction
     {
         public SwitchUserFunction()
+            : base(SystemFunctionType.SwitchUser, "Switch User Error")
         {
-            _type = SystemFunctionType.SwitchUser;
         }
 
         public override SystemFunction Copy()
@@ -22,25 +19,9 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
             return copy;
         }
 
-        /// <summary>
-        /// Does nothing while no host program has registered its commands.
-        /// </summary>
-        public override void Execute()
+        protected override void Run(IApplicationCommands commands)
         {
-            IApplicationCommands commands = TeltaNexApplication.ApplicationCommands;
-            if (commands == null)
-            {
-                return;
-            }
-
-            try
-            {
-                commands.SwitchUser();
-            }
-            catch (Exception ex)
-            {
-                TeltaNexLog.Log(ex, "Switch User Error");
-            }
+            commands.SwitchUser();
         }
     }
 }
