@@ -17,6 +17,13 @@ namespace TELTANEX.VALRIBEX.Storage
         public delegate void NodeAddressChangedHandler(Node node);
         public delegate void AttribChangeHandler(object sender);
 
+        /// <summary>
+        /// States a device reports about itself as a whole.
+        /// </summary>
+        public enum enDeviceState
+        {
+        }
+
         private ushort _address;
         private bool _online;
         private IQMessaging _messaging;
@@ -196,9 +203,13 @@ namespace TELTANEX.VALRIBEX.Storage
             set { _isRemoved = value; }
         }
 
+        /// <summary>
+        /// The channel to the device; discovery sets it on a venue device that comes online.
+        /// </summary>
         public IQMessaging Messaging
         {
             get { return _messaging; }
+            set { _messaging = value; }
         }
 
         public VirtualDeviceCollection VirtualDevices
@@ -233,10 +244,15 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
-        /// Turns the device's locate indication (its display flashing) on or off.
+        /// Turns the device's locate indication (its display flashing) on or off; an online device is
+        /// told to.
         /// </summary>
         public virtual void Locate(bool on)
         {
+            if (_online && _messaging != null)
+            {
+                _messaging.SendLocate(on, IQAddress);
+            }
             SetLocateOn(on);
         }
 

@@ -21,6 +21,7 @@ namespace TELTANEX.VALRIBEX.Storage
         private SortedList<ushort, Node> _nodes = new SortedList<ushort, Node>();
         private NodeCollection _rootNodeCollection = new NodeCollection("");
         private DiscoveryManager _discoveryManager;
+        private ProductInfoCollection _products = new ProductInfoCollection();
 
         /// <summary>
         /// Raised after a node is added.
@@ -85,6 +86,24 @@ namespace TELTANEX.VALRIBEX.Storage
         {
             get { return _discoveryManager; }
             set { _discoveryManager = value; }
+        }
+
+        /// <summary>
+        /// The products the plug-ins define; discovery makes a found device of the product with
+        /// its class name.
+        /// </summary>
+        public ProductInfoCollection Products
+        {
+            get { return _products; }
+        }
+
+        /// <summary>
+        /// The GUID of the online device at an address, or null when discovery does not know it.
+        /// </summary>
+        public GUID_BLOCK_TYPE GetGuidForNode(ushort address)
+        {
+            DetectedNode node = _discoveryManager == null ? null : _discoveryManager.GetOnlineNode(address) as DetectedNode;
+            return node == null ? null : node.Guid;
         }
 
         /// <summary>

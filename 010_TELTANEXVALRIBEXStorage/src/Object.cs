@@ -159,6 +159,59 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// Sends the current values of some of the object's parameters to its device, when the
+        /// device is online. IDs the object does not hold are left out.
+        /// </summary>
+        public void SendMultiSvSet(ushort[] svIDs)
+        {
+            Node node = Node;
+            if (node == null || !node.Online || node.Messaging == null)
+            {
+                return;
+            }
+            List<SV_DATA_VAL> svs = new List<SV_DATA_VAL>();
+            foreach (ushort id in svIDs)
+            {
+                StateVariable sv = _stateVariables[id];
+                if (sv != null)
+                {
+                    svs.Add(new SV_DATA_VAL(id, sv.DataType, sv.Value));
+                }
+            }
+            if (svs.Count > 0)
+            {
+                node.Messaging.SendMultiSvSet(svs.ToArray(), IQAddress);
+            }
+        }
+
+        /// <summary>
+        /// Takes parameter values the device sent: each value of a parameter the object holds is
+        /// queued in the node's messaging channel, which puts it into the state variable on the
+        /// UI thread (IQMessaging.ProcessSVsIntoStorage). Called on the receiving thread.
+        /// </summary>
+        public virtual void ReceiveMultiSvSet(SV_DATA_VAL[] SVs)
+        {
+            Node node = Node;
+            foreach (SV_DATA_VAL s in SVs)
+            {
+                StateVariable sv = _stateVariables[s.ID];
+                if (sv != null && node != null && node.Messaging != null)
+                {
+                    node.Messaging.QueueReceivedValue(sv, s.Val);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Takes the attributes of one of the object's parameters that the device sent (the
+        /// answer to IQMessaging.SendGetSVAttributes), on the UI thread. Device models that ask
+        /// for parameter attributes use them; the base keeps none.
+        /// </summary>
+        public virtual void ReceiveSVAttributes(ushort svID, ATTRIB_DATA[] attributes)
+        {
+        }
+
+        /// <summary>
         /// Writes the object's parameter values as an "Object" element (class ID, object address
         /// and name as attributes) holding one "StateVariable" element per variable (see
         /// StateVariable.ToXml) and an "Object" element per child object, the way FromXml reads

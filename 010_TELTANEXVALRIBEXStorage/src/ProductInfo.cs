@@ -11,6 +11,7 @@ namespace TELTANEX.VALRIBEX.Storage
         private string _nodeClassName;
         private string _assemblyClassName;
         private string _dllFileName;
+        private string _treeViewImage;
 
         public ProductInfo()
         {
@@ -57,6 +58,16 @@ namespace TELTANEX.VALRIBEX.Storage
         {
             get { return _dllFileName; }
             set { _dllFileName = value; }
+        }
+
+        /// <summary>
+        /// Resource name, in the plug-in library, of the picture the device lists show for the
+        /// product; null for the common picture.
+        /// </summary>
+        public string TreeViewImage
+        {
+            get { return _treeViewImage; }
+            set { _treeViewImage = value; }
         }
     }
 }

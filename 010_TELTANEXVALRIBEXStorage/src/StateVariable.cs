@@ -369,6 +369,27 @@ namespace TELTANEX.VALRIBEX.Storage
             {
                 handler(sender, this, type);
             }
+            // A value changed here (not one read from the device) goes to the online device.
+            Object obj = _parent as Object;
+            if (obj != null && IsValueSetHere(type))
+            {
+                obj.SendMultiSvSet(new ushort[] { _id });
+            }
+        }
+
+        private static bool IsValueSetHere(eSvChangeType type)
+        {
+            switch (type)
+            {
+                case eSvChangeType.Value:
+                case eSvChangeType.SvValueChange:
+                case eSvChangeType.ValueChanged:
+                case eSvChangeType.SetValue:
+                case eSvChangeType.UserInput:
+                case eSvChangeType.Set:
+                    return true;
+            }
+            return false;
         }
 
         /// <summary>

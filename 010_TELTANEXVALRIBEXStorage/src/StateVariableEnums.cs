@@ -56,6 +56,8 @@ namespace TELTANEX.VALRIBEX.Storage
         Null = 0,
         /// <summary>byte</summary>
         SV_DT_UINT8 = 1,
+        /// <summary>byte; the same as SV_DT_UINT8</summary>
+        SET_TYPE_BYTE = SV_DT_UINT8,
         /// <summary>ushort</summary>
         SV_DT_UINT16 = 2,
         /// <summary>int</summary>

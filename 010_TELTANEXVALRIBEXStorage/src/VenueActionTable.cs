@@ -33,6 +33,19 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// The actions in recall number order.
+        /// </summary>
+        public IList<Action> Actions
+        {
+            get { return _actions.Values; }
+        }
+
+        public void Clear()
+        {
+            _actions.Clear();
+        }
+
+        /// <summary>
         /// Adds an action under its recall number, replacing any with the same number.
         /// </summary>
         public void Add(Action action)

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using TELTANEX.VALRIBEX.Networking;
+
 namespace TELTANEX.VALRIBEX.Storage
 {
     /// <summary>
@@ -28,6 +31,8 @@ namespace TELTANEX.VALRIBEX.Storage
         private ChannelTable _channelTable = new ChannelTable();
         private VenueActionTable _possibleVenueActions = new VenueActionTable();
         private VenueActionTable _venueTable = new VenueActionTable();
+        private SortedList<ushort, ATTRIB_DATA> _attributes = new SortedList<ushort, ATTRIB_DATA>();
+        private bool _venueActionsAsString;
 
         /// <summary>
         /// True when the signed-in user may use this device function.
@@ -54,8 +59,151 @@ namespace TELTANEX.VALRIBEX.Storage
             {
                 return false;
             }
+            IQMessaging messaging = OnlineMessaging;
+            if (messaging != null)
+            {
+                messaging.SendRecall(action, recallNum, vdIndex, node.IQAddress);
+            }
             node.PresetNumber = recallNum;
             return true;
+        }
+
+        /// <summary>
+        /// The node's channel to its device while the device is online, else null.
+        /// </summary>
+        private IQMessaging OnlineMessaging
+        {
+            get
+            {
+                Node node = Node;
+                return node != null && node.Online ? node.Messaging : null;
+            }
+        }
+
+        /// <summary>
+        /// The node attributes (eSvAttributes and the device model's own) as last set here or
+        /// reported by the device, by ID.
+        /// </summary>
+        public IList<ATTRIB_DATA> Attributes
+        {
+            get { return _attributes.Values; }
+        }
+
+        /// <summary>
+        /// The value of a node attribute, or null when it is not known.
+        /// </summary>
+        public object GetAttribute(ushort id)
+        {
+            ATTRIB_DATA a;
+            return _attributes.TryGetValue(id, out a) ? a.Val : null;
+        }
+
+        public void SetAttribute(ushort id, eSvValueTypes type, object val)
+        {
+            ATTRIB_DATA a = new ATTRIB_DATA();
+            a.ID = id;
+            a.Type = type;
+            a.Val = val;
+            _attributes[id] = a;
+        }
+
+        /// <summary>
+        /// Takes attribute values the device reported: fault attributes go to the node
+        /// (Node.SetFaultAttributeValue), every value is kept.
+        /// </summary>
+        public void ReceiveAttributes(ATTRIB_DATA[] attributes)
+        {
+            Node node = Node;
+            foreach (ATTRIB_DATA a in attributes)
+            {
+                _attributes[a.ID] = a;
+                if (node != null && a.Val is bool)
+                {
+                    node.SetFaultAttributeValue(a.ID, (bool)a.Val);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends the known values of some node attributes to the online device.
+        /// </summary>
+        public void SendSetAttributes(ushort[] ids)
+        {
+            IQMessaging messaging = OnlineMessaging;
+            if (messaging == null)
+            {
+                return;
+            }
+            List<ATTRIB_DATA> attributes = new List<ATTRIB_DATA>();
+            foreach (ushort id in ids)
+            {
+                ATTRIB_DATA a;
+                if (_attributes.TryGetValue(id, out a))
+                {
+                    attributes.Add(a);
+                }
+            }
+            if (attributes.Count > 0)
+            {
+                messaging.SendSetAttributes(attributes.ToArray(), Node.IQAddress, messaging.MyAddress, 0);
+            }
+        }
+
+        /// <summary>
+        /// Asks the online device for all its attributes; they arrive through ReceiveAttributes.
+        /// </summary>
+        public void SendGetAllAttributes()
+        {
+            IQMessaging messaging = OnlineMessaging;
+            if (messaging != null)
+            {
+                messaging.SendGetAllAttributes(Node.IQAddress);
+            }
+        }
+
+        /// <summary>
+        /// Asks the online device for its software version (attribute eSvAttributes.SoftwareVersion).
+        /// </summary>
+        public void SendGetSoftwareVersion()
+        {
+            IQMessaging messaging = OnlineMessaging;
+            if (messaging != null)
+            {
+                messaging.SendGetSoftwareVersion(Node.IQAddress);
+            }
+        }
+
+        /// <summary>
+        /// Asks the online device for its venue table; it replaces VenueTable when it arrives.
+        /// </summary>
+        public void SendGetVenuTable()
+        {
+            IQMessaging messaging = OnlineMessaging;
+            if (messaging != null)
+            {
+                messaging.SendGetVenuTable(Node.IQAddress);
+            }
+        }
+
+        /// <summary>
+        /// Gives the online device VenueTable.
+        /// </summary>
+        public void SendSetVenueTable()
+        {
+            IQMessaging messaging = OnlineMessaging;
+            if (messaging != null)
+            {
+                messaging.SendSetVenueTable(_venueTable, Node.IQAddress);
+            }
+        }
+
+        /// <summary>
+        /// Whether the device names the actions of its venue table by text.
+        /// </summary>
+        public bool VenueActionsAsString
+        {
+            get { return _venueActionsAsString; }
+            set { _venueActionsAsString = value; }
         }
 
         /// <summary>
