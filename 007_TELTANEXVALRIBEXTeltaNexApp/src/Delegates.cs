@@ -10,6 +10,16 @@ namespace TELTANEX.VALRIBEX.TeltaNexApp
     public delegate void PanelNameChanged( FormId formId, string newName );
 
     /// <summary>
+    /// Raised when one of the saved panels was added, removed or changed.
+    /// </summary>
+    public delegate void CustomPanelChanged( FormId formId );
+
+    /// <summary>
+    /// Tells an open panel window the new name of its panel.
+    /// </summary>
+    public delegate void NotifyPanelNameChangedHandler( string newPanelName );
+
+    /// <summary>
     /// The old key is passed because the item already holds its new parent when the handler runs.
     /// </summary>
     public delegate void ParentChangedHandler( IVenueItem item, IVenueElementKey oldKey );

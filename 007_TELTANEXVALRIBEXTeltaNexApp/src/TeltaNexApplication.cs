@@ -19,6 +19,7 @@ namespace TELTANEX.VALRIBEX.TeltaNexApp
         private static IApplicationFeedback _applicationFeedback;
         private static ICustomPanelNotification _customPanelNotification;
         private static IMasterPanelNotification _masterPanelNotification;
+        private static IDisplayMasterPanel _displayMasterPanel;
         private static IApplicationCommands _applicationCommands;
 
         /// <summary>
@@ -28,6 +29,14 @@ namespace TELTANEX.VALRIBEX.TeltaNexApp
         {
             get { return _helpNameSpace; }
             set { _helpNameSpace = value; }
+        }
+
+        /// <summary>
+        /// The program's name, as shown to the user.
+        /// </summary>
+        public static string AppName
+        {
+            get { return Utils.TeltaNexStrings.APP_NAME; }
         }
 
         /// <summary>
@@ -107,6 +116,15 @@ namespace TELTANEX.VALRIBEX.TeltaNexApp
         }
 
         /// <summary>
+        /// Opens master panels by name; the master panel presenter puts itself here.
+        /// </summary>
+        public static IDisplayMasterPanel IDisplayMasterPanel
+        {
+            get { return _displayMasterPanel; }
+            set { _displayMasterPanel = value; }
+        }
+
+        /// <summary>
         /// Carries out the program-wide commands a panel's system functions can give (close the
         /// program, save, log out, shut the computer down, open the tool windows).
         /// </summary>
@@ -162,6 +180,22 @@ namespace TELTANEX.VALRIBEX.TeltaNexApp
         /// when the new name cannot be taken, for example because another panel has it.
         /// </summary>
         bool RenamePanel(string oldName, string newName);
+
+        event CustomPanelChanged PanelAdded;
+        event CustomPanelChanged PanelRemoved;
+        event CustomPanelChanged PanelChanged;
+        event PanelNameChanged PanelNameChanged;
+    }
+
+    /// <summary>
+    /// Opens a master panel in the host's window.
+    /// </summary>
+    public interface IDisplayMasterPanel
+    {
+        /// <summary>
+        /// Opens the master panel with this name; false when it could not be opened.
+        /// </summary>
+        bool ActivatePanel(string panelName);
     }
 
     /// <summary>
@@ -216,7 +250,15 @@ namespace TELTANEX.VALRIBEX.TeltaNexApp
     /// <summary>
     /// The preferences the libraries read.
     /// </summary>
-    public interface IApplicationPreferences : IPanelPreferences, ICustomControlPanelPreferences
+    public interface IApplicationPreferences : IPanelPreferences, ICustomControlPanelPreferences, IGeneralSettingsPreferences
     {
+        /// <summary>The folder file dialogs start in; the last folder a file was saved to.</summary>
+        string DefaultStartDirectory { get; set; }
+    }
+
+    public interface IGeneralSettingsPreferences
+    {
+        /// <summary>Offer exporting the parameters of selected controls to the clipboard.</summary>
+        bool EnableHiQExportParameterClipboards { get; }
     }
 }

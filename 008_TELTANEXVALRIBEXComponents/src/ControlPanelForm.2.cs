@@ -10,18 +10,12 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Drawing.Printing;
 
-using TELTANEX.VALRIBEX.Components.Components;
-using TELTANEX.VALRIBEX.Components.Serialization;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Components.Services;
 using TELTANEX.VALRIBEX.Controls.Interfaces;
 using TELTANEX.VALRIBEX.Components.Interfaces;
-using TELTANEX.VALRIBEX.Controls.Interfaces.Undo;
-using TELTANEX.VALRIBEX.SAEngine.Document;
-using TELTANEX.VALRIBEX.SAEngine.Obj.Support;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
-using TELTANEX.VALRIBEX.SAEngine;
 using TELTANEX.VALRIBEX.Utils;
 
 #endregion using
@@ -335,8 +329,8 @@ namespace TELTANEX.VALRIBEX.Components
         {
             List<IAlignable<Point>> items = SelectedGroups;
 
-            LayoutAxis axis = LayoutAxis.Horizontal;
-            LayoutOrder ordering = LayoutOrder.LowestFirst;
+            LayoutAxis axis = LayoutAxis.X;
+            LayoutOrder ordering = LayoutOrder.Ascending;
             // The reference point is the item's left edge, taken by removing its alignment origin
             // offset.
             LayoutHelper<Point>.SingleElementDelegate singleDel =
@@ -349,8 +343,8 @@ namespace TELTANEX.VALRIBEX.Components
         {
             List<IAlignable<Point>> items = SelectedGroups;
 
-            LayoutAxis axis = LayoutAxis.Horizontal;
-            LayoutOrder ordering = LayoutOrder.LowestFirst;
+            LayoutAxis axis = LayoutAxis.X;
+            LayoutOrder ordering = LayoutOrder.Ascending;
             // The reference point is the horizontal centre. Integer division rounds down, so a
             // width of 75 gives an offset of 37.
             LayoutHelper<Point>.SingleElementDelegate singleDel =
@@ -363,10 +357,10 @@ namespace TELTANEX.VALRIBEX.Components
         {
             List<IAlignable<Point>> items = SelectedGroups;
 
-            LayoutAxis axis = LayoutAxis.Horizontal;
+            LayoutAxis axis = LayoutAxis.X;
             // Right and bottom alignment order the items highest first and measure to the far edge
             // (offset plus size).
-            LayoutOrder ordering = LayoutOrder.HighestFirst;
+            LayoutOrder ordering = LayoutOrder.Descending;
             LayoutHelper<Point>.SingleElementDelegate singleDel =
                 delegate(IAlignable<Point> cp) { return new Point(-cp.AlignmentOriginOffset.X + cp.AlignmentSize.X, 0); };
 
@@ -377,8 +371,8 @@ namespace TELTANEX.VALRIBEX.Components
         {
             List<IAlignable<Point>> items = SelectedGroups;
 
-            LayoutAxis axis = LayoutAxis.Vertical;
-            LayoutOrder ordering = LayoutOrder.LowestFirst;
+            LayoutAxis axis = LayoutAxis.Y;
+            LayoutOrder ordering = LayoutOrder.Ascending;
             // The reference point is the top edge, taken by removing the vertical origin offset.
             LayoutHelper<Point>.SingleElementDelegate singleDel =
                 delegate(IAlignable<Point> cp) { return new Point(0, -cp.AlignmentOriginOffset.Y); };
@@ -390,8 +384,8 @@ namespace TELTANEX.VALRIBEX.Components
         {
             List<IAlignable<Point>> items = SelectedGroups;
 
-            LayoutAxis axis = LayoutAxis.Vertical;
-            LayoutOrder ordering = LayoutOrder.LowestFirst;
+            LayoutAxis axis = LayoutAxis.Y;
+            LayoutOrder ordering = LayoutOrder.Ascending;
             LayoutHelper<Point>.SingleElementDelegate singleDel =
                 delegate(IAlignable<Point> cp) { return new Point(0, -cp.AlignmentOriginOffset.Y + (cp.AlignmentSize.Y / 2)); };
 
@@ -402,8 +396,8 @@ namespace TELTANEX.VALRIBEX.Components
         {
             List<IAlignable<Point>> items = SelectedGroups;
 
-            LayoutAxis axis = LayoutAxis.Vertical;
-            LayoutOrder ordering = LayoutOrder.HighestFirst;
+            LayoutAxis axis = LayoutAxis.Y;
+            LayoutOrder ordering = LayoutOrder.Descending;
             LayoutHelper<Point>.SingleElementDelegate singleDel =
                 delegate(IAlignable<Point> cp) { return new Point(0, -cp.AlignmentOriginOffset.Y + cp.AlignmentSize.Y); };
 
@@ -426,8 +420,8 @@ namespace TELTANEX.VALRIBEX.Components
         {
             List<IAlignable<Point>> items = SelectedGroups;
 
-            LayoutAxis axis = LayoutAxis.Horizontal;
-            LayoutOrder ordering = LayoutOrder.LowestFirst;
+            LayoutAxis axis = LayoutAxis.X;
+            LayoutOrder ordering = LayoutOrder.Ascending;
             // The delegate subtracts half of each neighbour's size. This turns the distance
             // between centres into the gap between edges. For widths 40 and 60 it gives -50.
             LayoutHelper<Point>.MultipleElementDelegate multipleDel =
@@ -439,19 +433,19 @@ namespace TELTANEX.VALRIBEX.Components
         public void IncreaseHorizontalSpacingCommand()
         {
             // SPACING_DEFAULT widens the gaps. Decrease passes the same value negated.
-            Move(LayoutHelper<Point>.MakeSpacingVectors(SelectedGroups, LayoutAxis.Horizontal, SPACING_DEFAULT));
+            Move(LayoutHelper<Point>.MakeSpacingVectors(SelectedGroups, LayoutAxis.X, SPACING_DEFAULT));
         }
 
         public void DecreaseHorizontalSpacingCommand()
         {
-            Move(LayoutHelper<Point>.MakeSpacingVectors(SelectedGroups, LayoutAxis.Horizontal, -SPACING_DEFAULT));
+            Move(LayoutHelper<Point>.MakeSpacingVectors(SelectedGroups, LayoutAxis.X, -SPACING_DEFAULT));
         }
 
         public void ConcatenateHorizontalSpacingCommand()
         {
             List<IAlignable<Point>> items = SelectedGroups;
 
-            LayoutAxis axis = LayoutAxis.Horizontal;
+            LayoutAxis axis = LayoutAxis.X;
             // Each item's size along the axis is the amount used to place the next item. This
             // closes the gaps so the items sit end to end.
             LayoutHelper<Point>.SingleElementDelegate singleDel =
@@ -464,8 +458,8 @@ namespace TELTANEX.VALRIBEX.Components
         {
             List<IAlignable<Point>> items = SelectedGroups;
 
-            LayoutAxis axis = LayoutAxis.Vertical;
-            LayoutOrder ordering = LayoutOrder.LowestFirst;
+            LayoutAxis axis = LayoutAxis.Y;
+            LayoutOrder ordering = LayoutOrder.Ascending;
             // This is the vertical form of the equal-spacing delegate. For heights 20 and 30 it
             // gives -25.
             LayoutHelper<Point>.MultipleElementDelegate multipleDel =
@@ -476,19 +470,19 @@ namespace TELTANEX.VALRIBEX.Components
 
         public void IncreaseVerticalSpacingCommand()
         {
-            Move(LayoutHelper<Point>.MakeSpacingVectors(SelectedGroups, LayoutAxis.Vertical, SPACING_DEFAULT));
+            Move(LayoutHelper<Point>.MakeSpacingVectors(SelectedGroups, LayoutAxis.Y, SPACING_DEFAULT));
         }
 
         public void DecreaseVerticalSpacingCommand()
         {
-            Move(LayoutHelper<Point>.MakeSpacingVectors(SelectedGroups, LayoutAxis.Vertical, -SPACING_DEFAULT));
+            Move(LayoutHelper<Point>.MakeSpacingVectors(SelectedGroups, LayoutAxis.Y, -SPACING_DEFAULT));
         }
 
         public void ConcatenateVerticalSpacingCommand()
         {
             List<IAlignable<Point>> items = SelectedGroups;
 
-            LayoutAxis axis = LayoutAxis.Vertical;
+            LayoutAxis axis = LayoutAxis.Y;
             LayoutHelper<Point>.SingleElementDelegate singleDel =
                 delegate(IAlignable<Point> cp) { return new Point(0, cp.AlignmentSize.Y); };
 
@@ -847,7 +841,7 @@ namespace TELTANEX.VALRIBEX.Components
             {
                 TeltaNexControl.CreatingControlOnCCPanel = false;
                 if (trans != null)
-                    trans.Dispose();
+                    ((IDisposable)trans).Dispose();
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using Object = System.Object;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -17,7 +18,6 @@ using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Components.Interfaces;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
-using TELTANEX.VALRIBEX.SAEngine;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
 using TELTANEX.VALRIBEX.Storage;
 

@@ -1,6 +1,7 @@
 #region using required
 
 using System;
+using Object = System.Object;
 using System.Collections.Generic;
 using System.Drawing;
 using System.ComponentModel;
@@ -19,9 +20,7 @@ using TELTANEX.VALRIBEX.Utils;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.Components;
-using TELTANEX.VALRIBEX.Controls.Panels;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
-using TELTANEX.VALRIBEX.SAEngine.LookAndFeel;
 using TELTANEX.VALRIBEX.Networking;
 
 #endregion
@@ -188,13 +187,13 @@ namespace TELTANEX.VALRIBEX.Components
                 // because GetVertexOperation tests against the button's own geometry.
                 Point ctrlPoint = OffsetControlPoint(regionButton.DesignerControl, menuPnt);
                 VertexOperation operation = regionButton.GetVertexOperation(ctrlPoint);
-                if (operation != VertexOperation.None)
+                if (operation != VertexOperation.NONE)
                 {
-                    if (operation == VertexOperation.Insert)
+                    if (operation == VertexOperation.ADD)
                     {
                         regionVertexToolStripMenuItem.Text = "Insert Vertex";
                     }
-                    else if (operation == VertexOperation.Remove)
+                    else if (operation == VertexOperation.DELETE)
                     {
                         regionVertexToolStripMenuItem.Text = "Remove Vertex";
                     }

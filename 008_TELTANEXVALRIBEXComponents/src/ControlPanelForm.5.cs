@@ -1,4 +1,5 @@
 using System;
+using Object = System.Object;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
@@ -14,12 +15,8 @@ using System.Linq;
 using TELTANEX.VALRIBEX.Components;
 using TELTANEX.VALRIBEX.Components.Interfaces;
 using TELTANEX.VALRIBEX.Controls;
-using TELTANEX.VALRIBEX.CodeBuilder;
 using TELTANEX.VALRIBEX.Graphs;
-using TELTANEX.VALRIBEX.Dynamics;
-using TELTANEX.VALRIBEX.Controls.LayoutAssistance;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
-using TELTANEX.VALRIBEX.Presentation;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 using TELTANEX.VALRIBEX.AccessControl;
 using TELTANEX.VALRIBEX.Controls.SystemControlFunctions;

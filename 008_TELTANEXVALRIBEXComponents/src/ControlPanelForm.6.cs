@@ -21,15 +21,8 @@ using TELTANEX.VALRIBEX.Controls.APSE;
 
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.ComponentLibraryUtilities;
-using TELTANEX.VALRIBEX.Controls.Xml;
-using TELTANEX.VALRIBEX.Controls.SystemControlFunctions.OutputControlFunctions;
-using TELTANEX.VALRIBEX.Components.Commands;
 using TELTANEX.VALRIBEX.Components.Interfaces;
-using TELTANEX.VALRIBEX.Storage.Design;
-using TELTANEX.VALRIBEX.Controls.Commands;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
-using TELTANEX.VALRIBEX.Utils.Grouping;
 using TELTANEX.VALRIBEX.Utils;
 using System.Reflection;
 using TELTANEX.VALRIBEX.AccessControl;

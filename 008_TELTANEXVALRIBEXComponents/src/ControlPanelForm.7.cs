@@ -1,4 +1,5 @@
 using System;
+using Object = System.Object;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,7 +15,6 @@ using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Controls.SystemControlFunctions;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.VALRIBEX.SAEngine;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
 using TELTANEX.VALRIBEX.Graphs;

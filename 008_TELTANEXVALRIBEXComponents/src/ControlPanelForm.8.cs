@@ -15,22 +15,12 @@ using System.Windows.Forms.Design;
 using System.Windows.Forms.Layout;
 using Microsoft.Win32;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
-using Infragistics.Win;
-using Infragistics.Win.UltraWinTree;
 using TELTANEX.VALRIBEX.AccessControl;
 using TELTANEX.VALRIBEX.Components.Interfaces;
-using TELTANEX.VALRIBEX.Configuration;
 using TELTANEX.VALRIBEX.Components;
 using TELTANEX.VALRIBEX.Controls;
-using TELTANEX.VALRIBEX.Utilities.ComponentModel.Design;
-using TELTANEX.VALRIBEX.Controls.Designer;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.Strings;
-using Infragistics.Shared;
-using Infragistics.Win.UltraWinGrid;
-using Infragistics.Win.UltraWinListView;
-using Infragistics.Win.Misc;
 
 namespace TELTANEX.VALRIBEX.Components
 {

@@ -1,4 +1,3 @@
-using Infragistics.Win.UltraWinEditors;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using System.Xml.Serialization;
 using TELTANEX.VALRIBEX.Components.Services;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.TeltaNexApp;
-using Infragistics.Win.UltraWinTree;
 using TELTANEX.VALRIBEX.Storage;
 namespace TELTANEX.VALRIBEX.Components
 {

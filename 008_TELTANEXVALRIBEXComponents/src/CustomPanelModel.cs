@@ -853,6 +853,15 @@ namespace TELTANEX.VALRIBEX.Components
         }
 
         /// <summary>
+        /// The presets of the panel with this id, or null when there is no such panel.
+        /// </summary>
+        public TELTANEX.VALRIBEX.Storage.Presets.PresetCollection GetPanelPresets(FormId panelId)
+        {
+            CustomControlPanel panel = GetCustomPanel(panelId);
+            return panel != null ? panel.PanelPresets : null;
+        }
+
+        /// <summary>
         /// Returns an array of all custom panels with a preset.
         /// </summary>
         /// <returns></returns>

@@ -6,6 +6,7 @@ using System.IO;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
 using TELTANEX.VALRIBEX.Storage;
+using TELTANEX.VALRIBEX.Storage.Presets;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 using TELTANEX.VALRIBEX.Components.Interfaces;

@@ -30,7 +30,7 @@ namespace TELTANEX.VALRIBEX.Components
             {
                 // A new group covers inputs. Gain, meter, delay and mute start on, and solo and EQ
                 // start off.
-                channelType = eChannelType.INPUTS;
+                channelType = eChannelType.Input;
                 channels = new ArrayList();
                 // The MinValue/MaxValue pairs leave delay, gain and meter ranges open until the
                 // wizard sets real limits.

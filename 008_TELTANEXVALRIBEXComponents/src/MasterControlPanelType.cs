@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using System.Xml;
 using System.Linq;
 
-using TELTANEX.VALRIBEX.Controls.SupportedNodes;
+using static TELTANEX.VALRIBEX.Controls.SupportedNodes;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 
 namespace TELTANEX.VALRIBEX.Components

@@ -5,7 +5,6 @@ using TELTANEX.VALRIBEX.TeltaNexEventLog;
 using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.Utilities;
 namespace TELTANEX.VALRIBEX.Components
 {
     /// <summary>

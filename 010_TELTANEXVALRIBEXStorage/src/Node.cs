@@ -139,6 +139,15 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// True when the device can take the place of a device of the named class (it is of that
+        /// class).
+        /// </summary>
+        public bool IsClassCompatible(string className)
+        {
+            return _className == className;
+        }
+
+        /// <summary>
         /// The workgroup path of the node collection the device is in.
         /// </summary>
         public string GroupPath

@@ -21,6 +21,7 @@ namespace TELTANEX.VALRIBEX.Storage
         private SortedList<ushort, Node> _nodes = new SortedList<ushort, Node>();
         private NodeCollection _rootNodeCollection = new NodeCollection("");
         private DiscoveryManager _discoveryManager;
+        private ProductInfoCollection _products = new ProductInfoCollection();
 
         /// <summary>
         /// Raised after a node is added.
@@ -85,6 +86,30 @@ namespace TELTANEX.VALRIBEX.Storage
         {
             get { return _discoveryManager; }
             set { _discoveryManager = value; }
+        }
+
+        /// <summary>
+        /// The products the plug-ins offer; the host fills it at start-up.
+        /// </summary>
+        public ProductInfoCollection Products
+        {
+            get { return _products; }
+        }
+
+        /// <summary>
+        /// The nodes of the venue whose class id is classId.
+        /// </summary>
+        public List<Node> GetCompatibleNodesByClassID(ushort classId)
+        {
+            List<Node> nodes = new List<Node>();
+            foreach (Node node in _rootNodeCollection)
+            {
+                if (node.ClassID == classId)
+                {
+                    nodes.Add(node);
+                }
+            }
+            return nodes;
         }
 
         /// <summary>
@@ -248,6 +273,14 @@ namespace TELTANEX.VALRIBEX.Storage
         public bool Remove(Node node)
         {
             return _nodes.Remove(node);
+        }
+
+        /// <summary>
+        /// Every node of the collection, as a list.
+        /// </summary>
+        public List<Node> AllNodesList
+        {
+            get { return new List<Node>(_nodes); }
         }
 
         public IEnumerator GetEnumerator()

@@ -11,6 +11,7 @@ namespace TELTANEX.VALRIBEX.Storage
         private string _nodeClassName;
         private string _assemblyClassName;
         private string _dllFileName;
+        private string _groupName;
 
         public ProductInfo()
         {
@@ -48,6 +49,15 @@ namespace TELTANEX.VALRIBEX.Storage
         {
             get { return _assemblyClassName; }
             set { _assemblyClassName = value; }
+        }
+
+        /// <summary>
+        /// The product family (brand) the product is listed under in menus.
+        /// </summary>
+        public string GroupName
+        {
+            get { return _groupName; }
+            set { _groupName = value; }
         }
 
         /// <summary>

@@ -541,6 +541,8 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             public bool RecycleControlPanel { get; set; }
             public bool RecycleDevicePanel { get; set; }
             public bool EnableControlTransparency { get; set; }
+            public string DefaultStartDirectory { get; set; }
+            public bool EnableHiQExportParameterClipboards { get; set; }
         }
 
         private static TeltaNexControlForm ShowPanel(uint id, List<Form> shown)

@@ -18,5 +18,41 @@ namespace TELTANEX.VALRIBEX.AccessControl
         {
             return AccessControlManager.HasAccess(nodeAddress);
         }
+
+        /// <summary>
+        /// True when the current user may open the custom panel with this id.
+        /// </summary>
+        public static bool IsAllowedCustomPanelAccess(string panelId)
+        {
+            SAUser user = AccessControlManager.CurrentSession.CurrentUser;
+            return user == null || user.GetCustomPanelAccess(panelId);
+        }
+
+        /// <summary>
+        /// True when the current user may change the custom panel with this id.
+        /// </summary>
+        public static bool IsAllowedCustomPanelModify(string panelId)
+        {
+            SAUser user = AccessControlManager.CurrentSession.CurrentUser;
+            return user == null || user.GetCustomPanelModify(panelId);
+        }
+
+        /// <summary>
+        /// True when the current user may use the program function (a menu or a command).
+        /// </summary>
+        public static bool IsAllowedGuiFunction(GuiFunctionIndexes function)
+        {
+            SAUser user = AccessControlManager.CurrentSession.CurrentUser;
+            return user == null || user.GetGuiFunctionAccess((int)function);
+        }
+    }
+
+    /// <summary>
+    /// The program functions whose use access control can grant or refuse.
+    /// </summary>
+    public enum GuiFunctionIndexes
+    {
+        VenueMgtAdd,
+        InsertMenu
     }
 }

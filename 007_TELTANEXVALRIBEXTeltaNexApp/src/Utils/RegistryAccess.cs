@@ -37,5 +37,22 @@ namespace TELTANEX.VALRIBEX.Utils
             }
             return dirs.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
         }
+
+        /// <summary>
+        /// The program's registry key, which also names the program and its version in saved
+        /// files.
+        /// </summary>
+        public static string ApplicationKey
+        {
+            get { return KEY; }
+        }
+
+        /// <summary>
+        /// The folder the program is installed in (the program's own folder).
+        /// </summary>
+        public static string GetInstallDirectory()
+        {
+            return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
+        }
     }
 }

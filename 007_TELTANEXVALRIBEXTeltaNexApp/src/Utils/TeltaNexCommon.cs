@@ -33,5 +33,15 @@ namespace TELTANEX.VALRIBEX.Utils
             }
             return value.ToString();
         }
+
+        /// <summary>
+        /// The name with the number in brackets at its end, in place of a bracketed number it
+        /// already ends with: "Panel" and 2 give "Panel (2)", and so does "Panel (1)".
+        /// </summary>
+        public static string SetNumberInBrackets(string name, int number)
+        {
+            string baseName = System.Text.RegularExpressions.Regex.Replace(name, @" ?\(\d+\)$", "");
+            return string.Format("{0} ({1})", baseName, number);
+        }
     }
 }

@@ -84,7 +84,7 @@ namespace TELTANEX.VALRIBEX.Components.Services {
 
                 name = newName.ToString();
             } else if (name.StartsWith("TeltaNex")) {
-                name = name.Substring(4);
+                name = name.Substring("TeltaNex".Length);
             }
 
             // The counter starts at 1 and stops at the first free suffix; with "Button1" and

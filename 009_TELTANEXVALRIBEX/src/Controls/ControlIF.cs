@@ -224,6 +224,14 @@ namespace TELTANEX.VALRIBEX.Controls
         int Width { get; }
         int Height { get; }
         T Location { get; set; }
+        /// <summary>
+        /// Where Location lies from the element's top left corner (for a control, on it).
+        /// </summary>
+        T AlignmentOriginOffset { get; }
+        /// <summary>
+        /// The width and height the element takes up, as a T.
+        /// </summary>
+        T AlignmentSize { get; }
         int Compare(IAlignable<T> other, LayoutAxis axis, LayoutOrder order, bool useAnchorPoint);
     }
 

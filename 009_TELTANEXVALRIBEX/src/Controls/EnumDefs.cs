@@ -104,6 +104,10 @@ namespace TELTANEX.VALRIBEX.Controls
 		/// None is a bit of its own (0x01), not zero. For example, None | ReadOnly is 0x09, and a
 		/// value of 0 has no flag set, not even None.
 		/// </summary>
+		/// <summary>
+		/// No flag: a control type that shows no parameter.
+		/// </summary>
+		NotApplicable = 0x00,
 		None = 0x01,
 		Numeric = 0x02,
 		Text = 0x04,

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Xml;
 
 namespace TELTANEX.VALRIBEX.Controls
@@ -10,7 +11,7 @@ namespace TELTANEX.VALRIBEX.Controls
     /// has a Guid; saved controls name their group by it (ControlGroupIdentifier), and the group
     /// tree itself is saved as ControlGroupMap elements (MyGuid, ParentGuid), parents first.
     /// </summary>
-    public class GroupOwner : IGroupable
+    public class GroupOwner : IGroupable, IAlignable<Point>
     {
         private Guid _myGuid = Guid.NewGuid();
         private GroupOwner _parent;
@@ -31,6 +32,76 @@ namespace TELTANEX.VALRIBEX.Controls
         {
             get { return _children.Count; }
         }
+
+        #region IAlignable<Point> Members
+
+        /// <summary>
+        /// The rectangle the group's controls take up, in their parent's coordinates.
+        /// </summary>
+        private Rectangle Bounds
+        {
+            get
+            {
+                Rectangle bounds = Rectangle.Empty;
+                foreach (IGroupable item in GetDiscreteItems())
+                {
+                    System.Windows.Forms.Control control = item as System.Windows.Forms.Control;
+                    if (control != null)
+                    {
+                        bounds = bounds.IsEmpty ? control.Bounds : Rectangle.Union(bounds, control.Bounds);
+                    }
+                }
+                return bounds;
+            }
+        }
+
+        public int Width
+        {
+            get { return Bounds.Width; }
+        }
+
+        public int Height
+        {
+            get { return Bounds.Height; }
+        }
+
+        /// <summary>
+        /// The group's top left corner; setting it moves every control of the group by the same
+        /// amount.
+        /// </summary>
+        public Point Location
+        {
+            get { return Bounds.Location; }
+            set
+            {
+                Point old = Bounds.Location;
+                foreach (IGroupable item in GetDiscreteItems())
+                {
+                    System.Windows.Forms.Control control = item as System.Windows.Forms.Control;
+                    if (control != null)
+                    {
+                        control.Location = new Point(control.Left + value.X - old.X, control.Top + value.Y - old.Y);
+                    }
+                }
+            }
+        }
+
+        public Point AlignmentOriginOffset
+        {
+            get { return Point.Empty; }
+        }
+
+        public Point AlignmentSize
+        {
+            get { return new Point(Width, Height); }
+        }
+
+        public int Compare(IAlignable<Point> other, LayoutAxis axis, LayoutOrder order, bool useAnchorPoint)
+        {
+            return TeltaNexControl.PointCompare(Location, other.Location, axis, order);
+        }
+
+        #endregion
 
         #region IGroupable Members
 

@@ -3261,6 +3261,16 @@ namespace TELTANEX.VALRIBEX.Controls
         {
             get { return Height; }
         }
+
+        Point IAlignable<Point>.AlignmentOriginOffset
+        {
+            get { return Point.Empty; }
+        }
+
+        Point IAlignable<Point>.AlignmentSize
+        {
+            get { return new Point(Width, Height); }
+        }
 		#endregion Implementation of IDrawControl List Members
 
 		#region Win32 API functions

@@ -1936,6 +1936,14 @@ namespace TELTANEX.VALRIBEX.Controls
                 return Height;
             }
         }
+        Point IAlignable<Point>.AlignmentOriginOffset
+        {
+            get { return Point.Empty; }
+        }
+        Point IAlignable<Point>.AlignmentSize
+        {
+            get { return new Point(Width, Height); }
+        }
         #endregion
 
     }

@@ -1532,6 +1532,16 @@ namespace TELTANEX.VALRIBEX.Controls
 			get { return this.Height; }
 		}
 
+		Point IAlignable<Point>.AlignmentOriginOffset
+		{
+			get { return Point.Empty; }
+		}
+
+		Point IAlignable<Point>.AlignmentSize
+		{
+			get { return new Point(this.Width, this.Height); }
+		}
+
 		#endregion
 
 	}

@@ -125,6 +125,46 @@ namespace TELTANEX.VALRIBEX.Controls
         }
 
         /// <summary>
+        /// The parameters the control is bound to as text, one line each ("device: object:
+        /// parameter"), or null when it is bound to none.
+        /// </summary>
+        [Browsable(false)]
+        public string StateVariableItemsInfo
+        {
+            get
+            {
+                List<string> lines = new List<string>();
+                foreach (StateVariableItem item in _StateVariableItems)
+                {
+                    if (item != null && item.SV != null && item.OBJ != null)
+                    {
+                        lines.Add(item.OBJ.Node.Name + ": " + item.OBJ.Name + ": " + item.SV.Name);
+                    }
+                }
+                return lines.Count == 0 ? null : string.Join("\n", lines.ToArray());
+            }
+        }
+
+        /// <summary>
+        /// True when the control can show the parameter: the control's type has every flag of the
+        /// parameter's compatibility.
+        /// </summary>
+        public bool SVIsCompatable(StateVariable sv)
+        {
+            eControlCompatibility needed = StateVariableItem.ComputeControlCompatibility(sv);
+            return (ControlType & needed) == needed;
+        }
+
+        /// <summary>
+        /// Binds the control to these parameters in place of the ones it had.
+        /// </summary>
+        public virtual void AddStateVariables(List<StateVariableItem> items)
+        {
+            StateVariableItems = items.ToArray();
+            Attach();
+        }
+
+        /// <summary>
         /// The items, for callers that work on a list.
         /// </summary>
         public virtual List<StateVariableItem> GetSVIList()

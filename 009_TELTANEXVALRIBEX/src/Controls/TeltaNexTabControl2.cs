@@ -1285,6 +1285,16 @@ using TELTANEX.VALRIBEX.TeltaNexEventLog;
         int IAlignable<Point>.Width { get { return this.Width; } }
         int IAlignable<Point>.Height { get { return this.Height; } }
 
+        Point IAlignable<Point>.AlignmentOriginOffset
+        {
+            get { return Point.Empty; }
+        }
+
+        Point IAlignable<Point>.AlignmentSize
+        {
+            get { return new Point(Width, Height); }
+        }
+
         public int Compare(IAlignable<Point> other, LayoutAxis axis, LayoutOrder order, bool useAnchorPoints)
         {
             if (useAnchorPoints)

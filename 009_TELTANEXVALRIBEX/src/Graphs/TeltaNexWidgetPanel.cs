@@ -15,6 +15,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 	public class TeltaNexWidgetPanel : TeltaNexPanel
 	{
 		private WidgetAssignment[] _widgetAssignments = new WidgetAssignment[0];
+		private string _graphName;
 
 		public TeltaNexWidgetPanel()
 		{
@@ -29,6 +30,16 @@ namespace TELTANEX.VALRIBEX.Graphs
 		{
 			get { return _widgetAssignments; }
 			set { _widgetAssignments = value ?? new WidgetAssignment[0]; }
+		}
+
+		/// <summary>
+		/// The name of the graph whose widgets the panel shows (set when the designer links them).
+		/// </summary>
+		[Browsable(false)]
+		public string GraphName
+		{
+			get { return _graphName; }
+			set { _graphName = value; }
 		}
 
 		/// <summary>

@@ -1,0 +1,10 @@
+// Plain form of a 009 graph type that the panels branch needs before the graphs branch lands
+// (see the report of issue 9): drop this file when the real type comes into the 009 build.
+using TELTANEX.VALRIBEX.Controls;
+
+namespace TELTANEX.VALRIBEX.Graphs
+{
+    public class TeltaNexSelectorButton : TeltaNexSVControl
+    {
+    }
+}

@@ -1,0 +1,58 @@
+using System.Collections;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+
+namespace TELTANEX.VALRIBEX.Components.Services
+{
+    /// <summary>
+    /// Lets each component's designer filter the attributes, events and properties the property
+    /// grid shows (the controls' designers hide the properties a panel author must not change).
+    /// </summary>
+    public class TypeDescriptorFilterService : ITypeDescriptorFilterService
+    {
+        private IDesignerHost _host;
+
+        public TypeDescriptorFilterService(IDesignerHost host)
+        {
+            _host = host;
+        }
+
+        private IDesignerFilter GetFilter(IComponent component)
+        {
+            return _host.GetDesigner(component) as IDesignerFilter;
+        }
+
+        public bool FilterAttributes(IComponent component, IDictionary attributes)
+        {
+            IDesignerFilter filter = GetFilter(component);
+            if (filter != null)
+            {
+                filter.PreFilterAttributes(attributes);
+                filter.PostFilterAttributes(attributes);
+            }
+            return filter != null;
+        }
+
+        public bool FilterEvents(IComponent component, IDictionary events)
+        {
+            IDesignerFilter filter = GetFilter(component);
+            if (filter != null)
+            {
+                filter.PreFilterEvents(events);
+                filter.PostFilterEvents(events);
+            }
+            return filter != null;
+        }
+
+        public bool FilterProperties(IComponent component, IDictionary properties)
+        {
+            IDesignerFilter filter = GetFilter(component);
+            if (filter != null)
+            {
+                filter.PreFilterProperties(properties);
+                filter.PostFilterProperties(properties);
+            }
+            return filter != null;
+        }
+    }
+}
