@@ -128,10 +128,14 @@ namespace TELTANEX.VALRIBEX.Components
             serviceContainer.AddService(typeof(IToolboxService), controlsToolbox);
             designerSerialService = new DesignerSerializationService(host);
             serviceContainer.AddService(typeof(IDesignerSerializationService), designerSerialService);
+            if (host.GetService(typeof(IReferenceService)) == null)
+            {
+                serviceContainer.AddService(typeof(IReferenceService), new ReferenceService(host));
+            }
             tdf = new Services.TypeDescriptorFilterService(host);
             serviceContainer.AddService(typeof(ITypeDescriptorFilterService), tdf);
             LayoutDesignerOptions options = new LayoutDesignerOptions();
-            gridSize = options.GridSize;
+            gridSize = new Size(8, 8);
             serviceContainer.AddService(typeof(DesignerOptionService), new DesignerLayoutOptionService(options));
 
             IComponentChangeService changeSvc = (IComponentChangeService)host.GetService(typeof(IComponentChangeService));

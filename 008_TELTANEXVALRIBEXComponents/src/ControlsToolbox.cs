@@ -48,8 +48,22 @@ namespace TELTANEX.VALRIBEX.Components
         public void AddAssembly(Assembly assembly)
         {
             Dictionary<ToolboxItem, int> order = new Dictionary<ToolboxItem, int>();
-            foreach (Type type in assembly.GetTypes())
+            Type[] types;
+            try
             {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // Types that need a library this machine lacks (the WPF editors) are left out.
+                types = e.Types;
+            }
+            foreach (Type type in types)
+            {
+                if (type == null)
+                {
+                    continue;
+                }
                 object[] names = type.GetCustomAttributes(typeof(ToolboxNameAttribute), false);
                 if (type.IsAbstract || names.Length == 0)
                 {
