@@ -107,6 +107,22 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// The nodes of the venue whose class id is classId.
+        /// </summary>
+        public List<Node> GetCompatibleNodesByClassID(ushort classId)
+        {
+            List<Node> nodes = new List<Node>();
+            foreach (Node node in _rootNodeCollection)
+            {
+                if (node.ClassID == classId)
+                {
+                    nodes.Add(node);
+                }
+            }
+            return nodes;
+        }
+
+        /// <summary>
         /// The top node collection; enumerating it gives every node.
         /// </summary>
         public NodeCollection RootNodeCollection
@@ -267,6 +283,14 @@ namespace TELTANEX.VALRIBEX.Storage
         public bool Remove(Node node)
         {
             return _nodes.Remove(node);
+        }
+
+        /// <summary>
+        /// Every node of the collection, as a list.
+        /// </summary>
+        public List<Node> AllNodesList
+        {
+            get { return new List<Node>(_nodes); }
         }
 
         public IEnumerator GetEnumerator()
