@@ -76,6 +76,9 @@ namespace TELTANEX.VALRIBEX.Storage
         Bitmap = 10,
         /// <summary>double</summary>
         PARAM = 11,
+        /// <summary>float, a value whose control steps through set entries (the graphs' stand-in
+        /// frequency and gain)</summary>
+        eEnumerated = 12,
     }
 
     /// <summary>

@@ -383,6 +383,20 @@ namespace TELTANEX.VALRIBEX.Controls
 			}
 		}
 
+		/// <summary>
+		/// The nub indexes of a parametric EQ band's items, as constants of nubIdx's type (the
+		/// numbers of Graphs.ParameterIndex).
+		/// </summary>
+		public static class NubIndex
+		{
+			public const ushort ACTIVE = (ushort)Graphs.ParameterIndex.ACTIVE;
+			public const ushort FREQUENCY = (ushort)Graphs.ParameterIndex.FREQUENCY;
+			public const ushort GAIN = (ushort)Graphs.ParameterIndex.GAIN;
+			public const ushort Q = (ushort)Graphs.ParameterIndex.Q;
+			public const ushort SLOPE = (ushort)Graphs.ParameterIndex.SLOPE;
+			public const ushort FILTER = (ushort)Graphs.ParameterIndex.FILTER;
+		}
+
 		
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[Browsable(false)]

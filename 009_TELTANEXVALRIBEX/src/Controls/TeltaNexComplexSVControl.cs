@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TELTANEX.VALRIBEX.Graphs;
 using TELTANEX.VALRIBEX.Storage;
 
 namespace TELTANEX.VALRIBEX.Controls
@@ -54,6 +55,129 @@ namespace TELTANEX.VALRIBEX.Controls
                     }
                 }
             }
+            Attach(items);
+        }
+
+        /// <summary>
+        /// Binds the control to the parameters of a dropped object (isObject) or node (isNode),
+        /// or of a device shown as a whole (both). Graphs override it to build the channels and
+        /// curves the parameters' blocks stand for; by default the control is bound to them as
+        /// they are.
+        /// </summary>
+        protected virtual void AttachObjectOrNode(List<StateVariable> svList, bool isObject, bool isNode)
+        {
+            List<StateVariableItem> items = new List<StateVariableItem>();
+            foreach (StateVariable sv in svList)
+            {
+                items.Add(new StateVariableItem(sv));
+            }
+            Attach(items);
+        }
+
+        /// <summary>
+        /// Binds the control to the parameters of an object: a graph builds the channel or
+        /// curve its blocks stand for.
+        /// </summary>
+        public void AttachObject(TELTANEX.VALRIBEX.Storage.Object obj)
+        {
+            List<StateVariable> svList = new List<StateVariable>();
+            foreach (StateVariable sv in obj.StateVariables)
+            {
+                svList.Add(sv);
+            }
+            AttachObjectOrNode(svList, true, false);
+        }
+
+        /// <summary>
+        /// Binds the control to the parameters of every object of a node: a graph gets a
+        /// channel for each block it can show.
+        /// </summary>
+        public void AttachNode(Node node)
+        {
+            List<StateVariable> svList = new List<StateVariable>();
+            foreach (TELTANEX.VALRIBEX.Storage.Object vd in node.VirtualDevices)
+            {
+                CollectStateVariables(vd, svList);
+            }
+            AttachObjectOrNode(svList, false, true);
+        }
+
+        private static void CollectStateVariables(TELTANEX.VALRIBEX.Storage.Object obj, List<StateVariable> svList)
+        {
+            foreach (StateVariable sv in obj.StateVariables)
+            {
+                svList.Add(sv);
+            }
+            foreach (TELTANEX.VALRIBEX.Storage.Object child in obj.Objects)
+            {
+                CollectStateVariables(child, svList);
+            }
+        }
+
+        /// <summary>
+        /// Hands the control a model of a processing block as a whole; graphs override it to
+        /// show the block. By default nothing is done.
+        /// </summary>
+        protected virtual void AttachComplexDataModel(TeltaNexComplexDataModel model)
+        {
+        }
+
+        /// <summary>
+        /// Shows a processing block's model on the control (see AttachComplexDataModel).
+        /// </summary>
+        public void AttachDataModel(TeltaNexComplexDataModel model)
+        {
+            AttachComplexDataModel(model);
+        }
+
+        /// <summary>
+        /// Adds the parameters of dropped nodes: the control's items again, at each node.
+        /// </summary>
+        protected virtual void DropNodeList(List<Node> newNode)
+        {
+            AddStateVariables(GenNewObjectSVList(newNode, GetSVIList()));
+        }
+
+        /// <summary>
+        /// Adds what the control shows for its present parameters for each node of a list
+        /// (devices dropped on it): see DropNodeList.
+        /// </summary>
+        public void DropNodes(List<Node> nodes)
+        {
+            DropNodeList(nodes);
+        }
+
+        /// <summary>
+        /// The items of a list moved to each node of another list: for every node a copy of
+        /// every item with the node's address, same object and parameter.
+        /// </summary>
+        protected List<StateVariableItem> GenNewObjectSVList(List<Node> nodes, List<StateVariableItem> items)
+        {
+            List<StateVariableItem> newItems = new List<StateVariableItem>();
+            foreach (Node node in nodes)
+            {
+                foreach (StateVariableItem svi in items)
+                {
+                    if (svi == null || svi.iAddr == null)
+                    {
+                        continue;
+                    }
+                    StateVariableItem copy = new StateVariableItem(svi);
+                    copy.Detach();
+                    copy.iAddr.node = node.Address;
+                    newItems.Add(copy);
+                }
+            }
+            return newItems;
+        }
+
+        /// <summary>
+        /// Binds the control to its present items and the given ones.
+        /// </summary>
+        protected void AddStateVariables(List<StateVariableItem> newItems)
+        {
+            List<StateVariableItem> items = new List<StateVariableItem>(GetSVIList());
+            items.AddRange(newItems);
             Attach(items);
         }
     }

@@ -43,6 +43,7 @@ namespace TELTANEX.VALRIBEX.Controls
         private bool _isReadable = true;
         private bool _isWriteable = true;
         private string _format = "0.##";
+        private string _resetParamString;
         private bool _displayUnits = true;
         private eSvUnits _valueUnit = eSvUnits.None;
         private int _svid;
@@ -133,7 +134,7 @@ namespace TELTANEX.VALRIBEX.Controls
         }
 
         [Browsable(false)]
-        public virtual bool HasStateVariables
+        protected virtual bool HasStateVariables
         {
             get { return _StateVariableItems.Count > 0; }
         }
@@ -711,6 +712,17 @@ namespace TELTANEX.VALRIBEX.Controls
                 }
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The value text a reset puts back on the control's parameters; empty for their default.
+        /// </summary>
+        [Browsable(false)]
+        [DefaultValue(null)]
+        public string ResetParamString
+        {
+            get { return _resetParamString; }
+            set { _resetParamString = value; }
         }
 
         /// <summary>

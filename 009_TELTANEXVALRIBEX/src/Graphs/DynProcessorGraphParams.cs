@@ -1258,19 +1258,19 @@ namespace TELTANEX.VALRIBEX.Graphs
                 // The same cast is repeated for each buddy's state variable. That state variable
                 // must implement ISVBuddies for its group and type to be read.
                 ISVBuddies myBuddy = sviTemp.SV as ISVBuddies;
-                if( myBuddy.MyBuddyGroup == BuddyProcessingGroups.Compressor )
+                if( myBuddy.MyBuddyGroup == BuddyProcessingGroups.COMPRESSOR_LEVEL_PROCESSOR_CONTROLS )
                 {
                     AttachCompressor( sviTemp, myBuddy );
                 }
-                else if( myBuddy.MyBuddyGroup == BuddyProcessingGroups.Limiter )
+                else if( myBuddy.MyBuddyGroup == BuddyProcessingGroups.TAILORED_LIMITER_OPTIMIZATIONS )
                 {
                     AttachLimiter( sviTemp, myBuddy );
                 }
-                else if( myBuddy.MyBuddyGroup == BuddyProcessingGroups.Gate )
+                else if( myBuddy.MyBuddyGroup == BuddyProcessingGroups.GATE_CONTROLS )
                 {
                     AttachGate( sviTemp, myBuddy );
                 }
-                else if( myBuddy.MyBuddyGroup == BuddyProcessingGroups.AGC )
+                else if( myBuddy.MyBuddyGroup == BuddyProcessingGroups.PROGRAM_LEVEL_BASED_CONTROL )
                 {
                     AttachAGC( sviTemp, myBuddy );
                 }

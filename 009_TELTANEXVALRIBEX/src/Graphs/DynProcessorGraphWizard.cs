@@ -12,12 +12,9 @@ using System.Windows.Forms;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.SAEngine;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.VALRIBEX.SAEngine.Settings;
 
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
-using TELTANEX.VALRIBEX.Msg;
-using TELTANEX.VALRIBEX.SAEngine.RackDB;
 
 using TELTANEX.VALRIBEX.AccessControl;
 

@@ -156,7 +156,7 @@ namespace TELTANEX.VALRIBEX.Graphs
         public BogusFreqSV()
             : base(1048)
         {
-            base.UnitType = eSvUnits.eSvUnits_Hz;
+            base.UnitType = eSvUnits.HZ;
             DataType = eSvValueTypes.eEnumerated;
             ControlLaw = eSvControlLaw.eNonControls;
             Min = 20d;
@@ -181,7 +181,7 @@ namespace TELTANEX.VALRIBEX.Graphs
         public BogusGainSV()
             : base(1049)
         {
-            base.UnitType = eSvUnits.eSvUnits_dB;
+            base.UnitType = eSvUnits.DB;
             DataType = eSvValueTypes.eEnumerated;
             ControlLaw = eSvControlLaw.eNonControls;
             Min = -60d;

@@ -1,8 +1,6 @@
 using System.ComponentModel;
 
-using TELTANEX.VALRIBEX.Common;
 using TELTANEX.VALRIBEX.Controls;
-using TELTANEX.VALRIBEX.CampusObjects;
 
 namespace TELTANEX.VALRIBEX.Graphs
 {

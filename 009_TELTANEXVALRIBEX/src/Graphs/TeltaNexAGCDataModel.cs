@@ -1,9 +1,7 @@
 using System;
 using System.Xml.XPath;
-using TELTANEX.Storage;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Controls;
-using TELTANEX.VALRIBEX.Modules;
 
 
 

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Xml;
 
 using TELTANEX.VALRIBEX.Controls;
-using TELTANEX.VALRIBEX.DataModel;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
 
@@ -208,7 +207,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                 {
                     // The flag is pushed to the primary state variable and then to every other
                     // item with the same parameter index, each raising a change notification.
-                    StateVariableItem svi = this.GetPrimarySVItem( (ushort) DynProcessorGraphParams.ParamID.DPG_activeIdx );
+                    StateVariableItem svi = this.GetPrimarySVItem( (ushort) DynParameterIndex.ACTIVE );
                     if ( svi != null && svi.SV != null )
                     {
                         if ( svi.SV is IHProActiveSV )
@@ -252,7 +251,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                 // one exists, the field is then re-read from the state variable so it reflects the
                 // state variable's own rounding or limits.
                 this._threshold = value;
-                StateVariableItem svi = this.GetPrimarySVItem( (ushort) DynProcessorGraphParams.ParamID.DPG_thresholdIdx );
+                StateVariableItem svi = this.GetPrimarySVItem( (ushort) DynParameterIndex.THRESHOLD );
                 if ( svi != null && svi.SV != null )
                 {
                     svi.SV.UnitValue = value;
@@ -280,7 +279,7 @@ namespace TELTANEX.VALRIBEX.Graphs
             {
                 this._ratio = value;
 
-                StateVariableItem item = this.GetPrimarySVItem( (ushort) DynProcessorGraphParams.ParamID.DPG_ratioIdx );
+                StateVariableItem item = this.GetPrimarySVItem( (ushort) DynParameterIndex.RATIO );
                 if ( item != null && item.SV != null )
                 {
                     item.SV.UnitValue = value;
@@ -307,7 +306,7 @@ namespace TELTANEX.VALRIBEX.Graphs
             set
             {
                 this._gain = value;
-                StateVariableItem item = this.GetPrimarySVItem( (ushort) DynProcessorGraphParams.ParamID.DPG_gainIdx );
+                StateVariableItem item = this.GetPrimarySVItem( (ushort) DynParameterIndex.GAIN );
                 if ( item != null && item.SV != null )
                 {
                     item.SV.UnitValue = value;
@@ -334,7 +333,7 @@ namespace TELTANEX.VALRIBEX.Graphs
             set
             {
                 this._knee = value;
-                StateVariableItem item = this.GetPrimarySVItem( (ushort) DynProcessorGraphParams.ParamID.DPG_kneeIdx );
+                StateVariableItem item = this.GetPrimarySVItem( (ushort) DynParameterIndex.KNEE );
                 if ( item != null && item.SV != null )
                 {
                     item.SV.UnitValue = value;
@@ -370,7 +369,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 
                 if ( this._parentGraph != null )
                 {
-                    StateVariableItem svi = this.GetPrimarySVItem( (ushort) DynProcessorGraphParams.ParamID.DPG_peakStopPlusIDX );
+                    StateVariableItem svi = this.GetPrimarySVItem( (ushort) DynParameterIndex.PEAK_STOP_PLUS );
                     if ( svi != null && svi.SV != null )
                     {
                         if ( svi.SV is IHProActiveSV )
@@ -412,7 +411,7 @@ namespace TELTANEX.VALRIBEX.Graphs
             set
             {
                 this._overshoot = value;
-                StateVariableItem item = this.GetPrimarySVItem( (ushort) DynProcessorGraphParams.ParamID.DPG_overshootIDX );
+                StateVariableItem item = this.GetPrimarySVItem( (ushort) DynParameterIndex.OVERSHOOT );
                 if ( item != null && item.SV != null )
                 {
                     item.SV.UnitValue = value;
@@ -687,39 +686,39 @@ namespace TELTANEX.VALRIBEX.Graphs
                     switch ( item.nubIdx )
                     {
                         // Active.
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_activeIdx:
+                        case (ushort) DynParameterIndex.ACTIVE:
                             // The caches are reset to unused so the next change notification
                             // always counts as a change and triggers a redraw.
                             item.stateCache = _activeStateCacheUnused;
                             break;
 
                         // Gain.
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_gainIdx:
+                        case (ushort) DynParameterIndex.GAIN:
                             item.stateCache = _gainStateCacheUnused;
                             break;
 
                         // Knee.
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_kneeIdx:
+                        case (ushort) DynParameterIndex.KNEE:
                             item.stateCache = _kneeStateCacheUnused;
                             break;
 
                         // Ratio
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_ratioIdx:
+                        case (ushort) DynParameterIndex.RATIO:
                             item.stateCache = _ratioStateCacheUnused;
                             break;
 
                         // Threshold.
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_thresholdIdx:
+                        case (ushort) DynParameterIndex.THRESHOLD:
                             item.stateCache = _thresholdStateCacheUnused;
                             break;
 
                         // PeakStopPlus.
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_peakStopPlusIDX:
+                        case (ushort) DynParameterIndex.PEAK_STOP_PLUS:
                             item.stateCache = _peakStopPlusStateCacheUnused;
                             break;
 
                         // Overshoot.
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_overshootIDX:
+                        case (ushort) DynParameterIndex.OVERSHOOT:
                             item.stateCache = _overshootStateCacheUnused;
                             break;
                     }
@@ -900,13 +899,13 @@ namespace TELTANEX.VALRIBEX.Graphs
                 StateVariable sv = item.SV;
                 if ( sv != null )
                 {
-                    if ( item.NubID == (ushort) DynProcessorGraphParams.ParamID.DPG_activeIdx ||
-                            item.NubID == (ushort) DynProcessorGraphParams.ParamID.DPG_thresholdIdx ||
-                            item.NubID == (ushort) DynProcessorGraphParams.ParamID.DPG_ratioIdx ||
-                            item.NubID == (ushort) DynProcessorGraphParams.ParamID.DPG_gainIdx ||
-                            item.NubID == (ushort) DynProcessorGraphParams.ParamID.DPG_kneeIdx ||
-                            item.NubID == (ushort) DynProcessorGraphParams.ParamID.DPG_peakStopPlusIDX ||
-                            item.NubID == (ushort) DynProcessorGraphParams.ParamID.DPG_overshootIDX )
+                    if ( item.NubID == (ushort) DynParameterIndex.ACTIVE ||
+                            item.NubID == (ushort) DynParameterIndex.THRESHOLD ||
+                            item.NubID == (ushort) DynParameterIndex.RATIO ||
+                            item.NubID == (ushort) DynParameterIndex.GAIN ||
+                            item.NubID == (ushort) DynParameterIndex.KNEE ||
+                            item.NubID == (ushort) DynParameterIndex.PEAK_STOP_PLUS ||
+                            item.NubID == (ushort) DynParameterIndex.OVERSHOOT )
                     {
                         this.CheckSVAccess( sv );
                     }
@@ -927,15 +926,15 @@ namespace TELTANEX.VALRIBEX.Graphs
 
         public override void ResetCurve( bool active, bool selected )
         {
-            StateVariable sv = this.GetPrimarySV( (ushort) DynProcessorGraphParams.ParamID.DPG_activeIdx );
+            StateVariable sv = this.GetPrimarySV( (ushort) DynParameterIndex.ACTIVE );
 
-            sv = this.GetPrimarySV( (ushort) DynProcessorGraphParams.ParamID.DPG_thresholdIdx ); // index #5 - shared state variable
+            sv = this.GetPrimarySV( (ushort) DynParameterIndex.THRESHOLD ); // index #5 - shared state variable
             if ( sv != null )
                 this.Threshold = sv.ValueToUnitValue( sv.DefaultValue );
             else
                 this.Threshold = 0;
 
-            sv = this.GetPrimarySV( (ushort) DynProcessorGraphParams.ParamID.DPG_gainIdx ); // index #2 - shared state variable
+            sv = this.GetPrimarySV( (ushort) DynParameterIndex.GAIN ); // index #2 - shared state variable
             if ( sv != null )
                 this.Gain = sv.ValueToUnitValue( sv.DefaultValue );
             else
@@ -947,20 +946,20 @@ namespace TELTANEX.VALRIBEX.Graphs
                 this.Ratio = Double.PositiveInfinity;
             else
             {
-                sv = this.GetPrimarySV( (ushort) DynProcessorGraphParams.ParamID.DPG_ratioIdx );  // index #4 - chan specific state variable
+                sv = this.GetPrimarySV( (ushort) DynParameterIndex.RATIO );  // index #4 - chan specific state variable
                 if ( sv != null )
                     this.Ratio = sv.ValueToUnitValue( sv.DefaultValue );
                 else
                     this.Ratio = 30;
             }
 
-            sv = this.GetPrimarySV( (ushort) DynProcessorGraphParams.ParamID.DPG_kneeIdx );   // index #3 - chan specific state variable
+            sv = this.GetPrimarySV( (ushort) DynParameterIndex.KNEE );   // index #3 - chan specific state variable
             if ( sv != null )
                 this.Knee = (int) sv.ValueToUnitValue( sv.DefaultValue );
             else
                 this.Knee = 0;
 
-            sv = this.GetPrimarySV( (ushort) DynProcessorGraphParams.ParamID.DPG_peakStopPlusIDX );  // index #7 - chan specific state variable
+            sv = this.GetPrimarySV( (ushort) DynParameterIndex.PEAK_STOP_PLUS );  // index #7 - chan specific state variable
             // PeakStopPlus is switched on whenever the curve has that state variable, not reset
             // from its default.
             if ( sv != null )
@@ -968,7 +967,7 @@ namespace TELTANEX.VALRIBEX.Graphs
             else
                 this.PeakStopPlus = false;
 
-            sv = this.GetPrimarySV( (ushort) DynProcessorGraphParams.ParamID.DPG_overshootIDX );  // index #8 - chan specific state variable
+            sv = this.GetPrimarySV( (ushort) DynParameterIndex.OVERSHOOT );  // index #8 - chan specific state variable
             if ( sv != null )
                 this.Overshoot = sv.ValueToUnitValue( sv.DefaultValue );
             else
@@ -1030,7 +1029,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                 return;
             }
 
-            if ( this.GetPrimarySVItem( (ushort) DynProcessorGraphParams.ParamID.DPG_thresholdIdx ) == null )
+            if ( this.GetPrimarySVItem( (ushort) DynParameterIndex.THRESHOLD ) == null )
             {
                 FormatAlertAttachMessage( "threshold", "unattached" );
                 this._controlAttachMode = ControlAttachMode.Unattached;
@@ -1045,25 +1044,25 @@ namespace TELTANEX.VALRIBEX.Graphs
                     this._controlAttachMode = ControlAttachMode.Detached;
                     switch ( iteme.nubIdx )
                     {
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_gainIdx:
+                        case (ushort) DynParameterIndex.GAIN:
                             FormatAlertAttachMessage( "gain", "no longer valid" );
                             break;
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_kneeIdx:
+                        case (ushort) DynParameterIndex.KNEE:
                             FormatAlertAttachMessage( "knee", "no longer valid" );
                             break;
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_ratioIdx:
+                        case (ushort) DynParameterIndex.RATIO:
                             FormatAlertAttachMessage( "ratio", "no longer valid" );
                             break;
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_thresholdIdx:
+                        case (ushort) DynParameterIndex.THRESHOLD:
                             FormatAlertAttachMessage( "threshold", "no longer valid" );
                             break;
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_activeIdx:
+                        case (ushort) DynParameterIndex.ACTIVE:
                             FormatAlertAttachMessage( "active", "no longer valid" );
                             break;
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_peakStopPlusIDX:
+                        case (ushort) DynParameterIndex.PEAK_STOP_PLUS:
                             FormatAlertAttachMessage( "peak stop plus", "no longer valid" );
                             break;
-                        case (ushort) DynProcessorGraphParams.ParamID.DPG_overshootIDX:
+                        case (ushort) DynParameterIndex.OVERSHOOT:
                             FormatAlertAttachMessage( "overshoot", "no longer valid" );
                             break;
                     }
@@ -1113,19 +1112,19 @@ namespace TELTANEX.VALRIBEX.Graphs
             switch ( dynParamIndex )
             {
                 // Active.
-                case (ushort) DynProcessorGraphParams.ParamID.DPG_activeIdx:
+                case (ushort) DynParameterIndex.ACTIVE:
                     return _activeStateCacheUnused;
-                case (ushort) DynProcessorGraphParams.ParamID.DPG_gainIdx:
+                case (ushort) DynParameterIndex.GAIN:
                     return _gainStateCacheUnused;
-                case (ushort) DynProcessorGraphParams.ParamID.DPG_kneeIdx:
+                case (ushort) DynParameterIndex.KNEE:
                     return _kneeStateCacheUnused;
-                case (ushort) DynProcessorGraphParams.ParamID.DPG_ratioIdx:
+                case (ushort) DynParameterIndex.RATIO:
                     return _ratioStateCacheUnused;
-                case (ushort) DynProcessorGraphParams.ParamID.DPG_thresholdIdx:
+                case (ushort) DynParameterIndex.THRESHOLD:
                     return _thresholdStateCacheUnused;
-                case (ushort) DynProcessorGraphParams.ParamID.DPG_peakStopPlusIDX:
+                case (ushort) DynParameterIndex.PEAK_STOP_PLUS:
                     return _peakStopPlusStateCacheUnused;
-                case (ushort) DynProcessorGraphParams.ParamID.DPG_overshootIDX:
+                case (ushort) DynParameterIndex.OVERSHOOT:
                     return _overshootStateCacheUnused;
                 default:
                     return 0.0f;
@@ -1159,19 +1158,19 @@ namespace TELTANEX.VALRIBEX.Graphs
                 switch ( dynParamIndex )
                 {
                     // Active.
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_activeIdx:
+                    case (ushort) DynParameterIndex.ACTIVE:
                         return _activeState;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_gainIdx:
+                    case (ushort) DynParameterIndex.GAIN:
                         return _gainState;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_kneeIdx:
+                    case (ushort) DynParameterIndex.KNEE:
                         return _kneeState;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_ratioIdx:
+                    case (ushort) DynParameterIndex.RATIO:
                         return _ratioState;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_thresholdIdx:
+                    case (ushort) DynParameterIndex.THRESHOLD:
                         return _thresholdState;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_peakStopPlusIDX:
+                    case (ushort) DynParameterIndex.PEAK_STOP_PLUS:
                         return _peakStopPlusState;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_overshootIDX:
+                    case (ushort) DynParameterIndex.OVERSHOOT:
                         return _overshootState;
 
                     default:
@@ -1184,25 +1183,25 @@ namespace TELTANEX.VALRIBEX.Graphs
                 switch ( dynParamIndex )
                 {
                     // Active.
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_activeIdx:
+                    case (ushort) DynParameterIndex.ACTIVE:
                         this._activeState = value;
                         break;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_gainIdx:
+                    case (ushort) DynParameterIndex.GAIN:
                         this._gainState = value;
                         break;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_kneeIdx:
+                    case (ushort) DynParameterIndex.KNEE:
                         this._kneeState = value;
                         break;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_ratioIdx:
+                    case (ushort) DynParameterIndex.RATIO:
                         this._ratioState = value;
                         break;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_thresholdIdx:
+                    case (ushort) DynParameterIndex.THRESHOLD:
                         this._thresholdState = value;
                         break;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_peakStopPlusIDX:
+                    case (ushort) DynParameterIndex.PEAK_STOP_PLUS:
                         this._peakStopPlusState = value;
                         break;
-                    case (ushort) DynProcessorGraphParams.ParamID.DPG_overshootIDX:
+                    case (ushort) DynParameterIndex.OVERSHOOT:
                         this._overshootState = value;
                         break;
                 }

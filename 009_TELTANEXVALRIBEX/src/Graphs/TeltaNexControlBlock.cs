@@ -3,13 +3,8 @@ using System.ComponentModel;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using TELTANEX.VALRIBEX.Data.Enums;
 using TELTANEX.VALRIBEX.Controls;
-using TELTANEX.VALRIBEX.Data;
-using TELTANEX.VALRIBEX.Doc;
-using TELTANEX.VALRIBEX.DSP.Curve;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.VALRIBEX.Mixer;
 using TELTANEX.VALRIBEX.Storage;
 
 namespace TELTANEX.VALRIBEX.Graphs
@@ -217,7 +212,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 			}
 		}
 
-		private void ConvertingQBandwidth(Object sender)
+		private void ConvertingQBandwidth(object sender)
 		{
 			InvalidateHelper();
 		}
@@ -508,7 +503,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 				if (sv != null)
 				{
 					// Q is shown with up to three decimals whatever the graph's format.
-					lines.Add(sv.ValueToUnitStringAttributed(pcurve.Q, Storage.eSvUnits.UNDEFINED, "0.###", false));
+					lines.Add(sv.ValueToUnitStringAttributed(pcurve.Q, Storage.eSvUnits.None, "0.###", false));
 				}
 				else
 				{
@@ -554,7 +549,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 				{
 					// Variable-Q filters show their Q divided by 1.0322, so a stored 1.0322
 					// displays as 1.
-					lines.Add(sv1.ValueToUnitStringAttributed(pcurve.Q / 1.0322, Storage.eSvUnits.UNDEFINED, _parentGraph.Format, false));
+					lines.Add(sv1.ValueToUnitStringAttributed(pcurve.Q / 1.0322, Storage.eSvUnits.None, _parentGraph.Format, false));
 				}
 				else
 				{

@@ -47,10 +47,10 @@ namespace TELTANEX.VALRIBEX.Graphs
 			// Set default filters
 			_highpassActive = true;
 			_highpassFrequency = 19.7;
-			HighpassSlopeType = FilterType.HIGHPASS_BUTTERWORTH_4;
+			HighpassSlopeType = FilterType.HighPassButterworth_24db;
 			_lowpassActive = true;
 			_lowpassFrequency = 20200;
-			LowpassSlopeType = FilterType.LOWPASS_BUTTERWORTH_4;
+			LowpassSlopeType = FilterType.LowPassButterworth_24db;
 		}
 
 		/// <summary>
@@ -160,7 +160,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 
 		/// <summary>What type the highpass portion of this crossover is.</summary>
 		[Description("The type of highpass filter for this crossover band."), Category("Filter"), TypeConverter(typeof(SlopeTypeConverter)),
-			DisplayName("Highpass Filter Type"), DefaultValue(FilterType.HIGHPASS_BUTTERWORTH_4), PropertyOrder(110)]
+			DisplayName("Highpass Filter Type"), DefaultValue(FilterType.HighPassButterworth_24db), PropertyOrder(110)]
 		public Enum HighpassSlopeType
 		{
 			get { return _highpassSlopeType; }
@@ -169,7 +169,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 				if (ParentGraphInDesignMode)
 					return;
 				_highpassSlopeType = (FilterType)value;
-                    StateVariableItem svItem = GetPrimarySVItem((ushort)CrossoverIndex.HIGHPASS_SLOPE);
+                    StateVariableItem svItem = GetPrimarySVItem((ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE);
 				if (svItem != null && svItem.SV != null && (svItem.SV is IHProFilterTypeSV))
 				{
 						IHProFilterTypeSV ftSV = (IHProFilterTypeSV)svItem.SV;
@@ -250,7 +250,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 
 		/// <summary>The type of lowpass crossover filter.</summary>
 		[Description("The type of lowpass filter for this crossover band."), Category("Filter"), TypeConverter(typeof(SlopeTypeConverter)),
-			DisplayName("Lowpass Filter Type"), DefaultValue(FilterType.LOWPASS_BUTTERWORTH_4), PropertyOrder(140)]
+			DisplayName("Lowpass Filter Type"), DefaultValue(FilterType.LowPassButterworth_24db), PropertyOrder(140)]
 		public Enum LowpassSlopeType
 		{
 			get { return _lowpassSlopeType; }
@@ -259,7 +259,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 				if (ParentGraphInDesignMode)
 					return;
 				_lowpassSlopeType = (FilterType)value;
-                StateVariableItem svItem = GetPrimarySVItem((ushort)CrossoverIndex.LOWPASS_SLOPE);
+                StateVariableItem svItem = GetPrimarySVItem((ushort)CrossoverIndex.LOWPASS_SLOPE_TYPE);
 				if (svItem != null && svItem.SV != null && (svItem.SV is IHProFilterTypeSV))
 				{
 					IHProFilterTypeSV ftSV = (IHProFilterTypeSV)svItem.SV;
@@ -311,7 +311,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 				if (ParentGraphInDesignMode)
 					return;
 				_bandpassGain = value;
-                StateVariableItem svItem = GetPrimarySVItem((ushort)CrossoverIndex.PRESET_OUT_GAIN);
+                StateVariableItem svItem = GetPrimarySVItem((ushort)CrossoverIndex.BANDPASS_GAIN);
 				if (svItem != null && svItem.SV != null)
 				{
 					svItem.SV.UnitValue = value;
@@ -504,10 +504,10 @@ namespace TELTANEX.VALRIBEX.Graphs
             if (type == PrimarySVItemType.CrossoverFrequency)
                 return (ushort)CrossoverIndex.HIGHPASS_FREQ;
             if (type == PrimarySVItemType.HighpassSlope)
-                return (ushort)CrossoverIndex.HIGHPASS_SLOPE;
+                return (ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE;
             if (type == PrimarySVItemType.LowpassFrequency)
                 return (ushort)CrossoverIndex.LOWPASS_FREQ;
-            return (ushort)CrossoverIndex.LOWPASS_SLOPE;
+            return (ushort)CrossoverIndex.LOWPASS_SLOPE_TYPE;
         }
 
         /// <summary>
@@ -570,7 +570,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                                 currentCrossoverParams._HighpassFrequencySVI = svi;
                                 break;
                             }
-                        case (ushort)CrossoverIndex.HIGHPASS_SLOPE:
+                        case (ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE:
                             {
                                 currentCrossoverParams._HighpassSlopeTypeSVI = svi;
                                 break;
@@ -585,12 +585,12 @@ namespace TELTANEX.VALRIBEX.Graphs
                                 currentCrossoverParams._LowpassFrequencySVI = svi;
                                 break;
                             }
-                        case (ushort)CrossoverIndex.LOWPASS_SLOPE:
+                        case (ushort)CrossoverIndex.LOWPASS_SLOPE_TYPE:
                             {
                                 currentCrossoverParams._LowpassSlopeTypeSVI = svi;
                                 break;
                             }
-                        case (ushort)CrossoverIndex.PRESET_OUT_GAIN:
+                        case (ushort)CrossoverIndex.BANDPASS_GAIN:
                             {
                                 currentCrossoverParams._BandpassGainSVI = svi;
                                 break;
@@ -693,13 +693,13 @@ namespace TELTANEX.VALRIBEX.Graphs
 					continue;
 				switch (item.nubIdx)
 				{
-                case (ushort)CrossoverIndex.PRESET_OUT_GAIN:
+                case (ushort)CrossoverIndex.BANDPASS_GAIN:
                     item.stateCache = _bandpassGainStateCacheUnused;
                         break;
                 case (ushort)CrossoverIndex.HIGHPASS_ENABLED:
 					item.stateCache = _hipassEnabledStateCacheUnused;
 					break;
-                    case (ushort)CrossoverIndex.HIGHPASS_SLOPE:
+                    case (ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE:
                     item.stateCache = _hipassSlopeStateCacheUnused;
 						break;
                 case (ushort)CrossoverIndex.HIGHPASS_FREQ:
@@ -708,7 +708,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                 case (ushort)CrossoverIndex.LOWPASS_ENABLED:
 					item.stateCache = _lowpassEnabledStateCacheUnused;
 					break;
-                case (ushort)CrossoverIndex.LOWPASS_SLOPE:
+                case (ushort)CrossoverIndex.LOWPASS_SLOPE_TYPE:
 					item.stateCache = _lowpassSlopeStateCacheUnused;
 					break;
                 case (ushort)CrossoverIndex.LOWPASS_FREQ:
@@ -742,7 +742,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                     ushort itemNubID = item.NubID;
                     switch (itemNubID)
                     {
-                        case (ushort)CrossoverIndex.PRESET_OUT_GAIN:
+                        case (ushort)CrossoverIndex.BANDPASS_GAIN:
                             {
                                 if (bandpassGainSVItem != null)
                                     continue;
@@ -756,7 +756,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                                 highpassActiveSVItem = item;
                                 break;
                             }
-                        case (ushort)CrossoverIndex.HIGHPASS_SLOPE:
+                        case (ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE:
                             {
                                 if (highpassSlopeSVItem != null)
                                     continue;
@@ -777,7 +777,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                                 lowpassActiveSVItem = item;
                                 break;
                             }
-                        case (ushort)CrossoverIndex.LOWPASS_SLOPE:
+                        case (ushort)CrossoverIndex.LOWPASS_SLOPE_TYPE:
                             {
                                 if (lowpassSlopeSVItem != null)
                                     continue;
@@ -810,7 +810,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					{
 						switch (item.nubIdx)
 						{
-						case (ushort)CrossoverIndex.PRESET_OUT_GAIN:
+						case (ushort)CrossoverIndex.BANDPASS_GAIN:
 							{
 								// The gain and frequency nubs cache UnitPosition, not UnitValue.
 								// The field itself is then loaded from UnitValue.
@@ -853,7 +853,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                             }
 							break;
 						
-						case (ushort)CrossoverIndex.HIGHPASS_SLOPE:
+						case (ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE:
 							{
 								if (item.SV is IHProFilterTypeSV)
 								{
@@ -912,7 +912,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                             }
 							break;
 						
-						case (ushort)CrossoverIndex.LOWPASS_SLOPE:
+						case (ushort)CrossoverIndex.LOWPASS_SLOPE_TYPE:
 							{
 								if (item.SV is IHProFilterTypeSV)
 								{
@@ -999,7 +999,7 @@ namespace TELTANEX.VALRIBEX.Graphs
             }
             // Each required parameter that is missing marks the curve Unattached and adds an alert
             // line. Checking continues, so several messages can pile up.
-            if (GetPrimarySVItem((ushort)CrossoverIndex.PRESET_OUT_GAIN) == null)
+            if (GetPrimarySVItem((ushort)CrossoverIndex.BANDPASS_GAIN) == null)
             {
                 FormatAlertAttachMessage("bandpass gain", "unattached");
                 _controlAttachMode = TELTANEX.VALRIBEX.Controls.ControlAttachMode.Unattached;
@@ -1023,7 +1023,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                     _controlAttachMode = TELTANEX.VALRIBEX.Controls.ControlAttachMode.Detached;
                     switch (item.nubIdx)
                     {
-                        case (ushort)CrossoverIndex.PRESET_OUT_GAIN:
+                        case (ushort)CrossoverIndex.BANDPASS_GAIN:
                             FormatAlertAttachMessage("bandpass gain", "no longer valid");
                             break;
 
@@ -1043,11 +1043,11 @@ namespace TELTANEX.VALRIBEX.Graphs
                             FormatAlertAttachMessage("lowpass frequency", "no longer valid");
                             break;
 
-                        case (ushort)CrossoverIndex.HIGHPASS_SLOPE:
+                        case (ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE:
                             FormatAlertAttachMessage("highpass slope type", "no longer valid");
                             break;
 
-                        case (ushort)CrossoverIndex.LOWPASS_SLOPE:
+                        case (ushort)CrossoverIndex.LOWPASS_SLOPE_TYPE:
                             FormatAlertAttachMessage("lowpass slope type", "no longer valid");
                             break;
                         default: break;
@@ -1068,7 +1068,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 				HighpassFrequency = sv.ValueToUnitValue(sv.DefaultValue);
 			else
 				HighpassFrequency = 19.7;
-            sv = GetPrimarySV((ushort)CrossoverIndex.HIGHPASS_SLOPE);
+            sv = GetPrimarySV((ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE);
 			if (sv != null && sv is IHProFilterTypeSV)
 			{
 				// The slope variable is reset directly. The setter then copies the resulting
@@ -1083,14 +1083,14 @@ namespace TELTANEX.VALRIBEX.Graphs
 				LowpassFrequency = sv.ValueToUnitValue(sv.DefaultValue);
 			else
 				LowpassFrequency = 20200;
-            sv = GetPrimarySV((ushort)CrossoverIndex.LOWPASS_SLOPE);
+            sv = GetPrimarySV((ushort)CrossoverIndex.LOWPASS_SLOPE_TYPE);
 			if (sv != null && sv is IHProFilterTypeSV)
 			{
 				sv.Value = sv.DefaultValue;
 				IHProFilterTypeSV filter = (IHProFilterTypeSV)sv;
 				LowpassSlopeType = filter.Filter;
 			}
-            sv = GetPrimarySV((ushort)CrossoverIndex.PRESET_OUT_GAIN);
+            sv = GetPrimarySV((ushort)CrossoverIndex.BANDPASS_GAIN);
 			if (sv != null)
 				BandpassGain = sv.ValueToUnitValue(sv.DefaultValue);
 			else
@@ -1119,7 +1119,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					{
 						switch (item.NubID)
                         {
-                            case (ushort)CrossoverIndex.PRESET_OUT_GAIN:
+                            case (ushort)CrossoverIndex.BANDPASS_GAIN:
                                 {
                                     // The first item that has a real cached value sets the
                                     // reference for its nub. A later item that disagrees,
@@ -1138,7 +1138,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 										return true;
 									break;
 								}
-                            case (ushort)CrossoverIndex.HIGHPASS_SLOPE:
+                            case (ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE:
                                 {
                                     if (item.stateCache != _hipassSlopeStateCacheUnused && highpassSlopeState == -1)
 										highpassSlopeState = item.stateCache;
@@ -1162,7 +1162,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 										return true;
 									break;
 								}
-                            case (ushort)CrossoverIndex.LOWPASS_SLOPE:
+                            case (ushort)CrossoverIndex.LOWPASS_SLOPE_TYPE:
                                 {
                                     if (item.stateCache != _lowpassSlopeStateCacheUnused && lowpassSlopeState == -1)
 										lowpassSlopeState = item.stateCache;
@@ -1394,7 +1394,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 			{
 				float y0 = _parentGraph.ConvertGainToY(_parentGraph.MinGain);
 				int sampleRateLocal = _parentGraph.SampleRate;
-				int maxgain = _parentGraph.MaxGain;
+				int maxgain = (int)_parentGraph.MaxGain;
 				int i = 0;
 				float x = 0;
 				int xoff = Location.X;
@@ -1700,21 +1700,21 @@ namespace TELTANEX.VALRIBEX.Graphs
             // NubID remap below.
             double version = Safe.ToDouble(h["Version"], 1.0);
             // Files saved before version 1.6 used NubIDs 1 to 7 in a different order. Any ID below
-            // PRESET_OUT_GAIN is remapped to the current CrossoverIndex values. ID 0 is left
+            // BANDPASS_GAIN is remapped to the current CrossoverIndex values. ID 0 is left
             // alone. For example, an old 3 becomes HIGHPASS_FREQ and an old 4 becomes
-            // HIGHPASS_SLOPE.
+            // HIGHPASS_SLOPE_TYPE.
             if (version < 1.6)
             {
                 foreach (TELTANEX.VALRIBEX.Controls.StateVariableItem item in _StateVariableItems)
                 {
                     if (item.NubID == (ushort)0)
                         continue;
-                    if (item.NubID < (ushort)CrossoverIndex.PRESET_OUT_GAIN)
+                    if (item.NubID < (ushort)CrossoverIndex.BANDPASS_GAIN)
                     {
                         switch (item.NubID)
                         {
                             case (ushort)1:
-                                item.NubID = (ushort)CrossoverIndex.PRESET_OUT_GAIN;
+                                item.NubID = (ushort)CrossoverIndex.BANDPASS_GAIN;
                                 break;
                             case (ushort)2:
                                 item.NubID = (ushort)CrossoverIndex.HIGHPASS_ENABLED;
@@ -1723,7 +1723,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                                 item.NubID = (ushort)CrossoverIndex.HIGHPASS_FREQ;
                                 break;
                             case (ushort)4:
-                                item.NubID = (ushort)CrossoverIndex.HIGHPASS_SLOPE;
+                                item.NubID = (ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE;
                                 break;
                             case (ushort)5:
                                 item.NubID = (ushort)CrossoverIndex.LOWPASS_ENABLED;
@@ -1732,7 +1732,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                                 item.NubID = (ushort)CrossoverIndex.LOWPASS_FREQ;
                                 break;
                             case (ushort)7:
-                                item.NubID = (ushort)CrossoverIndex.LOWPASS_SLOPE;
+                                item.NubID = (ushort)CrossoverIndex.LOWPASS_SLOPE_TYPE;
                                 break;
                             default:
                                 break;

@@ -5,8 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.VALRIBEX.Foundation;
-using TELTANEX.VALRIBEX.Forms;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Graphs;
 
@@ -15,7 +13,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 	public class TeltaNexDeEsserCurve : TeltaNexEQCurve
 	{
 		protected const double DEFAULT_FREQUENCY = 800F;
-		protected const FilterType DEFAULT_FILTER_TYPE = FilterType.HIGHPASS_BUTTERWORTH_2;
+		protected const FilterType DEFAULT_FILTER_TYPE = FilterType.HighPassButterworth_12db;
 		/// <summary>
 		/// This is a Q of 4.
 		/// </summary>
@@ -63,7 +61,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 			this.BlockLabel = curve.BlockLabel;
 			this._frequency = curve.Frequency;
 			this._channelNumber = curve._channelNumber;
-			this.FilterMath.InitFilterSpecs();
+			FilterMath.InitFilterSpecs();
 			this._curveType = curve.CurveType;
 			this.CurveLabel = curve.CurveLabel;
 			this.CurveIndex = curve.CurveIndex;
@@ -124,7 +122,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 			get { return _active; }
 			set {
 				if (this.ParentGraphInDesignMode) return;
-				StateVariableItem svi = this.GetPrimarySVItem((ushort)DeEsserIndex.BAND_ACTIVE);
+				StateVariableItem svi = this.GetPrimarySVItem((ushort)DeEsserIndex.ACTIVE);
 				if (svi != null) {
 					if (svi.SV != null && svi.SV is IHProActiveSV) {
 						// The field is set before the SV is written so that any handler fired by
@@ -149,7 +147,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 		}
 
 		[
-		DefaultValue(FilterType.HIGH_SHELF_1),
+		DefaultValue(FilterType.HighPassShelf_6db),
 		TypeConverter(typeof(SlopeTypeConverter)),
 		Category("Filter"),
 		PropertyOrder(110),
@@ -161,7 +159,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 			set {
 				if (this.ParentGraphInDesignMode) return;
 				this._filterType = value;
-				StateVariableItem svi = this.GetPrimarySVItem((ushort)DeEsserIndex.BAND_FILTER);
+				StateVariableItem svi = this.GetPrimarySVItem((ushort)DeEsserIndex.FILTER_TYPE);
 				if (svi != null) {
 					if (svi.SV != null && svi.SV is IHProFilterTypeSV) {
 						IHProFilterTypeSV fsv = (IHProFilterTypeSV)svi.SV;
@@ -186,7 +184,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 		{
 			set {
 				if (this.ParentGraphInDesignMode) return;
-				StateVariableItem svi = this.GetPrimarySVItem((ushort)DeEsserIndex.BAND_FREQUENCY);
+				StateVariableItem svi = this.GetPrimarySVItem((ushort)DeEsserIndex.FREQUENCY);
 				// A read-only SV leaves the frequency untouched. Without an SV, the value is still
 				// passed through the shared placeholder SV so it is stored in the same form as a
 				// real one.
@@ -219,7 +217,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 			set {
 				if (this.ParentGraphInDesignMode) return;
 				this._Q = value;
-				StateVariableItem svi = this.GetPrimarySVItem((ushort)DeEsserIndex.BAND_Q);
+				StateVariableItem svi = this.GetPrimarySVItem((ushort)DeEsserIndex.Q);
 				if (svi != null && svi.SV != null) {
 					svi.SV.UnitValue = value;
 					this._Q = svi.SV.UnitValue; // redundant assignment?
@@ -280,16 +278,16 @@ namespace TELTANEX.VALRIBEX.Graphs
 						numFound++;
 					}
 					switch (l_svi.NubID) {
-					case (ushort)DeEsserIndex.BAND_ACTIVE:
+					case (ushort)DeEsserIndex.ACTIVE:
 						ret_el._ActiveSVI = l_svi;
 						break;
-					case (ushort)DeEsserIndex.BAND_FILTER:
+					case (ushort)DeEsserIndex.FILTER_TYPE:
 						ret_el._FilterTypeSVI = l_svi;
 						break;
-					case (ushort)DeEsserIndex.BAND_FREQUENCY:
+					case (ushort)DeEsserIndex.FREQUENCY:
 						ret_el._FrequencySVI = l_svi;
 						break;
-					case (ushort)DeEsserIndex.BAND_Q:
+					case (ushort)DeEsserIndex.Q:
 						ret_el._QSVI = l_svi;
 						break;
 					default:
@@ -360,10 +358,10 @@ namespace TELTANEX.VALRIBEX.Graphs
 			foreach (StateVariableItem svi in this._StateVariableItems) {
 				if (svi == null) continue;
 				switch (svi.nubIdx) {
-				case (ushort)DeEsserIndex.BAND_ACTIVE:
-				case (ushort)DeEsserIndex.BAND_FILTER:
-				case (ushort)DeEsserIndex.BAND_FREQUENCY:
-				case (ushort)DeEsserIndex.BAND_Q:
+				case (ushort)DeEsserIndex.ACTIVE:
+				case (ushort)DeEsserIndex.FILTER_TYPE:
+				case (ushort)DeEsserIndex.FREQUENCY:
+				case (ushort)DeEsserIndex.Q:
 					svi.stateCache = TeltaNexDeEsserCurve._activeStateCacheUnused;
 					break;
 				}
@@ -388,16 +386,16 @@ namespace TELTANEX.VALRIBEX.Graphs
 				if (l_svi == null) continue;
 				ushort l_nubID = l_svi.NubID;
 				switch (l_nubID) {
-				case (ushort)DeEsserIndex.BAND_ACTIVE:
+				case (ushort)DeEsserIndex.ACTIVE:
 					if (sviActiveSVI == null) sviActiveSVI = l_svi;
 					break;
-				case (ushort)DeEsserIndex.BAND_FILTER:
+				case (ushort)DeEsserIndex.FILTER_TYPE:
 					if (sviFilterSVI == null) sviFilterSVI = l_svi;
 					break;
-				case (ushort)DeEsserIndex.BAND_FREQUENCY:
+				case (ushort)DeEsserIndex.FREQUENCY:
 					if (sviFreqSVI == null) sviFreqSVI = l_svi;
 					break;
-				case (ushort)DeEsserIndex.BAND_Q:
+				case (ushort)DeEsserIndex.Q:
 					if (sviQSVI == null) sviQSVI = l_svi;
 					break;
 				}
@@ -411,7 +409,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					if (svi.SV == null)
 						continue;
 					switch (svi.nubIdx) {
-					case (ushort)DeEsserIndex.BAND_ACTIVE:
+					case (ushort)DeEsserIndex.ACTIVE:
 						if (!(svi.SV is IHProActiveSV)) break;
 						IHProActiveSV active = (IHProActiveSV)svi.SV;
 						bool isActive = active.Active;
@@ -428,7 +426,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 							if (svi == sviActiveSVI) _active = isActive;
 						}
 						break;
-					case (ushort)DeEsserIndex.BAND_FILTER:
+					case (ushort)DeEsserIndex.FILTER_TYPE:
 						if (!(svi.SV is IHProFilterTypeSV)) break;
 						IHProFilterTypeSV filt = (IHProFilterTypeSV)svi.SV;
 						FilterType filtType = filt.Filter;
@@ -440,7 +438,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 							if (svi == sviFilterSVI) this._filterType = filtType;
 						}
 						break;
-					case (ushort)DeEsserIndex.BAND_FREQUENCY:
+					case (ushort)DeEsserIndex.FREQUENCY:
 						tmpCache = (float)svi.SV.UnitPosition;
 
 						if (svi.stateCache != tmpCache) {
@@ -449,7 +447,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 							if (svi == sviFreqSVI) this._frequency = svi.SV.UnitValue;
 						}
 						break;
-					case (ushort)DeEsserIndex.BAND_Q:
+					case (ushort)DeEsserIndex.Q:
 						tmpCache = (float)svi.SV.UnitPosition;
 
 						if (svi.stateCache != tmpCache) {
@@ -497,15 +495,15 @@ namespace TELTANEX.VALRIBEX.Graphs
 					this._controlAttachMode = ControlAttachMode.Unattached;
 				return;
 			}
-			if (this.GetPrimarySVItem((ushort)DeEsserIndex.BAND_FILTER) == null) {
+			if (this.GetPrimarySVItem((ushort)DeEsserIndex.FILTER_TYPE) == null) {
 				this.FormatAlertAttachMessage("filter type", "unattached");
 				this._controlAttachMode = ControlAttachMode.Unattached;
 			}
-			if (this.GetPrimarySVItem((ushort)DeEsserIndex.BAND_FREQUENCY) == null) {
+			if (this.GetPrimarySVItem((ushort)DeEsserIndex.FREQUENCY) == null) {
 				this.FormatAlertAttachMessage("frequency", "unattached");
 				this._controlAttachMode = ControlAttachMode.Unattached;
 			}
-			if (this.GetPrimarySVItem((ushort)DeEsserIndex.BAND_Q) == null) {
+			if (this.GetPrimarySVItem((ushort)DeEsserIndex.Q) == null) {
 				this.FormatAlertAttachMessage("q", "unattached");
 				this._controlAttachMode = ControlAttachMode.Unattached;
 			}
@@ -513,13 +511,13 @@ namespace TELTANEX.VALRIBEX.Graphs
 			foreach (StateVariableItem svi in this._StateVariableItems) {
 				if (svi.SV == null) {
 					switch (svi.nubIdx) {
-					case (ushort)DeEsserIndex.BAND_FILTER:
+					case (ushort)DeEsserIndex.FILTER_TYPE:
 						this.FormatAlertAttachMessage("filter type", "no longer valid");
 						break;
-					case (ushort)DeEsserIndex.BAND_FREQUENCY:
+					case (ushort)DeEsserIndex.FREQUENCY:
 						this.FormatAlertAttachMessage("frequency", "no longer valid");
 						break;
-					case (ushort)DeEsserIndex.BAND_Q:
+					case (ushort)DeEsserIndex.Q:
 						this.FormatAlertAttachMessage("q", "no longer valid");
 						break;
 					}
@@ -540,13 +538,13 @@ namespace TELTANEX.VALRIBEX.Graphs
 		{
 			// hook into STORAGE METADATA to find the default values of the graph
 			StateVariable sv = null;
-			sv = this.GetPrimarySV((ushort)DeEsserIndex.BAND_FILTER);
+			sv = this.GetPrimarySV((ushort)DeEsserIndex.FILTER_TYPE);
 			if (sv != null) this.Filter = (FilterType)(int)sv.ValueToUnitValue(sv.DefaultValue);
 			else this.Filter = TeltaNexDeEsserCurve.DEFAULT_FILTER_TYPE;
-			sv = this.GetPrimarySV((ushort)DeEsserIndex.BAND_FREQUENCY);
+			sv = this.GetPrimarySV((ushort)DeEsserIndex.FREQUENCY);
 			if (sv != null) this.Frequency = sv.ValueToUnitValue(sv.DefaultValue);
 			else this.Frequency = TeltaNexDeEsserCurve.DEFAULT_FREQUENCY;
-			sv = this.GetPrimarySV((ushort)DeEsserIndex.BAND_Q);
+			sv = this.GetPrimarySV((ushort)DeEsserIndex.Q);
 			if (sv != null) this.Q = sv.ValueToUnitValue(sv.DefaultValue);
 			else this.Q = TeltaNexDeEsserCurve.DEFAULT_Q;
 			// deselect the curve in the parent graph
@@ -573,28 +571,28 @@ namespace TELTANEX.VALRIBEX.Graphs
 					if (svi == null)
 						continue;
 					switch (svi.NubID) {
-					case ((ushort)DeEsserIndex.BAND_ACTIVE):
+					case ((ushort)DeEsserIndex.ACTIVE):
 						if (svi.stateCache != TeltaNexDeEsserCurve._activeStateCacheUnused && active == TeltaNexDeEsserCurve._activeStateCacheUnused) {
 							active = svi.stateCache;
 						} else if (svi.stateCache != active) {
 							return true;
 						}
 						break;
-					case ((ushort)DeEsserIndex.BAND_FILTER):
+					case ((ushort)DeEsserIndex.FILTER_TYPE):
 						if (svi.stateCache != TeltaNexDeEsserCurve._filterTypeStateCacheUnused && filter == TeltaNexDeEsserCurve._filterTypeStateCacheUnused) {
 							filter = svi.stateCache;
 						} else if (svi.stateCache != filter) {
 							return true;
 						}
 						break;
-					case ((ushort)DeEsserIndex.BAND_FREQUENCY):
+					case ((ushort)DeEsserIndex.FREQUENCY):
 						if (svi.stateCache != TeltaNexDeEsserCurve._frequencyStateCacheUnused && freq == TeltaNexDeEsserCurve._frequencyStateCacheUnused) {
 							freq = svi.stateCache;
 						} else if (svi.stateCache != freq) {
 							return true;
 						}
 						break;
-					case ((ushort)DeEsserIndex.BAND_Q):
+					case ((ushort)DeEsserIndex.Q):
 						if (svi.stateCache != TeltaNexDeEsserCurve._qStateCacheUnused && q == TeltaNexDeEsserCurve._qStateCacheUnused) {
 							q = svi.stateCache;
 						} else if (svi.stateCache != q) {
@@ -615,7 +613,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 		/// </summary>
 		public override double ComputeGain(double frequency)
 		{
-			if (this._filterType == FilterType.HIGHPASS_BUTTERWORTH_2)
+			if (this._filterType == FilterType.HighPassButterworth_12db)
 				return	1.0 / System.Math.Sqrt(1.0 + Math.Pow(this._frequency / frequency, 4.0));
 
 			// DeEsser HPF2 is special filter

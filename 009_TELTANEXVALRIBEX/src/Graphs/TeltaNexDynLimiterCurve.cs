@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.ComponentModel;
-using TELTANEX.VALRIBEX.Math;
 using TELTANEX.VALRIBEX.Utils;
 using System.Windows.Forms;
 

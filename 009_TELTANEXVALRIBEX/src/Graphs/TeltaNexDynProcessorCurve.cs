@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using TELTANEX.VALRIBEX.AudioSim;
-using TELTANEX.VALRIBEX.DynProc;
-using TELTANEX.VALRIBEX.Generic;
 using TELTANEX.VALRIBEX.Utils;
 using TELTANEX.VALRIBEX.Graphs;
 

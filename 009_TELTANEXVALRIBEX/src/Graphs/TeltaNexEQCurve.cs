@@ -8,10 +8,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.Errors;
-using TELTANEX.VALRIBEX.Math;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.VALRIBEX.Logs;
 
 namespace TELTANEX.VALRIBEX.Graphs
 {

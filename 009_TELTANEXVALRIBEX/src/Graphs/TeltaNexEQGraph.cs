@@ -1557,9 +1557,9 @@ namespace TELTANEX.VALRIBEX.Graphs
 			{
 				// The static SV is shared by every graph, so its unit type is forced back to
 				// Frequency before each use.
-				if (_bogusFreqSV.UnitType != eSvUnits.Frequency)
-					_bogusFreqSV.UnitType = eSvUnits.Frequency;
-				return _bogusFreqSV.ValueToUnitStringAttributed(this.MinFreq, eSvUnits.Frequency, "0.##", true);
+				if (_bogusFreqSV.UnitType != eSvUnits.HZ)
+					_bogusFreqSV.UnitType = eSvUnits.HZ;
+				return _bogusFreqSV.ValueToUnitStringAttributed(this.MinFreq, eSvUnits.HZ, "0.##", true);
 			}
 			set
 			{
@@ -1569,7 +1569,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 				}
 				// Parsing goes through MinFreq, so its range checks still apply to text input.
 				this.MinFreq = _bogusFreqSV.UnitStringToValueAttributed(value,
-					eSvUnits.Frequency);
+					eSvUnits.HZ);
 			}
 		}
 
@@ -1612,9 +1612,9 @@ namespace TELTANEX.VALRIBEX.Graphs
 		{
 			get
 			{
-				if (_bogusFreqSV.UnitType != eSvUnits.Frequency)
-					_bogusFreqSV.UnitType = eSvUnits.Frequency;
-				return _bogusFreqSV.ValueToUnitStringAttributed(this.MaxFreq, eSvUnits.Frequency, "0.##", true);
+				if (_bogusFreqSV.UnitType != eSvUnits.HZ)
+					_bogusFreqSV.UnitType = eSvUnits.HZ;
+				return _bogusFreqSV.ValueToUnitStringAttributed(this.MaxFreq, eSvUnits.HZ, "0.##", true);
 			}
 			set
 			{
@@ -1623,7 +1623,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					value = LocalizeUnitString(value);
 				}
 				this.MaxFreq = _bogusFreqSV.UnitStringToValueAttributed(value,
-					eSvUnits.Frequency);
+					eSvUnits.HZ);
 			}
 		}
 
@@ -1664,9 +1664,9 @@ namespace TELTANEX.VALRIBEX.Graphs
 		{
 			get
 			{
-				if (_bogusGainSV.UnitType != eSvUnits.DbUnits)
-					_bogusGainSV.UnitType = eSvUnits.DbUnits;
-				return _bogusGainSV.ValueToUnitStringAttributed(this.MinGain, eSvUnits.DbUnits, "0.##", true);
+				if (_bogusGainSV.UnitType != eSvUnits.DB)
+					_bogusGainSV.UnitType = eSvUnits.DB;
+				return _bogusGainSV.ValueToUnitStringAttributed(this.MinGain, eSvUnits.DB, "0.##", true);
 			}
 			set
 			{
@@ -1675,7 +1675,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					value = LocalizeUnitString(value);
 				}
 				this.MinGain = _bogusGainSV.UnitStringToValueAttributed(value,
-					eSvUnits.DbUnits);
+					eSvUnits.DB);
 			}
 		}
 
@@ -1715,9 +1715,9 @@ namespace TELTANEX.VALRIBEX.Graphs
 		{
 			get
 			{
-				if (_bogusGainSV.UnitType != eSvUnits.DbUnits)
-					_bogusGainSV.UnitType = eSvUnits.DbUnits;
-				return _bogusGainSV.ValueToUnitStringAttributed(this.MaxGain, eSvUnits.DbUnits, "0.##", true);
+				if (_bogusGainSV.UnitType != eSvUnits.DB)
+					_bogusGainSV.UnitType = eSvUnits.DB;
+				return _bogusGainSV.ValueToUnitStringAttributed(this.MaxGain, eSvUnits.DB, "0.##", true);
 			}
 			set
 			{
@@ -1726,7 +1726,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					value = LocalizeUnitString(value);
 				}
 				this.MaxGain = _bogusGainSV.UnitStringToValueAttributed(value,
-					eSvUnits.DbUnits);
+					eSvUnits.DB);
 			}
 		}
 
@@ -2544,7 +2544,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 		/// <param name="sender"> The control to leave active... Pass null if the curve was
 		/// selected on this control; if the selection came from a different control, pass
 		/// a pointer to that control.</param>
-		public void SetSelectedCurve(int bandNumber, int channelNumber, Control sender)
+		public void SetSelectedCurve(int bandNumber, int channelNumber, Control sender = null)
 		{
 			// A call that this graph caused itself is dropped, which stops panels that call back
 			// from recursing.
@@ -5295,6 +5295,26 @@ namespace TELTANEX.VALRIBEX.Graphs
 				newSVList.Add(item.SV);
 			}
 			ConstructCurve(newSVList, graph);
+		}
+
+		/// <summary>
+		/// Whether a band's buddy IDs are already in the list: two bands are the same when their
+		/// IDs, leaving out the exceptions (the channel's output), are the same.
+		/// </summary>
+		private static bool FindArrayInList(int[] buddyIDs, List<int[]> list, List<int> exceptionList)
+		{
+			List<int> ids = new List<int>(buddyIDs);
+			ids.RemoveAll(exceptionList.Contains);
+			ids.Sort();
+			foreach (int[] other in list)
+			{
+				List<int> otherIds = new List<int>(other);
+				otherIds.RemoveAll(exceptionList.Contains);
+				otherIds.Sort();
+				if (otherIds.Count == ids.Count && otherIds.TrueForAll(delegate(int id) { return ids.Contains(id); }))
+					return true;
+			}
+			return false;
 		}
 
 		private void ConstructCurve(List<StateVariable> stateVariables, TeltaNexEQGraph graph)

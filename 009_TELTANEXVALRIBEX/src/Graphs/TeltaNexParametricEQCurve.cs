@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Collections;
 
 using TELTANEX.VALRIBEX.Controls;
-using TELTANEX.VALRIBEX.Grid;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
 
@@ -26,7 +25,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 
         protected event VoidFunctionDelegate _gainDBChanged;
 
-        protected FilterType _filterType = FilterType.PARAMETRIC_2;
+        protected FilterType _filterType = FilterType.Parametric;
         protected double _gainDB = 0;
         protected double _centerFreq = 1000;
         protected double _Q = 4;
@@ -51,7 +50,7 @@ namespace TELTANEX.VALRIBEX.Graphs
             this._gainDB = 10;
             this._Q = 4;
             this._curveType = TeltaNexCurveType.PARAMETRIC_EQ;
-            this.Filter = FilterType.PARAMETRIC_2;
+            this.Filter = FilterType.Parametric;
         }
 
         public TeltaNexParametricEQCurve(TeltaNexParametricEQCurve curve)
@@ -145,7 +144,7 @@ namespace TELTANEX.VALRIBEX.Graphs
         [TypeConverter( typeof( FilterTypeConverter ) )]
         [PropertyOrder( 100 )]
         [DisplayName( "Filter Type" )]
-        [DefaultValue( FilterType.PARAMETRIC_2 )]
+        [DefaultValue( FilterType.Parametric )]
         [Description( "The type of filter for this PEQ band." )]
         public FilterType Filter
         {
@@ -1922,7 +1921,7 @@ namespace TELTANEX.VALRIBEX.Graphs
             }
             else
             {
-                this.Filter = FilterType.PARAMETRIC_2;
+                this.Filter = FilterType.Parametric;
             }
 
 

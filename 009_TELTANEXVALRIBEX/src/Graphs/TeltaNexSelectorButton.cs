@@ -682,7 +682,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                 // The panel is told which band or channel is now selected, so it can update the
                 // other buttons. Null is passed as its last argument.
                 _isSelected = true;
-                if (_selectorType == SelectorType.EqType)
+                if (_selectorType == SelectorType.PageType)
                 {
                     _parentPanel.SetSelectedBand(_bandNumber, _channelNumber, null);
                 }
@@ -748,7 +748,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                 return;
             // EQ buttons read their curve. Other buttons read their channel, and the EQ channel is
             // checked before the dynamics channel.
-            if (_selectorType == SelectorType.EqType )
+            if (_selectorType == SelectorType.PageType )
             {
                 if (this._curve != null )
                 {
@@ -756,7 +756,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                     {
                         // The toggle is offered only for parametric EQ curves that actually expose
                         // an ACTIVE variable.
-                        StateVariable activeSV = _curve.GetPrimarySV((ushort)ParametricEQSVID.ACTIVE);
+                        StateVariable activeSV = _curve.GetPrimarySV((ushort)ParameterIndex.ACTIVE);
                         if( activeSV != null )
                         {
                             ToolStripMenuItem addDymanicItem = new ToolStripMenuItem();

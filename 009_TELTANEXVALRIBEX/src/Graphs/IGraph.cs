@@ -1,0 +1,7 @@
+namespace TELTANEX.VALRIBEX.Graphs
+{
+    public interface IGraph
+    {
+        void ClearAllParameters();
+    }
+}
