@@ -14,19 +14,22 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
     /// <summary>
     /// A device with the blocks the graphs show: an EQ object of three bands of five parameters
     /// each, at 250 Hz, 1 kHz and 4 kHz with the gains BandGains (active, frequency, Q, gain, filter type, at IDs band*5 + 0..4, grouped as buddies
-    /// the way device models group them) and a compressor object (active, gain, knee, ratio,
-    /// threshold).
+    /// the way device models group them), a compressor object (active, gain, knee, ratio,
+    /// threshold) and a crossover object (highpass and lowpass frequency and type, gain).
     /// </summary>
     public sealed class GraphDevice : IDisposable
     {
         public const ushort Address = 4101;
         public const uint EqAddress = 0x010101;
         public const uint CompAddress = 0x010102;
+        public const uint XoverAddress = 0x010103;
+        public const ushort HpFreq = 0, HpType = 1, LpFreq = 5, LpType = 6, XoverGain = 10;
         public const ushort CompActive = 0, CompGain = 1, CompKnee = 2, CompRatio = 3, CompThreshold = 4;
 
         public readonly Node Node;
         public readonly Object Eq;
         public readonly Object Comp;
+        public readonly Object Xover;
 
         /// <summary>The bands' gains when the device starts.</summary>
         public static readonly double[] BandGains = { 6, -4, 3 };
@@ -48,7 +51,7 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
                 Add(Eq, new StateVariable(0), b + 1, "Frequency", 20, 20000, 250 * Math.Pow(4, band), eSvUnits.HZ, BuddyType.Index1, BuddyProcessingGroups.PEQ, buddies);
                 Add(Eq, new StateVariable(0), b + 2, "Q", 0.1, 20, 2, eSvUnits.None, BuddyType.Index2, BuddyProcessingGroups.PEQ, buddies);
                 Add(Eq, new StateVariable(0), b + 3, "Gain", -15, 15, BandGains[band], eSvUnits.DB, BuddyType.Index3, BuddyProcessingGroups.PEQ, buddies);
-                Add(Eq, new FilterSV(), b + 4, "Type", 0, 2, 0, eSvUnits.None, BuddyType.Index4, BuddyProcessingGroups.PEQ, buddies);
+                Add(Eq, new FilterSV(FilterType.Parametric, FilterType.LowPassShelf, FilterType.HighPassShelf), b + 4, "Type", 0, 2, 0, eSvUnits.None, BuddyType.Index4, BuddyProcessingGroups.PEQ, buddies);
             }
             Comp = new Object(60, CompAddress, nm);
             Comp.Name = "Compressor";
@@ -60,6 +63,16 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             Add(Comp, new StateVariable(0), CompKnee, "Knee", 0, 10, 0, eSvUnits.None, BuddyType.CompKneeWidth, group, comp);
             Add(Comp, new StateVariable(0), CompRatio, "Ratio", 1, 40, 4, eSvUnits.None, BuddyType.Ratio, group, comp);
             Add(Comp, new StateVariable(0), CompThreshold, "Threshold", -60, 0, -20, eSvUnits.DB, BuddyType.Processor, group, comp);
+            Xover = new Object(70, XoverAddress, nm);
+            Xover.Name = "Crossover";
+            nm.Objects.Add(Xover);
+            int[] xover = { HpFreq, HpType, LpFreq, LpType, XoverGain };
+            group = BuddyProcessingGroups.BANDPASS;
+            Add(Xover, new StateVariable(0), HpFreq, "HP Frequency", 20, 20000, 100, eSvUnits.HZ, BuddyType.XOver0, group, xover);
+            Add(Xover, new FilterSV(FilterType.HighPassButterworth_24db, FilterType.HighPassLinkwitzRiley_24db), HpType, "HP Type", 0, 1, 1, eSvUnits.None, BuddyType.XOver1, group, xover);
+            Add(Xover, new StateVariable(0), LpFreq, "LP Frequency", 20, 20000, 8000, eSvUnits.HZ, BuddyType.XOver5, group, xover);
+            Add(Xover, new FilterSV(FilterType.LowPassButterworth_24db, FilterType.LowPassLinkwitzRiley_24db), LpType, "LP Type", 0, 1, 1, eSvUnits.None, BuddyType.XOver6, group, xover);
+            Add(Xover, new StateVariable(0), XoverGain, "Gain", -20, 10, 0, eSvUnits.DB, BuddyType.XOver10, group, xover);
             NodeCollectionManager.Instance.AddNode(Node);
         }
 
@@ -103,7 +116,8 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
         }
 
         /// <summary>
-        /// An EQ graph of one channel of three parametric bands, each bound to its band.
+        /// An EQ graph of one channel of three parametric bands, each bound to its band, as a
+        /// panel makes it: parameters set, curves attached, attach mode assessed.
         /// </summary>
         public static TeltaNexEQGraph EQGraph()
         {
@@ -123,6 +137,7 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
                 curve.Attach();
             }
             graph.SetSelectedCurve(0, 0);
+            graph.AssessControlAttachMode();
             return graph;
         }
 
@@ -143,22 +158,25 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             }
         }
 
-        /// <summary>A band's filter type parameter: the index of one of three types.</summary>
+        /// <summary>A filter type parameter: the index of one of the types it offers.</summary>
         private class FilterSV : StateVariable, IHProFilterTypeSV
         {
-            private static readonly FilterType[] s_types = { FilterType.Parametric, FilterType.LowPassShelf, FilterType.HighPassShelf };
+            private readonly FilterType[] _types;
 
-            public FilterSV() : base(0) { }
+            public FilterSV(params FilterType[] types) : base(0)
+            {
+                _types = types;
+            }
 
             public FilterType Filter
             {
-                get { return s_types[(int)UnitValue]; }
-                set { UnitValue = Array.IndexOf(s_types, value); }
+                get { return _types[(int)UnitValue]; }
+                set { UnitValue = Array.IndexOf(_types, value); }
             }
 
             public FilterType[] UsableFilters
             {
-                get { return s_types; }
+                get { return _types; }
             }
         }
     }

@@ -86,6 +86,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 svList.Add(sv);
             }
             AttachObjectOrNode(svList, true, false);
+            AttachChildControls();
         }
 
         /// <summary>
@@ -100,6 +101,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 CollectStateVariables(vd, svList);
             }
             AttachObjectOrNode(svList, false, true);
+            AttachChildControls();
         }
 
         private static void CollectStateVariables(TELTANEX.VALRIBEX.Storage.Object obj, List<StateVariable> svList)
@@ -128,6 +130,7 @@ namespace TELTANEX.VALRIBEX.Controls
         public void AttachDataModel(TeltaNexComplexDataModel model)
         {
             AttachComplexDataModel(model);
+            AttachChildControls();
         }
 
         /// <summary>
@@ -145,6 +148,24 @@ namespace TELTANEX.VALRIBEX.Controls
         public void DropNodes(List<Node> nodes)
         {
             DropNodeList(nodes);
+            AttachChildControls();
+        }
+
+        /// <summary>
+        /// Binds the parameter controls the control holds (a graph's curves) to their
+        /// parameters, as a panel does when it is loaded, and assesses the attach mode again.
+        /// </summary>
+        private void AttachChildControls()
+        {
+            foreach (System.Windows.Forms.Control c in Controls)
+            {
+                TeltaNexSVControl child = c as TeltaNexSVControl;
+                if (child != null)
+                {
+                    child.Attach();
+                }
+            }
+            AssessControlAttachMode();
         }
 
         /// <summary>

@@ -4946,7 +4946,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 
 				// crossovers...
 				for (int i = this._numParametricCurvesPerChannel;
-					i < this._numParametricCurvesPerChannel + this._numCrossoverCurvesPerChannel + this._numDeEsserCurvesPerChannel;
+					i < this._numParametricCurvesPerChannel + this._numCrossoverCurvesPerChannel;
 					i++)
 				{
 					TeltaNexCrossoverCurve cl = (TeltaNexCrossoverCurve)channel[i];
