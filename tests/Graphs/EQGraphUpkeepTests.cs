@@ -17,7 +17,7 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
     public class EQGraphUpkeepTests : GraphDeviceTests
     {
         /// <summary>Writes a control as a panel saves it.</summary>
-        public static string Save(TeltaNexControl control)
+        public static string Save(IXMLSerializableControl control)
         {
             StringWriter text = new StringWriter();
             XmlTextWriter w = new XmlTextWriter(text);
@@ -29,11 +29,11 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
         }
 
         /// <summary>Reads a control the way a panel loads one.</summary>
-        public static T Load<T>(string xml) where T : TeltaNexControl
+        public static T Load<T>(string xml) where T : IXMLSerializableControl
         {
             XmlTextReader r = new XmlTextReader(new StringReader(xml));
             r.Read();
-            T control = (T)SerializationControlFactory.CreateControl(r.GetAttribute("Type"), r.GetAttribute("Assembly"));
+            T control = (T)(object)SerializationControlFactory.CreateControl(r.GetAttribute("Type"), r.GetAttribute("Assembly"));
             control.FromXml(r);
             return control;
         }

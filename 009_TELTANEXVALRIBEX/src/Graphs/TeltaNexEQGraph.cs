@@ -467,6 +467,13 @@ namespace TELTANEX.VALRIBEX.Graphs
 			}
 			channel.Curves = curveHolder;		// passing back into channel.
 
+			int otherCurves = 0;
+			foreach (EQChannel other in this._channels)
+			{
+				if (other != channel && other.Curves != null)
+					otherCurves += other.Curves.Length;
+			}
+
 			// New curves fill in a fixed order: parametrics, then crossovers, then de-essers, then
 			// FIRs.
 			for(int i=previousChannelCurvesLength; i < channel.Curves.Length; i++)
@@ -509,11 +516,11 @@ namespace TELTANEX.VALRIBEX.Graphs
 				// Set up its parameters.
 				curve.ParentGraph = this;
 				curve.ParentChannel = channel;
-				// Index and channel number both come from _numChannels - 1, so the caller must
-				// raise the channel count before adding curves to a new channel.
-				curve.CurveIndex = this._numChannels - 1;
+				// CurveIndex is unique across the whole graph, as SpawnGraphCurveHierarchy gives it:
+				// the curves of the other channels come first.
+				curve.CurveIndex = otherCurves + i;
 				curve.BandNumber = i;
-				curve.ChannelNumber = this._numChannels - 1;
+				curve.ChannelNumber = channel.ChannelNumber;
 				
 				// A scheme outside these three cases leaves the curve's color unchanged.
 				switch (this._curveColorScheme)
@@ -2618,9 +2625,6 @@ namespace TELTANEX.VALRIBEX.Graphs
 				else
 					c = sender;
 
-				// Widget panels are always pointed at the channel's first curve, not at the
-				// selected band.
-				TeltaNexEQCurve firstCurve = this._selectedChannel.GetFirstCurve();
 
 				// Send the message out to all of the rest of the widgets, BUT DONT
 				// INVOKE THIS FUNCTION AGAIN>  THAT TENDS TO CAUSE INFINITE RECURSION!!!
@@ -2648,7 +2652,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					if (channelChanged ||
 						_selectedCurve.CollaborationType == this._widgetPanel.GraphCollaboration)
 					{
-						SetWidgetPanelsActiveCurve(this._widgetPanel, firstCurve, c);
+						SetWidgetPanelsActiveCurve(this._widgetPanel, _selectedCurve, c);
 					}
 				}
 
@@ -2657,7 +2661,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					if (channelChanged ||
 						_selectedCurve.CollaborationType == this._widgetPanelB.GraphCollaboration)
 					{
-						SetWidgetPanelsActiveCurve(this._widgetPanelB, firstCurve, c);
+						SetWidgetPanelsActiveCurve(this._widgetPanelB, _selectedCurve, c);
 					}
 				}
 			}
