@@ -172,7 +172,8 @@ namespace TELTANEX.VALRIBEX.Graphs
 		}
 
 		/// <summary>
-		/// The curves read join the graph's controls and are bound to their parameter sets.
+		/// The curves read join the graph's controls and are bound to their parameter sets, then
+		/// attached to them.
 		/// </summary>
 		protected override void CurvesLoaded()
 		{
@@ -185,6 +186,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					curve.Enabled = false;
 				}
 				curve.AssignParameters();
+				curve.Attach();
 			}
 			_curves = _loadedCurves;
 			_loadedCurves = new List<TeltaNexDynProcessorCurve>();

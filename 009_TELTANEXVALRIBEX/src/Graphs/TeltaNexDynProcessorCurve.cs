@@ -137,6 +137,23 @@ namespace TELTANEX.VALRIBEX.Graphs
       }
 
       /// <summary>
+      /// A curve of a graph is bound to the parameters it is given, as the graph's own curves are
+      /// when a panel is loaded.
+      /// </summary>
+      [Browsable(false)]
+      [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+      public override StateVariableItem[] StateVariableItems
+      {
+         get => base.StateVariableItems;
+         set
+         {
+            base.StateVariableItems = value;
+            if (_parentGraph != null)
+               Attach();
+         }
+      }
+
+      /// <summary>
       /// This is false when the curve has no parent graph yet.
       /// </summary>
       [Browsable(false)]
