@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using TELTANEX.VALRIBEX.AudioSim;
-using TELTANEX.VALRIBEX.DynProc;
-using TELTANEX.VALRIBEX.Generic;
 using TELTANEX.VALRIBEX.Utils;
 using TELTANEX.VALRIBEX.Graphs;
 
@@ -137,6 +134,23 @@ namespace TELTANEX.VALRIBEX.Graphs
       {
          get => _parentChannel;
          set => _parentChannel = value;
+      }
+
+      /// <summary>
+      /// A curve of a graph is bound to the parameters it is given, as the graph's own curves are
+      /// when a panel is loaded.
+      /// </summary>
+      [Browsable(false)]
+      [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+      public override StateVariableItem[] StateVariableItems
+      {
+         get => base.StateVariableItems;
+         set
+         {
+            base.StateVariableItems = value;
+            if (_parentGraph != null)
+               Attach();
+         }
       }
 
       /// <summary>
