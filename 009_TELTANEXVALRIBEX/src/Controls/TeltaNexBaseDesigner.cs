@@ -58,6 +58,12 @@ namespace TELTANEX.VALRIBEX.Controls
                 {
                     return System.Windows.Forms.Design.SelectionRules.Locked;
                 }
+                // Controls that hide the designer's own Locked property (TeltaNexLocked stands for
+                // it) are otherwise free to move and size.
+                if (TypeDescriptor.GetProperties(Component)["Locked"] == null)
+                {
+                    return System.Windows.Forms.Design.SelectionRules.Visible | System.Windows.Forms.Design.SelectionRules.Moveable | System.Windows.Forms.Design.SelectionRules.AllSizeable;
+                }
 
                 return base.SelectionRules;
             }
