@@ -212,9 +212,9 @@ namespace TELTANEX.VALRIBEX.Components
                 MasterControlPanelType info = new MasterControlPanelType();
                 info.FromXml(panelInfoElement);
                 // For now, just add master panel types/monitors to our list:
-                if (panelsModel != null && info.PanelGenus == SupportedNodes.PanelGenus.ControlPanel)
+                if (panelsModel != null && info.PanelGenus == SupportedNodes.PanelGenus.CONTROL)
                     panelsModel.AddMasterControlPanel(info);
-                else if (panelsModel != null && info.PanelGenus == SupportedNodes.PanelGenus.MasterMonitor)
+                else if (panelsModel != null && info.PanelGenus == SupportedNodes.PanelGenus.MONITOR)
                     panelsModel.AddMasterMonitorPanel(info);
             }
         }

@@ -647,7 +647,7 @@ namespace TELTANEX.VALRIBEX.Components
 		/// With no nodes, the result is empty. MATCH_ALL uses distinct class ids and lists a type
 		/// that supports every one of them.
 		/// </summary>
-		public List<MasterControlPanelType> FindCompatiblePanels(List<Node> nodes, PanelGenus genus, CompatablePanelMatch matchType)
+		public List<MasterControlPanelType> FindCompatiblePanels(List<Node> nodes, SupportedNodes.PanelGenus genus, CompatablePanelMatch matchType)
         {
             List<MasterControlPanelType> panels = new List<MasterControlPanelType>();
 			
@@ -666,7 +666,7 @@ namespace TELTANEX.VALRIBEX.Components
                 }
             }
 
-			List<MasterControlPanelType> pl = genus == PanelGenus.CONTROL ? _availableControlPanels : _availableMonitorPanels;
+			List<MasterControlPanelType> pl = genus == SupportedNodes.PanelGenus.CONTROL ? _availableControlPanels : _availableMonitorPanels;
             Dictionary<MasterControlPanelType, int> controlPanelMatchCount = new Dictionary<MasterControlPanelType, int>();
 			foreach (MasterControlPanelType cpType in pl)
             {

@@ -43,6 +43,14 @@ namespace TELTANEX.VALRIBEX.Storage
     }
 
     /// <summary>
+    /// FormsAvailable bits of a form that is not bound to one mode of the program.
+    /// </summary>
+    public enum FormSigAvailability : byte
+    {
+        NotFixed = FormTypes.TypeNormal | FormTypes.TypeSimple
+    }
+
+    /// <summary>
     /// The kinds of form a device offers, as FormTypes bits.
     /// </summary>
     public class FormsAvailable

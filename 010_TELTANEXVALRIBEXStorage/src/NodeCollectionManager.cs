@@ -9,6 +9,8 @@ namespace TELTANEX.VALRIBEX.Storage
     public delegate void NodeEventDelegate(Node node);
     public delegate void NodesClearedEventDelegate();
     public delegate void NodeAddressChangedHandler(ushort oldAddress, ushort newAddress);
+    public delegate void NodeAddressChangingHandler(ushort oldAddress, ushort newAddress);
+    public delegate void NodeCollectionNameChangedDelegate(string oldPathName, string newPathName);
 
     /// <summary>
     /// The registry of every device of the venue, by node address. There is one instance.
@@ -39,6 +41,14 @@ namespace TELTANEX.VALRIBEX.Storage
         /// Raised when a device was moved to another node address.
         /// </summary>
         public event NodeAddressChangedHandler NodeAddressChanged;
+        /// <summary>
+        /// Raised before a device moves to another node address, while it still has the old one.
+        /// </summary>
+        public event NodeAddressChangingHandler NodeAddressChanging;
+        /// <summary>
+        /// Raised when a device group (node collection) was renamed, with its old and new paths.
+        /// </summary>
+        public event NodeCollectionNameChangedDelegate NodeCollectionNameChanged;
         /// <summary>
         /// Raised when a device's administrator password changed.
         /// </summary>
@@ -188,9 +198,9 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
-        /// Moves the node at oldAddress to newAddress (after the device was readdressed): the
-        /// node's NodeAddressChanged listeners are told, then this registry's NodeAddressChanged
-        /// listeners. Returns false when there is no node at oldAddress or another node already
+        /// Moves the node at oldAddress to newAddress (after the device was readdressed): this
+        /// registry's NodeAddressChanging listeners are told first, then the node's
+        /// NodeAddressChanged listeners, then this registry's NodeAddressChanged listeners. Returns false when there is no node at oldAddress or another node already
         /// has newAddress.
         /// </summary>
         public bool ChangeNodeAddress(ushort oldAddress, ushort newAddress)
@@ -210,6 +220,13 @@ namespace TELTANEX.VALRIBEX.Storage
                 {
                     return false;
                 }
+            }
+            if (NodeAddressChanging != null)
+            {
+                NodeAddressChanging(oldAddress, newAddress);
+            }
+            lock (_nodes)
+            {
                 _nodes.Remove(oldAddress);
                 _nodes.Add(newAddress, node);
             }
@@ -219,6 +236,64 @@ namespace TELTANEX.VALRIBEX.Storage
                 NodeAddressChanged(oldAddress, newAddress);
             }
             return true;
+        }
+
+        /// <summary>
+        /// True when the product is a device of the plug-ins, which has a node address on the
+        /// network.
+        /// </summary>
+        public bool IsActiveDevice(string productName)
+        {
+            foreach (ProductInfo product in _products.Collection)
+            {
+                if (product.ProductName == productName)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Whether count node addresses, from startAddress on and increment apart, are all free and
+        /// within 1 to 65535. With checkOnly false startAddress first moves up to the first address
+        /// where such a block is free; false is returned when there is none.
+        /// </summary>
+        public bool GetNewNodeAddrBlock(bool checkOnly, ref ushort startAddress, int count, int increment)
+        {
+            lock (_nodes)
+            {
+                for (int start = Math.Max((int)startAddress, NodeCollection.ACTIVE_DEVICE_ADDRESS_START); start + (count - 1) * increment <= ushort.MaxValue; start++)
+                {
+                    bool free = true;
+                    for (int i = 0; i < count && free; i++)
+                    {
+                        free = !_nodes.ContainsKey((ushort)(start + i * increment));
+                    }
+                    if (free && (!checkOnly || start == startAddress))
+                    {
+                        startAddress = (ushort)start;
+                        return true;
+                    }
+                    if (checkOnly)
+                    {
+                        return false;
+                    }
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The name of a device group: the last part of its path.
+        /// </summary>
+        public static string GetName(string path)
+        {
+            if (path == null)
+            {
+                return null;
+            }
+            return path.Substring(path.LastIndexOf(NodeCollection.PathSeparator) + 1);
         }
 
         /// <summary>
@@ -255,8 +330,17 @@ namespace TELTANEX.VALRIBEX.Storage
     /// <summary>
     /// A group of nodes in the venue, named by its workgroup path.
     /// </summary>
-    public class NodeCollection : IEnumerable
+    public class NodeCollection : IEnumerable<Node>
     {
+        /// <summary>
+        /// The lowest node address a networked device takes.
+        /// </summary>
+        public const ushort ACTIVE_DEVICE_ADDRESS_START = 1;
+        /// <summary>
+        /// Separates the group names of a nested group's path.
+        /// </summary>
+        public const char PathSeparator = '\\';
+
         private string _path;
         private List<Node> _nodes = new List<Node>();
 
@@ -293,9 +377,14 @@ namespace TELTANEX.VALRIBEX.Storage
             get { return new List<Node>(_nodes); }
         }
 
-        public IEnumerator GetEnumerator()
+        public IEnumerator<Node> GetEnumerator()
         {
             return new List<Node>(_nodes).GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 }
