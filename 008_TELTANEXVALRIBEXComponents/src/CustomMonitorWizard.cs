@@ -9,7 +9,6 @@ using TELTANEX.VALRIBEX;
 using TELTANEX.VALRIBEX.Components.Interfaces;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Gui.Wizard;
-using TELTANEX.VALRIBEX.Layout;
 using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Storage.Presets;
@@ -1153,7 +1152,7 @@ namespace TELTANEX.VALRIBEX.Components
 
 			ImageLibrarian imgLib = ImageLibrarian.Instance;
 			System.Drawing.Image background = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("RenvaTra.Images.CMPBackground.PNG"));
-			ImageInfoItem info = imgLib.LookupResource(background, ResType.Background);
+			ImageInfoItem info = imgLib.LookupResource(background, ResType.FILE); // kept with its picture, as an imported image
 			ImageInfoItem oldInfo = mdi.CustomForm.BackgroundImageInfo;
 			mdi.CustomForm.BackgroundImageInfo = info;
 			mdi.CustomForm.BackgroundImageLayout = ImageLayout.Tile;

@@ -4,7 +4,6 @@ namespace TELTANEX.VALRIBEX.Components
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using TELTANEX.VALRIBEX.LocalServices;
 	using Infragistics.Win;
     using Infragistics.Win.UltraWinProgressBar;
 

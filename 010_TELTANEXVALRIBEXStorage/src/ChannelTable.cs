@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace TELTANEX.VALRIBEX.Storage
 {
@@ -9,6 +11,7 @@ namespace TELTANEX.VALRIBEX.Storage
     public class ChannelTable
     {
         private ArrayList _channels = new ArrayList();
+        private Dictionary<Tuple<int, eChannelType, eChannelSvType>, ChannelSV> _channelSVs = new Dictionary<Tuple<int, eChannelType, eChannelSvType>, ChannelSV>();
 
         /// <summary>
         /// The channel with a number (Channel.Number) and type, or null.
@@ -48,6 +51,25 @@ namespace TELTANEX.VALRIBEX.Storage
                 }
             }
             _channels.Add(channel);
+        }
+
+        /// <summary>
+        /// Gives the channel with a number and type the state variable that serves one purpose
+        /// (its meter, gain, delay or mute), in place of any it had.
+        /// </summary>
+        public void SetChannelSV(byte number, eChannelType type, eChannelSvType svType, ChannelSV channelSV)
+        {
+            _channelSVs[Tuple.Create((int)number, type, svType)] = channelSV;
+        }
+
+        /// <summary>
+        /// The state variable that serves one purpose of the channel with a number and type, or
+        /// null.
+        /// </summary>
+        public ChannelSV GetChannelSV(int number, eChannelType type, eChannelSvType svType)
+        {
+            ChannelSV channelSV;
+            return _channelSVs.TryGetValue(Tuple.Create(number, type, svType), out channelSV) ? channelSV : null;
         }
 
         /// <summary>

@@ -11,6 +11,10 @@ namespace TELTANEX.VALRIBEX.Storage
     public delegate void NodeAddressChangedHandler(ushort oldAddress, ushort newAddress);
     public delegate void NodeAddressChangingHandler(ushort oldAddress, ushort newAddress);
     public delegate void NodeCollectionNameChangedDelegate(string oldPathName, string newPathName);
+    /// <summary>
+    /// Whether the device at a node address is closed to the signed-in user.
+    /// </summary>
+    public delegate bool IsNodeLocked(ushort address);
 
     /// <summary>
     /// The registry of every device of the venue, by node address. There is one instance.

@@ -48,6 +48,7 @@ namespace TELTANEX.VALRIBEX.Storage
         public string ClassName
         {
             get { return _className; }
+            set { _className = value; }
         }
 
         public ushort ClassID
@@ -58,6 +59,7 @@ namespace TELTANEX.VALRIBEX.Storage
         public ushort Address
         {
             get { return _address; }
+            set { _address = value; }
         }
 
         /// <summary>
