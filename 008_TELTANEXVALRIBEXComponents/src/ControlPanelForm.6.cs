@@ -728,13 +728,13 @@ namespace TELTANEX.VALRIBEX.Components
                         //Remove state variables for all SVcontrols
                         StateVariableItem[] svitems = new StateVariableItem[0];
 
-                        // The undo captures the current items before Detach empties them. The
-                        // target is an empty array.
+                        // The undo captures the current items before they are replaced by the
+                        // empty array.
                         UndoSVAttach undo = new UndoSVAttach(this, svctrl, svctrl.StateVariableItems, svitems);
 
                         undoComposite.Add(undo);
 
-                        svctrl.Detach();
+                        svctrl.Attach(svitems);
                     }
 
                     //Unregister the ISystemFunctionSupport Control Callback objects

@@ -56,6 +56,8 @@ namespace TELTANEX.VALRIBEX.Components
                 if (propertyName == "PanelName")
                     cpf.UpdatePanelName((string)newValue, (string)oldValue);
                 changeSvc.OnComponentChanged(ctrl, desc, newValue, oldValue);
+                // A rename renames the site too; the next run looks the control up by its new name.
+                ctrlName = ctrl.Site.Name;
                 cpf.PropertyEditor.RefreshProperty(ctrl);
             }
 
@@ -77,6 +79,7 @@ namespace TELTANEX.VALRIBEX.Components
                 if (propertyName == "PanelName")
                     cpf.UpdatePanelName((string)oldValue, (string)newValue);
                 changeSvc.OnComponentChanged(ctrl, desc, oldValue, newValue);
+                ctrlName = ctrl.Site.Name;
                 cpf.PropertyEditor.RefreshProperty(ctrl);
             }
 

@@ -353,7 +353,7 @@ namespace TELTANEX.VALRIBEX.Components
 
                 panel.PanelChanged = false;
 
-                FormProxy fp = new FormProxy(panelForm, formId, new FormsAvailable(1), FormTypes.Custom);
+                FormProxy fp = new FormProxy(newPanel, formId, new FormsAvailable(1), FormTypes.Custom);
 
                 return fp;
             }

@@ -10,13 +10,40 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
 {
     /// <summary>
     /// The main window's part in the panel designer, as the tests need it: it opens panels in
-    /// designer windows, shows the designer's selection in a property grid and keeps the venue's
-    /// changed flag.
+    /// designer windows, shows the designer's selection in a property grid, keeps the venue's
+    /// changed flag and notes the panels it was asked to run.
     /// </summary>
-    public sealed class DesignerHost : ISupportCustomPanels, ISimpleApplication
+    public sealed class DesignerHost : ISupportCustomPanels, ISimpleApplication, IDisplayPanel, IApplicationPreferences
     {
         public readonly List<ControlPanelForm> Open = new List<ControlPanelForm>();
         public readonly HostPropertyGrid Grid = new HostPropertyGrid();
+        public readonly List<FormId> Displayed = new List<FormId>();
+        private readonly Form _window = new Form();
+
+        public DesignerHost()
+        {
+            TeltaNexApplication.IDisplayPanel = this;
+            TeltaNexApplication.Preferences = this;
+            Grid.Dock = DockStyle.Fill;
+            _window.Controls.Add(Grid);
+            _window.Show();
+        }
+
+        public bool RecycleControlPanel { get; set; }
+        public bool RecycleDevicePanel { get; set; }
+        public bool EnableControlTransparency { get; set; }
+        public bool EnableHiQExportParameterClipboards { get; set; }
+        public string DefaultStartDirectory { get; set; }
+
+        public void DisplayPanel(FormProxy form)
+        {
+            Displayed.Add(form.FormId);
+        }
+
+        public void DisplayPanel(FormId formId)
+        {
+            Displayed.Add(formId);
+        }
 
         public bool IsDirty { get; set; }
 
@@ -57,6 +84,7 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
                 designer.Dispose();
             }
             Open.Clear();
+            _window.Dispose();
         }
     }
 
@@ -70,6 +98,43 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
         public void RefreshProperty(object component)
         {
             Refresh();
+        }
+
+        /// <summary>
+        /// Types a new value into the row of a property of the shown objects, as the user does.
+        /// </summary>
+        public void Edit(string property, object value)
+        {
+            GridItem root = SelectedGridItem;
+            while (root.Parent != null)
+            {
+                root = root.Parent;
+            }
+            GridItem row = Find(root, property);
+            object oldValue = row.Value;
+            foreach (object component in SelectedObjects)
+            {
+                row.PropertyDescriptor.SetValue(component, value);
+            }
+            Refresh();
+            OnPropertyValueChanged(new PropertyValueChangedEventArgs(Find(root, property) ?? row, oldValue));
+        }
+
+        private static GridItem Find(GridItem item, string property)
+        {
+            if (item.PropertyDescriptor != null && item.PropertyDescriptor.Name == property)
+            {
+                return item;
+            }
+            foreach (GridItem child in item.GridItems)
+            {
+                GridItem found = Find(child, property);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
         }
     }
 }

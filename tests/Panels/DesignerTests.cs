@@ -10,6 +10,8 @@ using TELTANEX.VALRIBEX.Components;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
 using TELTANEX.VALRIBEX.Storage;
+using TELTANEX.VALRIBEX.TeltaNexApp;
+using TELTANEX.VALRIBEX.Tests.Controls;
 
 namespace TELTANEX.VALRIBEX.Tests.Panels
 {
@@ -22,6 +24,7 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
     {
         private DesignerHost _host;
         private CustomPanelsPresenter _presenter;
+        private TestDevice _device;
 
         [SetUp]
         public void SetUp()
@@ -30,10 +33,7 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             _host = new DesignerHost();
             CustomPanelsPresenter.CreateInstance(null, CustomPanelModel.Instance, _host, null);
             _presenter = CustomPanelsPresenter.Instance;
-            while (Caretaker.Instance.CanUndo)
-            {
-                Caretaker.Instance.Undo();
-            }
+            _device = new TestDevice();
         }
 
         [TearDown]
@@ -41,16 +41,258 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
         {
             _host.CloseAll();
             CustomPanelsPresenter.DestoryInstance();
+            _device.Dispose();
+        }
+
+        private static void Click(ControlPanelForm designer, string menuItem, string subItem = null)
+        {
+            ToolStripMenuItem item = (ToolStripMenuItem)typeof(ControlPanelForm)
+                .GetField(menuItem, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(designer);
+            if (subItem != null)
+            {
+                item = (ToolStripMenuItem)item.DropDownItems[subItem];
+            }
+            item.PerformClick();
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Right-clicks the panel: the context menu is made for the selection.
+        /// </summary>
+        private static void OpenMenu(ControlPanelForm designer)
+        {
+            designer.ShowMenu(new Point(5, 5));
+            Application.DoEvents();
+        }
+
+        private static void Key(ControlPanelForm designer, Keys key)
+        {
+            object[] args = { new Message(), key };
+            typeof(ControlPanelForm).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(designer, args);
+        }
+
+        private static void Select(ControlPanelForm designer, params Control[] controls)
+        {
+            ISelectionService selection = (ISelectionService)designer.Host.GetService(typeof(ISelectionService));
+            selection.SetSelectedComponents(controls, SelectionTypes.Replace);
         }
 
         private ControlPanelForm NewPanelInDesigner()
         {
-            CustomControlPanel panel = new CustomControlPanel();
-            panel.PanelName = CustomPanelModel.Instance.GenerateUniqueName("Stage", false, true, false);
-            panel.FormId = CustomPanelModel.Instance.CreateNewCustomPanelFormId();
+            CustomControlPanel panel = _presenter.PanelFactory(CustomPanelModel.Instance.GenerateUniqueName("Stage", false, true, false));
             panel.Size = new Size(400, 300);
             CustomPanelModel.Instance.AddPanel(panel.Name, panel, true);
             return _presenter.LoadInDesigner(panel, true);
+        }
+
+        private T Insert<T>(ControlPanelForm designer, params ushort[] parameters) where T : Control
+        {
+            designer.InsertControl(typeof(T));
+            T control = (T)designer.CustomForm.Controls[0];
+            if (parameters.Length > 0)
+            {
+                TestDevice.Bind((TeltaNexSVControl)(Control)control, parameters);
+            }
+            return control;
+        }
+
+        [Test]
+        public void APanelBuiltInTheDesignerIsUndoneStepByStepAndSavedBack()
+        {
+            ControlPanelForm designer = NewPanelInDesigner();
+            FormId id = designer.CustomForm.FormId;
+            TeltaNexSliderV fader = Insert<TeltaNexSliderV>(designer);
+            TeltaNexLabel label = Insert<TeltaNexLabel>(designer);
+            // The label was put at the first free spot, clear of the fader.
+            Assert.IsFalse(fader.Bounds.IntersectsWith(label.Bounds));
+
+            // Two presses of the right arrow move the fader two pixels; undo takes one back.
+            Select(designer, fader);
+            Point start = fader.Location;
+            Key(designer, Keys.Right);
+            Key(designer, Keys.Right);
+            Assert.AreEqual(start.X + 2, fader.Location.X);
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(start.X + 1, fader.Location.X);
+            Caretaker.Instance.Redo();
+            Assert.AreEqual(start.X + 2, fader.Location.X);
+
+            // Grouped, the two move as one; duplicated, copies of both land beside them, grouped
+            // with each other.
+            Select(designer, fader, label);
+            Click(designer, "groupToolStripMenuItem");
+            Assert.AreSame(((IGroupable)fader).GroupParent, ((IGroupable)label).GroupParent);
+            Click(designer, "duplicateToolStripMenuItem");
+            Assert.AreEqual(4, designer.CustomForm.Controls.Count);
+            List<IGroupable> copies = new List<IGroupable>();
+            foreach (Control c in designer.CustomForm.Controls)
+            {
+                if (c != fader && c != label)
+                {
+                    copies.Add((IGroupable)c);
+                }
+            }
+            IGroupable copy1 = copies[0];
+            Assert.AreSame(copy1.GroupParent, copies[1].GroupParent);
+            Assert.AreNotSame(((IGroupable)fader).GroupParent, copy1.GroupParent);
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(2, designer.CustomForm.Controls.Count);
+
+            // F5 runs the panel.
+            Key(designer, Keys.F5);
+            CollectionAssert.AreEqual(new[] { id }, _host.Displayed);
+
+            // Closing the designer stores the panel in the list, where it opens for running.
+            designer.Close();
+            Assert.AreEqual(2, CustomPanelModel.Instance.GetCustomPanel(id).Controls.Count);
+            CustomControlPanel running = (CustomControlPanel)CustomPanelModel.Instance.GetFormProxy(id).Form;
+            Assert.AreEqual(2, running.Controls.Count);
+            Assert.IsNull(running.Site);
+        }
+
+        [Test]
+        public void CutCopyPasteAndDeleteCanBeUndone()
+        {
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexLabel label = Insert<TeltaNexLabel>(designer);
+            Select(designer, label);
+            Click(designer, "copyToolStripMenuItem");
+            Click(designer, "pastePanelToolStripMenuItem");
+            Assert.AreEqual(2, designer.CustomForm.Controls.Count);
+            Assert.AreNotEqual(designer.CustomForm.Controls[0].Site.Name, designer.CustomForm.Controls[1].Site.Name);
+
+            Select(designer, label);
+            Click(designer, "deleteToolStripMenuItem");
+            Assert.AreEqual(1, designer.CustomForm.Controls.Count);
+            Assert.IsTrue(designer.CustomForm.PanelChanged);
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(2, designer.CustomForm.Controls.Count);
+
+            Select(designer, designer.CustomForm.Controls[0]);
+            Click(designer, "cutToolStripMenuItem");
+            Assert.AreEqual(1, designer.CustomForm.Controls.Count);
+            Click(designer, "pastePanelToolStripMenuItem");
+            Assert.AreEqual(2, designer.CustomForm.Controls.Count);
+        }
+
+        [Test]
+        public void AlignmentAndOrderChangesAreUndone()
+        {
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexLabel first = Insert<TeltaNexLabel>(designer);
+            TeltaNexLabel second = Insert<TeltaNexLabel>(designer);
+            second.Location = new Point(first.Left + 40, first.Bottom + 30);
+            Point before = second.Location;
+
+            Select(designer, first, second);
+            OpenMenu(designer);
+            Click(designer, "alignLeftsMenuItem");
+            Assert.AreEqual(first.Left, second.Left);
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(before, second.Location);
+
+            // The second label was inserted last, so it is in front; sent to the back it is
+            // last in the panel's order.
+            Select(designer, second);
+            Click(designer, "sendToBackMenuItem");
+            Assert.AreEqual(1, designer.CustomForm.Controls.GetChildIndex(second));
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(0, designer.CustomForm.Controls.GetChildIndex(second));
+        }
+
+        [Test]
+        public void AButtonMorphedIntoAnOnOffButtonKeepsItsParameter()
+        {
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexButton button = Insert<TeltaNexButton>(designer, TestDevice.MuteId);
+            Select(designer, button);
+            OpenMenu(designer);
+            ToolStripMenuItem morph = (ToolStripMenuItem)typeof(ControlPanelForm)
+                .GetField("morphToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(designer);
+            ToolStripItem toOnOff = null;
+            foreach (ToolStripItem item in morph.DropDownItems)
+            {
+                if ((Type)item.Tag == typeof(TeltaNexOnOffButton))
+                {
+                    toOnOff = item;
+                }
+            }
+            toOnOff.PerformClick();
+
+            TeltaNexOnOffButton morphed = (TeltaNexOnOffButton)designer.CustomForm.Controls[0];
+            Assert.AreEqual(1, designer.CustomForm.Controls.Count);
+            Assert.AreEqual(TestDevice.MuteId, morphed.StateVariableItems[0].svID);
+            Caretaker.Instance.Undo();
+            Assert.IsInstanceOf<TeltaNexButton>(designer.CustomForm.Controls[0]);
+        }
+
+        [Test]
+        public void ALabelNamesTheParameterAndParametersAreRemovedWithUndo()
+        {
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexPot knob = Insert<TeltaNexPot>(designer, TestDevice.GainId);
+            Select(designer, knob);
+            Click(designer, "makeLabelToolStripMenuItem");
+            TeltaNexAnnotation label = (TeltaNexAnnotation)designer.CustomForm.Controls[knob == designer.CustomForm.Controls[0] ? 1 : 0];
+            StringAssert.Contains("Gain", label.TextLines[0]);
+            Assert.AreEqual(knob.Bottom, label.Top);
+
+            Select(designer, knob);
+            Click(designer, "removeParametersToolStripMenuItem");
+            Assert.AreEqual(0, knob.StateVariableItems.Length);
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(TestDevice.GainId, knob.StateVariableItems[0].svID);
+        }
+
+        [Test]
+        public void VisualPropertiesCopiedFromOneControlArePastedOntoAnother()
+        {
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexLabel source = Insert<TeltaNexLabel>(designer);
+            TeltaNexLabel target = Insert<TeltaNexLabel>(designer);
+            source.ControlSize = new Size(150, 40);
+            Select(designer, source);
+            Click(designer, "copyVisualPropertoesToolStripMenuItem");
+            // The user ticks the size in the list of properties that the copy offers.
+            CopyPropertiesForm choice = null;
+            foreach (Form open in Application.OpenForms)
+            {
+                choice = open as CopyPropertiesForm ?? choice;
+            }
+            foreach (DataGridViewRow row in ((DataGridView)choice.Controls.Find("dataGridView1", true)[0]).Rows)
+            {
+                CopyPropertiesInfo property = (CopyPropertiesInfo)row.DataBoundItem;
+                property.IsSelected = property.Info.Name == "ControlSize";
+            }
+            choice.Close();
+            Select(designer, target);
+            Click(designer, "pasteVisualPropertiesStripMenuItem");
+            Assert.AreEqual(new Size(150, 40), target.Size);
+        }
+
+        [Test]
+        public void PropertyGridEditsAreUndoneAndAPanelRenameReachesThePanelList()
+        {
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexLabel label = Insert<TeltaNexLabel>(designer);
+            Select(designer, label);
+            _host.Grid.Edit("Text", "Gain");
+            Assert.AreEqual("Gain", label.Text);
+            Caretaker.Instance.Undo();
+            Assert.AreNotEqual("Gain", label.Text);
+
+            // The panel is renamed in the grid; undo and redo rename it in the list too.
+            string oldName = designer.CustomForm.PanelName;
+            Select(designer, designer.CustomForm);
+            _host.Grid.Edit("PanelNameWithUpdate", "Balcony");
+            Assert.AreSame(designer.CustomForm, CustomPanelModel.Instance.GetCustomPanel("Balcony"));
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(oldName, designer.CustomForm.PanelName);
+            Caretaker.Instance.Redo();
+            Assert.AreEqual("Balcony", designer.CustomForm.PanelName);
+            Assert.AreSame(designer.CustomForm, CustomPanelModel.Instance.GetCustomPanel("Balcony"));
+            Assert.AreSame(designer, ControlPanelForm.LookupControlPanelForm(designer.CustomForm.FormId));
+            Assert.AreSame(label, ControlPanelForm.FindControl(designer, label.Site.Name));
         }
 
         [Test]

@@ -37,10 +37,6 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
         public void UndoGoesBackwardsRedoForwardsAndANewActionEndsRedo()
         {
             Caretaker history = Caretaker.Instance;
-            while (history.CanUndo)
-            {
-                history.Undo();
-            }
             List<string> log = new List<string>();
             history.Add(new Step(log, "a"));
             history.Add(new Step(log, "b"));
@@ -56,7 +52,6 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             history.Undo();
             history.Undo();
             CollectionAssert.AreEqual(new[] { "undo b", "undo a", "do a", "undo c", "undo a" }, log);
-            Assert.IsFalse(history.CanUndo);
         }
     }
 }

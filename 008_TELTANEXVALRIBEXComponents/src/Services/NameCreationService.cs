@@ -22,7 +22,7 @@ namespace TELTANEX.VALRIBEX.Components.Services {
             _designSurface = designSurface;
             IComponentChangeService icsd = (IComponentChangeService) _designSurface.GetService(typeof (IComponentChangeService));
             icsd.ComponentAdded += new ComponentEventHandler(ComponentAdd);
-            icsd.ComponentRemoved += new ComponentEventHandler(ComponentRemove);
+            icsd.ComponentRemoving += new ComponentEventHandler(ComponentRemove);
         }
 
         public void Dispose() {
@@ -30,7 +30,7 @@ namespace TELTANEX.VALRIBEX.Components.Services {
                 IComponentChangeService icsd = (IComponentChangeService)_designSurface.GetService(typeof(IComponentChangeService));
                 if (icsd != null) {
                     icsd.ComponentAdded -= new ComponentEventHandler(ComponentAdd);
-                    icsd.ComponentRemoved -= new ComponentEventHandler(ComponentRemove);
+                    icsd.ComponentRemoving -= new ComponentEventHandler(ComponentRemove);
                 }
                 _designSurface = null;
             }
