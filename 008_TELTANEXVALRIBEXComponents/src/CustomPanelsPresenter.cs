@@ -1178,7 +1178,8 @@ namespace TELTANEX.VALRIBEX.Components
             {
                 if (CustomPanelModel.Instance.ContainsCustomPanel(_formId))
                 {
-                    _presenter.RenamePanel(_formId, _oldName, _newName);
+                    // The model renames; the presenter's RenamePanel would record another undo.
+                    CustomPanelModel.Instance.RenamePanel(_formId, _newName);
                 }
             }
 
@@ -1187,7 +1188,7 @@ namespace TELTANEX.VALRIBEX.Components
                 if (CustomPanelModel.Instance.ContainsCustomPanel(_formId))
                 {
                     // Undo sets the name back to the old one.
-                    _presenter.RenamePanel(_formId, _oldName, _oldName);
+                    CustomPanelModel.Instance.RenamePanel(_formId, _oldName);
                 }
             }
             #endregion

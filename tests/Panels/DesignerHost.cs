@@ -13,7 +13,8 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
     /// designer windows, shows the designer's selection in a property grid, keeps the venue's
     /// changed flag and notes the panels it was asked to run.
     /// </summary>
-    public sealed class DesignerHost : ISupportCustomPanels, ISimpleApplication, IDisplayPanel, IApplicationPreferences
+    public sealed class DesignerHost : ISupportCustomPanels, ISimpleApplication, IDisplayPanel, IApplicationPreferences,
+        IAdvancedHostForm, ISimpleFormHost
     {
         public readonly List<ControlPanelForm> Open = new List<ControlPanelForm>();
         public readonly HostPropertyGrid Grid = new HostPropertyGrid();
@@ -47,8 +48,19 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
 
         public bool IsDirty { get; set; }
 
+        /// <summary>
+        /// Opens the panel in a designer window, or brings forward the one it is open in.
+        /// </summary>
         public ControlPanelForm LoadPanelInDesigner(CustomControlPanel panel, bool activate)
         {
+            foreach (ControlPanelForm open in Open)
+            {
+                if (open.CustomForm.FormId.Equals(panel.FormId))
+                {
+                    SelectTabbedPane(open);
+                    return open;
+                }
+            }
             ControlPanelForm designer = new ControlPanelForm(panel, false);
             designer.PropertyEditor = Grid;
             designer.SimpleApplication = this;
@@ -74,6 +86,36 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
                     Open.Remove(designer);
                 }
             }
+        }
+
+        /// <summary>
+        /// The panels (master panels among them) running in the main window, by FormId text.
+        /// </summary>
+        public readonly Dictionary<string, Form> Running = new Dictionary<string, Form>();
+
+        public void HostForm(FormProxy formProxy)
+        {
+            Running[formProxy.FormId.ToString()] = formProxy.Form;
+        }
+
+        public bool PreFormLaunchAccessCheck(Node node)
+        {
+            return true;
+        }
+
+        public void CloseForm(FormId formId, bool includeChildForms, bool force)
+        {
+            Running.Remove(formId.ToString());
+        }
+
+        public bool IsPanelActive(FormId formId)
+        {
+            return Running.ContainsKey(formId.ToString());
+        }
+
+        public void ReplacePanel(FormProxy formProxy)
+        {
+            HostForm(formProxy);
         }
 
         public void CloseAll()
