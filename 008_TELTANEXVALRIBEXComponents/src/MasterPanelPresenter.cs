@@ -467,9 +467,10 @@ namespace TELTANEX.VALRIBEX.Components
                     }
                 }
 
-                // Removal goes through the presenter, which records an UndoDelete in the Caretaker
-                // as a side effect.
-                _presenter.RemovePanel(_panel.Name);
+                // The model removes the panel; the presenter's RemovePanel would record another
+                // undo step.
+                _presenter.ClosePanels(_panel.Name);
+                MasterControlPanelManager.Instance.RemovePanel(_panel.Name);
             }
 
             #endregion
@@ -572,7 +573,8 @@ namespace TELTANEX.VALRIBEX.Components
 
             public void Execute()
             {
-                _presenter.RemovePanel(_panel.Name);
+                _presenter.ClosePanels(_panel.Name);
+                MasterControlPanelManager.Instance.RemovePanel(_panel.Name);
 
                 if (_children != null)
                 {
@@ -689,9 +691,7 @@ namespace TELTANEX.VALRIBEX.Components
             {
                 if (MasterControlPanelManager.Instance.Contains(_formId))
                 {
-                    // Renaming through the presenter records a further UndoRename with the
-                    // Caretaker.
-                    _presenter.RenamePanel(_formId, _oldName, _newName);
+                    MasterControlPanelManager.Instance.RenamePanel(_formId, _newName);
                 }
             }
 
@@ -699,7 +699,7 @@ namespace TELTANEX.VALRIBEX.Components
             {
                 if (MasterControlPanelManager.Instance.Contains(_formId))
                 {
-                    _presenter.RenamePanel(_formId, _oldName, _oldName);
+                    MasterControlPanelManager.Instance.RenamePanel(_formId, _oldName);
                 }
             }
 
