@@ -245,6 +245,34 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
         }
 
         [Test]
+        public void ThePanelsControlsAreMovedToAnotherDevice()
+        {
+            Node spare = new Node(4002, false, null);
+            spare.Name = "Spare amp";
+            spare.VirtualDevices.Add(new NodeManager(_device.Node.NodeManager.ClassID, spare));
+            NodeCollectionManager.Instance.AddNode(spare);
+            try
+            {
+                ControlPanelForm designer = NewPanelInDesigner();
+                TeltaNexPot knob = Insert<TeltaNexPot>(designer, TestDevice.GainId);
+                // The user picks the spare amplifier for the controls of the first one.
+                Dialogs.Answer<PanelReaddressForm>(delegate(PanelReaddressForm choice)
+                {
+                    ((DeviceListSelector)typeof(PanelReaddressForm).GetField("deviceSelector", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .GetValue(choice)).SetSelectedNodes(new List<Node> { spare });
+                    ((Button)choice.AcceptButton).PerformClick();
+                });
+                Click(designer, "readdressToolStripMenuItem");
+                Assert.AreEqual(4002, knob.StateVariableItems[0].NodeAddr);
+                Assert.AreEqual(TestDevice.GainId, knob.StateVariableItems[0].svID);
+            }
+            finally
+            {
+                NodeCollectionManager.Instance.RemoveNode(4002);
+            }
+        }
+
+        [Test]
         public void VisualPropertiesCopiedFromOneControlArePastedOntoAnother()
         {
             ControlPanelForm designer = NewPanelInDesigner();

@@ -1,18 +1,23 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using GlacialComponents.Controls;
 using NUnit.Framework;
 using TELTANEX.VALRIBEX.Components;
 using TELTANEX.VALRIBEX.Controls;
+using TELTANEX.VALRIBEX.Gui.Wizard;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
 using TELTANEX.VALRIBEX.Storage;
+using TELTANEX.VALRIBEX.Tests.Controls;
 
 namespace TELTANEX.VALRIBEX.Tests.Panels
 {
     /// <summary>
     /// The list of custom panels as the main window's panel list works it: adding, renaming,
-    /// duplicating, removing and opening panels with undo, tablet panels, converting a device
-    /// form, and moving panels between venues in .panel files.
+    /// duplicating, removing and opening panels with undo, tablet panels, monitor panels made by
+    /// the wizard, converting a device form, and moving panels between venues in .panel files.
     /// </summary>
     [TestFixture]
     public class PanelListTests
@@ -94,6 +99,52 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             Assert.AreEqual(624, tablet.Height, 2);
             Assert.IsInstanceOf<TeltaNexPresetSetupControl>(tablet.Controls[0]);
             Assert.AreSame(tablet, _model.GetCustomPanel(tablet.FormId));
+        }
+
+        [Test]
+        public void TheMonitorWizardBuildsAPanelWatchingTheChosenDevice()
+        {
+            ControlLinkManager.CreateInstance();
+            using (TestDevice device = new TestDevice())
+            {
+                ChannelTable table = device.Node.NodeManager.ChannelTable;
+                table.Add(new Channel("In", 1, eChannelType.Input));
+                table.Add(new Channel("Out", 1, eChannelType.Output));
+                table.SetChannelSV(1, eChannelType.Input, eChannelSvType.VIEW, new ChannelSV("Level", device[TestDevice.MeterId], eLinkMode.LinkNotFake));
+                table.SetChannelSV(1, eChannelType.Output, eChannelSvType.VIEW, new ChannelSV("Level", device[TestDevice.MeterId], eLinkMode.LinkNotFake));
+                table.SetChannelSV(1, eChannelType.Output, eChannelSvType.MUTE, new ChannelSV("Mute", device[TestDevice.MuteId], eLinkMode.LinkNotFake));
+
+                CustomMonitorWizard monitor = new CustomMonitorWizard(new List<Node> { device.Node }, _host, _presenter, false);
+                BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
+                Wizard pages = (Wizard)typeof(CustomMonitorWizard).GetField("wizard", own).GetValue(monitor);
+                monitor.Show();
+                // Page 1: the device; page 2: all its functions; page 3: the panel's name.
+                ((GlacialList)typeof(CustomMonitorWizard).GetField("deviceSelectListView", own).GetValue(monitor)).Items[0].SubItems[0].Checked = true;
+                pages.Next();
+                GLItem functions = ((GlacialList)typeof(CustomMonitorWizard).GetField("generalFuncDeviceList", own).GetValue(monitor)).Items[0];
+                for (int i = 4; i <= 8; i++)
+                {
+                    functions.SubItems[i].Checked = true;
+                }
+                pages.Next();
+                ((TextBox)typeof(CustomMonitorWizard).GetField("nameTextBox", own).GetValue(monitor)).Text = "Racks";
+                pages.Next();
+
+                CustomControlPanel panel = _model.GetCustomPanel("Racks");
+                Assert.AreSame(_host.Open[0].CustomForm, panel);
+                List<string> made = new List<string>();
+                foreach (Control c in panel.Controls)
+                {
+                    made.Add(c.GetType().Name + (c is TeltaNexSystemLed ? " " + ((TeltaNexSystemLed)c).LabelText : ""));
+                    if (c is TeltaNexLabel)
+                    {
+                        StringAssert.StartsWith(TestDevice.Address + ":", c.Text);
+                    }
+                }
+                made.Sort();
+                CollectionAssert.AreEqual(new[] { "TeltaNexLabel", "TeltaNexOnOffButton", "TeltaNexOnOffSystemButton",
+                    "TeltaNexSegMeter", "TeltaNexSegMeter", "TeltaNexSystemLed Clipping", "TeltaNexSystemLed Online" }, made);
+            }
         }
 
         [Test]
