@@ -710,7 +710,8 @@ namespace TELTANEX.VALRIBEX.Components
                         {
                             triggerSupport.Statement = null;
                         }
-                        sv.Detach();
+                        // The copy keeps no parameters (Detach alone would let it bind them again).
+                        sv.Attach(new StateVariableItem[0]);
                     }
                     else if (cSupport != null)
                     {

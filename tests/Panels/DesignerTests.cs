@@ -244,6 +244,44 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             Assert.AreEqual(TestDevice.GainId, knob.StateVariableItems[0].svID);
         }
 
+        private static void DuplicateSpecial(ControlPanelForm designer, int rows, string parameters)
+        {
+            Dialogs.Answer<CopyRepeatForm>(delegate(CopyRepeatForm form)
+            {
+                BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
+                ((NumericUpDown)typeof(CopyRepeatForm).GetField("rowsUpDown", own).GetValue(form)).Value = rows;
+                ComboBox assignment = (ComboBox)typeof(CopyRepeatForm).GetField("assignmentCombo", own).GetValue(form);
+                assignment.SelectedItem = parameters;
+                ((Button)form.AcceptButton).PerformClick();
+            });
+            Click(designer, "duplicateSpecialToolStripMenuItem");
+        }
+
+        [Test]
+        public void CopiesInARowTakeTheNextParametersOrNone()
+        {
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexPot knob = Insert<TeltaNexPot>(designer, TestDevice.GainId);
+            Select(designer, knob);
+            DuplicateSpecial(designer, 2, "Increment parameter");
+            Assert.AreEqual(3, designer.CustomForm.Controls.Count);
+            List<int> parameters = new List<int>();
+            foreach (TeltaNexPot pot in designer.CustomForm.Controls)
+            {
+                parameters.Add(pot.StateVariableItems[0].svID);
+                Assert.AreEqual(knob.Top, pot.Top);
+            }
+            parameters.Sort();
+            CollectionAssert.AreEqual(new[] { TestDevice.GainId, TestDevice.GainId + 1, TestDevice.GainId + 2 }, parameters);
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(1, designer.CustomForm.Controls.Count);
+
+            Select(designer, knob);
+            DuplicateSpecial(designer, 1, "Detach parameters");
+            TeltaNexPot copy = (TeltaNexPot)designer.CustomForm.Controls[knob == designer.CustomForm.Controls[0] ? 1 : 0];
+            Assert.AreEqual(0, copy.StateVariableItems.Length);
+        }
+
         [Test]
         public void ThePanelsControlsAreMovedToAnotherDevice()
         {
@@ -270,6 +308,40 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             {
                 NodeCollectionManager.Instance.RemoveNode(4002);
             }
+        }
+
+        [Test]
+        public void ParametersGoToTheClipboardAndComeBackOntoAnotherControl()
+        {
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexPot bound = Insert<TeltaNexPot>(designer, TestDevice.GainId);
+            TeltaNexPot free = Insert<TeltaNexPot>(designer);
+            Select(designer, bound);
+            Click(designer, "exportToClipboardToolStripMenuItem");
+            string xml = (string)Clipboard.GetData("SAHiQnetParameter");
+            StringAssert.Contains("NodeID=\"" + TestDevice.Address + "\"", xml);
+
+            // The parameter manager hands parameters over under its own format name.
+            Clipboard.SetData("LAHiQnetParameter", xml);
+            Select(designer, free);
+            Click(designer, "importFromClipboardControlToolStripMenuItem");
+            Assert.AreEqual(TestDevice.GainId, free.StateVariableItems[0].svID);
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(0, free.StateVariableItems.Length);
+        }
+
+        [Test]
+        public void ARegionButtonGetsAVertexWhereTheMenuIsOpenedOnItsEdge()
+        {
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexRegionButton region = Insert<TeltaNexRegionButton>(designer);
+            region.Vertices = new[] { new Point(0, 0), new Point(60, 0), new Point(60, 40), new Point(0, 40) };
+            Select(designer, region);
+            designer.ShowMenu(new Point(region.Left + 30, region.Top));
+            Click(designer, "regionVertexToolStripMenuItem");
+            Assert.AreEqual(5, region.Vertices.Length);
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(4, region.Vertices.Length);
         }
 
         [Test]

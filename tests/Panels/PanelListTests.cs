@@ -64,7 +64,10 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
         public void PanelsAreAddedRenamedDuplicatedAndRemovedStepByStepWithUndo()
         {
             CustomControlPanel stage = NewPanel("Stage");
+            List<string> renamed = new List<string>();
+            _model.PanelNameChanged += (id, name) => renamed.Add(name);
             _presenter.RenamePanel(stage.FormId, "Stage", "Main stage");
+            CollectionAssert.AreEqual(new[] { "Main stage" }, renamed);
             _presenter.DuplicatePanels(new List<string> { "Main stage" });
             Assert.AreEqual(2, Names().Count);
             CustomControlPanel copy = _model.GetCustomPanel(Names()[0] == "Main stage" ? Names()[1] : Names()[0]);
@@ -162,6 +165,30 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             Assert.AreEqual(1, _host.Open[0].CustomForm.Controls.Count);
             Caretaker.Instance.Undo();
             Assert.IsNull(_model.GetCustomPanel("Amp"));
+        }
+
+        [Test]
+        public void ADesktopShortcutStartsTheProgramWithTheVenueAndThePanel()
+        {
+            NewPanel("Stage");
+            string link = Path.Combine(Path.GetTempPath(), "Stage shortcut.lnk");
+            File.Delete(link);
+            // The user saves the shortcut under this name.
+            Dialogs.Answer<Form>(delegate(Form save)
+            {
+                foreach (Control c in save.Controls)
+                {
+                    if (c is ComboBox && c.Text == "Stage")
+                    {
+                        c.Text = link;
+                    }
+                }
+                ((Button)save.AcceptButton).PerformClick();
+            });
+            _presenter.CreatePanelShortCut(new List<string> { "Stage" }, "/shows/main.venue");
+            string text = System.Text.Encoding.Unicode.GetString(File.ReadAllBytes(link));
+            StringAssert.Contains("\"/shows/main.venue\" \"Stage\"", text);
+            File.Delete(link);
         }
 
         [Test]
