@@ -215,6 +215,11 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// The device's picture in the explorers; null for the default device picture.
+        /// </summary>
+        public System.Drawing.Image TreeViewImage { get; set; }
+
+        /// <summary>
         /// Finds the object at an address in this device, or null.
         /// </summary>
         public Object FindObjectByAddress(IQNetAddress addr)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using TELTANEX.VALRIBEX.AccessControl;
 using TELTANEX.VALRIBEX.Networking;
 
 namespace TELTANEX.VALRIBEX.Storage
@@ -57,6 +58,21 @@ namespace TELTANEX.VALRIBEX.Storage
         public bool IsDeviceLocked(ushort address)
         {
             return !AccessControlManager.HasAccess(address);
+        }
+
+        /// <summary>
+        /// Gives the device at this address these permission sets (names, passwords, functions,
+        /// enabled). Returns false when there is no such device.
+        /// </summary>
+        public bool ChangeNodeRoleInformation(ushort address, List<DeviceRole> deviceRoles)
+        {
+            Node node = GetNodeByAddress(address);
+            if (node == null || node.NodeManager == null)
+            {
+                return false;
+            }
+            node.NodeManager.SetDeviceRoles(deviceRoles);
+            return true;
         }
 
         private NodeCollectionManager()
@@ -238,6 +254,14 @@ namespace TELTANEX.VALRIBEX.Storage
         public int Count
         {
             get { return _nodes.Count; }
+        }
+
+        /// <summary>
+        /// The collection's own list of nodes.
+        /// </summary>
+        public List<Node> AllNodesList
+        {
+            get { return _nodes; }
         }
 
         public void Add(Node node)

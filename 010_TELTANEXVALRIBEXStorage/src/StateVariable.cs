@@ -49,7 +49,7 @@ namespace TELTANEX.VALRIBEX.Storage
         private string[] _unitStrings;
         private eSvControlLaw _controlLaw = eSvControlLaw.SV_Increment;
         private SVFLAGS _flags = SVFLAGS.None;
-        private byte _accessRights = 0xFF;
+        private byte _accessRights;
         private bool _developerIsReadable = true;
         private bool _developerIsWritable = true;
         private bool _isSensor;
@@ -178,7 +178,9 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
-        /// One bit per permission set that may change this variable.
+        /// Which permission sets may not read or change this variable: bits 0 to 3 deny sets 1 to
+        /// 4 reading it, bits 4 to 7 deny them writing it (see AccessControlInfo); 0 lets every
+        /// set do both.
         /// </summary>
         public byte AccessRights
         {
@@ -223,6 +225,15 @@ namespace TELTANEX.VALRIBEX.Storage
         public bool IsWriteable
         {
             get { return _developerIsWritable && !_isSensor && (_flags & SVFLAGS.READONLY) == 0; }
+        }
+
+        /// <summary>
+        /// The picture the explorer shows beside the variable, an index into its image list: 0
+        /// for a variable that may be changed, 1 for a read-only one.
+        /// </summary>
+        public int ExplorerIcon
+        {
+            get { return IsWriteable ? 0 : 1; }
         }
 
         #endregion
@@ -369,6 +380,15 @@ namespace TELTANEX.VALRIBEX.Storage
             {
                 handler(sender, this, type);
             }
+        }
+
+        /// <summary>
+        /// Tells the listeners about a change made in the program alone (such as edited access
+        /// rights not yet applied).
+        /// </summary>
+        public void FireAppNotification(object sender, eSvChangeType type)
+        {
+            FireChangeNotification(sender, type);
         }
 
         /// <summary>

@@ -4,9 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.AccessControl;
-using TELTANEX.VALRIBEX.VALRIBEXComponents;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.VALRIBEX.TeltaNexLog;
 using Infragistics.Win.UltraWinExplorerBar;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 
@@ -340,7 +338,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
 
                 // The map holds delegates bound to this form, so it is cleared to drop those
                 // references.
-                _itemClickFormDisplayMap.Clear();
+                _itemClickFormDisplayMap?.Clear();
                 _itemClickFormDisplayMap = null;
             }
 
@@ -389,7 +387,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
                 lInfo.Text = TEXTINFO_ManageDeviceAdvanced;
                 HelpPageIndex = HELPINFO_ManageDeviceAdvanced;
 
-                CurrentForm = new ManageDeviceAdvancedForm(null, CheckPoint.CurrentSession);
+                CurrentForm = new ManageDeviceAdvancedForm(null, CheckPoint.CurrentSession) { ISimpleApp = _iSimpleApp };
             }
         }
 
@@ -409,7 +407,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             {
                 lInfo.Text = TEXTINFO_ManageDeviceFunctions;
                 HelpPageIndex = HELPINFO_ManageDeviceFunctions;
-                CurrentForm = new ManageDeviceFunctionsControl();
+                CurrentForm = new ManageDeviceFunctionsControl() { ISimpleApp = _iSimpleApp };
             }
         }
 
@@ -452,7 +450,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
                 }
                 lInfo.Text = TEXTINFO_StartupControlPanel;
                 HelpPageIndex = HELPINFO_StartupControlPanel;
-                CurrentForm = new UserStartupControlPanelsForm(_iSimpleApp, TELTANEX.VALRIBEX.Storage.CustomPanelModel.Instance);
+                CurrentForm = new UserStartupControlPanelsForm(_iSimpleApp, CustomPanelModel.Instance);
             }
         }
 

@@ -39,7 +39,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
 
         private void sv_SvChanged(object Sender, StateVariable sv, eSvChangeType type)
         {
-            if (type == eSvChangeType.AccessLevel)
+            if (type == eSvChangeType.enAccessRights)
                 SetText();
         }
 

@@ -243,6 +243,13 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             _permissionStrings = new Dictionary<eNmPermissions, string>();
 
             // Permissions not listed here get no readable name.
+            _permissionStrings.Add(eNmPermissions.NmPermissionStatusRead, "Status Read");
+            _permissionStrings.Add(eNmPermissions.NmPermissionSyncRead, "Sync Read");
+            _permissionStrings.Add(eNmPermissions.NmPermissionAnalogWrite, "Analog Write");
+            _permissionStrings.Add(eNmPermissions.NmPermissionSyncWrite, "Sync Write");
+            _permissionStrings.Add(eNmPermissions.NmPermissionAuthentication, "Authentication");
+            _permissionStrings.Add(eNmPermissions.NmPermissionFlashProg, "Flash Programming");
+            _permissionStrings.Add(eNmPermissions.NmPermissionCalibration, "Calibration");
             _permissionStrings.Add(eNmPermissions.PERM_DISABLE_ALL_LAN_ACCESS, "Disable All Access");
             _permissionStrings.Add(eNmPermissions.PERM_SAVE_DEVICE_FILE, "Save Device File");
             _permissionStrings.Add(eNmPermissions.PERM_OPEN_DEVICE_FILE, "Open Device File");

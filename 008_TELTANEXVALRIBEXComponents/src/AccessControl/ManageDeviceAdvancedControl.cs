@@ -1058,16 +1058,16 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
         {
           switch (dr.Index)
           {
-            case AccessControlInfo.RoleIndex.Operator:
+            case AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_1:
               SetRoleLabels(dr.RoleName, 1);
               break;
-            case AccessControlInfo.RoleIndex.Calibration:
+            case AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_2:
               SetRoleLabels(dr.RoleName, 2);
               break;
-            case AccessControlInfo.RoleIndex.Engineer:
+            case AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_3:
               SetRoleLabels(dr.RoleName, 3);
               break;
-            case AccessControlInfo.RoleIndex.Supervisor:
+            case AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_4:
               SetRoleLabels(dr.RoleName, 4);
               break;
             default:

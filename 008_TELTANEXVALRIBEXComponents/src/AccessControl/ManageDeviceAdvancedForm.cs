@@ -5,7 +5,7 @@ using System.Drawing;
 
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.VALRIBEX.AccessControl.AccessControlInfo;
+using static TELTANEX.VALRIBEX.AccessControl.AccessControlInfo;
 
 
 namespace TELTANEX.VALRIBEX.Components.AccessControl
@@ -53,7 +53,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
         public ISimpleApplication ISimpleApp
         {
             get { return _iSimpleApp; }
-            set { _iSimpleApp = value; }
+            set { _iSimpleApp = value; manageDeviceAdvancedControl1.ISimpleApp = value; }
         }
 
         /// <summary>

@@ -7,8 +7,7 @@ using System.Threading;
 
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.VALRIBEX.AccessControl.AccessControlInfo;
-using TELTANEX.VALRIBEX.Utils.Log;
+using static TELTANEX.VALRIBEX.AccessControl.AccessControlInfo;
 
 namespace TELTANEX.VALRIBEX.Components.AccessControl
 {
@@ -271,25 +270,25 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             {
                 switch (dr.Index)
                 {
-                    case RoleIndex.RSERVICE:
+                    case RoleIndex.ROLE_INDEX_LEVEL_1:
                         {
                             cbDisableRole1.Checked = !dr.Enabled;
                             cbDisableRole1.Text = String.Format("Disable {0}", getRoleName(dr.RoleName, 1));
                             _devFunctionGrid.SetRoleDescription(1, getRoleName(dr.RoleName, 1));
                         } break;
-                    case RoleIndex.RUSER:
+                    case RoleIndex.ROLE_INDEX_LEVEL_4:
                         {
                             cbDisableRole4.Checked = !dr.Enabled;
                             cbDisableRole4.Text = String.Format("Disable {0}", getRoleName(dr.RoleName, 4));
                             _devFunctionGrid.SetRoleDescription(4, getRoleName(dr.RoleName, 4));
                         } break;
-                    case RoleIndex.RBURN:
+                    case RoleIndex.ROLE_INDEX_LEVEL_3:
                         {
                             cbDisableRole3.Checked = !dr.Enabled;
                             cbDisableRole3.Text = String.Format("Disable {0}", getRoleName(dr.RoleName, 3));
                             _devFunctionGrid.SetRoleDescription(3, getRoleName(dr.RoleName, 3));
                         } break;
-                    case RoleIndex.RCAL:
+                    case RoleIndex.ROLE_INDEX_LEVEL_2:
                         {
                             cbDisableRole2.Checked = !dr.Enabled;
                             cbDisableRole2.Text = String.Format("Disable {0}", getRoleName(dr.RoleName, 2));
@@ -356,10 +355,10 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             Node n = NodeCollectionManager.Instance.GetNodeByAddress(node2Change);
             if (n != null)
             {
-                TELTANEX.VALRIBEX.AccessControl.DeviceRole role1 = new TELTANEX.VALRIBEX.AccessControl.DeviceRole(dataSession.GetDeviceRoleByDeviceAndRole(node2Change, RoleIndex.RSERVICE));
-                TELTANEX.VALRIBEX.AccessControl.DeviceRole role2 = new TELTANEX.VALRIBEX.AccessControl.DeviceRole(dataSession.GetDeviceRoleByDeviceAndRole(node2Change, RoleIndex.RCAL));
-                TELTANEX.VALRIBEX.AccessControl.DeviceRole role3 = new TELTANEX.VALRIBEX.AccessControl.DeviceRole(dataSession.GetDeviceRoleByDeviceAndRole(node2Change, RoleIndex.RBURN));
-                TELTANEX.VALRIBEX.AccessControl.DeviceRole role4 = new TELTANEX.VALRIBEX.AccessControl.DeviceRole(dataSession.GetDeviceRoleByDeviceAndRole(node2Change, RoleIndex.RUSER));
+                TELTANEX.VALRIBEX.AccessControl.DeviceRole role1 = new TELTANEX.VALRIBEX.AccessControl.DeviceRole(dataSession.GetDeviceRoleByDeviceAndRole(node2Change, RoleIndex.ROLE_INDEX_LEVEL_1));
+                TELTANEX.VALRIBEX.AccessControl.DeviceRole role2 = new TELTANEX.VALRIBEX.AccessControl.DeviceRole(dataSession.GetDeviceRoleByDeviceAndRole(node2Change, RoleIndex.ROLE_INDEX_LEVEL_2));
+                TELTANEX.VALRIBEX.AccessControl.DeviceRole role3 = new TELTANEX.VALRIBEX.AccessControl.DeviceRole(dataSession.GetDeviceRoleByDeviceAndRole(node2Change, RoleIndex.ROLE_INDEX_LEVEL_3));
+                TELTANEX.VALRIBEX.AccessControl.DeviceRole role4 = new TELTANEX.VALRIBEX.AccessControl.DeviceRole(dataSession.GetDeviceRoleByDeviceAndRole(node2Change, RoleIndex.ROLE_INDEX_LEVEL_4));
 
                 List<TELTANEX.VALRIBEX.AccessControl.DeviceRole> tempRoleList = new List<TELTANEX.VALRIBEX.AccessControl.DeviceRole>();
                 tempRoleList.Add(role1);
@@ -386,19 +385,19 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
                 switch (cb.TabIndex)
                 {
                     case 58:
-                        SetDeviceRoleEnabled(RoleIndex.RSERVICE, !cbDisableRole1.Checked);
+                        SetDeviceRoleEnabled(RoleIndex.ROLE_INDEX_LEVEL_1, !cbDisableRole1.Checked);
                         _devFunctionGrid.ColumnEnabled(1, !cbDisableRole1.Checked);
                         break;
                     case 59:
-                        SetDeviceRoleEnabled(RoleIndex.RCAL, !cbDisableRole2.Checked);
+                        SetDeviceRoleEnabled(RoleIndex.ROLE_INDEX_LEVEL_2, !cbDisableRole2.Checked);
                         _devFunctionGrid.ColumnEnabled(2, !cbDisableRole2.Checked);
                         break;
                     case 60:
-                        SetDeviceRoleEnabled(RoleIndex.RBURN, !cbDisableRole3.Checked);
+                        SetDeviceRoleEnabled(RoleIndex.ROLE_INDEX_LEVEL_3, !cbDisableRole3.Checked);
                         _devFunctionGrid.ColumnEnabled(3, !cbDisableRole3.Checked);
                         break;
                     case 61:
-                        SetDeviceRoleEnabled(RoleIndex.RUSER, !cbDisableRole4.Checked);
+                        SetDeviceRoleEnabled(RoleIndex.ROLE_INDEX_LEVEL_4, !cbDisableRole4.Checked);
                         _devFunctionGrid.ColumnEnabled(4, !cbDisableRole4.Checked);
                         break;
                 }

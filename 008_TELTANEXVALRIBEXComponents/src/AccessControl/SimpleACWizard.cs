@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
-using Gui.Wizard;
+using TELTANEX.VALRIBEX.Gui.Wizard;
 using TELTANEX.VALRIBEX.AccessControl;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
@@ -188,19 +188,19 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             if (_selectedDevices.Count > 0)
             {
                 Dictionary<AccessControlInfo.RoleIndex, DeviceRole> originalRoleDictionary = _wizardSession.GetDictionaryOfDeviceRoles(_selectedDevices[0].Address);
-                _namePasswordEntryControl1.Role1Name = originalRoleDictionary[AccessControlInfo.RoleIndex.postMinder].RoleName;
-                MD5HashPassword password = originalRoleDictionary[AccessControlInfo.RoleIndex.postMinder].RolePassword;
+                _namePasswordEntryControl1.Role1Name = originalRoleDictionary[AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_1].RoleName;
+                MD5HashPassword password = originalRoleDictionary[AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_1].RolePassword;
                 // An empty hash shows as an empty field rather than as text from an empty byte
                 // array.
                 _namePasswordEntryControl1.Role1Password = password.IsEmpty() ? String.Empty : StringHelper.ByteArrayToString(password.PasswordHash);
-                _namePasswordEntryControl1.Role2Name = originalRoleDictionary[AccessControlInfo.RoleIndex.admin].RoleName;
-                password = originalRoleDictionary[AccessControlInfo.RoleIndex.admin].RolePassword;
+                _namePasswordEntryControl1.Role2Name = originalRoleDictionary[AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_2].RoleName;
+                password = originalRoleDictionary[AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_2].RolePassword;
                 _namePasswordEntryControl1.Role2Password = password.IsEmpty() ? String.Empty : StringHelper.ByteArrayToString(password.PasswordHash);
-                _namePasswordEntryControl1.Role3Name = originalRoleDictionary[AccessControlInfo.RoleIndex.supervisor].RoleName;
-                password = originalRoleDictionary[AccessControlInfo.RoleIndex.supervisor].RolePassword;
+                _namePasswordEntryControl1.Role3Name = originalRoleDictionary[AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_3].RoleName;
+                password = originalRoleDictionary[AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_3].RolePassword;
                 _namePasswordEntryControl1.Role3Password = password.IsEmpty() ? String.Empty : StringHelper.ByteArrayToString(password.PasswordHash);
-                _namePasswordEntryControl1.Role4Name = originalRoleDictionary[AccessControlInfo.RoleIndex.user].RoleName;
-                password = originalRoleDictionary[AccessControlInfo.RoleIndex.user].RolePassword;
+                _namePasswordEntryControl1.Role4Name = originalRoleDictionary[AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_4].RoleName;
+                password = originalRoleDictionary[AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_4].RolePassword;
                 _namePasswordEntryControl1.Role4Password = password.IsEmpty() ? String.Empty : StringHelper.ByteArrayToString(password.PasswordHash);
                 _namePasswordEntryControl1.RoleLabel = "User";
             }
@@ -237,10 +237,10 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             // to Role4 in LoadBasic5UserPage.
             UserRoleTuple[] roleList = new UserRoleTuple[4];
 
-            roleList[0] = new UserRoleTuple(_namePasswordEntryControl1.Role1Name, _namePasswordEntryControl1.Role1Password, AccessControlInfo.RoleIndex.postMinder);
-            roleList[1] = new UserRoleTuple(_namePasswordEntryControl1.Role2Name, _namePasswordEntryControl1.Role2Password, AccessControlInfo.RoleIndex.admin);
-            roleList[2] = new UserRoleTuple(_namePasswordEntryControl1.Role3Name, _namePasswordEntryControl1.Role3Password, AccessControlInfo.RoleIndex.supervisor);
-            roleList[3] = new UserRoleTuple(_namePasswordEntryControl1.Role4Name, _namePasswordEntryControl1.Role4Password, AccessControlInfo.RoleIndex.user);
+            roleList[0] = new UserRoleTuple(_namePasswordEntryControl1.Role1Name, _namePasswordEntryControl1.Role1Password, AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_1);
+            roleList[1] = new UserRoleTuple(_namePasswordEntryControl1.Role2Name, _namePasswordEntryControl1.Role2Password, AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_2);
+            roleList[2] = new UserRoleTuple(_namePasswordEntryControl1.Role3Name, _namePasswordEntryControl1.Role3Password, AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_3);
+            roleList[3] = new UserRoleTuple(_namePasswordEntryControl1.Role4Name, _namePasswordEntryControl1.Role4Password, AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_4);
 
             // The template goes on the session before the loop, since each per-device call
             // receives only the node and the session.

@@ -384,7 +384,7 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
                     if (!DeletedNodeList.Contains(root.Address))
                     {
                         bool isLocked = NodeCollectionManager.Instance.IsDeviceLocked(root.Address);
-                        bool isEditable = root.NodeManager.IsDoable(eNmPermissions.Edit);
+                        bool isEditable = root.NodeManager.IsDoable(eNmPermissions.NmPermissionAnalogWrite);
                         if (!isLocked)
                         {
                             if (isEditable)

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Windows.Forms;
+using NUnit.Framework;
+using TELTANEX.VALRIBEX.AccessControl;
+using TELTANEX.VALRIBEX.Storage;
+using TELTANEX.VALRIBEX.Tests.Controls;
+
+namespace TELTANEX.VALRIBEX.Tests.AccessControl
+{
+    /// <summary>
+    /// A venue with the test device and access control off; after each test access control is off
+    /// again and only the administrator is left.
+    /// </summary>
+    public abstract class AccessControlTests : DeviceTests
+    {
+        protected const string AdminPassword = "secret";
+
+        protected sealed class Application : ISimpleApplication
+        {
+            public bool IsDirty { get; set; }
+        }
+
+        protected Application _app = new Application();
+
+        protected static SASession Session
+        {
+            get { return AccessControlManager.CurrentSession; }
+        }
+
+        [TearDown]
+        public void TurnAccessControlOff()
+        {
+            AccessControlManager.Deactivate();
+            Session.UserList.RemoveAll(delegate(SAUser user) { return !user.IsAdministrator; });
+            Session.CurrentMode = acConfigMode.NONE;
+            Session.ClearDeviceRoles(TestDevice.Address);
+            _device.Node.NodeManager.SetDeviceRoles(NodeManager.NewDeviceRoles());
+        }
+
+        /// <summary>
+        /// Access control on with AdminPassword, and a user logged in who has this permission set
+        /// on the test device.
+        /// </summary>
+        protected SAUser LogInUserWithSet(AccessControlInfo.RoleIndex set)
+        {
+            AccessControlManager.Activiate(MD5HashPassword.hashPassword(AdminPassword));
+            SAUser user = new SAUser("operator", new MD5HashPassword("op"));
+            user.SetRoleIndex(TestDevice.Address, set);
+            Session.AddUser(user);
+            Session.CurrentUser = user;
+            return user;
+        }
+
+        protected static T Get<T>(object owner, string field)
+        {
+            Type type = owner.GetType();
+            FieldInfo info = null;
+            while (info == null && type != null)
+            {
+                info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                type = type.BaseType;
+            }
+            return (T)info.GetValue(owner);
+        }
+
+        protected static void Click(Control control, string handler)
+        {
+            ControlHost.Invoke(control, handler, control, EventArgs.Empty);
+        }
+    }
+}
+
+namespace TELTANEX.VALRIBEX.Tests.AccessControl
+{
+    /// <summary>
+    /// Plays a user's answers to the modal windows a click opens: each step acts on the first open
+    /// window it accepts (returning true), in turn, while the windows wait for input.
+    /// </summary>
+    public sealed class ModalScript : IDisposable
+    {
+        private readonly Queue<Func<Form, bool>> _steps;
+
+        public ModalScript(params Func<Form, bool>[] steps)
+        {
+            _steps = new Queue<Func<Form, bool>>(steps);
+            System.Windows.Forms.Application.Idle += OnIdle;
+        }
+
+        public bool Done
+        {
+            get { return _steps.Count == 0; }
+        }
+
+        private void OnIdle(object sender, EventArgs e)
+        {
+            if (_steps.Count == 0)
+            {
+                return;
+            }
+            foreach (Form form in System.Windows.Forms.Application.OpenForms)
+            {
+                if (form.Visible && form.Modal && _steps.Peek()(form))
+                {
+                    _steps.Dequeue();
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A step that answers a message box (any modal window of no type of its own) with OK,
+        /// noting its text.
+        /// </summary>
+        public static Func<Form, bool> AnswerMessage(List<string> texts)
+        {
+            return delegate(Form form)
+            {
+                if (form.GetType().Namespace != "System.Windows.Forms")
+                {
+                    return false;
+                }
+                foreach (Control c in form.Controls)
+                {
+                    if (c is Label || c.GetType().Name.Contains("Label"))
+                    {
+                        texts.Add(c.Text);
+                    }
+                }
+                texts.Add(form.Text);
+                form.DialogResult = DialogResult.OK;
+                return true;
+            };
+        }
+
+        public void Dispose()
+        {
+            System.Windows.Forms.Application.Idle -= OnIdle;
+        }
+    }
+}
