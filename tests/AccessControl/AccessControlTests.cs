@@ -55,6 +55,11 @@ namespace TELTANEX.VALRIBEX.Tests.AccessControl
 
         protected static T Get<T>(object owner, string field)
         {
+            return Field<T>(owner, field);
+        }
+
+        internal static T Field<T>(object owner, string field)
+        {
             Type type = owner.GetType();
             FieldInfo info = null;
             while (info == null && type != null)
@@ -76,21 +81,43 @@ namespace TELTANEX.VALRIBEX.Tests.AccessControl
 {
     /// <summary>
     /// Plays a user's answers to the modal windows a click opens: each step acts on the first open
-    /// window it accepts (returning true), in turn, while the windows wait for input.
+    /// window of its kind, in turn, while the windows wait for input.
     /// </summary>
     public sealed class ModalScript : IDisposable
     {
-        private readonly Queue<Func<Form, bool>> _steps;
-
-        public ModalScript(params Func<Form, bool>[] steps)
+        public sealed class Step
         {
-            _steps = new Queue<Func<Form, bool>>(steps);
+            public Predicate<Form> Accepts;
+            public Action<Form> Act;
+        }
+
+        private readonly Queue<Step> _steps;
+
+        public ModalScript(params Step[] steps)
+        {
+            _steps = new Queue<Step>(steps);
             System.Windows.Forms.Application.Idle += OnIdle;
         }
 
-        public bool Done
+        public static Step On<T>(Action<T> act) where T : Form
         {
-            get { return _steps.Count == 0; }
+            return new Step { Accepts = delegate(Form form) { return form is T; }, Act = delegate(Form form) { act((T)form); } };
+        }
+
+        /// <summary>
+        /// A step that answers a message box with OK, noting its text.
+        /// </summary>
+        public static Step AnswerMessage(List<string> texts)
+        {
+            return new Step
+            {
+                Accepts = delegate(Form form) { return form.GetType().Name == "MessageBoxForm"; },
+                Act = delegate(Form form)
+                {
+                    texts.Add(AccessControlTests.Field<string>(form, "msgbox_text"));
+                    form.DialogResult = DialogResult.OK;
+                }
+            };
         }
 
         private void OnIdle(object sender, EventArgs e)
@@ -101,37 +128,13 @@ namespace TELTANEX.VALRIBEX.Tests.AccessControl
             }
             foreach (Form form in System.Windows.Forms.Application.OpenForms)
             {
-                if (form.Visible && form.Modal && _steps.Peek()(form))
+                if (form.Visible && form.Modal && _steps.Peek().Accepts(form))
                 {
-                    _steps.Dequeue();
+                    // Taken off first: the step's click may open another window in turn.
+                    _steps.Dequeue().Act(form);
                     return;
                 }
             }
-        }
-
-        /// <summary>
-        /// A step that answers a message box (any modal window of no type of its own) with OK,
-        /// noting its text.
-        /// </summary>
-        public static Func<Form, bool> AnswerMessage(List<string> texts)
-        {
-            return delegate(Form form)
-            {
-                if (form.GetType().Namespace != "System.Windows.Forms")
-                {
-                    return false;
-                }
-                foreach (Control c in form.Controls)
-                {
-                    if (c is Label || c.GetType().Name.Contains("Label"))
-                    {
-                        texts.Add(c.Text);
-                    }
-                }
-                texts.Add(form.Text);
-                form.DialogResult = DialogResult.OK;
-                return true;
-            };
         }
 
         public void Dispose()

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinTree;
+using NUnit.Framework;
+using TELTANEX.VALRIBEX.AccessControl;
+using TELTANEX.VALRIBEX.Components;
+using TELTANEX.VALRIBEX.Components.AccessControl;
+using TELTANEX.VALRIBEX.Networking;
+using TELTANEX.VALRIBEX.Storage;
+using TELTANEX.VALRIBEX.Tests.Controls;
+
+namespace TELTANEX.VALRIBEX.Tests.AccessControl
+{
+    /// <summary>
+    /// The device explorer of the parameter page and the read and write rights it edits.
+    /// </summary>
+    [TestFixture]
+    public class DeviceParameterTests : AccessControlTests
+    {
+        /// <summary>
+        /// The tree node of the device, its object "Output" and the object's gain.
+        /// </summary>
+        private static TeltaNexTreeNode[] DeviceObjectAndGain(TreeView tree)
+        {
+            TeltaNexTreeNode device = (TeltaNexTreeNode)tree.Nodes[0];
+            TeltaNexTreeNode output = (TeltaNexTreeNode)device.Nodes[0].Nodes[0];
+            TeltaNexTreeNode gain = (TeltaNexTreeNode)output.Nodes[0];
+            return new TeltaNexTreeNode[] { device, output, gain };
+        }
+
+        [Test]
+        public void TheExplorerShowsOneDeviceWithTheRightsOfItsParametersAndTellsTheSelection()
+        {
+            AccessControlSystemExplorer explorer = new AccessControlSystemExplorer();
+            explorer.SharedStateVariableData = new Dictionary<ulong, TreeNodeSV>();
+            List<object> selected = new List<object>();
+            explorer.DeviceSelection += delegate(ushort address) { selected.Add(address); };
+            explorer.ObjectSelection += delegate(IQNetAddress address) { selected.Add(address); };
+            explorer.StateVariableSelection += delegate(SVAddress address) { selected.Add(address); };
+            _device[TestDevice.GainId].AccessRights = 0x20;
+            explorer.AddNode(_device.Node);
+            explorer.AddNode(_device.Node);
+            UltraTree tree = Get<UltraTree>(explorer, "_deviceTree");
+            using (ControlHost.Show(explorer))
+            {
+                Assert.AreEqual(1, tree.Nodes.Count);
+                TeltaNexTreeNode[] nodes = DeviceObjectAndGain(tree);
+                Assert.AreEqual("Amp [4001]", nodes[0].Text);
+                Assert.AreSame(_device.Node, nodes[0].StorageRef);
+                Assert.AreEqual("Output", nodes[1].Text);
+                Assert.AreEqual(6, nodes[1].Nodes.Count);
+                StringAssert.StartsWith("Gain [1] ", nodes[2].Text);
+                StringAssert.EndsWith("1:RW 2:R- 3:RW 4:RW", nodes[2].Text);
+
+                tree.SelectedNode = nodes[0];
+                tree.SelectedNode = nodes[1];
+                tree.SelectedNode = nodes[2];
+                Assert.AreEqual(TestDevice.Address, selected[0]);
+                Assert.AreEqual(TestDevice.ObjectAddress, ((IQNetAddress)selected[1]).Obj);
+                Assert.AreEqual(TestDevice.GainId, ((SVAddress)selected[2]).SVId);
+            }
+            explorer.Dispose();
+            Assert.AreEqual(0, tree.Nodes.Count);
+        }
+
+        [Test]
+        public void RightsDenyingSet2AWriteReachTheParameterOnApply()
+        {
+            ManageDeviceAdvancedForm page = new ManageDeviceAdvancedForm(null, Session);
+            page.ISimpleApp = _app;
+            ManageDeviceAdvancedControl control = Get<ManageDeviceAdvancedControl>(page, "manageDeviceAdvancedControl1");
+            UltraTree tree = Get<UltraTree>(Get<AccessControlSystemExplorer>(control, "_embeddedSystemExplorer"), "_deviceTree");
+            using (ControlHost.Show(page))
+            {
+                TeltaNexTreeNode gain = DeviceObjectAndGain(tree)[2];
+                tree.SelectedNode = gain;
+                CheckBox set2Write = Get<CheckBox>(control, "cb4");
+                Assert.IsTrue(set2Write.Enabled);
+                Assert.IsTrue(set2Write.Checked);
+                set2Write.Checked = false;
+                ControlHost.Invoke(control, "AccessRightsCheckBoxClick", set2Write, System.EventArgs.Empty);
+                StringAssert.EndsWith("1:RW 2:R- 3:RW 4:RW", gain.Text);
+                Assert.AreEqual(0, _device[TestDevice.GainId].AccessRights);
+
+                Click(control, "_applyButton_Click");
+            }
+            byte rights = _device[TestDevice.GainId].AccessRights;
+            Assert.AreEqual(0x20, rights);
+            Assert.IsFalse(AccessControlInfo.CanWrite(rights, 2));
+            Assert.IsTrue(AccessControlInfo.CanWrite(rights, 1));
+            Assert.IsTrue(AccessControlInfo.CanRead(rights, 2));
+            Assert.IsTrue(_app.IsDirty);
+        }
+    }
+}
