@@ -1,14 +1,13 @@
-using System.Text;
-
 namespace TELTANEX.VALRIBEX.Utils
 {
     /// <summary>
-    /// Text conversions.
+    /// Text helpers.
     /// </summary>
     public static class StringHelper
     {
         /// <summary>
-        /// The bytes as text, one character per byte; "" for null.
+        /// The bytes as text, one character a byte (so a binary block can be searched for the
+        /// plain text it holds).
         /// </summary>
         public static string ByteArrayToString(byte[] bytes)
         {
@@ -16,12 +15,12 @@ namespace TELTANEX.VALRIBEX.Utils
             {
                 return string.Empty;
             }
-            StringBuilder text = new StringBuilder(bytes.Length);
-            foreach (byte b in bytes)
+            char[] chars = new char[bytes.Length];
+            for (int i = 0; i < bytes.Length; i++)
             {
-                text.Append((char)b);
+                chars[i] = (char)bytes[i];
             }
-            return text.ToString();
+            return new string(chars);
         }
     }
 }
