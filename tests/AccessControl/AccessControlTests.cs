@@ -17,12 +17,12 @@ namespace TELTANEX.VALRIBEX.Tests.AccessControl
     {
         protected const string AdminPassword = "secret";
 
-        protected sealed class Application : ISimpleApplication
+        protected sealed class TestApplication : ISimpleApplication
         {
             public bool IsDirty { get; set; }
         }
 
-        protected Application _app = new Application();
+        protected TestApplication _app = new TestApplication();
 
         protected static SASession Session
         {

@@ -153,9 +153,8 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
         void _modeAdminPasswordPage_CloseFromNext(object sender, PageEventArgs e)
         {
             _wizardSession.CurrentMode = acModePasswordControl1.AccessControlMode;
-            // The entered password is taken only when access control is off and no stored password
-            // is being reused.
-            if (!CheckPoint.IsAccessControlEnabled() && !_useOldAccessControlAdminPassword)
+            // The entered password is taken unless the stored password is being reused.
+            if (!_useOldAccessControlAdminPassword)
             {
                  _adminPassword = acModePasswordControl1.AdminPassword;
             }
@@ -378,15 +377,17 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
 
             // The admin password comes from the stored passwords when the old one is kept,
             // otherwise from the value entered on the mode page.
+            MD5HashPassword adminPassword;
             if (_useOldAccessControlAdminPassword)
             {
                 ImportExport.ReplacePassword passwords = AccessControlManager.GetUserPasswords();
-                MD5HashPassword adminPassword = new MD5HashPassword(passwords.admin);
+                adminPassword = new MD5HashPassword(passwords.admin);
             }
             else
             {
-                MD5HashPassword adminPassword = new MD5HashPassword(_adminPassword);
+                adminPassword = new MD5HashPassword(_adminPassword);
             }
+            AccessControlManager.ApplySession(_wizardSession, adminPassword.PasswordHash, _groupPrivleges);
         }
         #endregion
     }
