@@ -116,6 +116,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             this.Size = new System.Drawing.Size(497, 284);
             ((System.ComponentModel.ISupportInitialize)(this._grid)).EndInit();
             this.ResumeLayout(false);
+            this.PerformLayout();
         }
     }
 }
