@@ -75,7 +75,7 @@ namespace TELTANEX.VALRIBEX.Components
             Node node = n as Node;
             if (node != null)
             {
-                _deviceTree.Nodes.Add(NewDeviceNode(node));
+                _deviceTree.Nodes.Add(FillDeviceNode(new TeltaNexTreeNode(), node));
             }
         }
 
@@ -93,16 +93,16 @@ namespace TELTANEX.VALRIBEX.Components
             {
                 return;
             }
-            TeltaNexTreeNode dn = NewDeviceNode(node);
+            TeltaNexTreeNode dn = new TeltaNexTreeNode();
+            dn.StorageRef = node;
             if (AddNodeNeeded(dn))
             {
-                _deviceTree.Nodes.Add(dn);
+                _deviceTree.Nodes.Add(FillDeviceNode(dn, node));
             }
         }
 
-        private TeltaNexTreeNode NewDeviceNode(Node node)
+        private TeltaNexTreeNode FillDeviceNode(TeltaNexTreeNode dn, Node node)
         {
-            TeltaNexTreeNode dn = new TeltaNexTreeNode();
             dn.StorageRef = node;
             dn.NodeRef = node;
             dn.Text = string.Format("{0} [{1}]", node.Name, node.Address);
