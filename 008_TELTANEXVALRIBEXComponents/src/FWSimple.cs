@@ -7,16 +7,11 @@ using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.Misc;
 using Infragistics.Win;
-using Infragistics.Win.UltraWinTree;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinProgressBar;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Networking;
-using TELTANEX.VALRIBEX.FileHandling;
-using TELTANEX.VALRIBEX.DataArchive;
 using TELTANEX.VALRIBEX.FirmwareUpdate;
-using TELTANEX.VALRIBEX.TeltaNexUtils;
-using TELTANEX.VALRIBEX.ErrorCodeManager;
 using SDILNet = TELTANEX.VALRIBEX.Components;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 

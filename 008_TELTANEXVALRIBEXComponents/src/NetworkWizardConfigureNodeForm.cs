@@ -12,6 +12,7 @@ using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Storage.AVB;
 using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Utils;
+using Object = System.Object;
 
 namespace TELTANEX.VALRIBEX.Components
 {
@@ -483,6 +484,8 @@ namespace TELTANEX.VALRIBEX.Components
             bOkay.Enabled = false;
             lDevInfo.ForeColor = Color.Red;
             lDevInfo.Text = "Waiting for device response.";
+            // A reply handled before the dialog showed is taken again at the next poll.
+            _networkInfoData = null;
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ namespace TELTANEX.VALRIBEX.Components {
     using System.ComponentModel;
     using System.Windows.Forms;
     using TELTANEX.VALRIBEX.Networking;
-    using TELTANEX.VALRIBEX.LocalServices;
+    using TELTANEX.VALRIBEX.Storage;
 
     /// <summary>
     /// Dialog that switches every listed device to random or sequential addressing, reassigns its

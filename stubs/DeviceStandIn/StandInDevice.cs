@@ -275,7 +275,7 @@ namespace DeviceStandIn
                             {
                                 _netInfo = netInfo;
                             }
-                            _address = newAddress != 0 ? newAddress : _network.FreeAddress(
+                            _address = newAddress != 0 ? newAddress : _network.FreeAddress(this,
                                 (eSvAddressingMode)Convert.ToByte(GetAttribute(eSvAttributes.SSDP_Addressing_Mode)));
                             Announce(from, h.Src);
                         }

@@ -85,14 +85,17 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// A node address no device here has: at random, or the lowest.
+        /// A node address for a device that no other device here has: at random, or the lowest.
         /// </summary>
-        public ushort FreeAddress(eSvAddressingMode mode)
+        public ushort FreeAddress(StandInDevice device, eSvAddressingMode mode)
         {
             List<ushort> used = new List<ushort>();
             foreach (StandInDevice d in DeviceList())
             {
-                used.Add(d.Address);
+                if (d != device)
+                {
+                    used.Add(d.Address);
+                }
             }
             ushort address = 1;
             while (used.Contains(address))

@@ -1,14 +1,50 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Threading;
 using DeviceStandIn;
 using NUnit.Framework;
 using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
+using TELTANEX.VALRIBEX.TeltaNexApp;
 using Object = TELTANEX.VALRIBEX.Storage.Object;
 
 namespace TELTANEX.VALRIBEX.Tests.Networking
 {
+    /// <summary>
+    /// Preferences as the host program keeps them, with their defaults.
+    /// </summary>
+    public class TestPreferences : INetworkPreferences, IApplicationPreferences
+    {
+        public List<string> ComPortInfo { get; set; }
+        public bool GoOnlineCheckedInfo { get; set; }
+        public ushort AppIQNetAddrInfo { get; set; }
+        public bool NoOffline { get; set; }
+        public List<string> EthernetInfo { get; set; }
+        public List<string> ProxyInfo { get; set; }
+        public int ConnectionTimeout { get; set; }
+        public List<string> USB20VendorID { get; set; }
+        public List<string> USB20ProductID { get; set; }
+        public List<string> USB20VersionNumber { get; set; }
+        public List<string> USB20AllowedVendorID { get; set; }
+        public List<string> USB20AlwaysSuggestVPV { get; set; }
+        public bool UseHiQnetListener { get; set; }
+        public bool ShowListenerButton { get; set; }
+        public bool Tracing { get; set; }
+        public int MeterSubscriptionRate { get; set; } = 50;
+        public bool AutoRunNetworkTroubleshooter { get; set; }
+        public bool VenueView_AutoPopulateOnDisco { get; set; } = true;
+        public void AddVendorProductVersion(string strVendorID, string strProductID, string strVersionNumber) { }
+        public void RemoveVendorProductVersion(string strVendorID, string strProductID, string strVersionNumber) { }
+        public bool ShowWarnings { get; set; }
+        public bool DeleteFirmwareUpdatesDirectory { get; set; }
+        public List<string> StreamDaStartValue { get; set; }
+        public bool EnableReaddressingButton { get; set; }
+        public bool RecycleControlPanel { get { return false; } }
+        public bool RecycleDevicePanel { get { return false; } }
+        public bool EnableControlTransparency { get { return false; } }
+    }
+
     /// <summary>
     /// The device stand-in, in this process on a loopback port of the system's choosing, with two
     /// devices, and discovery started against it.
@@ -28,6 +64,7 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
             _second = _standIn.AddDevice(12, 143, "Crown XTi 2.0", "Stage\\Right", "1.0.0");
             _standIn.Start();
             _dm = new DiscoveryManager();
+            _dm.NetworkPrefs = new TestPreferences();
             NodeCollectionManager.Instance.DiscoveryManager = _dm;
             _dm.StartNetworking(new IPEndPoint(IPAddress.Loopback, _standIn.Port));
             WaitFor(() => NodeOnline(11) && NodeOnline(12));
@@ -49,11 +86,11 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
         }
 
         /// <summary>
-        /// Waits up to five seconds for a condition; fails the test when it stays false.
+        /// Waits up to some seconds for a condition; fails the test when it stays false.
         /// </summary>
-        public static void WaitFor(Func<bool> condition)
+        public static void WaitFor(Func<bool> condition, int seconds = 5)
         {
-            DateTime end = DateTime.Now.AddSeconds(5);
+            DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
             {
                 if (DateTime.Now > end)
@@ -174,6 +211,30 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
             _dm.Messaging.SendReset(new IQNetAddress(12), _dm.Messaging.MyAddress, _second.Guid);
 
             WaitFor(() => wentOffline && NodeOnline(12));
+        }
+
+        // The venue table and node attributes pushed to a device come back when the program
+        // pulls the device's state.
+        [Test]
+        public void PushedVenueTableAndAttributesArePulledBack()
+        {
+            Node node = NodeCollectionManager.Instance.GetNodeByAddress(12);
+            NodeManager nm = new NodeManager(1, node);
+            node.VirtualDevices.Add(nm);
+            nm.VenueTable.Add(new TELTANEX.VALRIBEX.Storage.Action("Preset 3", 4, 0, eAction.LocalRecall));
+            nm.SetAttribute(40, eSvValueTypes.SV_DT_UINT16, (ushort)1234);
+
+            nm.SendSetVenueTable();
+            nm.SendSetAttributes(new ushort[] { 40 });
+            nm.VenueTable.Clear();
+            nm.SetAttribute(40, eSvValueTypes.SV_DT_UINT16, (ushort)0);
+            nm.SendGetVenuTable();
+            nm.SendGetAllAttributes();
+
+            WaitFor(() => nm.VenueTable.Count == 1 && ((ushort)1234).Equals(nm.GetAttribute(40)));
+            Assert.AreEqual("Preset 3", nm.VenueTable[4].sLocalRecall);
+            Assert.AreEqual(eAction.LocalRecall, nm.VenueTable[4].LocalAction);
+            Assert.AreEqual("1.0.0", nm.GetAttribute((ushort)eSvAttributes.SoftwareVersion));
         }
     }
 }

@@ -18,6 +18,14 @@ namespace TELTANEX.VALRIBEX.Utils
         }
 
         /// <summary>
+        /// True for a device of the BSS family, named by its class name.
+        /// </summary>
+        public static bool IsBssDevice(string className)
+        {
+            return className != null && className.StartsWith("BSS", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// The text of an enum member's Description attribute, or its name when it has none.
         /// </summary>
         public static string GetEnumDescription(Enum value)
