@@ -12,6 +12,7 @@ namespace TELTANEX.VALRIBEX.Storage
         private string _assemblyClassName;
         private string _dllFileName;
         private string _treeViewImage;
+        private string _groupName;
 
         public ProductInfo()
         {
@@ -49,6 +50,15 @@ namespace TELTANEX.VALRIBEX.Storage
         {
             get { return _assemblyClassName; }
             set { _assemblyClassName = value; }
+        }
+
+        /// <summary>
+        /// The product family (brand) the product is listed under in menus.
+        /// </summary>
+        public string GroupName
+        {
+            get { return _groupName; }
+            set { _groupName = value; }
         }
 
         /// <summary>

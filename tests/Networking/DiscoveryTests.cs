@@ -43,6 +43,8 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
         public bool RecycleControlPanel { get { return false; } }
         public bool RecycleDevicePanel { get { return false; } }
         public bool EnableControlTransparency { get { return false; } }
+        public string DefaultStartDirectory { get; set; }
+        public bool EnableHiQExportParameterClipboards { get { return false; } }
     }
 
     /// <summary>
