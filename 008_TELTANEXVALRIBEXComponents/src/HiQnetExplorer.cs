@@ -15,7 +15,7 @@ using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Utils;
 
-using AccessControl = TELTANEX.VALRIBEX.AccessControl;
+using TELTANEX.VALRIBEX.AccessControl;
 
 namespace TELTANEX.VALRIBEX.Components
 {
@@ -319,7 +319,7 @@ namespace TELTANEX.VALRIBEX.Components
 			// Dragging needs the static AllowDrag switch, the venue-add GUI permission and at
 			// least one selected row.
 			if (AllowDrag 
-                 && AccessControl.CheckPoint.IsAllowedGuiFunction(AccessControl.GuiFunctionIndexes.VenueMgtAdd)
+                 && CheckPoint.IsAllowedGuiFunction(GuiFunctionIndexes.VenueMgtAdd)
                  && listView.SelectedItems.Count > 0)
 			{
 				VenueNodeDataObject data = new VenueNodeDataObject();
@@ -467,8 +467,8 @@ namespace TELTANEX.VALRIBEX.Components
 
 					// Non-root users may readdress as well
 					if ( NodeCollectionManager.Instance.IsDeviceLocked(nodeId)  
-                        ||( ! AccessControl.CheckPoint.IsAllowedDeviceFunction( nodeId,
-                                  AccessControl.eNmPermissions.Readdress)))
+                        ||( ! CheckPoint.IsAllowedDeviceFunction( nodeId,
+                                  eNmPermissions.Readdress)))
 					{
 						allowHiQnetReaddress = false;
 						allowIPReaddress = false;
