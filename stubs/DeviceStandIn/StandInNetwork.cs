@@ -121,17 +121,13 @@ namespace DeviceStandIn
                 IQFRAME frame;
                 try
                 {
-                    frame = IQFRAME.FromByteArray(_client.Receive(ref from));
-                }
-                catch (SocketException)
-                {
-                    continue;
+                    frame = Router.ReceiveFrame(_client, ref from);
                 }
                 catch (ObjectDisposedException)
                 {
                     return;
                 }
-                catch (ArgumentException)
+                if (frame == null)
                 {
                     continue;
                 }

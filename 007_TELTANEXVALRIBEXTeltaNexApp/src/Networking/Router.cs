@@ -144,18 +144,13 @@ namespace TELTANEX.VALRIBEX.Networking
                 try
                 {
                     IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
-                    frame = IQFRAME.FromByteArray(_client.Receive(ref from));
-                }
-                catch (SocketException)
-                {
-                    // A device that is gone answers with an ICMP error; the socket stays usable.
-                    continue;
+                    frame = ReceiveFrame(_client, ref from);
                 }
                 catch (ObjectDisposedException)
                 {
                     return;
                 }
-                catch (ArgumentException)
+                if (frame == null)
                 {
                     continue;
                 }
@@ -175,6 +170,27 @@ namespace TELTANEX.VALRIBEX.Networking
                 {
                     TeltaNexLog.Log(x, "Router: handling " + frame.Header.MessageType);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Waits for the next datagram on a socket and reads it as a frame: null when it is no
+        /// frame, or when the other side is gone (an ICMP error; the socket stays usable). Throws
+        /// ObjectDisposedException once the socket is closed.
+        /// </summary>
+        public static IQFRAME ReceiveFrame(UdpClient client, ref IPEndPoint from)
+        {
+            try
+            {
+                return IQFRAME.FromByteArray(client.Receive(ref from));
+            }
+            catch (SocketException)
+            {
+                return null;
+            }
+            catch (ArgumentException)
+            {
+                return null;
             }
         }
 
