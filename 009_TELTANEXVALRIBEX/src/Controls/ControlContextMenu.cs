@@ -47,9 +47,9 @@ namespace TELTANEX.VALRIBEX.Controls
                 // unmatched toolbox items are skipped.
                 List<string> menuItemNames = new List<string>();
                 menuItemNames.Add("Button");
-                menuItemNames.Add("Panel Link");
-                menuItemNames.Add("Region Control");
-                menuItemNames.Add("System Button - On/Off");
+                menuItemNames.Add("Panel - Link");
+                menuItemNames.Add("Region - Control");
+                menuItemNames.Add("Button - System Functions On/Off");
 
                 foreach (string menuItemName in menuItemNames)
                 {
@@ -60,8 +60,8 @@ namespace TELTANEX.VALRIBEX.Controls
                         // && binds tighter than ||, so only Panel Link is disabled. It is disabled
                         // when more than one panel name is given or when the function is
                         // LaunchMasterPanel.
-                        if(menuItemName == "Panel Link" && _controlPanelNames.Count > 1 ||
-                          (menuItemName == "Panel Link" && systemFunctionType == SystemControlFunctions.SystemFunctionType.LaunchMasterPanel))
+                        if(menuItemName == "Panel - Link" && _controlPanelNames.Count > 1 ||
+                          (menuItemName == "Panel - Link" && systemFunctionType == SystemControlFunctions.SystemFunctionType.LaunchMasterPanel))
                             menuItem.Enabled = false;
                         
                         menuStripItems.Add(menuItem);

@@ -58,12 +58,12 @@ namespace TELTANEX.VALRIBEX.Controls
         private void copyBtn_Click(object sender, EventArgs e)
         {
             List<StateVariableItem> displayed = new List<StateVariableItem>();
-
+            // The list box shows only the items with an info label, so a checked row is a position
+            // among those.
+            List<StateVariableItem> listed = stateVariableItems.FindAll(delegate(StateVariableItem svi) { return svi.InfoLabel != null; });
             foreach (int i in stateVariableItemBox.CheckedIndices)
             {
-                // Checked indices are used directly as positions in stateVariableItems, so the
-                // list box rows must stay in the same order as that list.
-                displayed.Add(stateVariableItems[i]);
+                displayed.Add(listed[i]);
             }
 
             if (displayed.Count <= 0)

@@ -17,6 +17,7 @@ namespace TELTANEX.VALRIBEX.Controls
 
         private void InitializeComponent()
         {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CopyPropertiesForm));
             this.teltaNexBackground1 = new TELTANEX.VALRIBEX.Utils.TeltaNexBackground();
             this.Cancel = new System.Windows.Forms.Button();
             this.helpButton = new System.Windows.Forms.Button();
@@ -128,6 +129,7 @@ namespace TELTANEX.VALRIBEX.Controls
             this.ControlBox = false;
             this.Controls.Add(this.teltaNexBackground1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "CopyPropertiesForm";

@@ -375,8 +375,8 @@ namespace TELTANEX.VALRIBEX.Controls
                 // (0,0) up to one pixel less than its width and height; a point outside is not
                 // kept.
                 if (point.X >= 0 && point.Y >= 0 &&
-                    point.X < System.Windows.SystemParameters.PrimaryScreenWidth &&
-                    point.Y < System.Windows.SystemParameters.PrimaryScreenHeight)
+                    point.X < Screen.PrimaryScreen.Bounds.Width &&
+                    point.Y < Screen.PrimaryScreen.Bounds.Height)
                 {
                     startLoc = value;
                 }

@@ -531,17 +531,17 @@ namespace TELTANEX.VALRIBEX.Controls {
                         if (!matchNode.Online)
                             deviceState.State = true;
                         break;
-                    case "clipping":
+                    case CLIP_STR:
                         if ((matchNode.CurrentDeviceState & DeviceStates.CLIPPING) != 0) {
                             deviceState.State = true;
                         }
                         break;
-                    case "fault":
+                    case FAULT_STR:
                         if ((matchNode.CurrentDeviceState & DeviceStates.FAULT) != 0) {
                             deviceState.State = true;
                         }
                         break;
-                    case "warning":
+                    case WARNING_STR:
                         if ((matchNode.CurrentDeviceState & DeviceStates.WARNING) != 0) {
                             deviceState.State = true;
                         }
@@ -579,11 +579,11 @@ namespace TELTANEX.VALRIBEX.Controls {
                         break;
                     case "offline":
                         break;
-                    case "clipping":
+                    case CLIP_STR:
                         break;
-                    case "fault":
+                    case FAULT_STR:
                         break;
-                    case "warning":
+                    case WARNING_STR:
                         break;
                     case "locate active":
                         break;
@@ -954,9 +954,9 @@ namespace TELTANEX.VALRIBEX.Controls {
         public static readonly string ONLINE_STR = "online";
         public static readonly string OFFLINE_STR = "offline";
         public static readonly string LOCATE_STR = "locate active";
-        public static readonly string CLIP_STR = "clip";
-        public static readonly string FAULT_STR = "reporting fault";
-        public static readonly string WARNING_STR = "reporting warning";
+        public const string CLIP_STR = "clip";
+        public const string FAULT_STR = "reporting fault";
+        public const string WARNING_STR = "reporting warning";
 
         private void NodeOnlineStatusChanged(Node node) {
             InvokeDeviceStateChangedOntoGUIThread();

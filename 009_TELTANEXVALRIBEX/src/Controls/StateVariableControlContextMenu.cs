@@ -779,8 +779,8 @@ namespace TELTANEX.VALRIBEX.Controls
                 _binaryItemList.Add("Button - Latching");
                 _binaryItemList.Add("Button - MultiState");
                 _binaryItemList.Add("Button - Radio");
-                _binaryItemList.Add("Check Box");
-                _binaryItemList.Add("Preset Trigger");
+                _binaryItemList.Add("Value - Check Box");
+                _binaryItemList.Add("LED - Preset Trigger");
                 _binaryItemList.Add("Text Box");
 
                 _menuItemDictionary.Add(ControlType.BINARY, _binaryItemList);
@@ -796,7 +796,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 _sensorItemList.Add("Meter - Segmented Dial");
                 _sensorItemList.Add("Meter - Gradient");
                 _sensorItemList.Add("Meter - Fast");
-                _sensorItemList.Add("Preset Trigger");           
+                _sensorItemList.Add("LED - Preset Trigger");           
                 _sensorItemList.Add("Text Box");
                 _menuItemDictionary.Add(ControlType.SENSOR, _sensorItemList);
             }
@@ -806,11 +806,11 @@ namespace TELTANEX.VALRIBEX.Controls
 
             if (!_menuItemDictionary.ContainsKey(ControlType.BINARY_SENSOR))
             {
-                _binarySensorItemList.Add("Preset Trigger");
+                _binarySensorItemList.Add("LED - Preset Trigger");
                 _binarySensorItemList.Add("Text Box");
-                _binarySensorItemList.Add("LED Image");
-                _binarySensorItemList.Add("LED Color");
-                _binarySensorItemList.Add("LED Region");
+                _binarySensorItemList.Add("LED - Image");
+                _binarySensorItemList.Add("LED - Color");
+                _binarySensorItemList.Add("Region - LED");
                 _menuItemDictionary.Add(ControlType.BINARY_SENSOR, _binarySensorItemList);
             }
         }
@@ -821,13 +821,13 @@ namespace TELTANEX.VALRIBEX.Controls
                 _rangeItemList.Add("Fader - Horizontal");
                 _rangeItemList.Add("Fader - Vertical");
                 _rangeItemList.Add("Fader - MultiParameter");
-                _rangeItemList.Add("Rotary");
-                _rangeItemList.Add("Rotary Encoder");
-                _rangeItemList.Add("Spinner");
+                _rangeItemList.Add("Rotary - Knob");
+                _rangeItemList.Add("Rotary - Encoder");
+                _rangeItemList.Add("Value - Spinner");
                 _rangeItemList.Add("Text Box");
-                _rangeItemList.Add("List Box");
-                _rangeItemList.Add("Combo Box");
-                _rangeItemList.Add("Preset Trigger");
+                _rangeItemList.Add("Value - List Box");
+                _rangeItemList.Add("Value - Combo Box");
+                _rangeItemList.Add("LED - Preset Trigger");
                 _menuItemDictionary.Add(ControlType.RANGE, _rangeItemList);
             }
 
@@ -838,8 +838,8 @@ namespace TELTANEX.VALRIBEX.Controls
             if (!_menuItemDictionary.ContainsKey(ControlType.STRING))
             {
                 _stringItemList.Add("Text Box");
-                _stringItemList.Add("Text Label");
-                _stringItemList.Add("Text Display");
+                _stringItemList.Add("Text - Text Label");
+                _stringItemList.Add("Text - Text Display");
                 _menuItemDictionary.Add(ControlType.STRING, _stringItemList);
             }
         }

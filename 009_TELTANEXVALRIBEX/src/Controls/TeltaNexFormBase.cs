@@ -1509,6 +1509,7 @@ namespace TELTANEX.VALRIBEX.Controls
         {
             string typeName = r.GetAttribute("Type");
             string assemblyName = r.GetAttribute("Assembly");
+            string controlName = r.GetAttribute("Name");
             bool empty = r.IsEmptyElement;
             try
             {
@@ -1529,6 +1530,12 @@ namespace TELTANEX.VALRIBEX.Controls
                 if (xmlc != null && !empty)
                 {
                     xmlc.FromXml(r);
+                }
+                // The saved name is given back, so lookups and links by name hold after a reload.
+                IControlInfo info = c as IControlInfo;
+                if (info != null && !string.IsNullOrEmpty(controlName))
+                {
+                    info.CtrlName = controlName;
                 }
                 Controls.Add(c);
                 IHProSVControl svc = c as IHProSVControl;

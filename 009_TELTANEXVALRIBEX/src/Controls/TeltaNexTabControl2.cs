@@ -1165,10 +1165,15 @@ using TELTANEX.VALRIBEX.TeltaNexEventLog;
                     // with the same live setting.
                     tabPage.LiveControl = this.LiveControl;
 
+                    // The page's saved name is read before the page moves the reader on.
+                    string pageName = r.GetAttribute("Name");
                     if (_copying)
                         tabPage.CopyFromXml(r);
                     else
+                    {
                         tabPage.FromXml(r);
+                        tabPage.CtrlName = pageName;
+                    }
 
                     Controls.Add(tabPage);
                     

@@ -217,19 +217,9 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
             }
             else if (sender == _parameterSearchBox)
             {
-                // An emptied parameter box falls back to an object-address search on the object
-                // box's current text. For example, clearing the parameter box while the object box
-                // holds "3" searches objects for "3".
-                if (_parameterSearchBox.Text.Equals(""))
-                {
-                    which = WhichSearchTextChanged.objText;
-                    searchText = _objAddrSearchBox.Text;
-                }
-                else
-                {
-                    which = WhichSearchTextChanged.svText;
-                }
-
+                // An emptied parameter box is a parameter search too, so the parameter engine
+                // drops its old text and lists every parameter again.
+                which = WhichSearchTextChanged.svText;
             }
             
             // An unrecognised sender is passed on as WhichSearchTextChanged.none.

@@ -580,10 +580,13 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
                                 }
                                 else
                                 {
-                                    // A rejected object is skipped together with its state
-                                    // variables and nested objects, so nothing below it is
-                                    // searched.
-                                    continue;
+                                    // A rejected object is still searched: it is listed when one
+                                    // of its state variables matches, and its nested objects are
+                                    // searched too.
+                                    int found = _stateVariableDictionary.Count;
+                                    GrabSVThatMatch(anObj);
+                                    if (_stateVariableDictionary.Count > found)
+                                        this.AddObjectToResults(anObj);
                                 }   // end if
                             }
                             else
@@ -664,19 +667,35 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
 
 
 
-            if (this._mandatoryFilters != null && this._mandatoryFilters.Count > 0)
-            {
-                // add the required filters
-                this.SeperateFilterTypes(_mandatoryFilters, ref nodeSearchList, _nodeFilterTypes);
-                this.SeperateFilterTypes(_mandatoryFilters, ref objectSearchList, _objectFilterTypes);
-                this.SeperateFilterTypes(_mandatoryFilters, ref svSearchList, _svFilterTypes);
-            }
-
             // The same null rule applies here: a category with no filters gets a null chain, which
             // accepts everything at that level.
-            _nodeFilters = (APSSearchFilterHandler)Delegate.Combine(nodeSearchList.ToArray());
-            _objectFilters = (APSSearchFilterHandler)Delegate.Combine(objectSearchList.ToArray());
-            _stateVariableFilters = (APSSearchFilterHandler)Delegate.Combine(svSearchList.ToArray());
+            _nodeFilters = this.RequireMandatoryFilters(nodeSearchList, _nodeFilterTypes);
+            _objectFilters = this.RequireMandatoryFilters(objectSearchList, _objectFilterTypes);
+            _stateVariableFilters = this.RequireMandatoryFilters(svSearchList, _svFilterTypes);
+        }
+
+        /// <summary>
+        /// The chain of one category: an item must pass every required filter (access control)
+        /// on its own and, when there are others, at least one of the others.
+        /// </summary>
+        private APSSearchFilterHandler RequireMandatoryFilters(List<APSSearchFilterHandler> anyOf, TeltaNexAdvSrchFilterTypes filtertypes)
+        {
+            APSSearchFilterHandler alternatives = (APSSearchFilterHandler)Delegate.Combine(anyOf.ToArray());
+            List<APSSearchFilterHandler> required = new List<APSSearchFilterHandler>();
+            this.SeperateFilterTypes(_mandatoryFilters, ref required, filtertypes);
+            if (required.Count == 0)
+            {
+                return alternatives;
+            }
+            return delegate(object item)
+            {
+                foreach (APSSearchFilterHandler aFilter in required)
+                {
+                    if (!aFilter(item))
+                        return false;
+                }
+                return alternatives == null || ApplyFilters(alternatives, item);
+            };
         }
 
         /// <summary>

@@ -258,15 +258,15 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
         }
 
         /// <summary>
-        /// Each of the three lists is rebuilt only when the engine's matching list is non-empty. An
-        /// empty result leaves the rows from the previous search in place.
+        /// Each of the three lists is emptied and filled again from the engine's matching list, so an
+        /// empty result leaves an empty list.
         /// </summary>
         private void _searchEngine_SearchResultsChanged()
         {
             // Iterate through device list
+            _deviceAddressView.Items.Clear();
             if (_searchEngine.DeviceList.Count > 0)
             {
-                _deviceAddressView.Items.Clear();
                 _deviceAddressView.BeginUpdate();
                 foreach (ushort val in _searchEngine.DeviceList)
                 {
@@ -288,12 +288,12 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
             }
 
             // Iterate through object list
+            _objectListView.Items.Clear();
+            // The dictionary is cleared with the view, so duplicates are only detected within
+            // one refresh.
+            _svObjectDictionary.Clear();
             if (_searchEngine.ObjectList.Count > 0)
             {
-                _objectListView.Items.Clear();
-                // The dictionary is cleared with the view, so duplicates are only detected within
-                // one refresh.
-                _svObjectDictionary.Clear();
                 foreach (IQNetAddress val in _searchEngine.ObjectList)
                 {
                     Node node = nMgr.GetNodeByAddress(val.node);
@@ -315,10 +315,10 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
             }
 
             // Iterate through state variable list
+            _stateVariableView.Items.Clear();
             if (_searchEngine.StateVariableList.Count > 0)
             {
                 // State variables are not de-duplicated, so repeated entries each get a row.
-                _stateVariableView.Items.Clear();
                 foreach (StateVariable val in _searchEngine.StateVariableList)
                 {
                     if (val != null)
