@@ -22,9 +22,16 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
         public readonly Node Node;
         public readonly Object Obj;
 
-        public TestDevice()
+        public TestDevice() : this(Address)
         {
-            Node = new Node(Address, false, null);
+        }
+
+        /// <summary>
+        /// A second device of the same kind at another address.
+        /// </summary>
+        public TestDevice(ushort address)
+        {
+            Node = new Node(address, false, null);
             Node.Name = "Amp";
             NodeManager nm = new NodeManager(1, Node);
             Node.VirtualDevices.Add(nm);
@@ -88,7 +95,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
 
         public void Dispose()
         {
-            NodeCollectionManager.Instance.RemoveNode(Address);
+            NodeCollectionManager.Instance.RemoveNode(Node.Address);
         }
     }
 

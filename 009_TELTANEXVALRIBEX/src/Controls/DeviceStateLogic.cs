@@ -908,6 +908,8 @@ namespace TELTANEX.VALRIBEX.Controls {
         }
 
         public void AddToControlLinkManager(TeltaNexControl control) {
+            // A control linked through its state logic alone makes the link table as well.
+            ControlLinkManager.CreateInstance();
             foreach (string nodeStr in _nodeNameList) {
                 Node node = GetNode(nodeStr);
                 if (node != null) {

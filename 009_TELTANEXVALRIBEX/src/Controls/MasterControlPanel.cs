@@ -41,6 +41,8 @@ namespace TELTANEX.VALRIBEX.Controls
             {
                 _NodeList.Add(node);
             }
+            // The link table is made here too when no control has attached before this panel.
+            ControlLinkManager.CreateInstance();
             ControlLinkManager.Instance.NodeAdded += new NodeEventDelegate(NodeAddedHandler);
             ControlLinkManager.Instance.NodeRemoved += new NodeEventDelegate(NodeRemovedHandler);
         }
