@@ -10,8 +10,7 @@ using TELTANEX.VALRIBEX.Utils;
 namespace TELTANEX.VALRIBEX.Tests.Controls
 {
     /// <summary>
-    /// The text label (009C-1), the pop-up note (009C-2) and the tick-marker scale (009C-44):
-    /// what they draw and how they react to the designer verb, the Q/BW setting and the mouse.
+    /// The text label, the pop-up note and the tick-marker scale: what they draw and how they react to the designer verb, the Q/BW setting and the mouse.
     /// </summary>
     [TestFixture]
     public class AnnotationNoteTickTests
@@ -80,7 +79,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             return null;
         }
 
-        // 009C-1
+        // A text label.
         [Test]
         public void TheLabelDrawsEachTextLineOnItsFillInsideItsBorder()
         {
@@ -100,7 +99,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-1
+        // A text label.
         [Test]
         public void FitToTextSizesTheLabelToItsLinesAndKeepsItsCentre()
         {
@@ -136,7 +135,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-1
+        // A text label.
         [Test]
         public void TheQBandwidthTitleFollowsTheSettingUntilTurnedOffOrDisposed()
         {
@@ -164,7 +163,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             return h == null ? 0 : h.GetInvocationList().Length;
         }
 
-        // 009C-2
+        // A pop-up note.
         [Test]
         public void PressingTheNotePopsItsTextUpInTheChosenDirection()
         {
@@ -197,7 +196,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-2
+        // A pop-up note.
         [Test]
         public void AnAutoNoteFollowsTheDragDirection()
         {
@@ -224,7 +223,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-44
+        // The tick-marker scale.
         [Test]
         public void AVerticalScaleDrawsMajorAndMinorTicksOnItsSideWithLabelsBesideThem()
         {
@@ -250,7 +249,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-44
+        // The tick-marker scale.
         [Test]
         public void TurningTheScaleHorizontalOrRightAlignedMovesTheTicks()
         {

@@ -11,11 +11,10 @@ using TELTANEX.VALRIBEX.TeltaNexApp;
 namespace TELTANEX.VALRIBEX.Tests.Controls
 {
     /// <summary>
-    /// Buttons, LEDs and meters: 009C-7 (on/off, latching, momentary buttons), 009C-8 (system
-    /// function button), 009C-9 (colour, image and region LEDs), 009C-10 (fast and gradient
-    /// meters, shared meter timer), 009C-38 (segmented dial), 009C-39 (segmented bar), 009C-40
-    /// (advanced segmented meter), 009C-43 (force button), 009C-45 (scale and colour border) and
-    /// 009R-4 (value equations).
+    /// Buttons, LEDs and meters: on/off, latching and momentary buttons, the system function
+    /// button, colour, image and region LEDs, fast and gradient meters with their shared timer,
+    /// the segmented dial, bar and advanced meters, the force button, scales and colour borders,
+    /// and meter value equations.
     /// </summary>
     [TestFixture]
     public class ButtonLedMeterTests : DeviceTests
@@ -66,7 +65,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
                 .Invoke(null, new object[] { null });
         }
 
-        // 009C-7
+        // On/off, latching and momentary buttons.
         [Test]
         public void OnOffButtonWritesItsOnAndOffValuesInTurn()
         {
@@ -86,7 +85,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-7
+        // On/off, latching and momentary buttons.
         [Test]
         public void TimedReleaseWritesTheOffValueWhenItsTimeRunsOut()
         {
@@ -103,7 +102,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-7
+        // On/off, latching and momentary buttons.
         [Test]
         public void LatchingStaysOnAndMomentaryStaysOnWhileHeld()
         {
@@ -128,7 +127,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-7
+        // On/off, latching and momentary buttons.
         [Test]
         public void MomentaryButtonLetsGoOnFocusLossAndOnTimeout()
         {
@@ -148,7 +147,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-8
+        // A button that runs system functions.
         [Test]
         public void SystemButtonRunsTheOnListThenTheOffList()
         {
@@ -166,7 +165,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-9
+        // LEDs showing a value as colour, image or region.
         [Test]
         public void LedsShowTheColourOrImageOfTheRangeHoldingTheValue()
         {
@@ -225,7 +224,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             return bitmap;
         }
 
-        // 009C-10
+        // Fast and gradient meters.
         [Test]
         public void FastMeterBarFollowsTheLevelAndHoldsAPeakBetweenDraws()
         {
@@ -245,7 +244,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-10
+        // Fast and gradient meters.
         [Test]
         public void GradientMeterPeakIsHeldAndTheSharedTimerLetsItFall()
         {
@@ -266,7 +265,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-10
+        // Fast and gradient meters.
         [Test]
         public void GainReductionMeterFillsFromTheOtherEnd()
         {
@@ -284,7 +283,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009R-4
+        // Compiling a meter value equation.
         [Test]
         public void ValueEquationCombinesTheMeterParameters()
         {
@@ -300,7 +299,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009R-4
+        // Compiling a meter value equation.
         [Test]
         public void EquationsCompileOnceAndABadOneGivesNone()
         {
@@ -320,7 +319,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-38
+        // The segmented dial meter.
         [Test]
         public void SegmentedDialColoursItsSectionsByTheThresholdValues()
         {
@@ -354,7 +353,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             return bitmap.GetPixel((int)(dial.Width / 2 + radius * Math.Sin(angle)), (int)(dial.Height / 2 - radius * Math.Cos(angle)));
         }
 
-        // 009C-39
+        // The segmented bar meter.
         [Test]
         public void SegmentedBarLightsFromTheStartOfEachOrientation()
         {
@@ -419,7 +418,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             return -1;
         }
 
-        // 009C-40
+        // The advanced segmented meter.
         [Test]
         public void AdvancedSegmentedBarRisesAtOnceAndFallsAtItsDecayRate()
         {
@@ -451,7 +450,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-40
+        // The advanced segmented meter.
         [Test]
         public void AdvancedSegmentedPeakIsHeldThenDecays()
         {
@@ -472,7 +471,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-43
+        // Pushing the primary value to the other parameters.
         [Test]
         public void ForceButtonCopiesThePrimaryValueToTheOtherParameters()
         {
@@ -491,7 +490,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-45
+        // Drawing a meter scale or a 3-D colour border.
         [Test]
         public void ScaleLabelsAreDrawnAtTheirTickPositions()
         {
@@ -533,7 +532,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             return false;
         }
 
-        // 009C-45
+        // Drawing a meter scale or a 3-D colour border.
         [Test]
         public void ColourBorderLightsTheTopLeftWhenRaisedAndTheBottomRightWhenSunken()
         {

@@ -25,8 +25,8 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
     /// <summary>
     /// The control base (TeltaNexControl) and what it rests on: saving and loading a control as
     /// panel XML, morphing, the Ctrl+drag ghost, pasting properties, drawing helpers, locale and
-    /// alignment helpers (009D-1/2/3/4/7/9); the link table, parameter items, image library and
-    /// control factory (009R-1/2/3/7); panel window recycling (009P-6).
+    /// alignment helpers; the link table, parameter items, image library and control factory;
+    /// panel window recycling.
     /// </summary>
     [TestFixture]
     public class ControlBaseTests : DeviceTests
@@ -66,7 +66,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             return r;
         }
 
-        // 009D-1, 009R-7
+        // Saving and loading a control as panel XML; Creating a control from its saved type.
         [Test]
         public void ASavedControlLoadsBackWithItsSettingsParametersAndImage()
         {
@@ -99,7 +99,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             copy.Dispose();
         }
 
-        // 009D-2
+        // Morphing a control into another type.
         [Test]
         public void AMorphedControlTakesTheOldOnesSettingsPlaceAndParameters()
         {
@@ -126,7 +126,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009D-3
+        // Ctrl+drag copying a control or its group.
         [Test]
         public void CtrlDragShowsInertCopiesOfTheWholeGroupInAGhostWindow()
         {
@@ -167,7 +167,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             public void ChangeUndoProcessingFlag(bool on) { }
         }
 
-        // 009D-4
+        // Copying and pasting visual properties.
         [Test]
         public void TickedPropertiesArePastedOntoAnotherControlAsOneUndoStep()
         {
@@ -203,7 +203,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009D-7
+        // Drawing helpers and fast-draw batching.
         [Test]
         public void BackgroundHelpersFillHighlightAndGrey()
         {
@@ -232,7 +232,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009D-7
+        // Drawing helpers and fast-draw batching.
         [Test]
         public void FastDrawnControlsArePaintedAndInvalidatedThroughTheirPanel()
         {
@@ -274,7 +274,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009D-9
+        // Base helpers: locale number text and alignment order.
         [Test]
         public void NumberTextIsWrittenWithTheLocalesSeparators()
         {
@@ -296,7 +296,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009D-9
+        // Base helpers: locale number text and alignment order.
         [Test]
         public void ControlsSortByPositionForAlignment()
         {
@@ -338,7 +338,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             return label;
         }
 
-        // 009R-1
+        // Linking controls to device objects by address.
         [Test]
         public void AControlWaitingForItsObjectLinksWhenTheDeviceHasLoadedIt()
         {
@@ -354,7 +354,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             label.Dispose();
         }
 
-        // 009R-1
+        // Linking controls to device objects by address.
         [Test]
         public void ControlsFollowTheirDeviceToANewAddress()
         {
@@ -381,7 +381,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009R-2
+        // Binding a control to a parameter.
         [Test]
         public void AParameterItemGivesItsAddressTextKindAndXml()
         {
@@ -451,7 +451,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             ImageLibrarian.Instance.FromXml(Reader(library));
         }
 
-        // 009R-3
+        // The image library.
         [Test]
         public void TheImageLibraryNumbersImagesOnceAndSavesAndLoadsTheMarkedOnes()
         {
@@ -486,7 +486,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009R-3
+        // The image library.
         [Test]
         public void ImportedImagesGetFreeHandlesAndTheSavedHandlesAreForwarded()
         {
@@ -522,7 +522,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009R-7
+        // Creating a control from its saved type.
         [Test]
         public void ControlsAreMadeFromTheirSavedTypeAndOldTypeNamesAreMapped()
         {
@@ -555,7 +555,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             return panel;
         }
 
-        // 009P-6
+        // Panel window recycling.
         [Test]
         public void ANewPanelTakesTheWindowOfARecyclablePanelWhenThePreferenceSaysSo()
         {

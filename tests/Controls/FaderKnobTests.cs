@@ -10,10 +10,9 @@ using TELTANEX.VALRIBEX.Storage;
 namespace TELTANEX.VALRIBEX.Tests.Controls
 {
     /// <summary>
-    /// The user's gestures on the continuous controls: the multi-parameter fader (009C-11), the
-    /// sub-range limits and nudges they share (009C-31), the spinner (009C-32), the knob
-    /// (009C-33), resetting knob and cap geometry (009C-34), the faders (009C-35) and the rotary
-    /// encoder (009C-36).
+    /// The user's gestures on the continuous controls: the multi-parameter fader, the sub-range
+    /// limits and nudges they share, the spinner, the knob, resetting knob and cap geometry, the
+    /// faders and the rotary encoder.
     /// </summary>
     [TestFixture]
     public class FaderKnobTests : DeviceTests
@@ -64,7 +63,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             ControlHost.Mouse(c, "OnMouseWheel", 5, 5, MouseButtons.None, notches * 120);
         }
 
-        // 009C-11
+        // The multi-parameter vertical fader.
         [Test]
         public void DraggingAnArrowOfTheMultiParameterFaderWritesItsOwnParameter()
         {
@@ -86,7 +85,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-11
+        // The multi-parameter vertical fader.
         [Test]
         public void AnArrowsOwnRangeSpansTheWholeTrack()
         {
@@ -105,7 +104,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-31
+        // Sub-range limits and nudges of spinners, knobs and faders.
         [Test]
         public void NudgesStayWithinTheUserLimits()
         {
@@ -137,7 +136,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-31
+        // Sub-range limits and nudges of spinners, knobs and faders.
         [Test]
         public void ALimitMustLieBeyondTheOtherAndAnEmptyOneGivesBackTheRange()
         {
@@ -160,7 +159,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-31
+        // Sub-range limits and nudges of spinners, knobs and faders.
         [Test]
         public void UserLimitsHoldAfterTheDeviceComesBack()
         {
@@ -181,7 +180,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-31
+        // Sub-range limits and nudges of spinners, knobs and faders.
         [Test]
         public void AReadOnlyControlTakesNoNudge()
         {
@@ -196,7 +195,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-35
+        // Horizontal and vertical faders.
         [Test]
         public void DraggingTheCapOfAVerticalFaderWritesTheValue()
         {
@@ -216,7 +215,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-35
+        // Horizontal and vertical faders.
         [Test]
         public void SettingTheValueMovesTheCap()
         {
@@ -236,7 +235,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-35
+        // Horizontal and vertical faders.
         [Test]
         public void AHorizontalFaderFollowsTheCapAndItsNudgeButtons()
         {
@@ -276,7 +275,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-32
+        // The spinner for numeric entry.
         [Test]
         public void ATypedValueIsWrittenOnEnterAndOneBeyondTheLimitsIsRefused()
         {
@@ -304,7 +303,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-32
+        // The spinner for numeric entry.
         [Test]
         public void HoldingAnArrowStepsTheValueUntilReleased()
         {
@@ -329,7 +328,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-33
+        // The rotary knob.
         [Test]
         public void TurningTheRimOrDraggingTheCentreSetsTheKnob()
         {
@@ -355,7 +354,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-34
+        // Resetting knob and fader geometry and images.
         [Test]
         public void ResettingGivesBackTheDefaultKnobAndCapGeometry()
         {
@@ -407,7 +406,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-36
+        // The rotary encoder with its LED ring.
         [Test]
         public void TheKnobTurnsTheShaftParameterAndTheRingShowsTheIndicator()
         {
@@ -434,7 +433,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-36
+        // The rotary encoder with its LED ring.
         [Test]
         public void WheelAndArrowsNudgeTheShaftWithinItsLimits()
         {

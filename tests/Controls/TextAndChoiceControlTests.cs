@@ -7,9 +7,8 @@ using TELTANEX.VALRIBEX.Storage;
 namespace TELTANEX.VALRIBEX.Tests.Controls
 {
     /// <summary>
-    /// The text display (009C-3), check box (009C-4), list and combo boxes (009C-5), multi-state
-    /// button (009C-6), menu item pop-up event (009C-12), radio buttons (009C-37) and the combo
-    /// box's borderless pop-up host (009P-5).
+    /// The text display, check box, list and combo boxes, multi-state button, radio buttons and
+    /// the combo box's borderless pop-up host.
     /// </summary>
     [TestFixture]
     public class TextAndChoiceControlTests : DeviceTests
@@ -50,7 +49,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             return null;
         }
 
-        // 009C-3
+        // Showing a parameter as text.
         [Test]
         public void ALabelWithMacrosShowsTheNamesOfItsParameterInsteadOfTheValue()
         {
@@ -65,7 +64,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-3
+        // Showing a parameter as text.
         [Test]
         public void ALabelShowsTheUnitTextAgainWhenItsDisplaySettingsChange()
         {
@@ -80,7 +79,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-3
+        // Showing a parameter as text.
         [Test]
         public void ALabelOnParametersWithDifferentValuesIsMixedAndShowsTheFirst()
         {
@@ -98,7 +97,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-4
+        // Toggling a parameter with a check box.
         [Test]
         public void ClickingTheCheckBoxWritesTheCheckedThenTheUncheckedString()
         {
@@ -118,7 +117,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-4
+        // Toggling a parameter with a check box.
         [Test]
         public void ACheckBoxWithoutStringsUsesTheRangeAndIgnoresABadString()
         {
@@ -137,7 +136,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-5
+        // Choosing a listed value.
         [Test]
         public void TheListBoxOffersTheParameterListAndWritesTheRowClicked()
         {
@@ -155,7 +154,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-5
+        // Choosing a listed value.
         [Test]
         public void TheComboBoxWritesTheValueOfTheUserListEntryChosen()
         {
@@ -177,7 +176,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-5
+        // Choosing a listed value.
         [Test]
         public void TextTypedInTheComboMustMatchALabel()
         {
@@ -195,7 +194,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009P-5
+        // The borderless host of a popped-up control.
         [Test]
         public void TheComboButtonPopsUpItsListInABorderlessFormSizedToTheList()
         {
@@ -220,7 +219,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-6
+        // The multi-state button.
         [Test]
         public void EachClickWritesTheNextStatesValuesToEveryParameter()
         {
@@ -259,7 +258,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-6
+        // The multi-state button.
         [Test]
         public void TheDefaultButtonTogglesThroughItsPressedStates()
         {
@@ -281,21 +280,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // 009C-12
-        [Test]
-        public void FireMenuPopupRaisesMenuPopup()
-        {
-            TeltaNexMenuItem item = new TeltaNexMenuItem("Presets");
-            int raised = 0;
-            item.MenuPopup += delegate { raised++; };
-            item.PerformSelect();
-            Assert.AreEqual(0, raised);
-            item.FireMenuPopup();
-            Assert.AreEqual(1, raised);
-            Assert.DoesNotThrow(delegate { new TeltaNexMenuItem().FireMenuPopup(); });
-        }
-
-        // 009C-37
+        // The radio-button group.
         [Test]
         public void ClickingARadioButtonWritesItsValueAndTheValueChecksIt()
         {

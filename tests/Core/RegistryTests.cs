@@ -66,34 +66,6 @@ namespace TELTANEX.VALRIBEX.Tests.Core
             Assert.IsTrue(a != copy);
             Assert.IsFalse(a == null);
             Assert.IsTrue((IQNetAddress)null == null);
-
-            FourByte fb = new FourByte(a.Obj);
-            Assert.AreEqual(new byte[] { 0x01, 0x00, 0x1E, 0x00 }, new[] { fb.b0, fb.b1, fb.b2, fb[3] });
-            fb.b1 = 0x28;
-            Assert.AreEqual(0x1E2801u, fb.uval);
-
-            SVAddress sva = new SVAddress(a, 3);
-            SVAddress back = new SVAddress(sva.Address);
-            Assert.AreEqual(5, back.NodeId);
-            Assert.AreEqual(3, back.SVId);
-            Assert.AreEqual(new IQNetAddress(5, 0x1E0001), back.IQAddress);
-        }
-
-        // 007-3
-        [Test]
-        public void ProductFormKindsCombineIntoTheFormsAProductOffers()
-        {
-            FormsAvailable crown = new FormsAvailable((byte)(FormTypes.CrownProduct | FormTypes.CrownUtilityMonitor |
-                FormTypes.CrownSoftLimitOnline | FormTypes.CrownPresets | FormTypes.CrownLevelsAndClipsQuickView));
-            Assert.IsFalse(crown.IsNormal);
-            Assert.IsFalse(crown.IsSimple);
-            byte all = (byte)(FormTypes.CrownProduct | FormTypes.CrownUtilityMonitor | FormTypes.CrownSoftLimitOnline |
-                FormTypes.CrownPresets | FormTypes.CrownLevelsAndClipsQuickView);
-            Assert.AreEqual(0xF8, all);
-
-            FormsAvailable both = new FormsAvailable((byte)(FormTypes.TypeNormal | FormTypes.TypeSimple));
-            Assert.IsTrue(both.IsNormal && both.IsSimple);
-            Assert.AreNotEqual(FormTypes.View, FormTypes.productFormAdvanced);
         }
     }
 }

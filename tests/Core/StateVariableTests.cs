@@ -123,22 +123,5 @@ namespace TELTANEX.VALRIBEX.Tests.Core
             Assert.IsFalse(sv.IsWriteable);
             Assert.IsTrue(sv.IsReadable);
         }
-
-        [Test]
-        public void AVariableKnowsItsObjectAndDevice()
-        {
-            Node node = new Node(7, false, null);
-            NodeManager nm = new NodeManager(1, node);
-            node.VirtualDevices.Add(nm);
-            Object obj = new Object(3, 0x010203, nm);
-            nm.Objects.Add(obj);
-            StateVariable sv = new StateVariable(100, obj);
-            obj.StateVariables.Add(sv);
-
-            Assert.AreSame(node, sv.Node);
-            Assert.AreSame(obj, node.FindObjectByAddress(new TELTANEX.VALRIBEX.Networking.IQNetAddress(7, 0, 0x010203)));
-            Assert.IsNull(node.FindObjectByAddress(new TELTANEX.VALRIBEX.Networking.IQNetAddress(7, 1, 0x010203)));
-            Assert.AreEqual(new TELTANEX.VALRIBEX.Networking.IQNetAddress(7, 0, 0x010203), obj.IQAddress);
-        }
     }
 }

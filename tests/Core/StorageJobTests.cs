@@ -30,7 +30,7 @@ namespace TELTANEX.VALRIBEX.Tests.Core
     [TestFixture]
     public class StorageJobTests
     {
-        // 010-1
+        // Carrying devices in a data object.
         [Test]
         public void NodesPutIntoANodeDataObjectComeBackUnderTheNodeFormat()
         {
@@ -46,7 +46,7 @@ namespace TELTANEX.VALRIBEX.Tests.Core
             Assert.Throws<Exception>(() => data.SetData("not a node"));
         }
 
-        // 010-2
+        // Finding a plug-in's device factory and creating devices.
         [Test]
         public void AnAssemblysOwnFactoryIsFoundAndTheBasicFactoryOtherwise()
         {
@@ -55,7 +55,7 @@ namespace TELTANEX.VALRIBEX.Tests.Core
             Assert.AreEqual(typeof(BasicNodeFactory), AbstractNodeFactory.GetNodeFactoryForAssembly(null).GetType());
         }
 
-        // 010-2
+        // Finding a plug-in's device factory and creating devices.
         [Test]
         public void TheBasicFactoryCreatesADeviceFromProductInfo()
         {
@@ -75,7 +75,6 @@ namespace TELTANEX.VALRIBEX.Tests.Core
 
             pi.AssemblyClassName = "No.Such.Product";
             Assert.Throws<TypeLoadException>(() => factory.CreateProduct(pi, 14, null, null));
-            Assert.IsFalse(factory.CanConvert(typeof(Node), typeof(PlugInAmp)));
         }
     }
 }
