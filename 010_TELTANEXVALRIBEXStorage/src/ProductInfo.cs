@@ -11,6 +11,8 @@ namespace TELTANEX.VALRIBEX.Storage
         private string _nodeClassName;
         private string _assemblyClassName;
         private string _dllFileName;
+        private string _treeViewImage;
+        private string _groupName;
 
         public ProductInfo()
         {
@@ -51,12 +53,31 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// The product family (brand) the product is listed under in menus.
+        /// </summary>
+        public string GroupName
+        {
+            get { return _groupName; }
+            set { _groupName = value; }
+        }
+
+        /// <summary>
         /// Path of the plug-in library that holds AssemblyClassName.
         /// </summary>
         public string DllFileName
         {
             get { return _dllFileName; }
             set { _dllFileName = value; }
+        }
+
+        /// <summary>
+        /// Resource name, in the plug-in library, of the picture the device lists show for the
+        /// product; null for the common picture.
+        /// </summary>
+        public string TreeViewImage
+        {
+            get { return _treeViewImage; }
+            set { _treeViewImage = value; }
         }
     }
 }
