@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Drawing;
@@ -7,8 +6,10 @@ using System.Drawing.Design;
 using System.Reflection;
 using System.Windows.Forms;
 using NUnit.Framework;
+using TELTANEX.VALRIBEX.Components;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Controls.SystemControlFunctions;
+using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
 
 namespace TELTANEX.VALRIBEX.Tests.Controls
@@ -21,60 +22,12 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
     public class DesignerMenuTests : DeviceTests
     {
         /// <summary>
-        /// The designer's toolbox: the given controls under the names they declare.
+        /// A design surface holding a custom panel, with the designer's toolbox.
         /// </summary>
-        private class Toolbox : IToolboxService
-        {
-            private readonly ToolboxItemCollection _items;
-
-            public Toolbox(params Type[] types)
-            {
-                _items = new ToolboxItemCollection(Array.ConvertAll(types, delegate(Type t)
-                {
-                    ToolboxItem item = new ToolboxItem(t);
-                    item.DisplayName = ((ToolboxNameAttribute)Attribute.GetCustomAttribute(t, typeof(ToolboxNameAttribute))).GetName();
-                    return item;
-                }));
-            }
-
-            public ToolboxItemCollection GetToolboxItems() { return _items; }
-            public ToolboxItemCollection GetToolboxItems(IDesignerHost host) { return _items; }
-            public ToolboxItemCollection GetToolboxItems(string category) { return _items; }
-            public ToolboxItemCollection GetToolboxItems(string category, IDesignerHost host) { return _items; }
-            public CategoryNameCollection CategoryNames { get { return new CategoryNameCollection(new[] { "Controls" }); } }
-            public string SelectedCategory { get; set; }
-            public void AddCreator(ToolboxItemCreatorCallback creator, string format) { throw new NotSupportedException(); }
-            public void AddCreator(ToolboxItemCreatorCallback creator, string format, IDesignerHost host) { throw new NotSupportedException(); }
-            public void AddLinkedToolboxItem(ToolboxItem item, IDesignerHost host) { throw new NotSupportedException(); }
-            public void AddLinkedToolboxItem(ToolboxItem item, string category, IDesignerHost host) { throw new NotSupportedException(); }
-            public void AddToolboxItem(ToolboxItem item) { throw new NotSupportedException(); }
-            public void AddToolboxItem(ToolboxItem item, string category) { throw new NotSupportedException(); }
-            public ToolboxItem DeserializeToolboxItem(object data) { throw new NotSupportedException(); }
-            public ToolboxItem DeserializeToolboxItem(object data, IDesignerHost host) { throw new NotSupportedException(); }
-            public ToolboxItem GetSelectedToolboxItem() { return null; }
-            public ToolboxItem GetSelectedToolboxItem(IDesignerHost host) { return null; }
-            public bool IsSupported(object data, IDesignerHost host) { return false; }
-            public bool IsSupported(object data, ICollection filterAttributes) { return false; }
-            public bool IsToolboxItem(object data) { return false; }
-            public bool IsToolboxItem(object data, IDesignerHost host) { return false; }
-            public void Refresh() { }
-            public void RemoveCreator(string format) { }
-            public void RemoveCreator(string format, IDesignerHost host) { }
-            public void RemoveToolboxItem(ToolboxItem item) { }
-            public void RemoveToolboxItem(ToolboxItem item, string category) { }
-            public void SelectedToolboxItemUsed() { }
-            public object SerializeToolboxItem(ToolboxItem item) { throw new NotSupportedException(); }
-            public bool SetCursor() { return false; }
-            public void SetSelectedToolboxItem(ToolboxItem item) { }
-        }
-
-        /// <summary>
-        /// A design surface holding a custom panel, with a toolbox of the given controls.
-        /// </summary>
-        private static DesignSurface Designer(params Type[] toolbox)
+        private static DesignSurface Designer()
         {
             DesignSurface surface = new DesignSurface();
-            ((IServiceContainer)surface.GetService(typeof(IServiceContainer))).AddService(typeof(IToolboxService), new Toolbox(toolbox));
+            ((IServiceContainer)surface.GetService(typeof(IServiceContainer))).AddService(typeof(IToolboxService), new ControlsToolbox());
             surface.BeginLoad(typeof(CustomControlPanel));
             return surface;
         }
@@ -96,7 +49,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
         [Test]
         public void TheParameterMenuOffersTheirControlsAndInsertsOneFaderEach()
         {
-            using (DesignSurface surface = Designer(typeof(TeltaNexSliderV), typeof(TeltaNexPot), typeof(TeltaNexOnOffButton)))
+            using (DesignSurface surface = Designer())
             {
                 IDesignerHost host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
                 ContextMenuStrip menu = new ContextMenuStrip();
@@ -114,18 +67,18 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // The menu for a dropped custom panel offers a panel link and a region, and the link is
-        // inserted captioned with the panel's name.
+        // The menu for a dropped custom panel offers a panel link, a region and a system button,
+        // and the link is inserted captioned with the panel's name.
         [Test]
         public void ThePanelMenuInsertsALinkNamedAfterThePanel()
         {
-            using (DesignSurface surface = Designer(typeof(TeltaNexSliderV), typeof(TeltaNexPanelLink), typeof(TeltaNexRegionButton)))
+            using (DesignSurface surface = Designer())
             {
                 IDesignerHost host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
                 ContextMenuStrip menu = new ContextMenuStrip();
                 new ControlContextMenu(host).CreateControlContextMenu(menu, new List<string> { "Stage" }, new Point(10, 10),
                     SystemFunctionType.LaunchCustomPanel);
-                Assert.AreEqual(2, menu.Items.Count);
+                Assert.AreEqual(3, menu.Items.Count);
                 Item(menu.Items, "Panel - Link").PerformClick();
 
                 TeltaNexPanelLink link = (TeltaNexPanelLink)((Control)host.RootComponent).Controls[0];
@@ -133,13 +86,13 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
-        // The copy dialog lists only the parameters it can name; ticking a row copies that row's
-        // parameter command.
+        // The copy dialog lists only the parameters it can name; ticking a row copies the message
+        // that sets that row's parameter to its value.
         [Test]
         public void TheCopyDialogCopiesTheCommandOfTheTickedRow()
         {
             TeltaNexLabel label = new TeltaNexLabel();
-            StateVariableItem unknown = new StateVariableItem(new TELTANEX.VALRIBEX.Networking.IQNetAddress(999, 0, 1), 1, 0);
+            StateVariableItem unknown = new StateVariableItem(new IQNetAddress(999, 0, 1), 1, 0);
             StateVariableItem gain = TestDevice.ItemFor(TestDevice.GainId);
             StateVariableItem freq = TestDevice.ItemFor(TestDevice.FreqId);
             label.StateVariableItems = new[] { unknown, gain, freq };
@@ -151,7 +104,14 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
                 Assert.AreEqual(2, rows.Items.Count);
                 rows.SetItemChecked(0, false);
                 ControlHost.Invoke(dialog, "copyBtn_Click", dialog, EventArgs.Empty);
-                Assert.AreEqual(new HiQnetString(new List<StateVariableItem> { freq }, false).ToString(), Clipboard.GetText().TrimEnd());
+                byte[] copied = Array.ConvertAll(Clipboard.GetText().Trim().Split(','), b => Convert.ToByte(b, 16));
+                IQFRAME message = IQFRAME.FromByteArray(copied);
+                Assert.AreEqual(eIQMessageType.MultiSvSet, message.Header.MessageType);
+                Assert.AreEqual(freq.iAddr, message.Header.Dest);
+                SV_DATA_VAL[] values = IQMessaging.DecodeSvValues(message.Payload);
+                Assert.AreEqual(1, values.Length);
+                Assert.AreEqual(TestDevice.FreqId, values[0].ID);
+                Assert.AreEqual(_device[TestDevice.FreqId].Value, values[0].Val);
             }
         }
     }
