@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
@@ -38,7 +39,7 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
                 row.Selected = row.SubItems[1].Text == slot;
             ListBox parameters = Field<ListBox>(aps, "parameterList");
             for (int i = 0; i < parameters.Items.Count; i++)
-                if (parameters.Items[i].ToString().EndsWith(parameter))
+                if (parameters.Items[i].ToString() == parameter)
                     parameters.SelectedIndex = i;
             Field<Button>(aps, "assignButton").PerformClick();
         }
@@ -63,8 +64,8 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             GraphAPSControl aps = Field<GraphAPSControl>(form, "graphAPSControl1");
             ListBox objects = Field<ListBox>(aps, "objectList");
             objects.SelectedIndex = 1;
-            Assign(aps, "Threshold", "Threshold");
-            Assign(aps, "Ratio", "Ratio");
+            Assign(aps, "Threshold", "4 Threshold");
+            Assign(aps, "Ratio", "3 Ratio");
             wizard.Next();
 
             Assert.IsTrue(form.IsDisposed || !form.Visible);
@@ -74,6 +75,93 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             _device.Comp.StateVariables[GraphDevice.CompThreshold].SetValue(this, -30f);
             Assert.AreEqual(-30.0, curve.Threshold, 1e-6);
             Assert.IsInstanceOf<UndoDynGraph>(LastUndo());
+        }
+        /// <summary>
+        /// Runs the steps one by one as the dialog each expects comes up (modal dialogs run
+        /// their own message loops, where the steps go on).
+        /// </summary>
+        private static void Script(params KeyValuePair<Type, Action<Form>>[] steps)
+        {
+            Queue<KeyValuePair<Type, Action<Form>>> queue = new Queue<KeyValuePair<Type, Action<Form>>>(steps);
+            Timer timer = new Timer();
+            timer.Interval = 20;
+            timer.Tick += delegate
+            {
+                Form top = null;
+                foreach (Form f in Application.OpenForms)
+                    if (f.Visible)
+                        top = f;
+                if (queue.Count == 0)
+                {
+                    timer.Dispose();
+                }
+                else if (top != null && top.GetType() == queue.Peek().Key)
+                {
+                    // The step runs after the tick, so that the timer goes on ticking in the
+                    // dialog the step opens.
+                    Action<Form> step = queue.Dequeue().Value;
+                    top.BeginInvoke(step, top);
+                }
+            };
+            timer.Start();
+        }
+
+        private static KeyValuePair<Type, Action<Form>> On<T>(Action<T> step) where T : Form
+        {
+            return new KeyValuePair<Type, Action<Form>>(typeof(T), delegate(Form f) { step((T)f); });
+        }
+
+        [Test]
+        public void TheSetupDialogMakesTheChannelsAndCurvesAndAssignsTheirParameters()
+        {
+            TeltaNexEQGraph graph = new TeltaNexEQGraph();
+            Script(
+                On<Graph_ParamsForm>(f => Field<Button>(f, "setupButton").PerformClick()),
+                On<SpawnGraphForm>(f => { f.ChannelCount = 1; f.ParametricCount = 2; Field<Button>(f, "okButton").PerformClick(); }),
+                On<Graph_ParamsForm>(f => Field<Button>(f, "setupCurveButton").PerformClick()),
+                On<GraphAPSForm>(f =>
+                {
+                    GraphAPSControl aps = Field<GraphAPSControl>(f, "graphAPSControl");
+                    Assign(aps, "Frequency", "1 Frequency");
+                    Assign(aps, "Gain", "3 Gain");
+                    Field<Button>(f, "okButton").PerformClick();
+                }),
+                On<Graph_ParamsForm>(f => { Field<ComboBox>(f, "curveCombo").SelectedIndex = 1; Field<Button>(f, "setupCurveButton").PerformClick(); }),
+                On<GraphAPSForm>(f =>
+                {
+                    GraphAPSControl aps = Field<GraphAPSControl>(f, "graphAPSControl");
+                    Assign(aps, "Frequency", "6 Frequency");
+                    Assign(aps, "Gain", "8 Gain");
+                    Field<Button>(f, "okButton").PerformClick();
+                }),
+                On<Graph_ParamsForm>(f => Field<Button>(f, "okButton").PerformClick()));
+            Assert.IsTrue(EQGraphEditor.EditGraph(graph));
+
+            Assert.AreEqual(1, graph.Channels.Length);
+            Assert.AreEqual(2, graph.NumParametricCurvesPerChannel);
+            TeltaNexParametricEQCurve band2 = (TeltaNexParametricEQCurve)graph.Channels[0].Curves[1];
+            Assert.AreEqual(1000.0, band2.CenterFreq, 1e-6);
+            Assert.AreEqual(-4.0, band2.GainDB, 1e-6);
+            _device.Band(1, 3).SetValue(this, 5f);
+            Assert.AreEqual(5.0, band2.GainDB, 1e-6);
+            Assert.IsInstanceOf<UndoPeqGraph>(LastUndo());
+        }
+        [Test]
+        public void ADroppedBandParameterAsksWhetherToAddAChannelOrABand()
+        {
+            TeltaNexEQGraph graph = new TeltaNexEQGraph();
+            List<StateVariableItem> gain = new List<StateVariableItem> { new StateVariableItem(_device.Band(1, 3)) };
+            Script(On<MyBuddyForm>(f => Field<Button>(f, "channelButton").PerformClick()));
+            graph.AttachSVBuddies(gain);
+            Assert.AreEqual(1, graph.Channels.Length);
+            Assert.AreEqual(3, graph.Channels[0].Curves.Length);
+
+            Script(On<MyBuddyForm>(f => Field<Button>(f, "bandButton").PerformClick()));
+            graph.AttachSVBuddies(gain);
+            Assert.AreEqual(4, graph.Channels[0].Curves.Length);
+            TeltaNexParametricEQCurve added = (TeltaNexParametricEQCurve)graph.Channels[0].Curves[3];
+            Assert.AreEqual(1000.0, added.CenterFreq, 1e-6);
+            Assert.AreEqual(-4.0, added.GainDB, 1e-6);
         }
     }
 }
