@@ -107,5 +107,54 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             Assert.AreEqual(0, graph.Channels.Count);
             Assert.AreEqual(0, graph.GetSVIList().Count);
         }
+        private StateVariable Agc(ushort id)
+        {
+            return _device.Agc.StateVariables[id];
+        }
+
+        [Test]
+        public void AnAgcModelIsShownAndTellsOfItsChanges()
+        {
+            TeltaNexAGCDataModel model = new TeltaNexAGCDataModel(Agc(GraphDevice.AgcActive), Agc(GraphDevice.AgcTarget),
+                Agc(GraphDevice.AgcGain), Agc(GraphDevice.AgcWindow), Agc(GraphDevice.AgcLow), Agc(GraphDevice.AgcLimit));
+            Assert.IsTrue(model.isAttached);
+            Assert.AreEqual(-20.0, model.Target, 1e-6);
+            double target = 0;
+            model.TargetChanged += delegate(object sender, double value) { target = value; };
+            TeltaNexDynProcessorGraph graph = new TeltaNexDynProcessorGraph();
+            graph.AttachDataModel(model);
+            Assert.AreEqual(DynGraphType.AGC, graph.DynGraphType);
+            TeltaNexAGCCurve curve = (TeltaNexAGCCurve)graph.Channels[0].Curves[0];
+            Assert.AreSame(model, curve.Model);
+            // -40 dB in is raised by the maximum gain, 12 dB, toward the target window's floor of
+            // -23 dB; -10 dB in is brought down to the window's top, -17 dB.
+            Assert.AreEqual(-28.0, curve.Transfer(-40), 1e-6);
+            Assert.AreEqual(-17.0, curve.Transfer(-10), 1e-6);
+
+            Agc(GraphDevice.AgcTarget).Value = -30f;
+            Agc(GraphDevice.AgcTarget).FireChangeNotification(this, eSvChangeType.DataChange);
+            Assert.AreEqual(-30.0, target, 1e-6);
+            Assert.AreEqual(-27.0, curve.Transfer(-10), 1e-6);
+
+            model.Window = 10;
+            Assert.AreEqual(10.0, Agc(GraphDevice.AgcWindow).UnitValue, 1e-6);
+        }
+
+        [Test]
+        public void AnAgcParameterSetIsWrittenAsAParameterList()
+        {
+            DynProcessorGraphParams parameters = new DynProcessorGraphParams();
+            parameters.AttachBuddies(Agc(GraphDevice.AgcTarget), _device.Agc);
+            Assert.AreEqual(GraphDevice.AgcLow, parameters.ThresholdSVI.svID);
+            TeltaNexAGCParametersModel model = new TeltaNexAGCParametersModel(parameters);
+            Assert.IsTrue(model.hasLimiter);
+            Assert.AreEqual(-5.0, model.LimiterThreshold, 1e-6);
+            System.IO.StringWriter text = new System.IO.StringWriter();
+            System.Xml.XmlTextWriter w = new System.Xml.XmlTextWriter(text);
+            model.ToXml(w);
+            w.Flush();
+            StringAssert.StartsWith("<ParameterList><Parameter Active=\"0\"", text.ToString());
+            StringAssert.Contains("Target=\"1\"", text.ToString());
+        }
     }
 }

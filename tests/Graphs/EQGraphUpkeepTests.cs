@@ -123,6 +123,31 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             TeltaNexEQGraph graph = GraphDevice.EQGraph();
             Assert.AreEqual("[1 chans, 3 curves 15 params]", new ThisEQGraphConverter().ConvertToString(graph));
             Assert.AreEqual("<disconnected>", new ThisEQGraphConverter().ConvertToString(new TeltaNexEQGraph()));
+
+            graph.AttachObject(_device.Xover);
+            TeltaNexCrossoverCurve xover = (TeltaNexCrossoverCurve)graph.Channels[1].Curves[0];
+            System.Collections.ICollection types = new SlopeTypeConverter().GetStandardValues(new Context(xover, "HighpassSlopeType"));
+            CollectionAssert.AreEqual(new string[] { "HighPassButterworth_24db", "HighPassLinkwitzRiley_24db" }, types);
+        }
+
+        /// <summary>The property grid's context of one property of one control.</summary>
+        private class Context : System.ComponentModel.ITypeDescriptorContext
+        {
+            private readonly object _instance;
+            private readonly System.ComponentModel.PropertyDescriptor _property;
+
+            public Context(object instance, string property)
+            {
+                _instance = instance;
+                _property = System.ComponentModel.TypeDescriptor.GetProperties(instance)[property];
+            }
+
+            public System.ComponentModel.IContainer Container { get { return null; } }
+            public object Instance { get { return _instance; } }
+            public System.ComponentModel.PropertyDescriptor PropertyDescriptor { get { return _property; } }
+            public bool OnComponentChanging() { return true; }
+            public void OnComponentChanged() { }
+            public object GetService(System.Type serviceType) { return null; }
         }
     }
 }

@@ -15,7 +15,8 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
     /// A device with the blocks the graphs show: an EQ object of three bands of five parameters
     /// each, at 250 Hz, 1 kHz and 4 kHz with the gains BandGains (active, frequency, Q, gain, filter type, at IDs band*5 + 0..4, grouped as buddies
     /// the way device models group them), a compressor object (active, gain, knee, ratio,
-    /// threshold) and a crossover object (highpass and lowpass frequency and type, gain).
+    /// threshold), a crossover object (highpass and lowpass frequency and type, gain) and an AGC
+    /// object (active, target, maximum gain, window, low threshold, limiter threshold).
     /// </summary>
     public sealed class GraphDevice : IDisposable
     {
@@ -24,12 +25,15 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
         public const uint CompAddress = 0x010102;
         public const uint XoverAddress = 0x010103;
         public const ushort HpFreq = 0, HpType = 1, LpFreq = 5, LpType = 6, XoverGain = 10;
+        public const uint AgcAddress = 0x010104;
+        public const ushort AgcActive = 0, AgcTarget = 1, AgcGain = 2, AgcWindow = 3, AgcLow = 4, AgcLimit = 5;
         public const ushort CompActive = 0, CompGain = 1, CompKnee = 2, CompRatio = 3, CompThreshold = 4;
 
         public readonly Node Node;
         public readonly Object Eq;
         public readonly Object Comp;
         public readonly Object Xover;
+        public readonly Object Agc;
 
         /// <summary>The bands' gains when the device starts.</summary>
         public static readonly double[] BandGains = { 6, -4, 3 };
@@ -73,6 +77,17 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             Add(Xover, new StateVariable(0), LpFreq, "LP Frequency", 20, 20000, 8000, eSvUnits.HZ, BuddyType.XOver5, group, xover);
             Add(Xover, new FilterSV(FilterType.LowPassButterworth_24db, FilterType.LowPassLinkwitzRiley_24db), LpType, "LP Type", 0, 1, 1, eSvUnits.None, BuddyType.XOver6, group, xover);
             Add(Xover, new StateVariable(0), XoverGain, "Gain", -20, 10, 0, eSvUnits.DB, BuddyType.XOver10, group, xover);
+            Agc = new Object(80, AgcAddress, nm);
+            Agc.Name = "AGC";
+            nm.Objects.Add(Agc);
+            int[] agc = { AgcActive, AgcTarget, AgcGain, AgcWindow, AgcLow, AgcLimit };
+            group = BuddyProcessingGroups.PROGRAM_LEVEL_BASED_CONTROL;
+            Add(Agc, new ActiveSV(), AgcActive, "Active", 0, 1, 1, eSvUnits.None, BuddyType.TypeOfProcessor, group, agc);
+            Add(Agc, new StateVariable(0), AgcTarget, "Target", -40, 0, -20, eSvUnits.DB, BuddyType.AGCTarget, group, agc);
+            Add(Agc, new StateVariable(0), AgcGain, "Max Gain", 0, 30, 12, eSvUnits.DB, BuddyType.Gain, group, agc);
+            Add(Agc, new StateVariable(0), AgcWindow, "Window", 0, 20, 6, eSvUnits.DB, BuddyType.AGCWindow, group, agc);
+            Add(Agc, new StateVariable(0), AgcLow, "Low Threshold", -80, -20, -50, eSvUnits.DB, BuddyType.AGCThreshold, group, agc);
+            Add(Agc, new StateVariable(0), AgcLimit, "Limiter", -20, 20, -5, eSvUnits.DB, BuddyType.AGCLimitMax, group, agc);
             NodeCollectionManager.Instance.AddNode(Node);
         }
 
