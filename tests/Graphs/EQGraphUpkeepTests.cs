@@ -130,6 +130,33 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             CollectionAssert.AreEqual(new string[] { "HighPassButterworth_24db", "HighPassLinkwitzRiley_24db" }, types);
         }
 
+        [Test]
+        public void TheDesignerShowsOnlyTheGraphsOwnPropertiesAndWritesNoFactoryOnes()
+        {
+            using (System.ComponentModel.Design.DesignSurface surface = new System.ComponentModel.Design.DesignSurface(typeof(System.Windows.Forms.Form)))
+            {
+                System.ComponentModel.Design.IDesignerHost host = (System.ComponentModel.Design.IDesignerHost)surface.GetService(typeof(System.ComponentModel.Design.IDesignerHost));
+                TeltaNexEQGraph graph = (TeltaNexEQGraph)host.CreateComponent(typeof(TeltaNexEQGraph));
+                Assert.IsInstanceOf<TeltaNexEQGraphDesigner>(host.GetDesigner(graph));
+                System.ComponentModel.PropertyDescriptorCollection shown = System.ComponentModel.TypeDescriptor.GetProperties(graph);
+                Assert.IsNull(shown["StateVariableItems"]);
+                Assert.IsNotNull(shown["MaxFreqString"]);
+                bool wasInCodeDom = TELTANEX.VALRIBEX.TeltaNexApp.TeltaNexApplication.InCodeDom;
+                TELTANEX.VALRIBEX.TeltaNexApp.TeltaNexApplication.InCodeDom = true;
+                try
+                {
+                    System.ComponentModel.TypeDescriptor.Refresh(graph);
+                    System.ComponentModel.PropertyDescriptorCollection written = System.ComponentModel.TypeDescriptor.GetProperties(graph);
+                    Assert.IsNull(written["MaxFreqString"]);
+                    Assert.IsNull(written["ThisEQGraph"]);
+                }
+                finally
+                {
+                    TELTANEX.VALRIBEX.TeltaNexApp.TeltaNexApplication.InCodeDom = wasInCodeDom;
+                }
+            }
+        }
+
         /// <summary>The property grid's context of one property of one control.</summary>
         private class Context : System.ComponentModel.ITypeDescriptorContext
         {

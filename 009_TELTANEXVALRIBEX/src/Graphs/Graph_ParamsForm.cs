@@ -651,6 +651,7 @@ namespace TELTANEX.VALRIBEX.Graphs
         _graph.SetNumParametricCurvesPerChannel(_cancelInfo.NumParametricCurvesPerChannel);
         _graph.SetNumCrossoverCurvesPerChannel(_cancelInfo.NumCrossoverCurvesPerChannel);
         _graph.SetNumDeEsserCurvesPerChannel(_cancelInfo.NumDeEsserCurvesPerChannel);
+        _graph.SetNumFIRCurvesPerChannel(_cancelInfo.NumFIRCurvesPerChannel);
         
         //Calling ResetCurveColors will reset all curves colors in each channel to match the current graph channel
         _graph.ResetCurveColors();

@@ -23,7 +23,7 @@ namespace TELTANEX.VALRIBEX.Graphs
         {
             TeltaNexEQCurve curve = (TeltaNexEQCurve)context.Instance;
 
-            // Property names other than the two below leave svID at 0, so the lookup still runs
+            // Property names other than the three below leave svID at 0, so the lookup still runs
             // with that id.
             ushort svID = 0;
             switch (context.PropertyDescriptor.Name)
@@ -33,6 +33,9 @@ namespace TELTANEX.VALRIBEX.Graphs
                     break;
                 case "LowpassSlopeType":
                     svID = 27;
+                    break;
+                case "Filter":
+                    svID = (ushort)DeEsserIndex.FILTER_TYPE;
                     break;
             }
 

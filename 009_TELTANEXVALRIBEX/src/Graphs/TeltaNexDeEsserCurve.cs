@@ -222,11 +222,6 @@ namespace TELTANEX.VALRIBEX.Graphs
 					svi.SV.UnitValue = value;
 					this._Q = svi.SV.UnitValue; // redundant assignment?
 					this.UpdateShadowSVs(svi);
-				} else {
-					// Q without an SV goes through the shared frequency placeholder SV as well, so
-					// its value is shaped by that SV's conversion.
-					TeltaNexEQGraph._bogusFreqSV.UnitValue = value;
-					this._Q = TeltaNexEQGraph._bogusFreqSV.UnitValue;
 				}
 				this.InvalidateHelper();
 			}
@@ -468,7 +463,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 		{
 			if (TeltaNexSVControl.s_alertBuilder.Length > 0)
 				TeltaNexSVControl.s_alertBuilder.AppendLine();
-			TeltaNexSVControl.s_alertBuilder.Append("Crossover ");
+			TeltaNexSVControl.s_alertBuilder.Append("DeEsser ");
 			TeltaNexSVControl.s_alertBuilder.Append(which);
 			TeltaNexSVControl.s_alertBuilder.Append(" param on curve ");
 			if (this._curveLabel != null) TeltaNexSVControl.s_alertBuilder.Append(this._curveLabel.ToString());

@@ -2835,7 +2835,9 @@ namespace TELTANEX.VALRIBEX.Graphs
                 if (this.Channels != null && this.Channels.Count > 0 &&
                     this.Channels[0].Curves != null && this.Channels[0].Curves.Count > 0)
                 {
-                    if (this.Channels[0].Curves[0] is TeltaNexCompressorCurve)
+                    // The other curves derive from the compressor's, so only a curve of exactly
+                    // its type makes a compressor graph.
+                    if (this.Channels[0].Curves[0].GetType() == typeof(TeltaNexCompressorCurve))
                     {
                         this._dynGraphType = TELTANEX.VALRIBEX.Graphs.DynGraphType.COMPRESSOR;
                     }

@@ -1615,7 +1615,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 		Description("Upper bound for frequency for the graph."),
 		DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)
 		]
-		public string MaxFeqString
+		public string MaxFreqString
 		{
 			get
 			{
@@ -3285,7 +3285,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 						"ValueUnit",
 						"DisplayUnits",
 						"Parameters",
-						"ThisEQGraphObject",
+						"ThisEQGraph",
 						"ResetParamString"
 					};
 			}

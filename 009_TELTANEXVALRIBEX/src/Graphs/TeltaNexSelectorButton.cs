@@ -1009,9 +1009,9 @@ namespace TELTANEX.VALRIBEX.Graphs
 
             if (OverrideAlert == false && _parentPanel != null && _parentPanel.DisplayActiveLed)
             {
-                // The alert icon sits 2 px from the top right corner. It is green-styled when
-                // attached and red when detached, and nothing is drawn in any other attach mode.
-                if (_controlAttachMode == ControlAttachMode.Attached)
+                // The alert icon sits 2 px from the top right corner: the plain one when
+                // unattached and the red one when detached, as on the graphs.
+                if (_controlAttachMode == ControlAttachMode.Unattached)
                     dc.DrawImage(AlertIcon, this.Width - AlertIcon.Width - 2, 2);
                 else if (_controlAttachMode == ControlAttachMode.Detached)
                     dc.DrawImage(AlertIconRed, this.Width - AlertIcon.Width - 2, 2);
