@@ -128,6 +128,8 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             TeltaNexCrossoverCurve xover = (TeltaNexCrossoverCurve)graph.Channels[1].Curves[0];
             System.Collections.ICollection types = new SlopeTypeConverter().GetStandardValues(new Context(xover, "HighpassSlopeType"));
             CollectionAssert.AreEqual(new string[] { "HighPassButterworth_24db", "HighPassLinkwitzRiley_24db" }, types);
+            types = new FilterTypeConverter().GetStandardValues(new Context(graph.Channels[0].Curves[0], "Filter"));
+            CollectionAssert.AreEqual(new FilterType[] { FilterType.Parametric, FilterType.LowPassShelf, FilterType.HighPassShelf }, types);
         }
 
         [Test]

@@ -163,5 +163,21 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             Assert.AreEqual(1000.0, added.CenterFreq, 1e-6);
             Assert.AreEqual(-4.0, added.GainDB, 1e-6);
         }
+
+        [Test]
+        public void CancellingTheSetupDialogPutsTheGraphBack()
+        {
+            TeltaNexEQGraph graph = GraphDevice.EQGraph();
+            Script(
+                On<Graph_ParamsForm>(f => Field<Button>(f, "resetGraphButton").PerformClick()),
+                On<Graph_ParamsForm>(f => Field<Button>(f, "Cancel_Button").PerformClick()));
+            Assert.IsFalse(EQGraphEditor.EditGraph(graph));
+            Assert.AreEqual(1, graph.Channels.Length);
+            Assert.AreEqual(3, graph.Channels[0].Curves.Length);
+            TeltaNexParametricEQCurve band2 = (TeltaNexParametricEQCurve)graph.Channels[0].Curves[1];
+            Assert.AreSame(graph, band2.ParentGraph);
+            _device.Band(1, 3).SetValue(this, 7f);
+            Assert.AreEqual(7.0, band2.GainDB, 1e-6);
+        }
     }
 }
