@@ -29,6 +29,17 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
         }
 
         /// <summary>
+        /// Takes what the dialogs recorded off the program-wide undo history: undoing a graph's
+        /// step shows a message box, which would stop a later test undoing the history.
+        /// </summary>
+        [TearDown]
+        public void ForgetUndoSteps()
+        {
+            Field<Stack<ICommand>>(Caretaker.Instance, "_undo").Clear();
+            Field<Stack<ICommand>>(Caretaker.Instance, "_redo").Clear();
+        }
+
+        /// <summary>
         /// Picks a slot of the assignment control by its name and assigns a parameter of the
         /// device's compressor to it.
         /// </summary>
