@@ -68,6 +68,7 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
                 Assert.AreEqual("", errors[1]);
                 NetworkFormsTests.Pump(() => row.Text == "21" && NodeOnline(21));
                 Assert.AreEqual(21, _first.Address);
+                NetworkFormsTests.Pump(() => NetworkFormsTests.Field<DeviceAddresser>(explorer, "_deviceAddresser") == null);
             }
         }
     }
