@@ -15,6 +15,7 @@ using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Components;
 using TELTANEX.VALRIBEX.TeltaNexApp;
+using Object = System.Object;
 
 namespace AssemblyPreparseUtility
 {
@@ -50,9 +51,8 @@ namespace AssemblyPreparseUtility
                 // FileMode.Create truncates any existing cache. If scanning fails partway, the
                 // file still holds whatever was written before the error.
                 FileStream fs = new FileStream(cacheFileName, FileMode.Create);
-                // Encoding.Default is the machine's ANSI code page, so whatever reads the cache
-                // has to decode it the same way.
-                Program._writer = new XmlTextWriter(fs, System.Text.Encoding.Default);
+                // UTF-8, which the reader (DllLoader) assumes for a file without an encoding declaration.
+                Program._writer = new XmlTextWriter(fs, System.Text.Encoding.UTF8);
                 Program._writer.Formatting = Formatting.Indented;
                 // Every record goes under this single root. The finally block only flushes and
                 // closes, so after an exception the root element is left unclosed.
@@ -86,15 +86,15 @@ namespace AssemblyPreparseUtility
 
         private static void WriteAssemblyData(FileInfo file)
         {
-            Assembly dll;
+            Assembly dll = null;
             Type[] types = null;
             try
             {
                 // LoadFrom keeps each assembly loaded for the rest of the process, and later files
                 // may resolve dependencies against it.
                 dll = Assembly.LoadFrom(file.FullName);
-                // If any type in a library fails to load, GetTypes throws and that whole library
-                // is skipped, not only the broken types.
+                // If any type in a library fails to load (one that needs a library this machine
+                // lacks), GetTypes throws; the types that did load are still cached below.
                 types = dll.GetTypes();
             }
             catch (BadImageFormatException)
@@ -110,7 +110,7 @@ namespace AssemblyPreparseUtility
                     Console.Error.WriteLine(le.ToString());
                     Logger.WriteLine("Loader Exception: {0}", le.ToString());
                 }
-                return;
+                types = ex.Types.Where(t => t != null).ToArray();
             }
             catch (Exception ex)
             {

@@ -21,6 +21,10 @@ namespace TELTANEX.VALRIBEX.TeltaNexApp
         private static IMasterPanelNotification _masterPanelNotification;
         private static IDisplayMasterPanel _displayMasterPanel;
         private static IApplicationCommands _applicationCommands;
+        private static string _cachedAssemblyFileName = "assembly.cache";
+        private static string _assemblyPreparserName = "AssemblyPreparseUtility.exe";
+        private static bool _runningTourManager;
+        private static object _venueStorage;
 
         /// <summary>
         /// The help file that help topics are shown from.
@@ -37,6 +41,44 @@ namespace TELTANEX.VALRIBEX.TeltaNexApp
         public static string AppName
         {
             get { return Utils.TeltaNexStrings.APP_NAME; }
+        }
+
+        /// <summary>
+        /// The cache of the plug-ins' products, controls and master panel types, beside the
+        /// program (the cache tool writes it, DllLoader reads it); an absolute path stands as it is.
+        /// </summary>
+        public static string CachedAssemblyFileName
+        {
+            get { return _cachedAssemblyFileName; }
+            set { _cachedAssemblyFileName = value; }
+        }
+
+        /// <summary>
+        /// The cache tool, beside the program; an absolute path stands as it is.
+        /// </summary>
+        public static string AssemblyPreparserName
+        {
+            get { return _assemblyPreparserName; }
+            set { _assemblyPreparserName = value; }
+        }
+
+        /// <summary>
+        /// True when the program runs as the tour manager, whose venues have no folders or rooms.
+        /// </summary>
+        public static bool RunningTourManager
+        {
+            get { return _runningTourManager; }
+            set { _runningTourManager = value; }
+        }
+
+        /// <summary>
+        /// The host's store of venue information, saved in the venue file through ISupportLinqXml;
+        /// null when the host keeps none.
+        /// </summary>
+        public static object VenueStorage
+        {
+            get { return _venueStorage; }
+            set { _venueStorage = value; }
         }
 
         /// <summary>

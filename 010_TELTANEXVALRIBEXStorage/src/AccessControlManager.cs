@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Linq;
 using TELTANEX.VALRIBEX.AccessControl;
 using TELTANEX.VALRIBEX.Utils;
 
@@ -308,6 +311,46 @@ namespace TELTANEX.VALRIBEX.Storage
                 sv.AccessRights = accessRights;
                 sv.FireChangeNotification(null, eSvChangeType.enAccessRights);
             }
+        }
+
+        /// <summary>
+        /// Writes the access-control settings for a venue file: an "AccessControl" element with
+        /// whether it is on, the set-up mode and the automatic logout, holding the users (see
+        /// SAUser.ToXml).
+        /// </summary>
+        public static void ToXml(XmlTextWriter w)
+        {
+            XElement e = new XElement("AccessControl",
+                new XAttribute("Enabled", _enabled),
+                new XAttribute("Mode", _currentSession.CurrentMode),
+                new XAttribute("AutoLogout", _autoLogoutEnabled),
+                new XAttribute("AutoLogoutMinutes", _autoLogoutMinutes));
+            foreach (SAUser user in _currentSession.UserList)
+            {
+                e.Add(user.ToXml());
+            }
+            e.WriteTo(w);
+        }
+
+        /// <summary>
+        /// Takes the settings ToXml wrote from the element the reader is on: the session gets the
+        /// file's users, the administrator is the current user, and access control is on or off
+        /// as saved (the devices keep their own state).
+        /// </summary>
+        public static void FromXml(XmlTextReader r)
+        {
+            XElement e = (XElement)XNode.ReadFrom(r);
+            _currentSession.UserList.Clear();
+            foreach (XElement user in e.Elements("User"))
+            {
+                _currentSession.AddUser(SAUser.FromXml(user));
+            }
+            _currentSession.CurrentUser = AdminUser;
+            _currentSession.CurrentMode = (acConfigMode)Enum.Parse(typeof(acConfigMode), e.Attribute("Mode").Value);
+            _autoLogoutEnabled = (bool)e.Attribute("AutoLogout");
+            _autoLogoutMinutes = (int)e.Attribute("AutoLogoutMinutes");
+            _enabled = (bool)e.Attribute("Enabled");
+            FireSessionChanged();
         }
 
         private static void FireSessionChanged()

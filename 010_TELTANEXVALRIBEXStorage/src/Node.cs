@@ -1,7 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.Xml;
 using TELTANEX.VALRIBEX.Networking;
+using TELTANEX.VALRIBEX.TeltaNexApp;
 
 namespace TELTANEX.VALRIBEX.Storage
 {
@@ -9,7 +13,7 @@ namespace TELTANEX.VALRIBEX.Storage
     /// A device on the network or in the venue, found by its node address. It holds its virtual
     /// devices (index 0 is the node manager), which hold the objects and their state variables.
     /// </summary>
-    public class Node : IVenueDevice
+    public class Node : IVenueDevice, IHaveVenueData, IDeviceInfo, IXmlSupport
     {
         public delegate void NodeOnlineStatusChangedHandler(Node node);
         public delegate void NodeNameChangedHandler(Node node, string oldName, string newName);
@@ -41,6 +45,9 @@ namespace TELTANEX.VALRIBEX.Storage
         private NodeFaultAttribute[] _faults;
         private List<NodeFaultAttributeItem> _faultAttributeItems = new List<NodeFaultAttributeItem>();
         private ushort _presetNumber;
+        private Point _locationHint;
+        private VenueData _venueData = new VenueData();
+        private string _loadSimGroupPath;
 
         public event NodeOnlineStatusChangedHandler NodeOnlineStatusChanged;
         public event NodeNameChangedHandler NodeNameChanged;
@@ -488,6 +495,101 @@ namespace TELTANEX.VALRIBEX.Storage
         public virtual FormProxy FormFactory(FormId formId, FormTypes formType)
         {
             return null;
+        }
+
+        /// <summary>
+        /// Where the device is shown in the venue view.
+        /// </summary>
+        public Point LocationHint
+        {
+            get { return _locationHint; }
+            set { _locationHint = value; }
+        }
+
+        /// <summary>
+        /// Where the device stands in the venue (container, room).
+        /// </summary>
+        public VenueData VenueData
+        {
+            get { return _venueData; }
+            set { _venueData = value; }
+        }
+
+        /// <summary>
+        /// The kind of container the device stands in (kept in its VenueData).
+        /// </summary>
+        public DeviceContainerType ContainerType
+        {
+            get { return _venueData.ContainerType; }
+            set { _venueData.ContainerType = value; }
+        }
+
+        /// <summary>
+        /// The group path the device was saved with, as a venue file's node list reads it.
+        /// </summary>
+        public string LoadSimGroupPath
+        {
+            get { return _loadSimGroupPath; }
+            set { _loadSimGroupPath = value; }
+        }
+
+        /// <summary>
+        /// Writes the device for a venue file: a "Device" element with its class name, name,
+        /// address, group path and place in the venue view, holding the saved values of the node
+        /// manager's objects (see Object.ToXml).
+        /// </summary>
+        public virtual void ToXml(XmlTextWriter w)
+        {
+            w.WriteStartElement("Device");
+            w.WriteAttributeString("ClassName", ClassName);
+            w.WriteAttributeString("Name", Name);
+            w.WriteAttributeString("Address", Address.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString("GroupPath", GroupPath);
+            w.WriteAttributeString("LocationX", _locationHint.X.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString("LocationY", _locationHint.Y.ToString(CultureInfo.InvariantCulture));
+            if (NodeManager != null)
+            {
+                foreach (Object obj in NodeManager.Objects)
+                {
+                    obj.ToXml(w);
+                }
+            }
+            w.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Reads the saved values written by ToXml from the element the reader is on into the
+        /// objects at the same addresses; the reader is left on the element's end.
+        /// </summary>
+        public virtual void FromXml(XmlTextReader r)
+        {
+            if (r.ReadState == ReadState.Initial)
+            {
+                r.MoveToContent();
+            }
+            if (r.IsEmptyElement)
+            {
+                return;
+            }
+            int depth = r.Depth;
+            while (r.Read() && !(r.NodeType == XmlNodeType.EndElement && r.Depth == depth))
+            {
+                uint address;
+                if (r.NodeType == XmlNodeType.Element && r.Depth == depth + 1 && r.Name == "Object" && NodeManager != null
+                    && uint.TryParse(r.GetAttribute("Address"), NumberStyles.Integer, CultureInfo.InvariantCulture, out address)
+                    && NodeManager.Objects[address] != null)
+                {
+                    NodeManager.Objects[address].FromXml(r);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the saved values of the device, as a venue model item.
+        /// </summary>
+        public void FromXml(XmlTextReader r, XmlArgs args)
+        {
+            FromXml(r);
         }
 
         public bool IsDisposed

@@ -2,8 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
+using System.Globalization;
+using System.Xml;
+using System.Xml.Linq;
 using TELTANEX.VALRIBEX.AccessControl;
 using TELTANEX.VALRIBEX.Networking;
+using TELTANEX.VALRIBEX.Utils;
 
 namespace TELTANEX.VALRIBEX.Storage
 {
@@ -29,6 +34,13 @@ namespace TELTANEX.VALRIBEX.Storage
         private NodeCollection _rootNodeCollection = new NodeCollection("");
         private DiscoveryManager _discoveryManager;
         private ProductInfoCollection _products = new ProductInfoCollection();
+        private List<NodeCollection> _nodeCollections = new List<NodeCollection>();
+        private SyncRequest _syncRequest = new SyncRequest();
+
+        /// <summary>
+        /// Asked after each device a venue file's node list made; false stops the list.
+        /// </summary>
+        public delegate bool LoadVenueFileNodesCallback(object userContext);
 
         /// <summary>
         /// Raised after a node is added.
@@ -128,6 +140,36 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// Makes a device of the product with a class name (see Products) through its plug-in's
+        /// node factory, at an address and, when a venue file is read, from the reader on the
+        /// device's element. The device gets its name and workgroup path and is set online when
+        /// asked; it is not added to the venue. Products make themselves ready when they are made,
+        /// so init asks for nothing more. Throws ArgumentException for an unknown product.
+        /// </summary>
+        public static IVenueDevice CreateProduct(string name, string className, ushort address, bool online,
+            XmlTextReader reader, bool init, string path)
+        {
+            ProductInfo pi = _instance._products.FindProductClassName(className);
+            if (pi == null)
+            {
+                throw new ArgumentException("There is no product " + className + ".");
+            }
+            AbstractNodeFactory factory = AbstractNodeFactory.GetNodeFactoryForAssembly(
+                string.IsNullOrEmpty(pi.DllFileName) ? null : AssemblyLoader.GetAssembly(pi.DllFileName));
+            DiscoveryManager discovery = _instance._discoveryManager;
+            IQMessaging messaging = discovery != null ? discovery.Messaging : IQMessaging.GlobalMessaging;
+            IVenueDevice device = factory.CreateProduct(pi, address, reader, messaging);
+            Node node = device as Node;
+            if (node != null)
+            {
+                node.Name = name;
+                node.GroupPath = path;
+                node.Online = online;
+            }
+            return device;
+        }
+
+        /// <summary>
         /// The GUID of the online device at an address, or null when discovery does not know it.
         /// </summary>
         public GUID_BLOCK_TYPE GetGuidForNode(ushort address)
@@ -183,6 +225,132 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// Adds a device read from a venue file to the venue, in the group at path (the root for
+        /// a path that names no group), with its venue data. With sync, and unless SyncRequest is
+        /// suspended, a device that discovery already finds on the network, of the same class, is
+        /// set online at once. Anything but a Node is not kept.
+        /// </summary>
+        public void AddNode(IVenueDevice device, string path, VenueData venueData, bool sync, SyncReasonType reason, FileLoadReasonSubtype subtype)
+        {
+            Node node = device as Node;
+            if (node == null)
+            {
+                return;
+            }
+            node.GroupPath = path;
+            if (venueData != null)
+            {
+                node.VenueData = venueData;
+            }
+            AddNode(node);
+            NodeCollection group = FindNodeCollectionByPath(path);
+            if (group != null && group != _rootNodeCollection)
+            {
+                group.Add(node);
+            }
+            OnlineNode online = _discoveryManager == null ? null : _discoveryManager.GetOnlineNode(node.Address);
+            if (sync && !_syncRequest.Suspended && online != null && online.ClassName == node.ClassName)
+            {
+                if (node.Messaging == null)
+                {
+                    node.Messaging = _discoveryManager.Messaging;
+                }
+                node.Online = true;
+            }
+        }
+
+        /// <summary>
+        /// Makes a device from the "Device" element the reader of a venue file is on (its address
+        /// and place in the venue view are read from it), offline, not yet in the venue. See the
+        /// static CreateProduct.
+        /// </summary>
+        public IVenueDevice CreateProduct(string name, string className, XmlTextReader reader, bool init, string path)
+        {
+            ushort address = Convert.ToUInt16(reader.GetAttribute("Address"), CultureInfo.InvariantCulture);
+            Point location = new Point(Safe.ToInt(reader.GetAttribute("LocationX"), 0), Safe.ToInt(reader.GetAttribute("LocationY"), 0));
+            IVenueDevice device = CreateProduct(name, className, address, false, reader, init, path);
+            device.LocationHint = location;
+            return device;
+        }
+
+        /// <summary>
+        /// True when a device read from a file cannot join the venue as it is: the venue already
+        /// has a device at its address.
+        /// </summary>
+        public bool CheckForInVenueNewDeviceConflict(IVenueDevice device, string className)
+        {
+            Node node = device as Node;
+            return node != null && GetNodeByAddress(node.Address) != null;
+        }
+
+        /// <summary>
+        /// Brings devices added from venue files in step with the network (see AddNode).
+        /// </summary>
+        public SyncRequest SyncRequest
+        {
+            get { return _syncRequest; }
+        }
+
+        /// <summary>
+        /// The device group with a workgroup path (the root collection for the root path), or null.
+        /// </summary>
+        public NodeCollection FindNodeCollectionByPath(string path)
+        {
+            if (string.IsNullOrEmpty(path) || path == TeltaNexStrings.ROOT_WORKGROUP)
+            {
+                return _rootNodeCollection;
+            }
+            return _nodeCollections.Find(delegate(NodeCollection c) { return c.Path == path; });
+        }
+
+        /// <summary>
+        /// The root collection and every device group.
+        /// </summary>
+        public List<NodeCollection> GetNodeCollectionList()
+        {
+            List<NodeCollection> list = new List<NodeCollection>();
+            list.Add(_rootNodeCollection);
+            list.AddRange(_nodeCollections);
+            return list;
+        }
+
+        public ContainerCollection FindRackById(ushort id)
+        {
+            return FindContainer("Rack", id);
+        }
+
+        public ContainerCollection FindArrayById(ushort id)
+        {
+            return FindContainer("LineArray", id);
+        }
+
+        public ContainerCollection FindGroundStackById(ushort id)
+        {
+            return FindContainer("GroundStack", id);
+        }
+
+        private ContainerCollection FindContainer(string type, ushort id)
+        {
+            foreach (NodeCollection c in _nodeCollections)
+            {
+                ContainerCollection container = c as ContainerCollection;
+                if (container != null && container.Type == type && container.ID == id)
+                {
+                    return container;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Adds a device group (see NodeCollection.FromXml).
+        /// </summary>
+        internal void AddNodeCollection(NodeCollection collection)
+        {
+            _nodeCollections.Add(collection);
+        }
+
+        /// <summary>
         /// The node with an address, or null.
         /// </summary>
         public Node GetNodeByAddress(ushort address)
@@ -213,6 +381,7 @@ namespace TELTANEX.VALRIBEX.Storage
             {
                 _nodes.Remove(address);
                 _rootNodeCollection.Remove(node);
+                _nodeCollections.ForEach(delegate(NodeCollection c) { c.Remove(node); });
             }
             return true;
         }
@@ -325,6 +494,7 @@ namespace TELTANEX.VALRIBEX.Storage
             {
                 _nodes.Clear();
                 _rootNodeCollection = new NodeCollection("");
+                _nodeCollections.Clear();
             }
             if (NodesCleared != null)
             {
@@ -363,6 +533,10 @@ namespace TELTANEX.VALRIBEX.Storage
 
         private string _path;
         private List<Node> _nodes = new List<Node>();
+        private Point _locationHint;
+        private Size _size;
+        private Point _scrollPos;
+        private double _scale = 1;
 
         public NodeCollection(string path)
         {
@@ -377,6 +551,84 @@ namespace TELTANEX.VALRIBEX.Storage
         public int Count
         {
             get { return _nodes.Count; }
+        }
+
+        /// <summary>
+        /// Where the group is shown in the venue view.
+        /// </summary>
+        public Point LocationHint
+        {
+            get { return _locationHint; }
+            set { _locationHint = value; }
+        }
+
+        /// <summary>
+        /// The size of the group's view.
+        /// </summary>
+        public Size Size
+        {
+            get { return _size; }
+            set { _size = value; }
+        }
+
+        /// <summary>
+        /// How far the group's view is scrolled.
+        /// </summary>
+        public Point ScrollPos
+        {
+            get { return _scrollPos; }
+            set { _scrollPos = value; }
+        }
+
+        /// <summary>
+        /// The zoom of the group's view.
+        /// </summary>
+        public double Scale
+        {
+            get { return _scale; }
+            set { _scale = value; }
+        }
+
+        /// <summary>
+        /// Writes the group for a venue file: a "NodeCollection" element with its path (Name) and
+        /// view.
+        /// </summary>
+        public void ToXml(XmlTextWriter w)
+        {
+            w.WriteStartElement("NodeCollection");
+            WriteAttributes(w);
+            w.WriteEndElement();
+        }
+
+        protected virtual void WriteAttributes(XmlTextWriter w)
+        {
+            w.WriteAttributeString("Name", _path);
+            w.WriteAttributeString("Scale", _scale.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString("LocationX", _locationHint.X.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString("LocationY", _locationHint.Y.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString("SizeW", _size.Width.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString("SizeH", _size.Height.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString("ScrollPosX", _scrollPos.X.ToString(CultureInfo.InvariantCulture));
+            w.WriteAttributeString("ScrollPosY", _scrollPos.Y.ToString(CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
+        /// Makes the group an element written by ToXml describes, at path, and adds it to the
+        /// venue's groups: a container when the element has a Type. Its location is multiplied by
+        /// scaleFactor; scale is its zoom.
+        /// </summary>
+        public static NodeCollection FromXml(XElement element, string path, int scaleFactor, double scale)
+        {
+            XAttribute type = element.Attribute("Type");
+            NodeCollection collection = type == null
+                ? new NodeCollection(path)
+                : new ContainerCollection(path, type.Value, Convert.ToUInt16(element.Attribute("ID").Value, CultureInfo.InvariantCulture));
+            collection.LocationHint = new Point((int)element.Attribute("LocationX") * scaleFactor, (int)element.Attribute("LocationY") * scaleFactor);
+            collection.Size = new Size((int)element.Attribute("SizeW"), (int)element.Attribute("SizeH"));
+            collection.ScrollPos = new Point((int)element.Attribute("ScrollPosX"), (int)element.Attribute("ScrollPosY"));
+            collection.Scale = scale;
+            NodeCollectionManager.Instance.AddNodeCollection(collection);
+            return collection;
         }
 
         public void Add(Node node)

@@ -1,8 +1,9 @@
 /*
  * Stand-in for the few Windows system functions (kernel32, user32) the program calls directly,
  * for running it where Windows is not: a high-resolution clock, the state of a key on the
- * keyboard (read from the X display) and a window's extra values.
- * The program's libraries map kernel32/user32 to this library in TELTANEX.VALRIBEX.dll.config.
+ * keyboard (read from the X display), a window's extra values, and ShowWindow (no windows to hide).
+ * The program's libraries map kernel32/user32 to this library in TELTANEX.VALRIBEX.dll.config
+ * (the cache tool in AssemblyPreparseUtility.exe.config).
  */
 #include <dlfcn.h>
 #include <pthread.h>
@@ -137,4 +138,13 @@ int SetWindowLong(intptr_t hwnd, int index, int value)
     }
     pthread_mutex_unlock(&x_lock);
     return previous;
+}
+
+/* user32: ShowWindow. The cache tool hides its console window; a program run here has no window
+ * to show or hide. Returns whether the window was visible before: never. */
+int ShowWindow(intptr_t hwnd, int cmd)
+{
+    (void)hwnd;
+    (void)cmd;
+    return 0;
 }

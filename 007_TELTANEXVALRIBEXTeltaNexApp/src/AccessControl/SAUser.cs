@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
 
 namespace TELTANEX.VALRIBEX.AccessControl
 {
@@ -150,6 +153,51 @@ namespace TELTANEX.VALRIBEX.AccessControl
             {
                 _deniedGuiFunctions.Add(function);
             }
+        }
+
+        /// <summary>
+        /// The user as a "User" element of the venue file's access-control settings.
+        /// </summary>
+        public XElement ToXml()
+        {
+            return new XElement("User",
+                new XAttribute("Name", _userName),
+                new XAttribute("Password", Convert.ToBase64String(_userPassword.PasswordHash)),
+                new XAttribute("Administrator", _isAdministrator),
+                new XAttribute("StartupPanel", _startupPanel),
+                new XAttribute("StartupPanelHome", _isStartUpPanelHome),
+                _roles.Select(r => new XElement("Role", new XAttribute("Device", r.Key), new XAttribute("Index", r.Value))),
+                _panelAccess.Select(p => new XElement("PanelAccess", new XAttribute("Id", p.Key), new XAttribute("Allowed", p.Value))),
+                _panelModify.Select(p => new XElement("PanelModify", new XAttribute("Id", p.Key), new XAttribute("Allowed", p.Value))),
+                _deniedGuiFunctions.Select(f => new XElement("DeniedFunction", f)));
+        }
+
+        /// <summary>
+        /// The user a "User" element written by ToXml describes.
+        /// </summary>
+        public static SAUser FromXml(XElement e)
+        {
+            SAUser user = new SAUser(e.Attribute("Name").Value, new MD5HashPassword(Convert.FromBase64String(e.Attribute("Password").Value)));
+            user._isAdministrator = (bool)e.Attribute("Administrator");
+            user._startupPanel = e.Attribute("StartupPanel").Value;
+            user._isStartUpPanelHome = (bool)e.Attribute("StartupPanelHome");
+            foreach (XElement r in e.Elements("Role"))
+            {
+                user._roles[(ushort)(int)r.Attribute("Device")] = (AccessControlInfo.RoleIndex)Enum.Parse(typeof(AccessControlInfo.RoleIndex), r.Attribute("Index").Value);
+            }
+            foreach (XElement p in e.Elements("PanelAccess"))
+            {
+                user._panelAccess[p.Attribute("Id").Value] = (bool)p.Attribute("Allowed");
+            }
+            foreach (XElement p in e.Elements("PanelModify"))
+            {
+                user._panelModify[p.Attribute("Id").Value] = (bool)p.Attribute("Allowed");
+            }
+            foreach (XElement f in e.Elements("DeniedFunction"))
+            {
+                user._deniedGuiFunctions.Add((GuiFunctionIndexes)Enum.Parse(typeof(GuiFunctionIndexes), f.Value));
+            }
+            return user;
         }
     }
 }

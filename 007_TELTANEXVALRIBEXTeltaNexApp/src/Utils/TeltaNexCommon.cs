@@ -26,6 +26,16 @@ namespace TELTANEX.VALRIBEX.Utils
         }
 
         /// <summary>
+        /// Brings a venue view zoom saved before version 2.2 up to date: positions are now stored
+        /// three times as large, so the zoom that shows the venue as before is a third of the
+        /// saved one, kept within min and max.
+        /// </summary>
+        public static void UpconvertScale(ref double scale, double min, double max)
+        {
+            scale = Math.Max(min, Math.Min(max, scale / 3));
+        }
+
+        /// <summary>
         /// The text of an enum member's Description attribute, or its name when it has none.
         /// </summary>
         public static string GetEnumDescription(Enum value)

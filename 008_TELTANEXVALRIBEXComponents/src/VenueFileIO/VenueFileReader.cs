@@ -497,7 +497,7 @@ namespace TELTANEX.VALRIBEX.Components.VenueFileIO
                 string containerPath = string.Empty;
                 if (path != null)
                 {
-                    containerPath = path.TrimEnd(name.ToCharArray());
+                    containerPath = path.EndsWith(@"\" + name) ? path.Substring(0, path.Length - name.Length - 1) : path;
                 }
                 // A device with no group path, or one whose container part is empty, belongs to
                 // the root work group.
@@ -1141,7 +1141,7 @@ namespace TELTANEX.VALRIBEX.Components.VenueFileIO
 
                 if (groupPath != null)
                 {
-                    containerPath = groupPath.TrimEnd(name.ToCharArray());
+                    containerPath = groupPath.EndsWith(@"\" + name) ? groupPath.Substring(0, groupPath.Length - name.Length - 1) : groupPath;
                 }
                 if (containerPath == string.Empty)
                 {

@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using NUnit.Framework;
+using TELTANEX.VALRIBEX.AccessControl;
+using TELTANEX.VALRIBEX.Components;
+using TELTANEX.VALRIBEX.Components.VenueFileIO;
+using TELTANEX.VALRIBEX.Controls;
+using TELTANEX.VALRIBEX.Graphs;
+using TELTANEX.VALRIBEX.Networking;
+using TELTANEX.VALRIBEX.Storage;
+using TELTANEX.VALRIBEX.TeltaNexApp;
+using TELTANEX.VALRIBEX.Tests.Catalogue;
+using TELTANEX.VALRIBEX.Tests.Graphs;
+using TELTANEX.VALRIBEX.Utils;
+
+namespace TELTANEX.VALRIBEX.Tests.Venue
+{
+    /// <summary>
+    /// Venue files: a venue saved with VenueFileWriter and opened with VenueFileReader, with
+    /// devices of the test product (see CatalogueAmp).
+    /// </summary>
+    [TestFixture]
+    public class VenueFileTests
+    {
+        private const ushort Left = 7101, Right = 7102;
+        private string _file;
+
+        [SetUp]
+        public void MakeTheProductKnown()
+        {
+            CatalogueAmp.Register();
+            new CustomPanelModel();
+            _file = Path.Combine(Path.GetTempPath(), "venue-" + Guid.NewGuid() + ".venue");
+        }
+
+        [TearDown]
+        public void CloseTheVenue()
+        {
+            NodeCollectionManager.Instance.RemoveNode(Left);
+            NodeCollectionManager.Instance.RemoveNode(Right);
+            File.Delete(_file);
+        }
+
+        private static CatalogueAmp Amp(ushort address, string name, float gain, byte mute)
+        {
+            CatalogueAmp amp = new CatalogueAmp(address, false, null);
+            amp.Name = name;
+            amp.GroupPath = TeltaNexStrings.ROOT_WORKGROUP;
+            amp.LocationHint = new Point(address - 7000, 40);
+            amp[CatalogueAmp.GainId].Value = gain;
+            amp[CatalogueAmp.MuteId].Value = mute;
+            return amp;
+        }
+
+        private static Image Png(Color color)
+        {
+            using (Bitmap bm = new Bitmap(3, 3))
+            {
+                using (Graphics g = Graphics.FromImage(bm))
+                {
+                    g.Clear(color);
+                }
+                MemoryStream ms = new MemoryStream();
+                bm.Save(ms, ImageFormat.Png);
+                ms.Position = 0;
+                return new Bitmap(ms);
+            }
+        }
+
+        /// <summary>
+        /// Saves the two devices, as a venue of five sections with a custom panel and its image.
+        /// </summary>
+        private void SaveVenue()
+        {
+            CustomControlPanel panel = new CustomControlPanel();
+            panel.Name = "Front";
+            panel.FormId = new FormId(0, 0, 71);
+            panel.BackgroundImageInfo = ImageLibrarian.Instance.LookupResource(Png(Color.Olive), ResType.FILE);
+            CustomPanelModel.Instance.AddPanel(panel.Name, panel, false);
+            using (VenueFileWriter writer = new VenueFileWriter(_file, 5))
+            {
+                writer.WriteVenueHeader();
+                writer.WriteDevices(new List<IVenueDevice> { Amp(Left, "Left", -12.5f, 1), Amp(Right, "Right", 3f, 0) }, false);
+                writer.WriteCustomControlPanels(new List<FormId> { panel.FormId });
+                writer.WriteImageLibrarian();
+                writer.Close();
+            }
+            CustomPanelModel.Instance.RemovePanel(panel.FormId);
+            panel.Dispose();
+            ImageLibrarian.Instance.Clear();
+        }
+
+        private List<DeviceConflictData> OpenVenue()
+        {
+            List<DeviceConflictData> conflicts = new List<DeviceConflictData>();
+            VenueFileReader reader = new VenueFileReader(_file);
+            reader.ReadImageLibrarian(false);
+            reader.ReadDevices(TeltaNexStrings.ROOT_WORKGROUP, Rectangle.Empty, conflicts);
+            reader.ReadCustomControlPanels(false);
+            reader.Close();
+            return conflicts;
+        }
+
+        // A venue with two devices whose values were changed, a custom panel and its image is
+        // saved and opened into the same devices, values, panel and image.
+        [Test]
+        public void ASavedVenueOpensWithItsDevicesValuesPanelAndImage()
+        {
+            SaveVenue();
+
+            Assert.IsEmpty(OpenVenue());
+
+            CatalogueAmp left = (CatalogueAmp)NodeCollectionManager.Instance.GetNodeByAddress(Left);
+            CatalogueAmp right = (CatalogueAmp)NodeCollectionManager.Instance.GetNodeByAddress(Right);
+            Assert.AreEqual(new object[] { "Left", -12.5f, (byte)1, new Point(101, 40) },
+                new object[] { left.Name, left[CatalogueAmp.GainId].Value, left[CatalogueAmp.MuteId].Value, left.LocationHint });
+            Assert.AreEqual(new object[] { "Right", 3f, (byte)0 },
+                new object[] { right.Name, right[CatalogueAmp.GainId].Value, right[CatalogueAmp.MuteId].Value });
+            CustomControlPanel panel = CustomPanelModel.Instance.GetCustomPanel("Front");
+            Assert.AreEqual(Color.Olive.ToArgb(), ((Bitmap)panel.BackgroundImageInfo.Image).GetPixel(1, 1).ToArgb());
+            CustomPanelModel.Instance.RemovePanel(panel.FormId);
+        }
+
+        // A device of the file whose address the open venue already uses is set aside, with its
+        // path and venue data, instead of being added.
+        [Test]
+        public void ADeviceAtAnAddressTheVenueUsesIsSetAsideAsAConflict()
+        {
+            SaveVenue();
+            CatalogueAmp existing = Amp(Left, "Existing", 0f, 0);
+            NodeCollectionManager.Instance.AddNode(existing);
+
+            DeviceConflictData conflict = OpenVenue().Single();
+
+            Assert.AreEqual("Left", conflict.device.Name);
+            Assert.AreEqual(TeltaNexStrings.ROOT_WORKGROUP, conflict.Path);
+            Assert.IsNotNull(conflict.VenueData);
+            Assert.AreSame(existing, NodeCollectionManager.Instance.GetNodeByAddress(Left));
+            Assert.AreEqual("Right", NodeCollectionManager.Instance.GetNodeByAddress(Right).Name);
+            CustomPanelModel.Instance.RemovePanel("Front");
+        }
+
+        // The header says how many sections follow, the file version and the venue file mark;
+        // the table of contents points at each section's compressed data in turn.
+        [Test]
+        public void TheHeaderAndTableOfContentsDescribeTheSections()
+        {
+            using (VenueFileWriter writer = new VenueFileWriter(_file, 2))
+            {
+                writer.WriteVenueHeader();
+                writer.WriteWindowSets(new List<FormStateCollection> { new FormStateCollection("Show") });
+                writer.Close();
+            }
+
+            VenueFileHeader header = VenueFileReader.ReadVenueFileHeader(_file);
+            Assert.AreEqual(new object[] { 2, 2.3f, 0xDEADBEEFu }, new object[] { header.NumberOfEntries, header.Version, header.Magic });
+            Assert.IsTrue(VenueFileReader.ReadingNewFileFormat(_file));
+            Assert.IsTrue(VenueFileReader.IsCurrentVenueFileVersion(_file));
+            byte[] bytes = File.ReadAllBytes(_file);
+            VenueFileEntry first = VenueFileEntry.FromByteArray(bytes.Skip(12).Take(33).ToArray());
+            VenueFileEntry second = VenueFileEntry.FromByteArray(bytes.Skip(45).Take(33).ToArray());
+            Assert.AreEqual(new object[] { EntryType.Header, 78L, EntryType.WindowSets, 78 + first.DataSize, bytes.Length },
+                new object[] { first.Type, first.DataIndex, second.Type, second.DataIndex, (int)(second.DataIndex + second.DataSize) });
+            VenueFileReader reader = new VenueFileReader(_file);
+            Assert.AreEqual(1, reader.CountStreamsForProgressBar);
+            reader.Close();
+        }
+
+        // Sections go through compression and come back, including those the writer and the
+        // reader name differently: window sets, logic statements, composite groupings with the
+        // band mapping, and the access-control settings.
+        [Test]
+        public void SectionsReadBackThroughCompression()
+        {
+            LogicStatement statement = new LogicStatement();
+            statement.Name = "Clip";
+            statement.Threshold = 4;
+            statement.StateVariableItems = new List<StateVariableItem> { new StateVariableItem(new IQNetAddress(Left, 0, CatalogueAmp.ObjectAddress), CatalogueAmp.GainId, 0) };
+            Guid group = Guid.NewGuid();
+            CompositeBandMapping.ClearAll();
+            CompositeBandMapping.Initialize(group);
+            CompositeBandMapping.Add(2, new GraphParamBase[] { GraphDevice.BandParams(1) });
+            SAUser operatorUser = new SAUser("operator", new MD5HashPassword("pw"));
+            operatorUser.SetGuiFunction(GuiFunctionIndexes.InsertMenu, false);
+            AccessControlManager.CurrentSession.AddUser(operatorUser);
+            try
+            {
+                using (VenueFileWriter writer = new VenueFileWriter(_file, 4))
+                {
+                    writer.WriteWindowSets(new List<FormStateCollection> { new FormStateCollection("Show"), new FormStateCollection("Rehearsal") });
+                    writer.WriteLogicStatements(new List<LogicStatement> { statement });
+                    writer.WriteCompositeTree();
+                    writer.WriteAccessControl();
+                    writer.Close();
+                }
+                CompositeBandMapping.ClearAll();
+                AccessControlManager.CurrentSession.RemoveUser(operatorUser);
+
+                VenueFileReader reader = new VenueFileReader(_file);
+                List<LogicStatement> statements = new List<LogicStatement>();
+                reader.ReadLogicStatements(ref statements);
+                reader.ReadGroupingTree();
+                reader.ReadAccessControl();
+                CollectionAssert.AreEqual(new[] { "Show", "Rehearsal" }, reader.ReadWindowSets().Select(s => s.Name));
+                reader.Close();
+
+                Assert.AreEqual(4, statements.Single().Threshold);
+                Assert.AreEqual(CatalogueAmp.GainId, statements.Single().StateVariableItems.Single().svID);
+                CompositeBandMapping.Initialize(group);
+                Assert.IsInstanceOf<PEQ_Params>(CompositeBandMapping.GetParameters(2).Single());
+                SAUser read = AccessControlManager.CurrentSession.FindUser("operator");
+                Assert.IsTrue(read.UserPassword.Matches("pw"));
+                Assert.IsFalse(read.IsAllowedGuiFunction(GuiFunctionIndexes.InsertMenu));
+            }
+            finally
+            {
+                CompositeBandMapping.ClearAll();
+                AccessControlManager.CurrentSession.UserList.RemoveAll(u => u.UserName == "operator");
+            }
+        }
+
+        // A device saved as a venue model item reads its values back into a device.
+        [Test]
+        public void AVenueModelItemReadsBackItsValues()
+        {
+            using (VenueFileWriter writer = new VenueFileWriter(_file, 1))
+            {
+                writer.WriteVenueModel(Amp(Left, "Left", -6f, 1));
+                writer.Close();
+            }
+            CatalogueAmp copy = new CatalogueAmp(Right, false, null);
+
+            VenueFileReader reader = new VenueFileReader(_file);
+            reader.ReadVenueModel(copy, TeltaNexStrings.ROOT_WORKGROUP);
+            reader.Close();
+
+            Assert.AreEqual(new object[] { -6f, (byte)1 }, new object[] { copy[CatalogueAmp.GainId].Value, copy[CatalogueAmp.MuteId].Value });
+        }
+
+        // A file that is not a venue file is refused with the reader's message.
+        [Test]
+        public void AFileThatIsNotAVenueFileIsRefused()
+        {
+            File.WriteAllText(_file, "This is a plain text file and not a venue.");
+
+            InvalidDataException refused = Assert.Throws<InvalidDataException>(delegate { new VenueFileReader(_file); });
+
+            Assert.AreEqual("The venue file table of contents does not match the file length.", refused.Message);
+            Assert.IsFalse(VenueFileReader.ReadingNewFileFormat(_file));
+        }
+    }
+}
