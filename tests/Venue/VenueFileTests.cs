@@ -144,6 +144,28 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
             CustomPanelModel.Instance.RemovePanel("Front");
         }
 
+        // A venue imported into a workgroup of the open one: a device whose address is taken
+        // moves to a free address, and the devices go into the workgroup with their values.
+        [Test]
+        public void ImportedDevicesMoveToFreeAddressesInTheWorkgroup()
+        {
+            SaveVenue();
+            NodeCollectionManager.Instance.AddNode(Amp(Left, "Existing", 0f, 0));
+            VenueFileReader reader = new VenueFileReader(_file);
+            reader.IsImporting = true;
+            List<DeviceConflictData> conflicts = new List<DeviceConflictData>();
+
+            reader.ReadDevices(@"\Room", Rectangle.Empty, conflicts);
+            reader.Close();
+
+            CatalogueAmp moved = (CatalogueAmp)NodeCollectionManager.Instance.RootNodeCollection.Single(n => n.Name == "Left");
+            NodeCollectionManager.Instance.RemoveNode(moved.Address);
+            Assert.IsEmpty(conflicts);
+            Assert.AreNotEqual(Left, moved.Address);
+            Assert.AreEqual(new object[] { @"\Room", -12.5f }, new object[] { moved.GroupPath, moved[CatalogueAmp.GainId].Value });
+            Assert.AreEqual(@"\Room", NodeCollectionManager.Instance.GetNodeByAddress(Right).GroupPath);
+        }
+
         // The header says how many sections follow, the file version and the venue file mark;
         // the table of contents points at each section's compressed data in turn.
         [Test]
