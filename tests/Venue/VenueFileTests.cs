@@ -34,6 +34,7 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
         {
             CatalogueAmp.Register();
             new CustomPanelModel();
+            new MasterControlPanelManager();
             _file = Path.Combine(Path.GetTempPath(), "venue-" + Guid.NewGuid() + ".venue");
         }
 
@@ -72,7 +73,8 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
         }
 
         /// <summary>
-        /// Saves the two devices, as a venue of five sections with a custom panel and its image.
+        /// Saves the two devices, as a venue of six sections with a custom panel and its image and
+        /// a master panel of both devices.
         /// </summary>
         private void SaveVenue()
         {
@@ -81,17 +83,21 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
             panel.FormId = new FormId(0, 0, 71);
             panel.BackgroundImageInfo = ImageLibrarian.Instance.LookupResource(Png(Color.Olive), ResType.FILE);
             CustomPanelModel.Instance.AddPanel(panel.Name, panel, false);
-            using (VenueFileWriter writer = new VenueFileWriter(_file, 5))
+            MasterControlPanelManager.Instance.AddPanel(new MasterControlPanelItem(typeof(CatalogueMonitor).FullName, typeof(CatalogueMonitor).Assembly.Location,
+                "Amps", new List<PanelNode> { new PanelNode("Left", "TestAmp", 9001, Left), new PanelNode("Right", "TestAmp", 9001, Right) }));
+            using (VenueFileWriter writer = new VenueFileWriter(_file, 6))
             {
                 writer.WriteVenueHeader();
                 writer.WriteDevices(new List<IVenueDevice> { Amp(Left, "Left", -12.5f, 1), Amp(Right, "Right", 3f, 0) }, false);
                 writer.WriteCustomControlPanels(new List<FormId> { panel.FormId });
+                writer.WriteMasterControlPanels(new List<string> { "Amps" });
                 writer.WriteImageLibrarian();
                 writer.Close();
             }
             CustomPanelModel.Instance.RemovePanel(panel.FormId);
             panel.Dispose();
             ImageLibrarian.Instance.Clear();
+            new MasterControlPanelManager();
         }
 
         private List<DeviceConflictData> OpenVenue()
@@ -101,12 +107,13 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
             reader.ReadImageLibrarian(false);
             reader.ReadDevices(TeltaNexStrings.ROOT_WORKGROUP, Rectangle.Empty, conflicts);
             reader.ReadCustomControlPanels(false);
+            reader.ReadMasterControlPanels(false);
             reader.Close();
             return conflicts;
         }
 
-        // A venue with two devices whose values were changed, a custom panel and its image is
-        // saved and opened into the same devices, values, panel and image.
+        // A venue with two devices whose values were changed, a custom panel and its image and a
+        // master panel is saved and opened into the same devices, values, panels and image.
         [Test]
         public void ASavedVenueOpensWithItsDevicesValuesPanelAndImage()
         {
@@ -123,6 +130,7 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
             CustomControlPanel panel = CustomPanelModel.Instance.GetCustomPanel("Front");
             Assert.AreEqual(Color.Olive.ToArgb(), ((Bitmap)panel.BackgroundImageInfo.Image).GetPixel(1, 1).ToArgb());
             CustomPanelModel.Instance.RemovePanel(panel.FormId);
+            CollectionAssert.AreEqual(new ushort[] { Left, Right }, MasterControlPanelManager.Instance.GetPanel("Amps").Nodes.Select(n => n.Address));
         }
 
         // A device of the file whose address the open venue already uses is set aside, with its
