@@ -132,8 +132,10 @@ namespace TELTANEX.VALRIBEX.Components
             {
                 serviceContainer.AddService(typeof(IReferenceService), new ReferenceService(host));
             }
+            // The design surface brings a filter service of its own; this one takes its place.
             tdf = new Services.TypeDescriptorFilterService(host);
-            serviceContainer.AddService(typeof(ITypeDescriptorFilterService), tdf);
+            host.RemoveService(typeof(ITypeDescriptorFilterService));
+            host.AddService(typeof(ITypeDescriptorFilterService), tdf);
             LayoutDesignerOptions options = new LayoutDesignerOptions();
             gridSize = new Size(8, 8);
             serviceContainer.AddService(typeof(DesignerOptionService), new DesignerLayoutOptionService(options));

@@ -20,7 +20,7 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
     /// the keyboard, with undo; and the custom panel list the designer saves into.
     /// </summary>
     [TestFixture]
-    public class DesignerTests
+    public partial class DesignerTests
     {
         private DesignerHost _host;
         private CustomPanelsPresenter _presenter;

@@ -12,6 +12,7 @@ namespace TELTANEX.VALRIBEX.SAEngine.Undo
 
         private readonly Stack<ICommand> _undo = new Stack<ICommand>();
         private readonly Stack<ICommand> _redo = new Stack<ICommand>();
+        private bool _replaying;
 
         private Caretaker()
         {
@@ -33,10 +34,15 @@ namespace TELTANEX.VALRIBEX.SAEngine.Undo
         }
 
         /// <summary>
-        /// Records an action that has just been done.
+        /// Records an action that has just been done. What an undo or redo sets off itself (the
+        /// change notices a designer records) is not an action of its own.
         /// </summary>
         public void Add(ICommand command)
         {
+            if (_replaying)
+            {
+                return;
+            }
             _undo.Push(command);
             _redo.Clear();
         }
@@ -46,7 +52,15 @@ namespace TELTANEX.VALRIBEX.SAEngine.Undo
             if (_undo.Count > 0)
             {
                 ICommand command = _undo.Pop();
-                command.Unexecute();
+                _replaying = true;
+                try
+                {
+                    command.Unexecute();
+                }
+                finally
+                {
+                    _replaying = false;
+                }
                 _redo.Push(command);
             }
         }
@@ -56,7 +70,15 @@ namespace TELTANEX.VALRIBEX.SAEngine.Undo
             if (_redo.Count > 0)
             {
                 ICommand command = _redo.Pop();
-                command.Execute();
+                _replaying = true;
+                try
+                {
+                    command.Execute();
+                }
+                finally
+                {
+                    _replaying = false;
+                }
                 _undo.Push(command);
             }
         }

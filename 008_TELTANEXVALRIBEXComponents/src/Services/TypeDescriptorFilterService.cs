@@ -50,7 +50,18 @@ namespace TELTANEX.VALRIBEX.Components.Services
             if (filter != null)
             {
                 filter.PreFilterProperties(properties);
+                Hashtable all = new Hashtable(properties);
                 filter.PostFilterProperties(properties);
+                // The framework's designers still read some of the properties a control hides
+                // (Locked, Dock, the grid settings): those stay, out of the property grid's sight.
+                foreach (DictionaryEntry entry in all)
+                {
+                    PropertyDescriptor hidden = entry.Value as PropertyDescriptor;
+                    if (hidden != null && !properties.Contains(entry.Key))
+                    {
+                        properties[entry.Key] = TypeDescriptor.CreateProperty(hidden.ComponentType, hidden, BrowsableAttribute.No);
+                    }
+                }
             }
             return filter != null;
         }

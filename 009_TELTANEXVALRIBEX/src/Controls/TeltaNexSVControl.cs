@@ -1142,12 +1142,12 @@ namespace TELTANEX.VALRIBEX.Controls
         {
             base.WriteComplexProperties(w);
             w.WriteStartElement("StateVariableItems");
-            foreach (StateVariableItem svi in _StateVariableItems)
+            // The count leads, as in a logic statement's items; the designer's Paste As reads it
+            // from the copied controls.
+            List<StateVariableItem> items = _StateVariableItems.FindAll(delegate(StateVariableItem svi) { return svi != null; });
+            w.WriteAttributeString("Length", items.Count.ToString());
+            foreach (StateVariableItem svi in items)
             {
-                if (svi == null)
-                {
-                    continue;
-                }
                 w.WriteStartElement("Item");
                 svi.ToXml(w);
                 SerializeSVITag(svi, w);
