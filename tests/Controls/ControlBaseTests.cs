@@ -256,10 +256,19 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
                 using (Bitmap bm = new Bitmap(100, 60))
                 using (Graphics g = Graphics.FromImage(bm))
                 {
-                    ControlHost.Invoke(label, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, 30, 20)));
-                    Assert.AreEqual(0, bm.GetPixel(25, 15).A);
                     ControlHost.Invoke(panel, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, 100, 60)));
                     Assert.AreEqual(Color.Red.ToArgb(), bm.GetPixel(25, 15).ToArgb());
+                }
+
+                // The label's own paint shows what the panel draws over the label.
+                Rectangle painted = Rectangle.Empty;
+                panel.Paint += delegate(object sender, PaintEventArgs e) { painted = e.ClipRectangle; };
+                using (Bitmap bm = new Bitmap(30, 20))
+                using (Graphics g = Graphics.FromImage(bm))
+                {
+                    ControlHost.Invoke(label, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, 30, 20)));
+                    Assert.AreEqual(label.Bounds, painted);
+                    Assert.AreEqual(Color.Red.ToArgb(), bm.GetPixel(5, 5).ToArgb());
                 }
 
                 // A see-through control is drawn over the panel's background behind it.

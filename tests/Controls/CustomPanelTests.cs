@@ -92,6 +92,58 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
+        // A running panel draws its controls; on screen each control's window shows that drawing
+        // and follows it: a meter on the panel is dark at the bottom of its range and lights its
+        // green segments when the level rises.
+        [Test]
+        public void ARunningPanelsMeterIsOnScreenAndRisesWithItsLevel()
+        {
+            TeltaNexSegMeter2 meter = TestDevice.Bind(new TeltaNexSegMeter2(), TestDevice.MeterId);
+            using (CustomControlPanel panel = new CustomControlPanel())
+            {
+                panel.StartPosition = FormStartPosition.Manual;
+                panel.Location = Point.Empty;
+                panel.Controls.Add(meter);
+                panel.Show();
+                Assert.IsFalse(ScreenShowsGreen(meter, false));
+                _device[TestDevice.MeterId].SetValue(this, -10f);
+                Assert.IsTrue(ScreenShowsGreen(meter, true));
+            }
+            TeltaNexMeterBase.StopMeters();
+        }
+
+        /// <summary>
+        /// Whether the screen shows lit green segments where c stands, waiting up to three seconds
+        /// for it to show as expected.
+        /// </summary>
+        private static bool ScreenShowsGreen(Control c, bool expected)
+        {
+            bool green = !expected;
+            for (int i = 0; i < 60 && green != expected; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+                Rectangle r = c.RectangleToScreen(c.ClientRectangle);
+                using (Bitmap grab = new Bitmap(r.Width, r.Height))
+                {
+                    using (Graphics g = Graphics.FromImage(grab))
+                    {
+                        g.CopyFromScreen(r.Location, Point.Empty, r.Size);
+                    }
+                    green = false;
+                    for (int x = 0; x < r.Width && !green; x++)
+                    {
+                        for (int y = 0; y < r.Height && !green; y++)
+                        {
+                            Color p = grab.GetPixel(x, y);
+                            green = p.G > 200 && p.R < 60 && p.B < 60;
+                        }
+                    }
+                }
+            }
+            return green;
+        }
+
         private static IEnumerable<Control> Controls(Control parent)
         {
             foreach (Control c in parent.Controls)

@@ -109,6 +109,9 @@ namespace TELTANEX.VALRIBEX.Controls
 		
 		private bool _undoTransparentDone = false;
 
+        // The parent whose invalidations this control follows (see ParentInvalidated).
+        private Control _invalidatingParent;
+
         private bool _inDispose = false;
 
         #region Color Matrix
@@ -1218,6 +1221,15 @@ namespace TELTANEX.VALRIBEX.Controls
 
         protected override void OnParentChanged(EventArgs e)
         {
+            if (_invalidatingParent != null)
+            {
+                _invalidatingParent.Invalidated -= ParentInvalidated;
+            }
+            _invalidatingParent = Parent;
+            if (_invalidatingParent != null)
+            {
+                _invalidatingParent.Invalidated += ParentInvalidated;
+            }
             base.OnParentChanged(e);
 
 			// When the panel hides the cursor, focus effects are turned off as well.
@@ -1650,6 +1662,22 @@ namespace TELTANEX.VALRIBEX.Controls
 			{
 				Draw(e.Graphics);
 			}
+			else
+			{
+				// The parent's drawing of this control shows through its window where child windows
+				// are see-through (WS_EX_TRANSPARENT). Where they are not, it would stay hidden
+				// behind the window, so the parent draws this area into the window too.
+				System.Drawing.Drawing2D.GraphicsState state = e.Graphics.Save();
+				e.Graphics.TranslateTransform(-Left, -Top);
+				Rectangle area = e.ClipRectangle;
+				area.Offset(Location);
+				using (PaintEventArgs parentArea = new PaintEventArgs(e.Graphics, area))
+				{
+					InvokePaintBackground(Parent, parentArea);
+					InvokePaint(Parent, parentArea);
+				}
+				e.Graphics.Restore(state);
+			}
 		}
 	
 		/// <summary>
@@ -1951,6 +1979,20 @@ namespace TELTANEX.VALRIBEX.Controls
                         Parent.Invalidate(r);
                     }
 				}
+			}
+		}
+
+		/// <summary>
+		/// A fast-drawn control on a drawing parent shows what the parent draws over it (see
+		/// OnPaint), so the part of the parent invalidated over it is invalidated here too.
+		/// </summary>
+		private void ParentInvalidated(object sender, InvalidateEventArgs e)
+		{
+			Rectangle r = Rectangle.Intersect(e.InvalidRect, Bounds);
+			if (!r.IsEmpty && !DesignMode && this is IDrawFastControl && (Parent is IDrawControl || Parent is TeltaNexFormBase))
+			{
+				r.Offset(-Left, -Top);
+				Invalidate(r);
 			}
 		}
 
