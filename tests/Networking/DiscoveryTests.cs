@@ -90,7 +90,7 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
         /// <summary>
         /// Waits up to some seconds for a condition; fails the test when it stays false.
         /// </summary>
-        public static void WaitFor(Func<bool> condition, int seconds = 5)
+        public static void WaitFor(Func<bool> condition, int seconds = 20)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!condition())

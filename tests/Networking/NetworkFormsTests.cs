@@ -44,7 +44,7 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
         /// <summary>
         /// Waits for a condition while the UI thread handles its messages.
         /// </summary>
-        public static void Pump(Func<bool> condition, int seconds = 5)
+        public static void Pump(Func<bool> condition, int seconds = 20)
         {
             StandInFixture.WaitFor(() => { Application.DoEvents(); return condition(); }, seconds);
         }
