@@ -214,7 +214,7 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
             CompositeBandMapping.ClearAll();
             CompositeBandMapping.Initialize(group);
             CompositeBandMapping.Add(2, new GraphParamBase[] { GraphDevice.BandParams(1) });
-            SAUser operatorUser = new SAUser("operator", new MD5HashPassword("pw"));
+            SAUser operatorUser = new SAUser("stage manager", new MD5HashPassword("pw"));
             operatorUser.SetGuiFunction(GuiFunctionIndexes.InsertMenu, false);
             AccessControlManager.CurrentSession.AddUser(operatorUser);
             try
@@ -242,14 +242,14 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
                 Assert.AreEqual(CatalogueAmp.GainId, statements.Single().StateVariableItems.Single().svID);
                 CompositeBandMapping.Initialize(group);
                 Assert.IsInstanceOf<PEQ_Params>(CompositeBandMapping.GetParameters(2).Single());
-                SAUser read = AccessControlManager.CurrentSession.FindUser("operator");
+                SAUser read = AccessControlManager.CurrentSession.FindUser("stage manager");
                 Assert.IsTrue(read.UserPassword.Matches("pw"));
                 Assert.IsFalse(read.IsAllowedGuiFunction(GuiFunctionIndexes.InsertMenu));
             }
             finally
             {
                 CompositeBandMapping.ClearAll();
-                AccessControlManager.CurrentSession.UserList.RemoveAll(u => u.UserName == "operator");
+                AccessControlManager.CurrentSession.UserList.RemoveAll(u => u.UserName == "stage manager");
             }
         }
 
