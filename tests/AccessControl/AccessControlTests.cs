@@ -11,7 +11,7 @@ namespace TELTANEX.VALRIBEX.Tests.AccessControl
 {
     /// <summary>
     /// A venue with the test device and access control off; after each test access control is off
-    /// again and only the administrator is left.
+    /// again and only the administrator is left, logged in.
     /// </summary>
     public abstract class AccessControlTests : DeviceTests
     {
@@ -34,6 +34,7 @@ namespace TELTANEX.VALRIBEX.Tests.AccessControl
         {
             AccessControlManager.Deactivate();
             Session.UserList.RemoveAll(delegate(SAUser user) { return !user.IsAdministrator; });
+            Session.CurrentUser = AccessControlManager.AdminUser;
             Session.CurrentMode = acConfigMode.NONE;
             Session.ClearDeviceRoles(TestDevice.Address);
             _device.Node.NodeManager.SetDeviceRoles(NodeManager.NewDeviceRoles());
@@ -73,6 +74,18 @@ namespace TELTANEX.VALRIBEX.Tests.AccessControl
         protected static void Click(Control control, string handler)
         {
             ControlHost.Invoke(control, handler, control, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Clicks the middle of a cell of a shown grid, as the mouse does.
+        /// </summary>
+        protected static void ClickCell(DataGridViewCell cell)
+        {
+            System.Drawing.Rectangle r = cell.DataGridView.GetCellDisplayRectangle(cell.ColumnIndex, cell.RowIndex, false);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+            {
+                ControlHost.Mouse(cell.DataGridView, handler, r.X + r.Width / 2, r.Y + r.Height / 2);
+            }
         }
     }
 }

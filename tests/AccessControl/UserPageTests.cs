@@ -73,12 +73,13 @@ namespace TELTANEX.VALRIBEX.Tests.AccessControl
             ManageDeviceFunctionsControl page = new ManageDeviceFunctionsControl();
             page.ISimpleApp = _app;
             SimpleRoleGrid grid = Get<SimpleRoleGrid>(page, "_devFunctionGrid");
-            DeviceFunction analogWrite = grid.DeviceFunctions[2];
-            Assert.AreEqual("Analog Write", analogWrite.FunctionName);
-            analogWrite.Role2Enabled = false;
-            Get<CheckBox>(page, "cbDisableRole3").Checked = true;
+            Assert.AreEqual("Analog Write", grid.DeviceFunctions[2].FunctionName);
+            Form form = ControlHost.Show(page);
+            ClickCell(Get<DataGridView>(grid, "_grid").Rows[2].Cells[2]);
             Assert.IsTrue(Get<Button>(page, "applyButton").Enabled);
+            Get<CheckBox>(page, "cbDisableRole3").Checked = true;
             Click(page, "clickApply");
+            form.Close();
 
             NodeManager nm = _device.Node.NodeManager;
             Assert.IsFalse(nm.GetDeviceRole(AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_2).IsAllowed(Write));

@@ -29,6 +29,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             Infragistics.Win.Appearance appearance1 = new Infragistics.Win.Appearance();
             UltraExplorerBarGroup globalGroup = new UltraExplorerBarGroup();
             UltraExplorerBarItem enableAccessControlItem = new UltraExplorerBarItem();
+            UltraExplorerBarItem autoLogoutItem = new UltraExplorerBarItem();
             UltraExplorerBarGroup usersGroup = new UltraExplorerBarGroup();
             UltraExplorerBarItem addUsersItem = new UltraExplorerBarItem();
             UltraExplorerBarItem removeUsersItem = new UltraExplorerBarItem();
@@ -82,8 +83,11 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             this.ultraExplorerBar1.Dock = System.Windows.Forms.DockStyle.Fill;
             enableAccessControlItem.Tag = "EnableAccessControl";
             enableAccessControlItem.Text = "Administrator Setup";
+            autoLogoutItem.Tag = "Autologout";
+            autoLogoutItem.Text = "Auto Logout";
             globalGroup.Items.AddRange(new UltraExplorerBarItem[] {
-            enableAccessControlItem});
+            enableAccessControlItem,
+            autoLogoutItem});
             globalGroup.Text = "Global";
             addUsersItem.Tag = "AddUsers";
             addUsersItem.Text = "Add Users";

@@ -540,7 +540,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
 
         private void HideVenueAccess()
         {
-            // Group index 0 is Global (administrator setup), by designer order.
+            // Group index 0 is Global (administrator setup, auto logout), by designer order.
             ultraExplorerBar1.Groups[0].Visible = false;
         }
 

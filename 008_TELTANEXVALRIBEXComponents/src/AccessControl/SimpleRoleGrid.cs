@@ -69,11 +69,12 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
         }
 
         /// <summary>
-        /// A ticked box goes into the set at once, not when the cell is left.
+        /// A ticked box goes into the set at once, not when the cell is left (Mono's check box
+        /// cell does not report itself dirty, so the click commits it).
         /// </summary>
-        private void _grid_CurrentCellDirtyStateChanged(object sender, EventArgs e)
+        private void _grid_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (_grid.IsCurrentCellDirty)
+            if (e.RowIndex >= 0 && _grid.Columns[e.ColumnIndex] is DataGridViewCheckBoxColumn)
             {
                 _grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
             }
@@ -107,7 +108,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
                 roleColumn.HeaderText = string.Format("Set {0}", role);
                 this._grid.Columns.Add(roleColumn);
             }
-            this._grid.CurrentCellDirtyStateChanged += new System.EventHandler(this._grid_CurrentCellDirtyStateChanged);
+            this._grid.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this._grid_CellContentClick);
             // 
             // SimpleRoleGrid
             // 

@@ -53,11 +53,12 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
         }
 
         /// <summary>
-        /// A ticked box counts at once, not when the cell is left.
+        /// A ticked box counts at once, not when the cell is left (Mono's check box cell does not
+        /// report itself dirty, so the click commits it).
         /// </summary>
-        private void _panelGrid_CurrentCellDirtyStateChanged(object sender, EventArgs e)
+        private void _panelGrid_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (_panelGrid.IsCurrentCellDirty)
+            if (e.ColumnIndex > 0 && e.RowIndex >= 0)
             {
                 _panelGrid.CommitEdit(DataGridViewDataErrorContexts.Commit);
                 Setting_Changed(sender, e);
@@ -84,7 +85,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             this._panelGrid.Name = "_panelGrid";
             this._panelGrid.RowHeadersVisible = false;
             this._panelGrid.Size = new System.Drawing.Size(460, 320);
-            this._panelGrid.CurrentCellDirtyStateChanged += new System.EventHandler(this._panelGrid_CurrentCellDirtyStateChanged);
+            this._panelGrid.CellContentClick += new DataGridViewCellEventHandler(this._panelGrid_CellContentClick);
             this.Controls.Add(this._panelGrid);
             this.Name = "UserControlPanelsForm";
             ((System.ComponentModel.ISupportInitialize)(this._panelGrid)).EndInit();
