@@ -206,6 +206,8 @@ namespace TELTANEX.VALRIBEX.TeltaNexApp
         bool RecycleControlPanel { get; }
         /// <summary>Reuse an open device window instead of opening another.</summary>
         bool RecycleDevicePanel { get; }
+        /// <summary>The kind of product window a device opens when none is asked for.</summary>
+        TELTANEX.VALRIBEX.Storage.FormTypes DevicePanel_DefaultMode { get; }
     }
 
     public interface ICustomControlPanelPreferences

@@ -18,6 +18,22 @@ namespace TELTANEX.VALRIBEX.Storage
     /// </summary>
     public class Object : ISVParent
     {
+        /// <summary>
+        /// The pictures an object is shown with in the device explorer, by what it does.
+        /// </summary>
+        public enum eObjectIcons
+        {
+            Default = 0,
+            Delay,
+            Synth,
+            Input,
+            Equalizer,
+            Limiter,
+            Gain,
+            Feedback,
+            XOver,
+        }
+
         private const string OBJECT_TAG = "Object";
         private const string SV_TAG = "StateVariable";
         private const string CLASS_ID_TAG = "ClassID";
@@ -126,6 +142,14 @@ namespace TELTANEX.VALRIBEX.Storage
                 FourByte fb = new FourByte(_address);
                 return fb.b2 + "." + fb.b1 + "." + fb.b0;
             }
+        }
+
+        /// <summary>
+        /// The picture the object is shown with in the device explorer; device models override it.
+        /// </summary>
+        public virtual eObjectIcons ExplorerIcon
+        {
+            get { return eObjectIcons.Default; }
         }
 
         public ObjectCollection Objects

@@ -57,7 +57,11 @@ namespace TELTANEX.VALRIBEX.Storage
         private BuddyType _budType = BuddyType.None;
         private BuddyProcessingGroups _buddyGroup = NO_BUDDY_GROUP;
 
-        public event SvChangeHandler SvChanged;
+        /// <summary>
+        /// Virtual so that a device model can tell when its first listener comes and its last
+        /// one goes (to subscribe to the device's value only while someone shows it).
+        /// </summary>
+        public virtual event SvChangeHandler SvChanged;
 
         public StateVariable(ushort classID, ISVParent parent)
         {

@@ -540,6 +540,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
         {
             public bool RecycleControlPanel { get; set; }
             public bool RecycleDevicePanel { get; set; }
+            public FormTypes DevicePanel_DefaultMode { get; set; }
             public bool EnableControlTransparency { get; set; }
         }
 
