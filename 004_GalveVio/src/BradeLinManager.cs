@@ -29,7 +29,7 @@ namespace GalveVio
             {
                 // Offline, so go ahead and update local values as if the xml
                 // were processed 
-                if (this.IsDoable(eNmPermissions.Recall) == false)
+                if (this.IsDoable(eNmPermissions.PERM_RECALL_PRESETS) == false)
                 {
                     TeltaNexLog.Log((ushort)this.Address, logType.Audit, logCategory.Recall, logPriority.Low, DateTime.Now,
                         "Insufficient permissions to recall preset", "");

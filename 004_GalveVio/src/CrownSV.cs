@@ -10,12 +10,8 @@ using CrownFilterMath.FIR;
 using CrownFilterMath.FIR.IIR;
 using CrownFilterMath.FIR.IIR.Filters;
 
-using TELTANEX.VALRIBEX.Communications;
 using TELTANEX.VALRIBEX.Graphs;
-using TELTANEX.VALRIBEX.Libraries;
-using TELTANEX.VALRIBEX.Maths;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.Windows;
 
 
 namespace GalveVio
@@ -831,13 +827,13 @@ namespace GalveVio
           switch ((FilterFamilies)Value)
           {
             case FilterFamilies.None:
-              return FIRFilterFamily.None;
+              return FIRFilterFamily.NONE;
             case FilterFamilies.IIR:
               return FIRFilterFamily.IIR;
             case FilterFamilies.FIR:
               return FIRFilterFamily.FIR;
             case FilterFamilies.LPIIR:
-              return FIRFilterFamily.LPIIR;
+              return FIRFilterFamily.LINEAR_PHASE_IIR;
             default:
               break;
           }
@@ -851,7 +847,7 @@ namespace GalveVio
         {
           switch (value)
           {
-            case FIRFilterFamily.None:
+            case FIRFilterFamily.NONE:
               Value = (byte)FilterFamilies.None;
               break;
             case FIRFilterFamily.IIR:
@@ -860,7 +856,7 @@ namespace GalveVio
             case FIRFilterFamily.FIR:
               Value = (byte)FilterFamilies.FIR;
               break;
-            case FIRFilterFamily.LPIIR:
+            case FIRFilterFamily.LINEAR_PHASE_IIR:
               Value = (byte)FilterFamilies.LPIIR;
               break;
           }
@@ -1137,7 +1133,7 @@ namespace GalveVio
 
     private double ITHDUnitConvert(double dVal, eSvUnits from, eSvUnits to)
     {      
-      if (from == eSvUnits.Volts && to == eSvUnits.Db)
+      if (from == eSvUnits.VOLTAGE && to == eSvUnits.DB)
       {
         // Volts become decibels relative to Max as full scale, and the result is capped at 0 dB.
         // With Max 100, a reading of 50 gives 20·log10(0.5) ≈ -6.02 dB, and a reading of 150 gives
@@ -1145,7 +1141,7 @@ namespace GalveVio
         // keeps.
         return Math.Min(20 * Math.Log((double)dVal / (float)Max, 10), 0);
       }
-      else if (from == eSvUnits.Db && to == eSvUnits.Volts)
+      else if (from == eSvUnits.DB && to == eSvUnits.VOLTAGE)
       {
         // This is the inverse of the line above without the cap, so any positive dB input gives a
         // voltage above Max. With Max 100, -6.02 dB gives about 50.
@@ -1178,14 +1174,14 @@ namespace GalveVio
 
     private double XTi2UnitConvert(double dVal, eSvUnits from, eSvUnits to)
     {
-      if (from == eSvUnits.Volts && to == eSvUnits.Db)
+      if (from == eSvUnits.VOLTAGE && to == eSvUnits.DB)
       {
         // Unlike the other converter, this result is not capped, so readings above full scale come
         // out as positive dB. With gain map 1 (full scale 59), 29.5 gives 20·log10(0.5) ≈ -6.02
         // dB.
         return 20.0 * Math.Log((double)dVal / (double)XTi2FullScaleValue(), 10);
       }
-      else if (from == eSvUnits.Db && to == eSvUnits.Volts)
+      else if (from == eSvUnits.DB && to == eSvUnits.VOLTAGE)
       {
         // With gain map 0 (full scale 47), 0 dB gives 47 and -20 dB gives 4.7.
         double fVal = (double)XTi2FullScaleValue() * Math.Pow(10, (double)dVal / 20);

@@ -56,7 +56,7 @@ namespace GalveVio
 			this.lblTitle.LiveControl = true;
 			this.lblTitle.Location = new System.Drawing.Point(0, 0);
 			this.lblTitle.Name = "lblTitle";
-			this.lblTitle.PaintStyle = TELTANEX.VALRIBEX.Controls.fPaintStyle.Default;
+			this.lblTitle.PaintStyle = TELTANEX.VALRIBEX.Controls.fPaintStyle.SolidBrush;
 			this.lblTitle.RightColor = System.Drawing.Color.Gray;
 			this.lblTitle.Size = new System.Drawing.Size(273, 23);
 			this.lblTitle.StateVariableItems = new TELTANEX.VALRIBEX.Controls.StateVariableItem[0];

@@ -74,12 +74,12 @@ namespace GalveVio
 							FireSwappedPresetSvs(targetIndex, sourceIndex);
 						}
 					}
-				}
 			
-				// target line just to make sure
-				UpdatePresetColors();
-				CurrentPresetHandler(sourceIndex, targetIndex);
-				SelectAPreset(presets[targetIndex].presetNumber);
+					// target line just to make sure
+					UpdatePresetColors();
+					CurrentPresetHandler(sourceIndex, targetIndex);
+					SelectAPreset(presets[targetIndex].presetNumber);
+				}
 			}
 		}
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Controls;
-using TELTANEX.VALRIBEX.Common;
 using TELTANEX.VALRIBEX.AccessControl;
 
 namespace GalveVio
@@ -211,7 +210,7 @@ namespace GalveVio
 				this.presetObject.StateVariables[mNode.GetLastPresetSVID()].SvChanged += new SvChangeHandler(LastPresetSVChanged);
 				// The handler is called once at once so that the form shows the current value
 				// without waiting for a change.
-				LastPresetSVChanged(this, this.presetObject.StateVariables[mNode.GetLastPresetSVID()], eSvChangeType.scDescription);
+				LastPresetSVChanged(this, this.presetObject.StateVariables[mNode.GetLastPresetSVID()], eSvChangeType.AppNotification);
 			}
             if (this.presets != null)
             {
@@ -226,7 +225,7 @@ namespace GalveVio
 			if (this.presetObject.StateVariables.Contains(mNode.GetPresetValidSVID()))
 			{
 				this.presetObject.StateVariables[mNode.GetPresetValidSVID()].SvChanged += new SvChangeHandler(PresetValidSVChanged);
-				PresetValidSVChanged(this, this.presetObject.StateVariables[mNode.GetPresetValidSVID()], eSvChangeType.scDescription);
+				PresetValidSVChanged(this, this.presetObject.StateVariables[mNode.GetPresetValidSVID()], eSvChangeType.AppNotification);
 			}
 
 			if (this.presetObject.StateVariables.Contains(CrownControlLibrary.CrownUtilsPresets.GetPresetColorSVID(mNode)))
@@ -236,13 +235,13 @@ namespace GalveVio
 
 			// Store needs write permission and recall needs read permission. The click handlers
 			// are attached anyway, and a disabled button raises no clicks.
-			if (!node.NodeManager.IsDoable(eNmPermissions.write))
+			if (!node.NodeManager.IsDoable(eNmPermissions.PERM_STORE_PRESETS))
 			{
 				btnPresetStore.Enabled = false;
 			}
 			btnPresetStore.Click += new EventHandler(btnPresetStore_Click);
 
-			if (!node.NodeManager.IsDoable(eNmPermissions.read))
+			if (!node.NodeManager.IsDoable(eNmPermissions.PERM_RECALL_PRESETS))
 			{
 				btnPresetRecall.Enabled = false;
 			}
@@ -311,7 +310,7 @@ namespace GalveVio
 
 		protected void PresetValidSVChanged(object Sender, StateVariable sv, eSvChangeType type)
 		{
-			if (type == eSvChangeType.scDescription)
+			if (type == eSvChangeType.AppNotification || type == eSvChangeType.UserInput)
 			{
 				// A value of 1 marks the last recalled preset as still valid.
 				CrownControlLibrary.CrownUtilsPresets.UpdateButtonColorsOnPresetValid(btnPresetStore, (ushort)sv.UnitValue == (ushort)1);
@@ -320,7 +319,7 @@ namespace GalveVio
 
 		protected virtual void LastPresetSVChanged(object Sender, StateVariable sv, eSvChangeType type)
 		{
-			if (type == eSvChangeType.scDescription)
+			if (type == eSvChangeType.AppNotification || type == eSvChangeType.UserInput)
 			{
 				// The name label is refreshed only when the last recalled preset number actually
 				// changes.
@@ -345,7 +344,7 @@ namespace GalveVio
 
 		protected void PresetNameSVChanged(object Sender, StateVariable sv, eSvChangeType type)
 		{
-			if (type == eSvChangeType.scDescription)
+			if (type == eSvChangeType.AppNotification || type == eSvChangeType.UserInput)
 			{
 				// Preset numbers are 1-based and presets is 0-based, so the number is reduced by
 				// one before indexing. For example, preset 7 is stored at presets[6].
@@ -364,7 +363,7 @@ namespace GalveVio
 
 		protected void PresetColorSVChanged(object Sender, StateVariable sv, eSvChangeType type)
 		{
-			if (type == eSvChangeType.scDescription && presets != null && sv.Value is byte[])
+			if ((type == eSvChangeType.AppNotification || type == eSvChangeType.UserInput) && presets != null && sv.Value is byte[])
 			{
 				byte[] colors = (byte[])sv.Value;
 

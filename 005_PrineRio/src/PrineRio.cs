@@ -9,10 +9,8 @@ using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 
-using Crown.AccessControl;
 using CrownControlLibrary;
 using GarveFen;
-using CXTi = CrownXTiCDiDSi.XTi;
 
 namespace PrineRio
 {
@@ -104,7 +102,7 @@ namespace PrineRio
         private void ModelNameSvChanged(object Sender, StateVariable sv, eSvChangeType type)
         {
             //value
-            if (type == eSvChangeType.VALUE)
+            if (type == eSvChangeType.Value)
             {
                 string val = (string)sv.Value;
 
@@ -144,7 +142,7 @@ namespace PrineRio
         {
             // Only changes with a sender are reverted. Writes from this class pass null, so
             // resetting the ID cannot trigger another reset.
-            if ((type == eSvChangeType.VALUE) && (Sender != null))
+            if ((type == eSvChangeType.Value) && (Sender != null))
             {
                 // lastModelID starts at 4, outside the valid 0–3 range. Until a model name has
                 // been seen, changes to the ID are kept.

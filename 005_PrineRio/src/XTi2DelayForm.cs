@@ -153,7 +153,7 @@ namespace PrineRio
             spinner.BorderColor = Color.Transparent;
             spinner.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
             spinner.ForeColor = Color.White;
-            spinner.InterfaceType = BumpInterface.Horizontal;
+            spinner.InterfaceType = BumpInterface.Bump;
             spinner.Location = location;
             spinner.Name = name;
             spinner.RelativePos = 0.5;

@@ -36,7 +36,7 @@ namespace PrineRio {
 			UpdatedBFSOrVolts();
 
 			if (cNode.Online) {
-				cbAmpModel.ConvertToCustomAction = ControlConvertCustom.DiscreteFromSVContents;
+				cbAmpModel.ConvertToCustomAction = ControlConvertCustom.Custom;
 			}
 		}
 
@@ -100,7 +100,7 @@ namespace PrineRio {
 			teltaNexDynProcessorGraph.MaxOutputValue = 0;
 			teltaNexDynProcessorGraph.MinOutputValue = -40;
 
-			teltaNexDynProcessorGraph.DynGraphType = TELTANEX.VALRIBEX.Graphs.DynGraphType.dgtXTi2;
+			teltaNexDynProcessorGraph.DynGraphType = TELTANEX.VALRIBEX.Graphs.DynGraphType.LIMITER;
 			teltaNexDynProcessorGraph.AxisLabelColor = XTi2Utils.XTiBlue;
 			teltaNexDynProcessorGraph.AxisColor = XTi2Utils.XTiBlue;
 			teltaNexDynProcessorGraph.EnableLabels = true;
@@ -139,9 +139,9 @@ namespace PrineRio {
 				btndBFS.BackgroundImage = XTi2Utils.onImage;
 				btnVolts.BackgroundImage = XTi2Utils.offImage;
 
-				lblSVThreshold.ValueUnit = "dBFS";
+				lblSVThreshold.ValueUnit = eSvUnits.DB;
 				lblSVThreshold.Attached();
-				slThreshold.ValueUnit = "dBFS";
+				slThreshold.ValueUnit = eSvUnits.DB;
 				slThreshold.Increment = 0.1;
 				slThreshold.Attached();
 			}
@@ -149,9 +149,9 @@ namespace PrineRio {
 				btndBFS.BackgroundImage = XTi2Utils.offImage;
 				btnVolts.BackgroundImage = XTi2Utils.onImage;
 
-				lblSVThreshold.ValueUnit = "V";
+				lblSVThreshold.ValueUnit = eSvUnits.VOLTAGE;
 				lblSVThreshold.Attached();
-				slThreshold.ValueUnit = "V";
+				slThreshold.ValueUnit = eSvUnits.VOLTAGE;
 				// Volts use a coarser step of 0.5 instead of the 0.1 used for dBFS.
 				slThreshold.Increment = 0.5;
 				slThreshold.Attached();

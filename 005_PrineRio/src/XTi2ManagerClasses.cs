@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Storage;
-using Crown.AccessControl;
 using GarveFen;
 using CrownControlLibrary;
 

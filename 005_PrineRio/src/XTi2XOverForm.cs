@@ -7,6 +7,7 @@ using TELTANEX.VALRIBEX.Graphs;
 using TELTANEX.VALRIBEX.Storage;
 using GarveFen;
 using CyriTix;
+using DravoNorLibrary;
 using GalveVio;
 
 namespace PrineRio
@@ -178,7 +179,7 @@ namespace PrineRio
 
             // This should always be ChannelVisibility_CurrentChannelOnly in both the different and same channel modes.
 
-            this.theGraph.ChannelVisibility = ChannelVisibility.ChannelVisibility_CurrentChannelOnly;
+            this.theGraph.ChannelVisibility = ChannelVisibility.SINGLE_VISIBLE;
             this.theGraph.Channels[0].Curves[1].Color = WelteNex.GetCurveColor(1);
         }
 
@@ -395,7 +396,7 @@ namespace PrineRio
             this.pnlBackground.Controls.Add(this.theGraph);
             this.pnlBackground.Controls.Add(this.pnlCrossover);
             this.pnlBackground.Controls.Add(this.pnlIndependent);
-            this.pnlBackground.ConvertToCustomAction = ControlConvertCustom.None;
+            this.pnlBackground.ConvertToCustomAction = ControlConvertCustom.Convert;
             this.pnlBackground.ConvertToCustomDelegate = null;
             this.pnlBackground.GradientColorEnd = System.Drawing.Color.DarkGray;
             this.pnlBackground.GradientColorStart = System.Drawing.Color.Silver;
@@ -412,7 +413,7 @@ namespace PrineRio
             this.pnlCrossover.BorderDraw = false;
             this.pnlCrossover.Controls.Add(this.btnXOverEnable);
             this.pnlCrossover.Controls.Add(this.spXOverFreq);
-            this.pnlCrossover.ConvertToCustomAction = ControlConvertCustom.None;
+            this.pnlCrossover.ConvertToCustomAction = ControlConvertCustom.Convert;
             this.pnlCrossover.ConvertToCustomDelegate = null;
             this.pnlCrossover.GradientColorEnd = System.Drawing.Color.Gray;
             this.pnlCrossover.GradientColorStart = System.Drawing.Color.DarkGray;
@@ -425,7 +426,7 @@ namespace PrineRio
             // btnXOverEnable
             // 
             this.btnXOverEnable.BackColor = System.Drawing.Color.Transparent;
-            this.btnXOverEnable.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Medium;
+            this.btnXOverEnable.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Normal;
             this.btnXOverEnable.EnableFlashing = false;
             this.btnXOverEnable.FlashInPhase = true;
             stateIndicationItem1.BackingColor = System.Drawing.Color.Black;
@@ -492,7 +493,7 @@ namespace PrineRio
             this.pnlIndependent.Controls.Add(this.Channel1Panel);
             this.pnlIndependent.Controls.Add(this.slBandpass1);
             this.pnlIndependent.Controls.Add(this.Channel2Panel);
-            this.pnlIndependent.ConvertToCustomAction = ControlConvertCustom.None;
+            this.pnlIndependent.ConvertToCustomAction = ControlConvertCustom.Convert;
             this.pnlIndependent.ConvertToCustomDelegate = null;
             this.pnlIndependent.GradientColorEnd = System.Drawing.Color.Gray;
             this.pnlIndependent.GradientColorStart = System.Drawing.Color.DarkGray;
@@ -507,7 +508,7 @@ namespace PrineRio
             this.btnPolarity2.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.btnPolarity2.BackColor = System.Drawing.Color.Black;
             this.btnPolarity2.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
-            this.btnPolarity2.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Medium;
+            this.btnPolarity2.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Normal;
             this.btnPolarity2.EnableFlashing = false;
             this.btnPolarity2.FlashInPhase = true;
             stateIndicationItem5.BackingColor = System.Drawing.Color.Black;
@@ -554,7 +555,7 @@ namespace PrineRio
             // 
             this.btnPolarity1.BackColor = System.Drawing.Color.Transparent;
             this.btnPolarity1.BackgroundImageLayout = System.Windows.Forms.ImageLayout.None;
-            this.btnPolarity1.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Medium;
+            this.btnPolarity1.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Normal;
             this.btnPolarity1.EnableFlashing = false;
             this.btnPolarity1.FlashInPhase = true;
             stateIndicationItem9.BackingColor = System.Drawing.Color.Black;
@@ -604,7 +605,7 @@ namespace PrineRio
             this.slBandpass2.BumpUpImage = ((System.Drawing.Image)(resources.GetObject("slBandpass2.BumpUpImage")));
             this.slBandpass2.BumpUpPImage = ((System.Drawing.Image)(resources.GetObject("slBandpass2.BumpUpPImage")));
             this.slBandpass2.ChannelColor = System.Drawing.Color.White;
-            this.slBandpass2.ChannelStyle = channelStyle.Line;
+            this.slBandpass2.ChannelStyle = channelStyle.Flat;
             this.slBandpass2.DisplayPopupValue = true;
             this.slBandpass2.DisplayTicks = false;
             this.slBandpass2.Font = new System.Drawing.Font("Microsoft Sans Serif", 7F);
@@ -633,7 +634,7 @@ namespace PrineRio
             this.Channel1Panel.Controls.Add(this.cbFilterTypeLP1);
             this.Channel1Panel.Controls.Add(this.spFreqHP1);
             this.Channel1Panel.Controls.Add(this.spFreqLP1);
-            this.Channel1Panel.ConvertToCustomAction = ControlConvertCustom.None;
+            this.Channel1Panel.ConvertToCustomAction = ControlConvertCustom.Convert;
             this.Channel1Panel.ConvertToCustomDelegate = null;
             this.Channel1Panel.GradientColorEnd = System.Drawing.Color.Gray;
             this.Channel1Panel.GradientColorStart = System.Drawing.Color.DarkGray;
@@ -645,7 +646,7 @@ namespace PrineRio
             // btnEnableHP1
             // 
             this.btnEnableHP1.BackColor = System.Drawing.Color.Transparent;
-            this.btnEnableHP1.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Medium;
+            this.btnEnableHP1.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Normal;
             this.btnEnableHP1.EnableFlashing = false;
             this.btnEnableHP1.FlashInPhase = true;
             stateIndicationItem13.BackingColor = System.Drawing.Color.Black;
@@ -703,7 +704,7 @@ namespace PrineRio
             // btnEnableLP1
             // 
             this.btnEnableLP1.BackColor = System.Drawing.Color.Transparent;
-            this.btnEnableLP1.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Medium;
+            this.btnEnableLP1.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Normal;
             this.btnEnableLP1.EnableFlashing = false;
             this.btnEnableLP1.FlashInPhase = true;
             stateIndicationItem17.BackingColor = System.Drawing.Color.Black;
@@ -790,7 +791,7 @@ namespace PrineRio
             this.slBandpass1.BumpUpImage = ((System.Drawing.Image)(resources.GetObject("slBandpass1.BumpUpImage")));
             this.slBandpass1.BumpUpPImage = ((System.Drawing.Image)(resources.GetObject("slBandpass1.BumpUpPImage")));
             this.slBandpass1.ChannelColor = System.Drawing.Color.White;
-            this.slBandpass1.ChannelStyle = channelStyle.Line;
+            this.slBandpass1.ChannelStyle = channelStyle.Flat;
             this.slBandpass1.DisplayPopupValue = true;
             this.slBandpass1.DisplayTicks = false;
             this.slBandpass1.Font = new System.Drawing.Font("Microsoft Sans Serif", 7F);
@@ -820,7 +821,7 @@ namespace PrineRio
             this.Channel2Panel.Controls.Add(this.cbFilterTypeLP2);
             this.Channel2Panel.Controls.Add(this.spFreqHP2);
             this.Channel2Panel.Controls.Add(this.spFreqLP2);
-            this.Channel2Panel.ConvertToCustomAction = ControlConvertCustom.None;
+            this.Channel2Panel.ConvertToCustomAction = ControlConvertCustom.Convert;
             this.Channel2Panel.ConvertToCustomDelegate = null;
             this.Channel2Panel.GradientColorEnd = System.Drawing.Color.Gray;
             this.Channel2Panel.GradientColorStart = System.Drawing.Color.DarkGray;
@@ -832,7 +833,7 @@ namespace PrineRio
             // btnEnableHP2
             // 
             this.btnEnableHP2.BackColor = System.Drawing.Color.Transparent;
-            this.btnEnableHP2.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Medium;
+            this.btnEnableHP2.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Normal;
             this.btnEnableHP2.EnableFlashing = false;
             this.btnEnableHP2.FlashInPhase = true;
             stateIndicationItem21.BackingColor = System.Drawing.Color.Black;
@@ -890,7 +891,7 @@ namespace PrineRio
             // btnEnableLP2
             // 
             this.btnEnableLP2.BackColor = System.Drawing.Color.Transparent;
-            this.btnEnableLP2.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Medium;
+            this.btnEnableLP2.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Normal;
             this.btnEnableLP2.EnableFlashing = false;
             this.btnEnableLP2.FlashInPhase = true;
             stateIndicationItem25.BackingColor = System.Drawing.Color.Black;
@@ -978,8 +979,8 @@ namespace PrineRio
             this.theGraph.BpLabelCurves = false;
             this.theGraph.Channels = new EQChannel[0];
             this.theGraph.ChannelSelectorName = null;
-            this.theGraph.ChannelVisibility = ChannelVisibility.ChannelVisibility_All;
-            this.theGraph.ColorScheme = CurveColorScheme.PerCurve;
+            this.theGraph.ChannelVisibility = ChannelVisibility.ALL_VISIBLE;
+            this.theGraph.ColorScheme = CurveColorScheme.BY_INDEX;
             this.theGraph.CompositeCurveColor = System.Drawing.Color.White;
             this.theGraph.CurveColors = new System.Drawing.Color[] {
                 System.Drawing.Color.FromArgb(200, 86, 86, 255),
@@ -1001,17 +1002,17 @@ namespace PrineRio
             this.theGraph.Name = "theGraph";
             this.theGraph.NubDiameter = 6F;
             this.theGraph.NubDiameterEx = 8F;
-            this.theGraph.NubDrawBpWhen = NubDrawWhen.Always;
-            this.theGraph.NubDrawBpWhich = NubDrawWhich.All;
-            this.theGraph.NubDrawDeWhen = NubDrawWhen.Always;
-            this.theGraph.NubDrawPeqWhen = NubDrawWhen.Always;
-            this.theGraph.NubDrawPeqWhich = NubDrawWhich.All;
-            this.theGraph.NubDrawStyleBpPrimary = NubDrawStyle.Triangle;
-            this.theGraph.NubDrawStyleBpSecondary = NubDrawStyle.Triangle;
-            this.theGraph.NubDrawStyleDePrimary = NubDrawStyle.Circle;
-            this.theGraph.NubDrawStylePeqPrimary = NubDrawStyle.Circle;
-            this.theGraph.NubDrawStylePeqSecondary = NubDrawStyle.Square;
-            this.theGraph.PeqFillStyle = CurveFillStyle.None;
+            this.theGraph.NubDrawBpWhen = NubDrawWhen.ALWAYS;
+            this.theGraph.NubDrawBpWhich = NubDrawWhich.ALL;
+            this.theGraph.NubDrawDeWhen = NubDrawWhen.ALWAYS;
+            this.theGraph.NubDrawPeqWhen = NubDrawWhen.ALWAYS;
+            this.theGraph.NubDrawPeqWhich = NubDrawWhich.ALL;
+            this.theGraph.NubDrawStyleBpPrimary = NubDrawStyle.POINTER;
+            this.theGraph.NubDrawStyleBpSecondary = NubDrawStyle.POINTER;
+            this.theGraph.NubDrawStyleDePrimary = NubDrawStyle.CIRCLE;
+            this.theGraph.NubDrawStylePeqPrimary = NubDrawStyle.CIRCLE;
+            this.theGraph.NubDrawStylePeqSecondary = NubDrawStyle.SQUARE;
+            this.theGraph.PeqFillStyle = CurveFillStyle.ZERO_FILL;
             this.theGraph.PeqLabelCurves = false;
             this.theGraph.SampleRate = 4;
             this.theGraph.SelectorPanelName = null;
@@ -1030,7 +1031,7 @@ namespace PrineRio
             // 
             this.EnableHP1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.EnableHP1.BackColor = System.Drawing.Color.Black;
-            this.EnableHP1.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Medium;
+            this.EnableHP1.BlinkInterval = TeltaNexOnOffButton.TimerIntervalEnum.Normal;
             this.EnableHP1.EnableFlashing = false;
             this.EnableHP1.FlashInPhase = true;
             stateIndicationItem29.BackingColor = System.Drawing.Color.Black;

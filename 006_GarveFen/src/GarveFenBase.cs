@@ -64,12 +64,12 @@ namespace GarveFen
         }
 
         /// <summary>
-        /// Bridged mode is value 1 in SV 1 of objStereoMono. Only app-side value sets act here;
-        /// other change types are ignored.
+        /// Bridged mode is value 1 in SV 1 of objStereoMono. Only the application's value sets
+        /// act here (a window's local write, or SetValue); other change types are ignored.
         /// </summary>
         private void BridgeMonoStatusChanged(object Sender, StateVariable sv, eSvChangeType type)
         {
-            if (type == eSvChangeType.APP_VALUE_SET)
+            if (type == eSvChangeType.Local || type == eSvChangeType.Value)
             {
                 foreach (CrownBaseObj o in this.VirtualDevices[0].Objects.Collection)
                 {

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace TELTANEX.VALRIBEX.Storage
 {
     /// <summary>
@@ -19,6 +21,7 @@ namespace TELTANEX.VALRIBEX.Storage
         private string _name;
         private int _number;
         private eChannelType _type;
+        private Dictionary<eChannelSvType, ChannelSV> _svs = new Dictionary<eChannelSvType, ChannelSV>();
 
         public Channel(string name, int number, eChannelType type)
         {
@@ -40,6 +43,19 @@ namespace TELTANEX.VALRIBEX.Storage
         public eChannelType Type
         {
             get { return _type; }
+        }
+
+        /// <summary>
+        /// The channel's state variable of a role, or null.
+        /// </summary>
+        public ChannelSV this[eChannelSvType svType]
+        {
+            get
+            {
+                ChannelSV sv;
+                return _svs.TryGetValue(svType, out sv) ? sv : null;
+            }
+            set { _svs[svType] = value; }
         }
     }
 }

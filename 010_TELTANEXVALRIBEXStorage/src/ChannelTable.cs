@@ -51,6 +51,19 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// Gives the channel with a number and type its state variable of a role; a channel that
+        /// is not in the table gets none.
+        /// </summary>
+        public void SetChannelSV(int number, eChannelType type, eChannelSvType svType, ChannelSV sv)
+        {
+            Channel c = this[number, type];
+            if (c != null)
+            {
+                c[svType] = sv;
+            }
+        }
+
+        /// <summary>
         /// A copy of the channels, in the order they were added.
         /// </summary>
         public ArrayList Collection

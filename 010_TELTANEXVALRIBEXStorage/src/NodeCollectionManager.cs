@@ -2,7 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Xml;
 using TELTANEX.VALRIBEX.Networking;
+using TELTANEX.VALRIBEX.Utils;
 
 namespace TELTANEX.VALRIBEX.Storage
 {
@@ -95,6 +97,36 @@ namespace TELTANEX.VALRIBEX.Storage
         public ProductInfoCollection Products
         {
             get { return _products; }
+        }
+
+        /// <summary>
+        /// Makes a device of the product with a class name (see Products) through its plug-in's
+        /// node factory, at an address and, when a venue file is read, from the reader on the
+        /// device's element. The device gets its name and workgroup path and is set online when
+        /// asked; it is not added to the venue. Products make themselves ready when they are made,
+        /// so init asks for nothing more. Throws ArgumentException for an unknown product.
+        /// </summary>
+        public static IVenueDevice CreateProduct(string name, string className, ushort address, bool online,
+            XmlTextReader reader, bool init, string path)
+        {
+            ProductInfo pi = _instance._products.FindProductClassName(className);
+            if (pi == null)
+            {
+                throw new ArgumentException("There is no product " + className + ".");
+            }
+            AbstractNodeFactory factory = AbstractNodeFactory.GetNodeFactoryForAssembly(
+                string.IsNullOrEmpty(pi.DllFileName) ? null : AssemblyLoader.GetAssembly(pi.DllFileName));
+            DiscoveryManager discovery = _instance._discoveryManager;
+            IQMessaging messaging = discovery != null ? discovery.Messaging : IQMessaging.GlobalMessaging;
+            IVenueDevice device = factory.CreateProduct(pi, address, reader, messaging);
+            Node node = device as Node;
+            if (node != null)
+            {
+                node.Name = name;
+                node.GroupPath = path;
+                node.Online = online;
+            }
+            return device;
         }
 
         /// <summary>

@@ -152,6 +152,14 @@ namespace TELTANEX.VALRIBEX.Storage
             get { return eObjectIcons.Default; }
         }
 
+        /// <summary>
+        /// Makes the window that edits the object; a plain object has none (null).
+        /// </summary>
+        public virtual FormProxy Edit(FormTypes formType)
+        {
+            return null;
+        }
+
         public ObjectCollection Objects
         {
             get { return _objects; }

@@ -655,6 +655,10 @@ namespace TELTANEX.VALRIBEX.Storage
             {
                 return value;
             }
+            if (IsDistance(from) || IsDistance(to))
+            {
+                return FromMeters(ToMeters(value, from), to);
+            }
             double volts;
             switch (from)
             {
@@ -684,6 +688,44 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         private const double DBU_REFERENCE = 0.7746;
+
+        /// <summary>
+        /// Sound travels 0.343 m in a millisecond, so a delay (TIME, in ms) is shown as the
+        /// distance that takes.
+        /// </summary>
+        private const double METERS_PER_MS = 0.343;
+        private const double FEET_PER_METER = 3.28084;
+
+        private static bool IsDistance(eSvUnits unit)
+        {
+            return unit == eSvUnits.FEET || unit == eSvUnits.METERS;
+        }
+
+        private static double ToMeters(double value, eSvUnits unit)
+        {
+            switch (unit)
+            {
+                case eSvUnits.TIME:
+                    return value * METERS_PER_MS;
+                case eSvUnits.FEET:
+                    return value / FEET_PER_METER;
+                default:
+                    return value;
+            }
+        }
+
+        private static double FromMeters(double meters, eSvUnits unit)
+        {
+            switch (unit)
+            {
+                case eSvUnits.TIME:
+                    return meters / METERS_PER_MS;
+                case eSvUnits.FEET:
+                    return meters * FEET_PER_METER;
+                default:
+                    return meters;
+            }
+        }
 
         /// <summary>
         /// Text of a unit value shown in the given unit: the unit string of an enumerated
@@ -941,6 +983,8 @@ namespace TELTANEX.VALRIBEX.Storage
             { eSvUnits.VOLTAGE, "V" },
             { eSvUnits.CURRENT, "A" },
             { eSvUnits.Percent, "%" },
+            { eSvUnits.FEET, "ft" },
+            { eSvUnits.METERS, "m" },
         };
 
         #endregion

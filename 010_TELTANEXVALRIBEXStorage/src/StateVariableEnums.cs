@@ -96,6 +96,9 @@ namespace TELTANEX.VALRIBEX.Storage
         VOLTAGE = 0x0020,
         CURRENT = 0x0040,
         Percent = 0x0080,
+        /// <summary>The distance sound travels in a time (a delay shown as a distance).</summary>
+        FEET = 0x0100,
+        METERS = 0x0200,
     }
 
     /// <summary>

@@ -205,6 +205,114 @@ namespace CrownControlLibrary
 
         #endregion
 
+        #region Device
+
+        /// <summary>
+        /// A device that came online gets the model's values (presets included) and is asked
+        /// again for the values that are shown.
+        /// </summary>
+        private void CrownBaseNode_NodeOnlineStatusChanged(Node node)
+        {
+            if (Online)
+            {
+                SendData(true);
+                ReSubscribe();
+            }
+        }
+
+        /// <summary>
+        /// Renews the device subscriptions of the values that are shown, after (re)connecting.
+        /// </summary>
+        protected abstract void ReSubscribe();
+
+        /// <summary>
+        /// Sends the values of the model's state variables to the device.
+        /// </summary>
+        public abstract void SendAllStateVariables(bool includePresets);
+
+        public abstract void SendAllStateVariables();
+
+        /// <summary>
+        /// Pushes the model to the device. Derived models send their values and tables and then
+        /// call this, which marks the device's current preset.
+        /// </summary>
+        public virtual void SendData(bool withPresets)
+        {
+            if (_currentPresetNumber != 0)
+            {
+                NodeManager.SetAttribute(NodeManagerAttributeIDs.CurrentPreset, eSvValueTypes.SV_DT_UINT16, _currentPresetNumber);
+                NodeManager.SendSetAttributes(new ushort[] { NodeManagerAttributeIDs.CurrentPreset });
+            }
+        }
+
+        /// <summary>
+        /// Reads the model from the device. Derived models ask for their values and tables and
+        /// then call this, which asks for the device's identity attributes.
+        /// </summary>
+        public virtual void RequestData()
+        {
+            if (Online && Messaging != null)
+            {
+                Messaging.SendGetAttributesInfo(IdentityAttributes(), IQAddress);
+            }
+        }
+
+        private static ATTRIB_DATA[] IdentityAttributes()
+        {
+            ushort[] ids = { (ushort)eSvAttributes.ClassName, (ushort)eSvAttributes.DeviceName, (ushort)eSvAttributes.SerialNumber };
+            ATTRIB_DATA[] attributes = new ATTRIB_DATA[ids.Length];
+            for (int i = 0; i < ids.Length; i++)
+            {
+                attributes[i] = new ATTRIB_DATA();
+                attributes[i].ID = ids[i];
+                attributes[i].Type = eSvValueTypes.SV_DT_STRING;
+                attributes[i].Val = "";
+            }
+            return attributes;
+        }
+
+        /// <summary>
+        /// Subscribes to every value of the online device (mode 5 with their attributes, 1
+        /// without), at a rate in milliseconds.
+        /// </summary>
+        protected void SendSvSubscribeAll(byte mode, ushort rate)
+        {
+            if (Online && Messaging != null)
+            {
+                Messaging.SendSvSubscribeAll(Messaging.MyAddress, mode, rate, false, IQAddress, Messaging.MyAddress, 0);
+            }
+        }
+
+        /// <summary>
+        /// Subscribes to the online device's event log entries of the categories given.
+        /// </summary>
+        protected void SendSubscribeEventLog(ushort maxEntries, uint categories)
+        {
+            if (Online && Messaging != null)
+            {
+                Messaging.SendSubscribeEventLog(maxEntries, categories, IQAddress);
+            }
+        }
+
+        /// <summary>
+        /// Asks the device for the settings of its network interfaces, when it is online and
+        /// discovery knows it.
+        /// </summary>
+        protected void GetNetworkAddresses(bool online)
+        {
+            if (!online || Messaging == null)
+            {
+                return;
+            }
+            GUID_BLOCK_TYPE guid = NodeCollectionManager.Instance.GetGuidForNode(Address);
+            if (guid != null)
+            {
+                Messaging.SendGetNetworkInfoRequest(guid, IQAddress, Messaging.MyAddress, 0);
+            }
+        }
+
+        #endregion
+
         #region Windows and help
 
         /// <summary>

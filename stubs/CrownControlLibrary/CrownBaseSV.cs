@@ -151,15 +151,6 @@ namespace CrownControlLibrary
             get { return _listeners; }
         }
 
-        /// <summary>
-        /// Tells the listeners of a change the application made (rather than the user or the
-        /// device).
-        /// </summary>
-        public void FireAppNotification(object sender, eSvChangeType type)
-        {
-            FireChangeNotification(sender, type);
-        }
-
         #endregion
 
         #region Product definition
@@ -438,5 +429,20 @@ namespace CrownControlLibrary
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// The notices the application raises on any state variable.
+    /// </summary>
+    public static class StateVariableNotices
+    {
+        /// <summary>
+        /// Tells the listeners of a change the application made (rather than the user or the
+        /// device).
+        /// </summary>
+        public static void FireAppNotification(this StateVariable sv, object sender, eSvChangeType type)
+        {
+            sv.FireChangeNotification(sender, type);
+        }
     }
 }

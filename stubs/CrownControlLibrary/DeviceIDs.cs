@@ -59,3 +59,33 @@ namespace CrownControlLibrary
         eMethod = 4,
     }
 }
+
+namespace CrownControlLibrary
+{
+    /// <summary>
+    /// IDs of the node attributes the products keep beside the common ones (eSvAttributes).
+    /// </summary>
+    public static class NodeManagerAttributeIDs
+    {
+        public const ushort ChannelList = 100;
+        public const ushort CurrentPreset = 101;
+        public const ushort PreFilterLinksEnabled = 102;
+        public const ushort LocalLinkBypassEnabled = 103;
+        public const ushort LocalLinkBypassValid = 104;
+        public const ushort AECEnables = 105;
+        public const ushort LinkButtons = 106;
+        public const ushort LinkLatches = 107;
+        public const ushort PhantomPowerStatus = 108;
+        public const ushort FaderRemoteControls = 109;
+        public const ushort FaderRemoteEnables = 110;
+        public const ushort BreakoutBufferSettings = 111;
+        public const ushort OctopussyGain = 112;
+        public const ushort OctopussyMute = 113;
+        public const ushort OctopussyBalance = 114;
+        public const ushort AmpErrorLightsCleared = 115;
+        public const ushort VenueTableV2 = 116;
+        public const ushort CommandEnable = 117;
+        public const ushort OctopussyPadMode = 118;
+        public const ushort OctopussyLevelInDBuRMS = 119;
+    }
+}

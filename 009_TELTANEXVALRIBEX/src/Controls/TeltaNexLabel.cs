@@ -111,6 +111,17 @@ namespace TELTANEX.VALRIBEX.Controls
 		}
 
 		/// <summary>
+		/// The text as lines, one per line of Text.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public string[] TextLines
+		{
+			get { return Text.Split('\n'); }
+			set { Text = string.Join("\n", value); }
+		}
+
+		/// <summary>
 		/// Gets or sets the String with macros 'slugged' for display purposes.
 		/// </summary>
 		[Browsable(false)]
