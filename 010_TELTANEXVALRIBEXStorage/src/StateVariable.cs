@@ -390,6 +390,7 @@ namespace TELTANEX.VALRIBEX.Storage
                 case eSvChangeType.ValueChanged:
                 case eSvChangeType.SetValue:
                 case eSvChangeType.UserInput:
+                case eSvChangeType.Local:
                 case eSvChangeType.Set:
                     return true;
             }
