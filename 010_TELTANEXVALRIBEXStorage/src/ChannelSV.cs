@@ -1,28 +1,27 @@
 namespace TELTANEX.VALRIBEX.Storage
 {
     /// <summary>
-    /// The role a state variable plays for a channel: its level view, delay, gain or mute.
+    /// What a channel's state variable is for: the channel's level meter, its gain, delay or mute.
     /// </summary>
     public enum eChannelSvType
     {
-        VIEW = 0,
-        Delay,
+        VIEW,
         GAIN,
-        MUTE,
+        Delay,
+        MUTE
     }
 
     /// <summary>
-    /// How a channel's state variable follows the channels it is grouped with: LinkNotFake links
-    /// the real variable.
+    /// How a channel state variable stands for the channel: LinkNotFake is the device's own
+    /// state variable.
     /// </summary>
     public enum eLinkMode
     {
-        LinkNotFake = 0,
+        LinkNotFake
     }
 
     /// <summary>
-    /// A state variable of a channel (see Channel and ChannelTable.SetChannelSV), with the name
-    /// it is shown under.
+    /// A state variable that serves one channel of a device (ChannelTable.SetChannelSV).
     /// </summary>
     public class ChannelSV
     {

@@ -61,8 +61,8 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             Assert.AreEqual(50, amp.NodeManager.PossibleVenueActions.Count);
             Assert.AreEqual("Preset 3", amp.NodeManager.PossibleVenueActions[3].sLocalRecall);
             Assert.AreEqual(4, amp.NodeManager.ChannelTable.Count);
-            Channel output2 = amp.NodeManager.ChannelTable[2, eChannelType.Output];
-            Assert.AreSame(amp.objAmpOutput[1].StateVariables[2], output2[eChannelSvType.MUTE].Sv);
+            ChannelSV mute2 = amp.NodeManager.ChannelTable.GetChannelSV(2, eChannelType.Output, eChannelSvType.MUTE);
+            Assert.AreSame(amp.objAmpOutput[1].StateVariables[2], mute2.Sv);
             Assert.AreEqual(-60f, amp.objAmpMonitor[0].StateVariables[2].Value);
             Assert.AreEqual((byte)1, amp.PresetObj.StateVariables[amp.GetLastPresetSVID()].Value);
         }

@@ -4,19 +4,42 @@ namespace TELTANEX.VALRIBEX.AccessControl
 {
     /// <summary>
     /// The place the program asks whether the current user may do something. The answers come
-    /// from the access-control session (AccessControlManager); while nobody is logged in
+    /// from the access-control session (AccessControlManager); while access control is off
     /// everything is allowed.
     /// </summary>
     public static class CheckPoint
     {
+        public static SASession CurrentSession
+        {
+            get { return AccessControlManager.CurrentSession; }
+        }
+
+        public static bool IsAccessControlEnabled()
+        {
+            return AccessControlManager.IsEnabled;
+        }
+
+        public static bool IsCurrentUserAdmin()
+        {
+            return CurrentSession.CurrentUser.IsAdministrator;
+        }
+
         /// <summary>
-        /// True when the current user may perform the function on the device with this address.
-        /// The session keeps rights per device, not per function, so every function is allowed
-        /// on a device the user has access to and none on a device the user is kept out of.
+        /// True when the password is the administrator's.
+        /// </summary>
+        public static bool CheckAgainstAdminPassword(string password)
+        {
+            SAUser admin = AccessControlManager.AdminUser;
+            return admin != null && admin.UserPassword.Matches(password);
+        }
+
+        /// <summary>
+        /// True when the current user may perform the function on the device with this address
+        /// (see AccessControlManager.IsAllowedDeviceFunction).
         /// </summary>
         public static bool IsAllowedDeviceFunction(ushort nodeAddress, eNmPermissions function)
         {
-            return AccessControlManager.HasAccess(nodeAddress);
+            return AccessControlManager.IsAllowedDeviceFunction(nodeAddress, function);
         }
 
         /// <summary>
@@ -24,8 +47,7 @@ namespace TELTANEX.VALRIBEX.AccessControl
         /// </summary>
         public static bool IsAllowedCustomPanelAccess(string panelId)
         {
-            SAUser user = AccessControlManager.CurrentSession.CurrentUser;
-            return user == null || user.GetCustomPanelAccess(panelId);
+            return !IsAccessControlEnabled() || CurrentSession.CurrentUser.GetCustomPanelAccess(panelId);
         }
 
         /// <summary>
@@ -33,26 +55,12 @@ namespace TELTANEX.VALRIBEX.AccessControl
         /// </summary>
         public static bool IsAllowedCustomPanelModify(string panelId)
         {
-            SAUser user = AccessControlManager.CurrentSession.CurrentUser;
-            return user == null || user.GetCustomPanelModify(panelId);
+            return !IsAccessControlEnabled() || CurrentSession.CurrentUser.GetCustomPanelModify(panelId);
         }
 
-        /// <summary>
-        /// True when the current user may use the program function (a menu or a command).
-        /// </summary>
         public static bool IsAllowedGuiFunction(GuiFunctionIndexes function)
         {
-            SAUser user = AccessControlManager.CurrentSession.CurrentUser;
-            return user == null || user.GetGuiFunctionAccess((int)function);
+            return !IsAccessControlEnabled() || CurrentSession.CurrentUser.IsAllowedGuiFunction(function);
         }
-    }
-
-    /// <summary>
-    /// The program functions whose use access control can grant or refuse.
-    /// </summary>
-    public enum GuiFunctionIndexes
-    {
-        VenueMgtAdd,
-        InsertMenu
     }
 }

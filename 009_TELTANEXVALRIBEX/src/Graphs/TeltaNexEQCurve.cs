@@ -8,10 +8,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.Errors;
-using TELTANEX.VALRIBEX.Math;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.VALRIBEX.Logs;
 
 namespace TELTANEX.VALRIBEX.Graphs
 {
@@ -362,6 +359,23 @@ namespace TELTANEX.VALRIBEX.Graphs
 			}
 		}
 		
+		/// <summary>
+		/// A curve of a graph is bound to the parameters it is given, as the graph's own curves
+		/// are when a panel is loaded.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public override StateVariableItem[] StateVariableItems
+		{
+			get { return base.StateVariableItems; }
+			set
+			{
+				base.StateVariableItems = value;
+				if (_parentGraph != null)
+					Attach();
+			}
+		}
+
 		[Browsable(false)]
 		public virtual bool IsFilterUsed
 		{

@@ -467,6 +467,13 @@ namespace TELTANEX.VALRIBEX.Graphs
 			}
 			channel.Curves = curveHolder;		// passing back into channel.
 
+			int otherCurves = 0;
+			foreach (EQChannel other in this._channels)
+			{
+				if (other != channel && other.Curves != null)
+					otherCurves += other.Curves.Length;
+			}
+
 			// New curves fill in a fixed order: parametrics, then crossovers, then de-essers, then
 			// FIRs.
 			for(int i=previousChannelCurvesLength; i < channel.Curves.Length; i++)
@@ -509,11 +516,11 @@ namespace TELTANEX.VALRIBEX.Graphs
 				// Set up its parameters.
 				curve.ParentGraph = this;
 				curve.ParentChannel = channel;
-				// Index and channel number both come from _numChannels - 1, so the caller must
-				// raise the channel count before adding curves to a new channel.
-				curve.CurveIndex = this._numChannels - 1;
+				// CurveIndex is unique across the whole graph, as SpawnGraphCurveHierarchy gives it:
+				// the curves of the other channels come first.
+				curve.CurveIndex = otherCurves + i;
 				curve.BandNumber = i;
-				curve.ChannelNumber = this._numChannels - 1;
+				curve.ChannelNumber = channel.ChannelNumber;
 				
 				// A scheme outside these three cases leaves the curve's color unchanged.
 				switch (this._curveColorScheme)
@@ -1557,9 +1564,9 @@ namespace TELTANEX.VALRIBEX.Graphs
 			{
 				// The static SV is shared by every graph, so its unit type is forced back to
 				// Frequency before each use.
-				if (_bogusFreqSV.UnitType != eSvUnits.Frequency)
-					_bogusFreqSV.UnitType = eSvUnits.Frequency;
-				return _bogusFreqSV.ValueToUnitStringAttributed(this.MinFreq, eSvUnits.Frequency, "0.##", true);
+				if (_bogusFreqSV.UnitType != eSvUnits.HZ)
+					_bogusFreqSV.UnitType = eSvUnits.HZ;
+				return _bogusFreqSV.ValueToUnitStringAttributed(this.MinFreq, eSvUnits.HZ, "0.##", true);
 			}
 			set
 			{
@@ -1569,7 +1576,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 				}
 				// Parsing goes through MinFreq, so its range checks still apply to text input.
 				this.MinFreq = _bogusFreqSV.UnitStringToValueAttributed(value,
-					eSvUnits.Frequency);
+					eSvUnits.HZ);
 			}
 		}
 
@@ -1608,13 +1615,13 @@ namespace TELTANEX.VALRIBEX.Graphs
 		Description("Upper bound for frequency for the graph."),
 		DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)
 		]
-		public string MaxFeqString
+		public string MaxFreqString
 		{
 			get
 			{
-				if (_bogusFreqSV.UnitType != eSvUnits.Frequency)
-					_bogusFreqSV.UnitType = eSvUnits.Frequency;
-				return _bogusFreqSV.ValueToUnitStringAttributed(this.MaxFreq, eSvUnits.Frequency, "0.##", true);
+				if (_bogusFreqSV.UnitType != eSvUnits.HZ)
+					_bogusFreqSV.UnitType = eSvUnits.HZ;
+				return _bogusFreqSV.ValueToUnitStringAttributed(this.MaxFreq, eSvUnits.HZ, "0.##", true);
 			}
 			set
 			{
@@ -1623,7 +1630,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					value = LocalizeUnitString(value);
 				}
 				this.MaxFreq = _bogusFreqSV.UnitStringToValueAttributed(value,
-					eSvUnits.Frequency);
+					eSvUnits.HZ);
 			}
 		}
 
@@ -1664,9 +1671,9 @@ namespace TELTANEX.VALRIBEX.Graphs
 		{
 			get
 			{
-				if (_bogusGainSV.UnitType != eSvUnits.DbUnits)
-					_bogusGainSV.UnitType = eSvUnits.DbUnits;
-				return _bogusGainSV.ValueToUnitStringAttributed(this.MinGain, eSvUnits.DbUnits, "0.##", true);
+				if (_bogusGainSV.UnitType != eSvUnits.DB)
+					_bogusGainSV.UnitType = eSvUnits.DB;
+				return _bogusGainSV.ValueToUnitStringAttributed(this.MinGain, eSvUnits.DB, "0.##", true);
 			}
 			set
 			{
@@ -1675,7 +1682,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					value = LocalizeUnitString(value);
 				}
 				this.MinGain = _bogusGainSV.UnitStringToValueAttributed(value,
-					eSvUnits.DbUnits);
+					eSvUnits.DB);
 			}
 		}
 
@@ -1715,9 +1722,9 @@ namespace TELTANEX.VALRIBEX.Graphs
 		{
 			get
 			{
-				if (_bogusGainSV.UnitType != eSvUnits.DbUnits)
-					_bogusGainSV.UnitType = eSvUnits.DbUnits;
-				return _bogusGainSV.ValueToUnitStringAttributed(this.MaxGain, eSvUnits.DbUnits, "0.##", true);
+				if (_bogusGainSV.UnitType != eSvUnits.DB)
+					_bogusGainSV.UnitType = eSvUnits.DB;
+				return _bogusGainSV.ValueToUnitStringAttributed(this.MaxGain, eSvUnits.DB, "0.##", true);
 			}
 			set
 			{
@@ -1726,7 +1733,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					value = LocalizeUnitString(value);
 				}
 				this.MaxGain = _bogusGainSV.UnitStringToValueAttributed(value,
-					eSvUnits.DbUnits);
+					eSvUnits.DB);
 			}
 		}
 
@@ -2544,7 +2551,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 		/// <param name="sender"> The control to leave active... Pass null if the curve was
 		/// selected on this control; if the selection came from a different control, pass
 		/// a pointer to that control.</param>
-		public void SetSelectedCurve(int bandNumber, int channelNumber, Control sender)
+		public void SetSelectedCurve(int bandNumber, int channelNumber, Control sender = null)
 		{
 			// A call that this graph caused itself is dropped, which stops panels that call back
 			// from recursing.
@@ -2618,9 +2625,6 @@ namespace TELTANEX.VALRIBEX.Graphs
 				else
 					c = sender;
 
-				// Widget panels are always pointed at the channel's first curve, not at the
-				// selected band.
-				TeltaNexEQCurve firstCurve = this._selectedChannel.GetFirstCurve();
 
 				// Send the message out to all of the rest of the widgets, BUT DONT
 				// INVOKE THIS FUNCTION AGAIN>  THAT TENDS TO CAUSE INFINITE RECURSION!!!
@@ -2648,7 +2652,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					if (channelChanged ||
 						_selectedCurve.CollaborationType == this._widgetPanel.GraphCollaboration)
 					{
-						SetWidgetPanelsActiveCurve(this._widgetPanel, firstCurve, c);
+						SetWidgetPanelsActiveCurve(this._widgetPanel, _selectedCurve, c);
 					}
 				}
 
@@ -2657,7 +2661,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 					if (channelChanged ||
 						_selectedCurve.CollaborationType == this._widgetPanelB.GraphCollaboration)
 					{
-						SetWidgetPanelsActiveCurve(this._widgetPanelB, firstCurve, c);
+						SetWidgetPanelsActiveCurve(this._widgetPanelB, _selectedCurve, c);
 					}
 				}
 			}
@@ -3281,7 +3285,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 						"ValueUnit",
 						"DisplayUnits",
 						"Parameters",
-						"ThisEQGraphObject",
+						"ThisEQGraph",
 						"ResetParamString"
 					};
 			}
@@ -4946,7 +4950,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 
 				// crossovers...
 				for (int i = this._numParametricCurvesPerChannel;
-					i < this._numParametricCurvesPerChannel + this._numCrossoverCurvesPerChannel + this._numDeEsserCurvesPerChannel;
+					i < this._numParametricCurvesPerChannel + this._numCrossoverCurvesPerChannel;
 					i++)
 				{
 					TeltaNexCrossoverCurve cl = (TeltaNexCrossoverCurve)channel[i];
@@ -5295,6 +5299,26 @@ namespace TELTANEX.VALRIBEX.Graphs
 				newSVList.Add(item.SV);
 			}
 			ConstructCurve(newSVList, graph);
+		}
+
+		/// <summary>
+		/// Whether a band's buddy IDs are already in the list: two bands are the same when their
+		/// IDs, leaving out the exceptions (the channel's output), are the same.
+		/// </summary>
+		private static bool FindArrayInList(int[] buddyIDs, List<int[]> list, List<int> exceptionList)
+		{
+			List<int> ids = new List<int>(buddyIDs);
+			ids.RemoveAll(exceptionList.Contains);
+			ids.Sort();
+			foreach (int[] other in list)
+			{
+				List<int> otherIds = new List<int>(other);
+				otherIds.RemoveAll(exceptionList.Contains);
+				otherIds.Sort();
+				if (otherIds.Count == ids.Count && otherIds.TrueForAll(delegate(int id) { return ids.Contains(id); }))
+					return true;
+			}
+			return false;
 		}
 
 		private void ConstructCurve(List<StateVariable> stateVariables, TeltaNexEQGraph graph)

@@ -682,7 +682,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                 // The panel is told which band or channel is now selected, so it can update the
                 // other buttons. Null is passed as its last argument.
                 _isSelected = true;
-                if (_selectorType == SelectorType.EqType)
+                if (_selectorType == SelectorType.PageType)
                 {
                     _parentPanel.SetSelectedBand(_bandNumber, _channelNumber, null);
                 }
@@ -748,7 +748,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                 return;
             // EQ buttons read their curve. Other buttons read their channel, and the EQ channel is
             // checked before the dynamics channel.
-            if (_selectorType == SelectorType.EqType )
+            if (_selectorType == SelectorType.PageType )
             {
                 if (this._curve != null )
                 {
@@ -756,7 +756,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                     {
                         // The toggle is offered only for parametric EQ curves that actually expose
                         // an ACTIVE variable.
-                        StateVariable activeSV = _curve.GetPrimarySV((ushort)ParametricEQSVID.ACTIVE);
+                        StateVariable activeSV = _curve.GetPrimarySV((ushort)ParameterIndex.ACTIVE);
                         if( activeSV != null )
                         {
                             ToolStripMenuItem addDymanicItem = new ToolStripMenuItem();
@@ -1009,9 +1009,9 @@ namespace TELTANEX.VALRIBEX.Graphs
 
             if (OverrideAlert == false && _parentPanel != null && _parentPanel.DisplayActiveLed)
             {
-                // The alert icon sits 2 px from the top right corner. It is green-styled when
-                // attached and red when detached, and nothing is drawn in any other attach mode.
-                if (_controlAttachMode == ControlAttachMode.Attached)
+                // The alert icon sits 2 px from the top right corner: the plain one when
+                // unattached and the red one when detached, as on the graphs.
+                if (_controlAttachMode == ControlAttachMode.Unattached)
                     dc.DrawImage(AlertIcon, this.Width - AlertIcon.Width - 2, 2);
                 else if (_controlAttachMode == ControlAttachMode.Detached)
                     dc.DrawImage(AlertIconRed, this.Width - AlertIcon.Width - 2, 2);
