@@ -20,6 +20,8 @@ namespace TELTANEX.VALRIBEX.Graphs
 		private PointF _channelLabelPos = PointF.Empty;
 		private bool _readable = true;
 
+		private bool _active = true;
+
 		public TeltaNexDynChannel()
 		{
 			ChannelNumber = 1;
@@ -85,6 +87,20 @@ namespace TELTANEX.VALRIBEX.Graphs
 				return _channelLabelPos;
 			}
 			set { _channelLabelPos = value; }
+		}
+
+		/// <summary>
+		/// Whether the channel's processing is in use, as last set.
+		/// </summary>
+		[Browsable(false)]
+		public bool Active
+		{
+			get { return _active; }
+			set
+			{
+				_active = value;
+				Invalidate();
+			}
 		}
 
 		/// <summary>Selecting the channel selects its curves.</summary>
