@@ -32,6 +32,7 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
 
         public bool RecycleControlPanel { get; set; }
         public bool RecycleDevicePanel { get; set; }
+        public FormTypes DevicePanel_DefaultMode { get; set; }
         public bool EnableControlTransparency { get; set; }
         public bool EnableHiQExportParameterClipboards { get; set; }
         public string DefaultStartDirectory { get; set; }
