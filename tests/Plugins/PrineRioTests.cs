@@ -159,7 +159,8 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
         }
 
         // The crossover window's linked frequency sets channel 1's low pass and channel 2's high
-        // pass; its graph holds a crossover curve per channel, and bridged only channel 1's.
+        // pass, and its enable turns on both channels' filters; its graph holds a crossover curve
+        // per channel that takes the shape of that channel's filters, and bridged only channel 1's.
         [Test]
         public void TheCrossoverWindowLinksTheChannels()
         {
@@ -172,6 +173,13 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             TeltaNexEQGraph graph = Field<TeltaNexEQGraph>(xover, "theGraph");
             Assert.IsInstanceOf<TeltaNexCrossoverCurve>(graph.Channels[0].Curves[1]);
             Assert.IsTrue(graph.Channels[0].Curves[1].IsVisible);
+            Assert.AreEqual(0.0, graph.Channels[0].Curves[1].ComputeGainDB(25), 0.1);
+            TeltaNexOnOffButton enable = Field<TeltaNexOnOffButton>(xover, "btnXOverEnable");
+            ControlHost.Mouse(enable, "OnMouseDown", 5, 5);
+            ControlHost.Mouse(enable, "OnMouseUp", 5, 5);
+            Assert.Less(graph.Channels[0].Curves[0].ComputeGainDB(2500), -40.0);
+            Assert.Less(graph.Channels[0].Curves[1].ComputeGainDB(25), -40.0);
+            Assert.Greater(graph.Channels[0].Curves[1].ComputeGainDB(2500), -1.0);
 
             xover.Close();
             amp.IsBridged = true;
