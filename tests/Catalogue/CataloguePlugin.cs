@@ -115,11 +115,13 @@ namespace TELTANEX.VALRIBEX.Tests.Catalogue
     /// </summary>
     public class CatalogueHost : IProductHost
     {
+        public readonly System.Collections.Generic.List<ProductInfo> Products = new System.Collections.Generic.List<ProductInfo>();
         public readonly System.Collections.Generic.List<ControlAttributeInfo> Controls = new System.Collections.Generic.List<ControlAttributeInfo>();
         public bool Completed;
 
         public void AddProduct(ProductInfo product)
         {
+            Products.Add(product);
             if (NodeCollectionManager.Instance.Products.FindProductClassName(product.NodeClassName) == null)
             {
                 NodeCollectionManager.Instance.Products.Add(product);

@@ -90,6 +90,30 @@ namespace TELTANEX.VALRIBEX.Tests.Catalogue
             Assert.AreEqual("Test Monitor", monitors.Single().Name);
         }
 
+        // The device plug-ins beside the program come into the catalogue the same way: an XTi 2
+        // made from it is the plug-in's product and has the plug-in's master panel.
+        [Test]
+        public void TheDevicePlugInsComeIntoTheCatalogue()
+        {
+            CatalogueHost host = new CatalogueHost();
+            MasterControlPanelManager panels = new MasterControlPanelManager();
+
+            DllLoader.LoadProducts(host, panels);
+
+            CollectionAssert.IsSubsetOf(new[] { "Crown XTi 2.0", "Crown XTi-6002", "Crown XTi", "Crown CDi", "Crown DSi-6000" }, host.Products.Select(p => p.ProductName));
+            Node xti2 = (Node)NodeCollectionManager.CreateProduct("Stage", "XTi 2 Series", 61, false, null, true, "\\");
+            try
+            {
+                Assert.AreEqual("PrineRio.PrineRio", xti2.GetType().FullName);
+                List<MasterControlPanelType> masters = panels.FindCompatiblePanels(new List<Node> { xti2 }, SupportedNodes.PanelGenus.CONTROL, CompatablePanelMatch.MATCH_ALL);
+                Assert.AreEqual("XTi 2 Master Panel", masters.Single().Name);
+            }
+            finally
+            {
+                xti2.Dispose();
+            }
+        }
+
         // The records of the cache read back as they were written.
         [Test]
         public void TheCacheRecordsReadBackAsWritten()

@@ -42,6 +42,7 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
         public bool EnableReaddressingButton { get; set; }
         public bool RecycleControlPanel { get { return false; } }
         public bool RecycleDevicePanel { get { return false; } }
+        public FormTypes DevicePanel_DefaultMode { get { return FormTypes.TypeUnknown; } }
         public bool EnableControlTransparency { get { return false; } }
         public string DefaultStartDirectory { get; set; }
         public bool EnableHiQExportParameterClipboards { get { return false; } }
