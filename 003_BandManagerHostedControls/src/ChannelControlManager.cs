@@ -84,7 +84,7 @@ namespace BandManagerHostedControls
                 eqChan.ChannelColor = Color.Orange;
                 eqChan.ChannelLabel = "Ch. " + (i + 1).ToString();
                 eqChan.ChannelNumber = i;
-                eqChan.ConvertToCustomAction = TELTANEX.VALRIBEX.Controls.ControlConvertCustom.NoConversion;
+                eqChan.ConvertToCustomAction = TELTANEX.VALRIBEX.Controls.ControlConvertCustom.Convert;
                 eqChan.ConvertToCustomDelegate = null;
                 eqChan.Curves = CreateEQCurves(_graph, eqChan, numEQCurves, numBPCurves);
                 eqChan.GroupID = new Guid("00000000-0000-0000-0000-000000000000");
@@ -275,7 +275,7 @@ namespace BandManagerHostedControls
                 eqCurve.CenterFreq = 40;
                 eqCurve.ChannelNumber = eqChan.ChannelNumber;
                 eqCurve.Color = System.Drawing.Color.Orange;
-                eqCurve.ConvertToCustomAction = TELTANEX.VALRIBEX.Controls.ControlConvertCustom.NoConversion;
+                eqCurve.ConvertToCustomAction = TELTANEX.VALRIBEX.Controls.ControlConvertCustom.Convert;
                 eqCurve.ConvertToCustomDelegate = null;
                 eqCurve.CurveIndex = i;
                 eqCurve.CurveLabel = Convert.ToString(i + 1);
@@ -312,7 +312,7 @@ namespace BandManagerHostedControls
                 bpCurve.BandpassGain = 0;
                 bpCurve.ChannelNumber = eqChan.ChannelNumber;
                 bpCurve.Color = System.Drawing.Color.Orange;
-                bpCurve.ConvertToCustomAction = TELTANEX.VALRIBEX.Controls.ControlConvertCustom.NoConversion;
+                bpCurve.ConvertToCustomAction = TELTANEX.VALRIBEX.Controls.ControlConvertCustom.Convert;
                 bpCurve.ConvertToCustomDelegate = null;
                 bpCurve.CurveIndex = i;
                 // Crossover labels and names count from their own zero, not from the array index.

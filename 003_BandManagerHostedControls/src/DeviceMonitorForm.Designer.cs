@@ -118,7 +118,7 @@ namespace BandManagerHostedControls
             this._levelSlider1.BumpDnPImage = ((System.Drawing.Image)(resources.GetObject("_levelSlider1.BumpDnPImage")));
             this._levelSlider1.BumpUpImage = ((System.Drawing.Image)(resources.GetObject("_levelSlider1.BumpUpImage")));
             this._levelSlider1.BumpUpPImage = ((System.Drawing.Image)(resources.GetObject("_levelSlider1.BumpUpPImage")));
-            this._levelSlider1.ChannelStyle = TELTANEX.VALRIBEX.Controls.channelStyle.Static;
+            this._levelSlider1.ChannelStyle = TELTANEX.VALRIBEX.Controls.channelStyle.Flat;
             this._levelSlider1.DisplayTicks = false;
             this._levelSlider1.Font = new System.Drawing.Font("Microsoft Sans Serif", 7F);
             this._levelSlider1.GroupID = new System.Guid("00000000-0000-0000-0000-000000000000");
@@ -142,7 +142,7 @@ namespace BandManagerHostedControls
             this._levelSlider2.BumpDnPImage = ((System.Drawing.Image)(resources.GetObject("_levelSlider2.BumpDnPImage")));
             this._levelSlider2.BumpUpImage = ((System.Drawing.Image)(resources.GetObject("_levelSlider2.BumpUpImage")));
             this._levelSlider2.BumpUpPImage = ((System.Drawing.Image)(resources.GetObject("_levelSlider2.BumpUpPImage")));
-            this._levelSlider2.ChannelStyle = TELTANEX.VALRIBEX.Controls.channelStyle.Static;
+            this._levelSlider2.ChannelStyle = TELTANEX.VALRIBEX.Controls.channelStyle.Flat;
             this._levelSlider2.DisplayTicks = false;
             this._levelSlider2.Font = new System.Drawing.Font("Microsoft Sans Serif", 7F);
             this._levelSlider2.GroupID = new System.Guid("00000000-0000-0000-0000-000000000000");
@@ -168,7 +168,7 @@ namespace BandManagerHostedControls
             this._inputMeter1.MaxValue = 0;
             this._inputMeter1.MinValue = 0;
             this._inputMeter1.Name = "_inputMeter1";
-            this._inputMeter1.Orientation = TELTANEX.VALRIBEX.Controls.MeterOrientation.Horizontal;
+            this._inputMeter1.Orientation = TELTANEX.VALRIBEX.Controls.MeterOrientation.Left_to_Right;
             this._inputMeter1.Section1Color = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(154)))), ((int)(((byte)(57)))));
             this._inputMeter1.Section2Color = System.Drawing.Color.FromArgb(((int)(((byte)(252)))), ((int)(((byte)(233)))), ((int)(((byte)(5)))));
             this._inputMeter1.Section3Color = System.Drawing.Color.FromArgb(((int)(((byte)(254)))), ((int)(((byte)(68)))), ((int)(((byte)(0)))));
@@ -189,7 +189,7 @@ namespace BandManagerHostedControls
             this._inputMeter2.MaxValue = 0;
             this._inputMeter2.MinValue = 0;
             this._inputMeter2.Name = "_inputMeter2";
-            this._inputMeter2.Orientation = TELTANEX.VALRIBEX.Controls.MeterOrientation.Horizontal;
+            this._inputMeter2.Orientation = TELTANEX.VALRIBEX.Controls.MeterOrientation.Left_to_Right;
             this._inputMeter2.Section1Color = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(154)))), ((int)(((byte)(57)))));
             this._inputMeter2.Section2Color = System.Drawing.Color.FromArgb(((int)(((byte)(252)))), ((int)(((byte)(233)))), ((int)(((byte)(5)))));
             this._inputMeter2.Section3Color = System.Drawing.Color.FromArgb(((int)(((byte)(254)))), ((int)(((byte)(68)))), ((int)(((byte)(0)))));
@@ -210,7 +210,7 @@ namespace BandManagerHostedControls
             this._outputMeter2.MaxValue = 0;
             this._outputMeter2.MinValue = 0;
             this._outputMeter2.Name = "_outputMeter2";
-            this._outputMeter2.Orientation = TELTANEX.VALRIBEX.Controls.MeterOrientation.Horizontal;
+            this._outputMeter2.Orientation = TELTANEX.VALRIBEX.Controls.MeterOrientation.Left_to_Right;
             this._outputMeter2.Section1Color = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(154)))), ((int)(((byte)(57)))));
             this._outputMeter2.Section2Color = System.Drawing.Color.FromArgb(((int)(((byte)(252)))), ((int)(((byte)(233)))), ((int)(((byte)(5)))));
             this._outputMeter2.Section3Color = System.Drawing.Color.FromArgb(((int)(((byte)(254)))), ((int)(((byte)(68)))), ((int)(((byte)(0)))));
@@ -231,7 +231,7 @@ namespace BandManagerHostedControls
             this._outputMeter1.MaxValue = 0;
             this._outputMeter1.MinValue = 0;
             this._outputMeter1.Name = "_outputMeter1";
-            this._outputMeter1.Orientation = TELTANEX.VALRIBEX.Controls.MeterOrientation.Horizontal;
+            this._outputMeter1.Orientation = TELTANEX.VALRIBEX.Controls.MeterOrientation.Left_to_Right;
             this._outputMeter1.Section1Color = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(154)))), ((int)(((byte)(57)))));
             this._outputMeter1.Section2Color = System.Drawing.Color.FromArgb(((int)(((byte)(252)))), ((int)(((byte)(233)))), ((int)(((byte)(5)))));
             this._outputMeter1.Section3Color = System.Drawing.Color.FromArgb(((int)(((byte)(254)))), ((int)(((byte)(68)))), ((int)(((byte)(0)))));
@@ -454,7 +454,7 @@ namespace BandManagerHostedControls
             // _mute1
             // 
             this._mute1.BackColor = System.Drawing.Color.Transparent;
-            this._mute1.BlinkInterval = TELTANEX.VALRIBEX.Controls.TeltaNexOnOffButton.TimerIntervalEnum.Interval500;
+            this._mute1.BlinkInterval = TELTANEX.VALRIBEX.Controls.TeltaNexOnOffButton.TimerIntervalEnum.Fast;
             this._mute1.EnableFlashing = false;
             this._mute1.FlashInPhase = true;
             stateIndicationItem1.BackingImage = ((System.Drawing.Image)(resources.GetObject("stateIndicationItem1.BackingImage")));
@@ -498,7 +498,7 @@ namespace BandManagerHostedControls
             // _mute2
             // 
             this._mute2.BackColor = System.Drawing.Color.Transparent;
-            this._mute2.BlinkInterval = TELTANEX.VALRIBEX.Controls.TeltaNexOnOffButton.TimerIntervalEnum.Interval500;
+            this._mute2.BlinkInterval = TELTANEX.VALRIBEX.Controls.TeltaNexOnOffButton.TimerIntervalEnum.Fast;
             this._mute2.EnableFlashing = false;
             this._mute2.FlashInPhase = true;
             stateIndicationItem5.BackingImage = ((System.Drawing.Image)(resources.GetObject("stateIndicationItem5.BackingImage")));
