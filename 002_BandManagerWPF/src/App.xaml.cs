@@ -19,6 +19,12 @@ namespace BandManager_WPF
 
         private void app_Startup(object sender, StartupEventArgs e)
         {
+            if (!BandManager.RunStartupChecks())
+            {
+                Shutdown();
+                return;
+            }
+
             if (e.Args.Length == 0)
                 return;
 

@@ -33,7 +33,7 @@ namespace BandManager_WPF
 
         public bool IsNetworkTroubleshootingWizardShowing
         {
-            get { return NetworkTroubleshootingWizard.Showing; }
+            get { return NetworkWizardForm.Showing; }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.Storage;
+using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Utils;
 
 namespace BandManager_WPF

@@ -10,11 +10,8 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
-using TELTANEX.VALRIBEX.HQL.Utils;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.Devices;
 using TELTANEX.VALRIBEX.Utils;
-using TELTANEX.VALRIBEX.Devices.CrownAmplifier.Amp;
 using System.Drawing;
 
 namespace BandManager_WPF

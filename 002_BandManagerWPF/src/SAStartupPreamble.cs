@@ -5,17 +5,13 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using System.Threading;
-using TELTANEX.VALRIBEX.TeltaNexDialogs;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Utils;
 using System.Security.Principal;
 using System.Windows.Forms;
 using TELTANEX.VALRIBEX.Storage;
-using TELTANEX.VALRIBEX.ViewModels;
-using TELTANEX.VALRIBEX.Devices.CrownAmplifier.Preferences;
 using TELTANEX.VALRIBEX.TeltaNexApp;
-using TELTANEX.VALRIBEX.BandManager;
 
 namespace BandManager_WPF
 {
@@ -338,7 +334,7 @@ namespace BandManager_WPF
                 HandleException(ex);
             else
             {
-                Logger.append(Convert.ToString(e.ExceptionObject), Logger.ERROR);
+                AssemblyPreparseUtility.Logger.append(Convert.ToString(e.ExceptionObject), AssemblyPreparseUtility.Logger.ERROR);
                 MessageBox.Show("An unhandled exception has occurred", "bad juju", MessageBoxButtons.OK);
             }
         }

@@ -27,6 +27,11 @@ namespace TELTANEX.VALRIBEX.TeltaNexApp
     public delegate void MasterPanelChanged( string panelName );
 
     /// <summary>
+    /// Opens the program's options window.
+    /// </summary>
+    public delegate void ShowOptionsWindowHandler();
+
+    /// <summary>
     /// Both names are passed so handlers can find entries that are still stored under the old name.
     /// </summary>
     public delegate void MasterPanelRenamed( string oldName, string newName );

@@ -142,6 +142,23 @@ namespace TELTANEX.VALRIBEX.Components
             }
         }
 
+        /// <summary>
+        /// True while the wizard is open, for the host's troubleshooting checks.
+        /// </summary>
+        public static bool Showing { get; private set; }
+
+        protected override void OnShown(EventArgs e)
+        {
+            Showing = true;
+            base.OnShown(e);
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            Showing = false;
+            base.OnFormClosed(e);
+        }
+
         private void bClose_Click(object sender, EventArgs e)
         {
             Close();

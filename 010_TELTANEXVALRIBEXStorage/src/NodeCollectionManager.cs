@@ -428,6 +428,55 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// Renames the device at an address: the node takes the name, the NodeNameChanged
+        /// listeners are told and an online device is sent it. Returns false when there is no node
+        /// at the address.
+        /// </summary>
+        public bool ChangeNodeName(ushort address, string name)
+        {
+            Node node = GetNodeByAddress(address);
+            if (node == null)
+            {
+                return false;
+            }
+            string oldName = node.Name;
+            node.Name = name;
+            if (NodeNameChanged != null)
+            {
+                NodeNameChanged(address, oldName, name);
+            }
+            if (node.Online && _discoveryManager != null)
+            {
+                _discoveryManager.ChangeName(address, name);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Moves a node out of the device group from into the group to (either may be null; the
+        /// root collection keeps every node). With setGroupPath the node's GroupPath becomes the
+        /// path of to.
+        /// </summary>
+        public void MoveToNodeCollection(Node node, NodeCollection from, NodeCollection to, bool setGroupPath)
+        {
+            lock (_nodes)
+            {
+                if (from != null && from != _rootNodeCollection)
+                {
+                    from.Remove(node);
+                }
+                if (to != null && to != _rootNodeCollection)
+                {
+                    to.Add(node);
+                }
+            }
+            if (setGroupPath && to != null)
+            {
+                node.GroupPath = to.Path;
+            }
+        }
+
+        /// <summary>
         /// True when the product is a device of the plug-ins, which has a node address on the
         /// network.
         /// </summary>

@@ -52,6 +52,20 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// Raised with the eNetNotification bits of a change the program made to the device's
+        /// place in the venue.
+        /// </summary>
+        public event NetNotificationHandler NetNotification;
+
+        public void FireNetNotification(object sender, ulong notification)
+        {
+            if (NetNotification != null)
+            {
+                NetNotification(sender, notification);
+            }
+        }
+
+        /// <summary>
         /// The device's administrator password (hash); empty while the device is not under access
         /// control.
         /// </summary>
