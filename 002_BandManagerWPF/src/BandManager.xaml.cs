@@ -250,14 +250,6 @@ namespace BandManager_WPF
             _masterMute.MasterMutePressed(muteAllButton.IsChecked == true);
         }
 
-        private void Network_Click(object sender, RoutedEventArgs e)
-        {
-            if (!_networkingWindows.IsNetworkTroubleshootingWizardShowing && _discoveryManager.NetworkingStarted)
-            {
-                new NetworkWizardForm(_discoveryManager).Show();
-            }
-        }
-
         private void Firmware_Click(object sender, RoutedEventArgs e)
         {
             _networkingWindows.LaunchFirmwareUpdate();

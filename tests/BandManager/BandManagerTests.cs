@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using BandManager_WPF;
+using NUnit.Framework;
+using TELTANEX.VALRIBEX.Storage;
+using TELTANEX.VALRIBEX.Tests.Controls;
+
+namespace TELTANEX.VALRIBEX.Tests.BandManager
+{
+    /// <summary>
+    /// The parts of the WPF program that need no WPF: Mute All and the network preferences.
+    /// </summary>
+    [TestFixture]
+    public class BandManagerTests
+    {
+        [Test]
+        public void MuteAllMutesEveryAssignedParameterAndRestoresThemOnRelease()
+        {
+            using (TestDevice left = new TestDevice(4101))
+            using (TestDevice right = new TestDevice(4102))
+            using (MasterMute mute = new MasterMute())
+            {
+                right[TestDevice.MuteId].SetValue(null, 1);
+                mute.AssignSVToMasterMute(left[TestDevice.MuteId]);
+                mute.AssignSVToMasterMute(right[TestDevice.MuteId]);
+
+                mute.MasterMutePressed(true);
+                Assert.AreEqual(1, System.Convert.ToInt32(left[TestDevice.MuteId].Value));
+                Assert.AreEqual(1, System.Convert.ToInt32(right[TestDevice.MuteId].Value));
+
+                mute.MasterMutePressed(false);
+                Assert.AreEqual(0, System.Convert.ToInt32(left[TestDevice.MuteId].Value));
+                Assert.AreEqual(1, System.Convert.ToInt32(right[TestDevice.MuteId].Value));
+            }
+        }
+
+        [Test]
+        public void AChangeFromOutsideWhileMutedAbortsMuteAllAndTheReleaseRestoresNothing()
+        {
+            using (TestDevice device = new TestDevice(4103))
+            using (MasterMute mute = new MasterMute())
+            {
+                bool aborted = false;
+                mute.MuteAbortedEvent += delegate { aborted = true; };
+                mute.AssignSVToMasterMute(device[TestDevice.MuteId]);
+                mute.MasterMutePressed(true);
+
+                device[TestDevice.MuteId].SetValue(null, 0);
+                Assert.IsTrue(aborted);
+
+                device[TestDevice.MuteId].SetValue(null, 1);
+                mute.MasterMutePressed(false);
+                Assert.AreEqual(1, System.Convert.ToInt32(device[TestDevice.MuteId].Value));
+            }
+        }
+
+        [Test]
+        public void TheMeterRateKeepsOnlyValuesFrom50To500()
+        {
+            BandManagerPreferences preferences = new BandManagerPreferences();
+            Assert.AreEqual(50, preferences.MeterSubscriptionRate);
+            preferences.MeterSubscriptionRate = 500;
+            preferences.MeterSubscriptionRate = 501;
+            Assert.AreEqual(500, preferences.MeterSubscriptionRate);
+            preferences.MeterSubscriptionRate = 49;
+            Assert.AreEqual(500, preferences.MeterSubscriptionRate);
+        }
+
+        [Test]
+        public void UsbDevicesAreKeptOnceAndRemovedWithTheirProductAndVersion()
+        {
+            BandManagerPreferences preferences = new BandManagerPreferences();
+            preferences.USB20VendorID = new List<string>();
+            preferences.USB20ProductID = new List<string>();
+            preferences.USB20VersionNumber = new List<string>();
+            preferences.AddVendorProductVersion("0A", "01", "1.0");
+            preferences.AddVendorProductVersion("0B", "02", "2.0");
+            preferences.AddVendorProductVersion("0A", "01", "1.0");
+            preferences.USB20VendorID.Add("0A");
+            preferences.USB20ProductID.Add("01");
+            preferences.USB20VersionNumber.Add("1.0");
+
+            preferences.RemoveVendorProductVersion("0A", "01", "1.0");
+            CollectionAssert.AreEqual(new[] { "0B" }, preferences.USB20VendorID);
+            CollectionAssert.AreEqual(new[] { "02" }, preferences.USB20ProductID);
+            CollectionAssert.AreEqual(new[] { "2.0" }, preferences.USB20VersionNumber);
+        }
+    }
+}
