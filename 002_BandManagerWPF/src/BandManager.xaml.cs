@@ -138,11 +138,18 @@ namespace BandManager_WPF
 
         private void OpenVenue(string file)
         {
-            _venueFile = file;
-            VenueFileReader reader = new VenueFileReader(file);
-            reader.ReadDevices(TeltaNexStrings.ROOT_WORKGROUP, System.Drawing.Rectangle.Empty, new List<DeviceConflictData>());
-            reader.Close();
-            IsDirty = false;
+            try
+            {
+                VenueFileReader reader = new VenueFileReader(file);
+                reader.ReadDevices(TeltaNexStrings.ROOT_WORKGROUP, System.Drawing.Rectangle.Empty, new List<DeviceConflictData>());
+                reader.Close();
+                _venueFile = file;
+                IsDirty = false;
+            }
+            catch (Exception ex)
+            {
+                CustomMessageBox.Show(this, ex.Message, file, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         private void Save_Click(object sender, RoutedEventArgs e)
@@ -199,8 +206,10 @@ namespace BandManager_WPF
         }
 
         /// <summary>
-        /// A device answered discovery. When nothing in the venue has its address but offline
-        /// devices of its kind do, the user says which of them it is and it takes that address.
+        /// A device answered discovery. When discovery could not put it in the venue (the venue
+        /// holds another kind of device at its address, or discovery adds no devices) but the
+        /// venue has offline devices of its kind, the user says which of them it is: it takes
+        /// that device's address and the device goes online.
         /// </summary>
         private void DiscoveryManager_NodeOnline(OnlineNode online)
         {
@@ -214,18 +223,17 @@ namespace BandManager_WPF
                 List<Node> offline = NodeCollectionManager.Instance.GetCompatibleNodesByClassID(device.ClassID)
                     .Where(n => !n.Online && n.Address != device.NodeAddress).ToList();
                 Node atAddress = NodeCollectionManager.Instance.GetNodeByAddress(device.NodeAddress);
-                if (offline.Count == 0 || (atAddress != null && atAddress.Online))
+                if (offline.Count == 0 || (atAddress != null && atAddress.ClassName == device.ClassName))
                 {
                     return;
                 }
                 DeviceMatchingDialog matching = new DeviceMatchingDialog(this, device.Name, offline.Select(n => n.Name).ToList());
                 if (matching.ShowDialog() == true && matching.DeviceName != null)
                 {
-                    if (atAddress != null)
-                    {
-                        NodeCollectionManager.Instance.RemoveNode(atAddress.Address);
-                    }
-                    _discoveryManager.ReaddressDevice(device.NodeAddress, offline.First(n => n.Name == matching.DeviceName).Address);
+                    Node match = offline.First(n => n.Name == matching.DeviceName);
+                    _discoveryManager.ReaddressDevice(device.NodeAddress, match.Address);
+                    match.Messaging = _discoveryManager.Messaging;
+                    match.Online = true;
                 }
             }));
         }

@@ -54,6 +54,31 @@ namespace TELTANEX.VALRIBEX.Tests.BandManager
         }
 
         [Test]
+        public void RenamingADeviceRenamesItsNodeAndTellsTheListeners()
+        {
+            using (TestDevice device = new TestDevice(4104))
+            {
+                string told = null;
+                NodeNameChangedDelegate listener = delegate(ushort address, string oldName, string newName)
+                {
+                    told = address + " " + oldName + " " + newName;
+                };
+                NodeCollectionManager.Instance.NodeNameChanged += listener;
+                try
+                {
+                    Assert.IsTrue(NodeCollectionManager.Instance.ChangeNodeName(4104, "Stage left"));
+                    Assert.AreEqual("Stage left", device.Node.Name);
+                    Assert.AreEqual("4104 Amp Stage left", told);
+                    Assert.IsFalse(NodeCollectionManager.Instance.ChangeNodeName(4199, "None"));
+                }
+                finally
+                {
+                    NodeCollectionManager.Instance.NodeNameChanged -= listener;
+                }
+            }
+        }
+
+        [Test]
         public void TheMeterRateKeepsOnlyValuesFrom50To500()
         {
             BandManagerPreferences preferences = new BandManagerPreferences();
