@@ -5,7 +5,7 @@ using TELTANEX.VALRIBEX.Storage;
 namespace PrineRio
 {
     /// <summary>
-    /// Base of the master equalizer windows: a row per band (on, frequency, gain, Q, type).
+    /// Base of the master equalizer windows: a row per band (on, frequency, Q, gain, type).
     /// </summary>
     public class XTi2MasterEQForm : XTi2MasterForm
     {
@@ -27,7 +27,7 @@ namespace PrineRio
 
         private void AddBands(byte panel, byte objectClass)
         {
-            layout.Columns("On", "Frequency", "Gain", "Q", "Type");
+            layout.Columns("On", "Frequency", "Q", "Gain", "Type");
             int bands = BandCount(panel, objectClass);
             for (int band = 0; band < bands; band++)
             {

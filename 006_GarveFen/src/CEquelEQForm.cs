@@ -4,7 +4,7 @@ using TELTANEX.VALRIBEX.Storage;
 namespace GarveFen
 {
     /// <summary>
-    /// An equalizer window of one channel: a row per band (on, frequency, gain, Q, type; five
+    /// An equalizer window of one channel: a row per band (on, frequency, Q, gain, type; five
     /// parameters a band) and, for the input equalizer, its bypass.
     /// </summary>
     public class CEquelEQForm : CEquelForm
@@ -18,7 +18,7 @@ namespace GarveFen
             : base(node, title, channel, (uint)panel)
         {
             Object eq = Obj(panel, objectClass, channel);
-            layout.Columns("On", "Frequency", "Gain", "Q", "Type");
+            layout.Columns("On", "Frequency", "Q", "Gain", "Type");
             for (ushort band = 0; band * 5 + 4 < eq.StateVariables.Count; band++)
             {
                 layout.AddRow("Band " + (band + 1), eq, (ushort)(band * 5), new TeltaNexOnOffButton(),

@@ -162,9 +162,9 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             Assert.AreEqual(Object.eObjectIcons.XOver, dsi.objXOver[1].ExplorerIcon);
             Assert.AreEqual(Object.eObjectIcons.Limiter, dsi.objLimiter[0].ExplorerIcon);
             Assert.AreEqual(Object.eObjectIcons.Default, dsi.objPresets.ExplorerIcon);
-            StateVariable q2 = dsi.objInputEQ[0].StateVariables[8];
-            Assert.AreEqual(new int[] { 5, 6, 7, 8, 9, 40 }, q2.Buddies);
-            Assert.AreEqual(BuddyType.Index3, q2.BudType);
+            StateVariable gain2 = dsi.objInputEQ[0].StateVariables[8];
+            Assert.AreEqual(new int[] { 5, 6, 7, 8, 9, 40 }, gain2.Buddies);
+            Assert.AreEqual(BuddyType.Index3, gain2.BudType);
             Assert.AreEqual(BuddyType.SetAll, dsi.objInputEQ[0].StateVariables[40].BudType);
             Assert.AreEqual(new int[] { 0, 1, 5, 6, 10 }, dsi.objXOver[0].StateVariables[6].Buddies);
             Assert.AreEqual("CEquel/Equalizer-DSi.htm", dsi.GetHelpFileName(3));
