@@ -12,7 +12,7 @@ namespace DeviceStandIn
     /// DeviceStandIn [--address A] [--port P] [--version V] [--device ADDRESS,CLASSID,CLASSNAME[,NAME]]...
     /// Listens on A:P (127.0.0.1 and 51000 unless given, the program's default device network)
     /// and plays the devices given, each with software version V (1.0.0 unless given); without
-    /// --device it plays two devices of class 143 "Crown XTi 2.0" at addresses 1 and 2. Runs
+    /// --device it plays two devices of class 143 "XTi 2 Series" at addresses 1 and 2. Runs
     /// until Enter is pressed or stdin ends.
     /// </summary>
     public static class Program
@@ -38,8 +38,8 @@ namespace DeviceStandIn
             }
             if (devices.Count == 0)
             {
-                devices.Add("1,143,Crown XTi 2.0");
-                devices.Add("2,143,Crown XTi 2.0");
+                devices.Add("1,143,XTi 2 Series");
+                devices.Add("2,143,XTi 2 Series");
             }
 
             using (StandInNetwork network = new StandInNetwork(new IPEndPoint(IPAddress.Parse(address), port)))
