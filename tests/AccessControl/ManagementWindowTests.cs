@@ -133,6 +133,7 @@ namespace TELTANEX.VALRIBEX.Tests.AccessControl
             Get<Button>(page, "_applyButton").PerformClick();
             Assert.IsTrue(AccessControlManager.AutoLogoutEnabled);
             Assert.AreEqual(15, AccessControlManager.AutoLogoutMinutes);
+            Assert.IsTrue(_app.IsDirty);
         }
 
         [Test]

@@ -13,8 +13,8 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
         private CheckBox _enableAutoLogout;
         private NumericUpDown _minutes;
 
-        public AccessControlAutoLogoutForm(AccessControlManagementForm owner)
-            : base("Global: Auto Logout", null)
+        public AccessControlAutoLogoutForm(ISimpleApplication iApp)
+            : base("Global: Auto Logout", iApp)
         {
             InitializeComponent();
             _enableAutoLogout.Checked = AccessControlManager.AutoLogoutEnabled;

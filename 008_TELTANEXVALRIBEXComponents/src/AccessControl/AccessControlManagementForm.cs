@@ -595,7 +595,7 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             lInfo.Text = TEXTINFO_AutoLogout;
             HelpPageIndex = HELPINFO_AutoLogout;
 
-            CurrentForm = new AccessControlAutoLogoutForm(this);
+            CurrentForm = new AccessControlAutoLogoutForm(_iSimpleApp);
         }
 
 
