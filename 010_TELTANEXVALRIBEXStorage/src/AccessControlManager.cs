@@ -106,6 +106,24 @@ namespace TELTANEX.VALRIBEX.Storage
         }
 
         /// <summary>
+        /// True when the current user may read the parameter, or change it when write is true:
+        /// always while access control is off or the parameter's device is not under it, and for
+        /// the administrator; otherwise the parameter's access rights must allow it for the user's
+        /// permission set there (a user with no set there has no right).
+        /// </summary>
+        public static bool HasParameterRight(StateVariable sv, bool write)
+        {
+            AccessControlInfo.RoleIndex role;
+            Node node = sv.Node;
+            if (node == null || ControlledDevice(node.Address, out role) == null || role == AccessControlInfo.RoleIndex.AdminRole)
+            {
+                return true;
+            }
+            return role != AccessControlInfo.RoleIndex.None
+                && (write ? AccessControlInfo.CanWrite(sv.AccessRights, (int)role) : AccessControlInfo.CanRead(sv.AccessRights, (int)role));
+        }
+
+        /// <summary>
         /// The node manager of a device under access control, with the current user's permission
         /// set there; null when access control is off or the device is not under it.
         /// </summary>

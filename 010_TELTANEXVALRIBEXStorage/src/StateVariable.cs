@@ -217,18 +217,22 @@ namespace TELTANEX.VALRIBEX.Storage
             set { _isSensor = value; }
         }
 
+        /// <summary>
+        /// True when the value may be read: the developer allows it and so do the access rights
+        /// for the logged-in user (see AccessControlManager.HasParameterRight).
+        /// </summary>
         public bool IsReadable
         {
-            get { return _developerIsReadable; }
+            get { return _developerIsReadable && AccessControlManager.HasParameterRight(this, false); }
         }
 
         /// <summary>
-        /// True when the value may be changed: the developer allows it, it is no sensor and the
-        /// READONLY flag is clear.
+        /// True when the value may be changed: the developer allows it, it is no sensor, the
+        /// READONLY flag is clear and the access rights let the logged-in user change it.
         /// </summary>
         public bool IsWriteable
         {
-            get { return _developerIsWritable && !_isSensor && (_flags & SVFLAGS.READONLY) == 0; }
+            get { return _developerIsWritable && !_isSensor && (_flags & SVFLAGS.READONLY) == 0 && AccessControlManager.HasParameterRight(this, true); }
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using NUnit.Framework;
 using TELTANEX.VALRIBEX.AccessControl;
 using TELTANEX.VALRIBEX.Components;
 using TELTANEX.VALRIBEX.Components.AccessControl;
+using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Tests.Controls;
@@ -90,6 +91,26 @@ namespace TELTANEX.VALRIBEX.Tests.AccessControl
             Assert.IsTrue(AccessControlInfo.CanWrite(rights, 1));
             Assert.IsTrue(AccessControlInfo.CanRead(rights, 2));
             Assert.IsTrue(_app.IsDirty);
+        }
+
+        [Test]
+        public void AUserOfSet2CannotChangeAMuteWhoseSet2WriteIsClearedAndTheAdministratorCan()
+        {
+            StateVariable mute = _device[TestDevice.MuteId];
+            mute.AccessRights = 0x20;
+            TeltaNexCheckBox box = TestDevice.Bind(new TeltaNexCheckBox(), TestDevice.MuteId);
+            using (ControlHost.Show(box))
+            {
+                LogInUserWithSet(AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_2);
+                Assert.IsFalse(box.IsWriteable);
+                ControlHost.Mouse(box, "OnMouseClick", 5, 5);
+                Assert.AreEqual((byte)0, mute.Value);
+
+                Session.CurrentUser = AccessControlManager.AdminUser;
+                Assert.IsTrue(box.IsWriteable);
+                ControlHost.Mouse(box, "OnMouseClick", 5, 5);
+                Assert.AreEqual((byte)1, mute.Value);
+            }
         }
     }
 }

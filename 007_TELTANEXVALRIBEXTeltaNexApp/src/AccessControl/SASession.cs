@@ -59,12 +59,24 @@ namespace TELTANEX.VALRIBEX.AccessControl
         }
 
         /// <summary>
+        /// Raised when a user is made the current one (logs in or out).
+        /// </summary>
+        public event TELTANEX.VALRIBEX.Storage.SessionChangedEvent CurrentUserChanged;
+
+        /// <summary>
         /// The logged-in user; never null.
         /// </summary>
         public SAUser CurrentUser
         {
             get { return _currentUser; }
-            set { _currentUser = value; }
+            set
+            {
+                _currentUser = value;
+                if (CurrentUserChanged != null)
+                {
+                    CurrentUserChanged();
+                }
+            }
         }
 
         public acConfigMode CurrentMode

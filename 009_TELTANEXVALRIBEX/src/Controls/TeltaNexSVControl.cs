@@ -38,6 +38,7 @@ namespace TELTANEX.VALRIBEX.Controls
         public EventHandler ValueChanged;
 
         private readonly SvChangeHandler _svChangedHandler;
+        private readonly SessionChangedEvent _userChangedHandler;
         private QBandwidthConvertHandler _bandwidthHandler;
         private bool _subscribed;
         private bool _isReadable = true;
@@ -52,6 +53,7 @@ namespace TELTANEX.VALRIBEX.Controls
         public TeltaNexSVControl()
         {
             _svChangedHandler = new SvChangeHandler(SvChanged);
+            _userChangedHandler = delegate { SvChanged(this, null, eSvChangeType.enAccessRights); };
             _controlAttachMode = ControlAttachMode.Unattached;
         }
 
@@ -440,7 +442,8 @@ namespace TELTANEX.VALRIBEX.Controls
         }
 
         /// <summary>
-        /// Starts taking the parameters' change notifications.
+        /// Starts taking the parameters' change notifications, and a log-in of another user, whose
+        /// rights on them may differ.
         /// </summary>
         public void Subscribe()
         {
@@ -453,6 +456,7 @@ namespace TELTANEX.VALRIBEX.Controls
                         svi.SubscribeSvChangedEvents(_svChangedHandler);
                     }
                 }
+                AccessControlManager.CurrentSession.CurrentUserChanged += _userChangedHandler;
                 _subscribed = true;
             }
         }
@@ -471,6 +475,7 @@ namespace TELTANEX.VALRIBEX.Controls
                         svi.UnsubscribeSvChangedEvents(_svChangedHandler);
                     }
                 }
+                AccessControlManager.CurrentSession.CurrentUserChanged -= _userChangedHandler;
                 _subscribed = false;
             }
         }
