@@ -201,8 +201,8 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
         }
 
         // Sections go through compression and come back, including those the writer and the
-        // reader name differently: window sets, logic statements, composite groupings with the
-        // band mapping, and the access-control settings.
+        // reader name differently: window sets, logic statements (one with no parameters),
+        // composite groupings with the band mapping, and the access-control settings.
         [Test]
         public void SectionsReadBackThroughCompression()
         {
@@ -210,6 +210,10 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
             statement.Name = "Clip";
             statement.Threshold = 4;
             statement.StateVariableItems = new List<StateVariableItem> { new StateVariableItem(new IQNetAddress(Left, 0, CatalogueAmp.ObjectAddress), CatalogueAmp.GainId, 0) };
+            // A rule as the rule editor makes it, with no parameters.
+            LogicStatement noParameters = new LogicStatement();
+            noParameters.Name = "Note";
+            noParameters.StateVariableItems = new List<StateVariableItem>();
             Guid group = Guid.NewGuid();
             CompositeBandMapping.ClearAll();
             CompositeBandMapping.Initialize(group);
@@ -222,7 +226,7 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
                 using (VenueFileWriter writer = new VenueFileWriter(_file, 4))
                 {
                     writer.WriteWindowSets(new List<FormStateCollection> { new FormStateCollection("Show"), new FormStateCollection("Rehearsal") });
-                    writer.WriteLogicStatements(new List<LogicStatement> { statement });
+                    writer.WriteLogicStatements(new List<LogicStatement> { noParameters, statement });
                     writer.WriteCompositeTree();
                     writer.WriteAccessControl();
                     writer.Close();
@@ -238,8 +242,9 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
                 CollectionAssert.AreEqual(new[] { "Show", "Rehearsal" }, reader.ReadWindowSets().Select(s => s.Name));
                 reader.Close();
 
-                Assert.AreEqual(4, statements.Single().Threshold);
-                Assert.AreEqual(CatalogueAmp.GainId, statements.Single().StateVariableItems.Single().svID);
+                CollectionAssert.AreEqual(new[] { "Note", "Clip" }, statements.Select(s => s.Name));
+                Assert.AreEqual(4, statements[1].Threshold);
+                Assert.AreEqual(CatalogueAmp.GainId, statements[1].StateVariableItems.Single().svID);
                 CompositeBandMapping.Initialize(group);
                 Assert.IsInstanceOf<PEQ_Params>(CompositeBandMapping.GetParameters(2).Single());
                 SAUser read = AccessControlManager.CurrentSession.FindUser("stage manager");

@@ -462,9 +462,12 @@ namespace TELTANEX.VALRIBEX.Controls
                             }
                         }
                     }
-                    // Only reached when a non-empty StateVariableItems element was found.
-                    r.ReadEndElement(); // </ LogicStatement >
                 }
+                else if (r.Name == "StateVariableItems")
+                {
+                    r.Read(); // past <StateVariableItems Length="0" />, a rule with no parameters
+                }
+                r.ReadEndElement(); // </ LogicStatement >
             }
         }
 
