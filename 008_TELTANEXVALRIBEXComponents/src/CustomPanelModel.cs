@@ -481,6 +481,7 @@ namespace TELTANEX.VALRIBEX.Components
         public List<CustomControlPanel> GetNewPanelsFromStream(Stream stream)
         {
             List<CustomControlPanel> panels = new List<CustomControlPanel>();
+            bool ownImages = false;
 
             // Reading always starts from the beginning of the stream, whatever its current
             // position.
@@ -502,6 +503,7 @@ namespace TELTANEX.VALRIBEX.Components
                                 // Integrating is reset in finally so a failed read does not leave
                                 // the librarian in integrating mode.
                                 ImageLibrarian.Instance.Integrating = true;
+                                ownImages = true;
                                 ImageLibrarian.Instance.FromXml(xtrArray);
                                 break;
                             case "Panel":
@@ -548,7 +550,12 @@ namespace TELTANEX.VALRIBEX.Components
             {
                 if (xtrArray != null) { xtrArray.Close(); }
 
-                ImageLibrarian.Instance.Integrating = false;
+                // A panel of a venue file comes without images; the venue's images integrated
+                // by VenueFileReader stay in force for its other panels.
+                if (ownImages)
+                {
+                    ImageLibrarian.Instance.Integrating = false;
+                }
             }
 
             return panels;

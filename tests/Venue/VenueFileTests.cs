@@ -15,6 +15,7 @@ using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.Tests.Catalogue;
 using TELTANEX.VALRIBEX.Tests.Graphs;
+using TELTANEX.VALRIBEX.Tests.Panels;
 using TELTANEX.VALRIBEX.Utils;
 
 namespace TELTANEX.VALRIBEX.Tests.Venue
@@ -73,16 +74,25 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
         }
 
         /// <summary>
+        /// A custom panel of the venue with a picture of one colour.
+        /// </summary>
+        private static CustomControlPanel AddPanel(string name, uint id, Color color)
+        {
+            CustomControlPanel panel = new CustomControlPanel();
+            panel.Name = name;
+            panel.FormId = new FormId(0, 0, id);
+            panel.BackgroundImageInfo = ImageLibrarian.Instance.LookupResource(Png(color), ResType.FILE);
+            CustomPanelModel.Instance.AddPanel(panel.Name, panel, false);
+            return panel;
+        }
+
+        /// <summary>
         /// Saves the two devices, as a venue of six sections with a custom panel and its image and
         /// a master panel of both devices.
         /// </summary>
         private void SaveVenue()
         {
-            CustomControlPanel panel = new CustomControlPanel();
-            panel.Name = "Front";
-            panel.FormId = new FormId(0, 0, 71);
-            panel.BackgroundImageInfo = ImageLibrarian.Instance.LookupResource(Png(Color.Olive), ResType.FILE);
-            CustomPanelModel.Instance.AddPanel(panel.Name, panel, false);
+            CustomControlPanel panel = AddPanel("Front", 71, Color.Olive);
             MasterControlPanelManager.Instance.AddPanel(new MasterControlPanelItem(typeof(CatalogueMonitor).FullName, typeof(CatalogueMonitor).Assembly.Location,
                 "Amps", new List<PanelNode> { new PanelNode("Left", "TestAmp", 9001, Left), new PanelNode("Right", "TestAmp", 9001, Right) }));
             using (VenueFileWriter writer = new VenueFileWriter(_file, 6))
@@ -172,6 +182,37 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
             Assert.AreNotEqual(Left, moved.Address);
             Assert.AreEqual(new object[] { @"\Room", -12.5f }, new object[] { moved.GroupPath, moved[CatalogueAmp.GainId].Value });
             Assert.AreEqual(@"\Room", NodeCollectionManager.Instance.GetNodeByAddress(Right).GroupPath);
+        }
+
+        // A venue imported into an open one whose pictures have the handles of the file's: the
+        // file's pictures get free handles, and every panel keeps its own picture.
+        [Test]
+        public void ImportedPicturesAtTakenHandlesLeaveTheOpenVenuesPictures()
+        {
+            using (VenueFileWriter writer = new VenueFileWriter(_file, 4))
+            {
+                writer.WriteVenueHeader();
+                writer.WriteCustomControlPanels(new List<FormId> { AddPanel("Front", 71, Color.Olive).FormId, AddPanel("Back", 72, Color.Teal).FormId });
+                writer.WriteImageLibrarian();
+                writer.Close();
+            }
+            CustomPanelModel.Instance.ClearAll();
+            ImageLibrarian.Instance.Clear();
+            AddPanel("Stage", 73, Color.Red);
+            AddPanel("Bar", 74, Color.Blue);
+            DesignerHost host = new DesignerHost();
+            CustomPanelsPresenter.CreateInstance(null, CustomPanelModel.Instance, host, host);
+            VenueFileReader reader = new VenueFileReader(_file);
+            reader.IsImporting = true;
+            reader.ReadImageLibrarian(true);
+            reader.ReadCustomControlPanels(true);
+            reader.Close();
+            CustomPanelsPresenter.DestoryInstance();
+
+            string[] names = { "Stage", "Bar", "Front", "Back" };
+            CollectionAssert.AreEqual(new[] { Color.Red, Color.Blue, Color.Olive, Color.Teal }.Select(c => c.ToArgb()),
+                names.Select(n => ((Bitmap)ImageLibrarian.Instance.GetImage(CustomPanelModel.Instance.GetCustomPanel(n).BackgroundImageInfo.Handle, false)).GetPixel(1, 1).ToArgb()));
+            CustomPanelModel.Instance.ClearAll();
         }
 
         // The header says how many sections follow, the file version and the venue file mark;

@@ -665,9 +665,10 @@ namespace TELTANEX.VALRIBEX.Components.VenueFileIO
             {
                 return;
             }
-            // Integration is turned off before loading. A normal open clears the existing library
-            // first; an import merges into it.
-            ImageLibrarian.Instance.Integrating = false;
+            // A normal open clears the existing library first and takes the file's handles; an
+            // import integrates into it, so a picture of the file at a taken handle gets a free
+            // one, and the import's panels are forwarded to it until Close.
+            ImageLibrarian.Instance.Integrating = isImport;
             if (!isImport)
             {
                 ImageLibrarian.Instance.Clear();
@@ -893,6 +894,8 @@ namespace TELTANEX.VALRIBEX.Components.VenueFileIO
 
 		public void Close()
 		{
+			// Ends the integration of an import's pictures (ReadImageLibrarian).
+			ImageLibrarian.Instance.Integrating = false;
 			venueFile.Close();
 		}
 
