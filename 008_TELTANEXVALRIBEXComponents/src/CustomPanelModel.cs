@@ -39,6 +39,7 @@ namespace TELTANEX.VALRIBEX.Components
             _instance = this;
             
             TeltaNexApplication.CustomPanelNotification = this;
+            Storage.Presets.CustomPanels.Manager = this;
         }
 
         /// <summary>

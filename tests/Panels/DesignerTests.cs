@@ -396,6 +396,24 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
         }
 
         [Test]
+        public void APanelLinkNamedAfterACustomPanelOpensIt()
+        {
+            CustomControlPanel target = _presenter.PanelFactory("Stage mix");
+            CustomPanelModel.Instance.AddPanel(target.Name, target, true);
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexPanelLink link = Insert<TeltaNexPanelLink>(designer);
+            Select(designer, link);
+            _host.Grid.Edit("PanelLink", "Stage mix");
+            FormId id = designer.CustomForm.FormId;
+            designer.Close();
+
+            // The running panel's link opens the panel it names.
+            Control running = CustomPanelModel.Instance.GetFormProxy(id).Form.Controls[0];
+            ControlHost.Mouse(running, "OnMouseClick", 5, 5);
+            CollectionAssert.AreEqual(new[] { target.FormId }, _host.Displayed);
+        }
+
+        [Test]
         public void ControlsOfOneKindGetDifferentNamesOnThePanel()
         {
             ControlPanelForm designer = NewPanelInDesigner();

@@ -9,7 +9,7 @@ namespace TELTANEX.VALRIBEX.Storage.Presets
         private static ICustomPanelManager _manager;
 
         /// <summary>
-        /// The keeper of the panels; null until the host sets it.
+        /// The keeper of the panels; null until the custom panel model is made, which registers itself.
         /// </summary>
         public static ICustomPanelManager Manager
         {
