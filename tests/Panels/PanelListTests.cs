@@ -215,5 +215,22 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             CollectionAssert.AreEqual(new[] { "Bar" }, Names());
             File.Delete(file);
         }
+
+        [Test]
+        public void APanelKeepsItsNameThroughTheDesignerExportAndImport()
+        {
+            CustomControlPanel panel = NewPanel("Stage mix");
+            ControlPanelForm designer = _presenter.LoadInDesigner(panel, true);
+            Assert.AreEqual("Stage mix", designer.Text);
+            _host.CloseDesigner(panel.FormId);
+            string file = Path.Combine(Path.GetTempPath(), "panel-name-test.panel");
+            _presenter.ExportPanels(file, new List<string> { "Stage mix" });
+
+            _model.ClearAll();
+            _presenter.ImportPanel(file);
+            File.Delete(file);
+            CollectionAssert.AreEqual(new[] { "Stage mix" }, Names());
+            Assert.AreEqual("Stage mix", _host.Open[0].CustomForm.PanelName);
+        }
     }
 }

@@ -216,30 +216,15 @@ namespace TELTANEX.VALRIBEX.Controls
         }
 
         /// <summary>
-        /// The panel's name, which panel lists and presets know it by (the form's Name).
+        /// The panel's name, which panel lists and presets know it by (the form's Name). In the
+        /// designer it is not the name of the form's site, which takes a name the designer makes.
         /// </summary>
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string PanelName
         {
-            get { return (Site != null) ? Site.Name : Name; }
-            set
-            {
-                if (Site != null && Site.Name != value)
-                {
-                    try
-                    {
-                        // A sited form is renamed through its site, which renames Name too.
-                        Site.Name = value;
-                        return;
-                    }
-                    catch (Exception e)
-                    {
-                        TeltaNexLog.Log(e);
-                    }
-                }
-                Name = value;
-            }
+            get { return Name; }
+            set { Name = value; }
         }
 
         /// <summary>
