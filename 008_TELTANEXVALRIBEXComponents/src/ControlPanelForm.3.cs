@@ -592,6 +592,13 @@ namespace TELTANEX.VALRIBEX.Components
                 }
             }
 
+            // A panel renamed in the grid takes its new name (or keeps its old one, when the
+            // rename is refused) in the window title too.
+            if (item.PropertyDescriptor != null && item.PropertyDescriptor.Name == "PanelNameWithUpdate")
+            {
+                UpdatePanelName((string)e.OldValue, CustomForm.PanelName);
+            }
+
             // The same label appears in two different enumerations, so a change under this label
             // refreshes the selection info explicitly.
             if (e.ChangedItem.Label == "System Functions") // edge case based on string resuses in two different enumerations...

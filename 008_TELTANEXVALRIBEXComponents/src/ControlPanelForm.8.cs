@@ -53,7 +53,7 @@ namespace TELTANEX.VALRIBEX.Components
                 pi.SetValue(ctrl, oldValue, null);
                 // A panel rename also updates the form's own record of the name; here the
                 // arguments are (current, restored), the reverse of Execute.
-                if (propertyName == "PanelName")
+                if (propertyName == "PanelName" || propertyName == "PanelNameWithUpdate")
                     cpf.UpdatePanelName((string)newValue, (string)oldValue);
                 changeSvc.OnComponentChanged(ctrl, desc, newValue, oldValue);
                 // A rename renames the site too; the next run looks the control up by its new name.
@@ -76,7 +76,7 @@ namespace TELTANEX.VALRIBEX.Components
                 changeSvc.OnComponentChanging(ctrl, desc);
                 pi.SetValue(ctrl, newValue, null);
                 // Same rename handling as Unexecute, with the arguments swapped: (old, new).
-                if (propertyName == "PanelName")
+                if (propertyName == "PanelName" || propertyName == "PanelNameWithUpdate")
                     cpf.UpdatePanelName((string)oldValue, (string)newValue);
                 changeSvc.OnComponentChanged(ctrl, desc, oldValue, newValue);
                 ctrlName = ctrl.Site.Name;

@@ -381,15 +381,19 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             Caretaker.Instance.Undo();
             Assert.AreNotEqual("Gain", label.Text);
 
-            // The panel is renamed in the grid; undo and redo rename it in the list too.
+            // The panel is renamed in the grid; undo and redo rename it in the list and the
+            // window title too.
             string oldName = designer.CustomForm.PanelName;
             Select(designer, designer.CustomForm);
             _host.Grid.Edit("PanelNameWithUpdate", "Balcony");
             Assert.AreSame(designer.CustomForm, CustomPanelModel.Instance.GetCustomPanel("Balcony"));
+            Assert.AreEqual("Balcony", designer.Text);
             Caretaker.Instance.Undo();
             Assert.AreEqual(oldName, designer.CustomForm.PanelName);
+            Assert.AreEqual(oldName, designer.Text);
             Caretaker.Instance.Redo();
             Assert.AreEqual("Balcony", designer.CustomForm.PanelName);
+            Assert.AreEqual("Balcony", designer.Text);
             Assert.AreSame(designer.CustomForm, CustomPanelModel.Instance.GetCustomPanel("Balcony"));
             Assert.AreSame(designer, ControlPanelForm.LookupControlPanelForm(designer.CustomForm.FormId));
             Assert.AreSame(label, ControlPanelForm.FindControl(designer, label.Site.Name));
