@@ -158,14 +158,27 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             Assert.AreEqual(TestDevice.GainId, knob.StateVariableItems[0].svID);
         }
 
-        // Link to Graph names the graph and its widget, page-selector and channel-selector panels to each other.
+        /// <summary>
+        /// Inserts a container onto the panel from the Insert menu of the panel's context menu.
+        /// </summary>
+        private static T InsertContainer<T>(ControlPanelForm designer, string name) where T : Control
+        {
+            Select(designer, designer.CustomForm);
+            OpenMenu(designer);
+            ToolStripMenuItem containers = (ToolStripMenuItem)Find(Item(designer, "insertToolStripMenuItem").DropDownItems, "Containers");
+            Find(containers.DropDownItems, name).PerformClick();
+            return (T)designer.CustomForm.Controls[0];
+        }
+
+        // Link to Graph names the graph and its widget, page-selector and channel-selector panels
+        // to each other; the widget and page-selector panels come from the Insert menu.
         [Test]
         public void LinkToGraphJoinsAnEQGraphToItsWidgetAndSelectorPanels()
         {
             ControlPanelForm designer = NewPanelInDesigner();
             TeltaNexEQGraph graph = Insert<TeltaNexEQGraph>(designer);
-            TeltaNexWidgetPanel widgets = Insert<TeltaNexWidgetPanel>(designer);
-            TeltaNexSelectorPanel pages = Insert<TeltaNexSelectorPanel>(designer);
+            TeltaNexWidgetPanel widgets = InsertContainer<TeltaNexWidgetPanel>(designer, "Widget Panel");
+            TeltaNexSelectorPanel pages = InsertContainer<TeltaNexSelectorPanel>(designer, "Selector Panel");
             TeltaNexSelectorPanel channels = Insert<TeltaNexSelectorPanel>(designer);
             channels.SelectorType = SelectorType.ChannelType;
             Select(designer, graph, widgets, pages, channels);

@@ -16,7 +16,11 @@ namespace TELTANEX.VALRIBEX.Graphs
 	/// or channel in the graph, and a selection made in the graph lights its button. The graph
 	/// is found by name (GraphName) on the panel's form.
 	/// </summary>
+	[ToolboxName("Selector Panel")]
+	[TeltaNexContainer]
 	[Designer(typeof(TeltaNexSelectorPanelDesigner))]
+	[ToolboxOrder(40)]
+	[ToolboxBitmap(typeof(resfinder), "TELTANEX.VALRIBEX.Controls.Images.Panel.bmp")]
 	public class TeltaNexSelectorPanel : TeltaNexPanel
 	{
 		private SelectorType _selectorType = SelectorType.PageType;

@@ -15,7 +15,11 @@ namespace TELTANEX.VALRIBEX.Graphs
 	/// carrying it. State variables cannot be dropped onto the panel (see
 	/// TeltaNexWidgetPanelDesigner), and parameter editors refuse to change its widgets.
 	/// </summary>
+	[ToolboxName("Widget Panel")]
+	[TeltaNexContainer]
 	[Designer(typeof(TeltaNexWidgetPanelDesigner))]
+	[ToolboxOrder(30)]
+	[System.Drawing.ToolboxBitmap(typeof(resfinder), "TELTANEX.VALRIBEX.Controls.Images.Panel.bmp")]
 	public class TeltaNexWidgetPanel : TeltaNexPanel
 	{
 		private WidgetAssignment[] _widgetAssignments = new WidgetAssignment[0];
