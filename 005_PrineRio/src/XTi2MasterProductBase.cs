@@ -59,11 +59,16 @@ namespace PrineRio
             uint id = (uint)((channel << 8) | (byte)panel);
             layout.AddButton(text, delegate
             {
-                MasterControlPanel form = FormFactory(new FormId(0, 0, id));
+                // A master panel's child window: kind 2, with the master panel's slot (the low
+                // byte of its id) in bits 16 to 23, as the master panel manager maps children.
+                uint slot = (FormId != null) ? (FormId.ID & 0xFF) << 16 : 0;
+                FormId childId = new FormId(0, 2, slot | id);
+                MasterControlPanel form = FormFactory(childId);
                 if (form == null)
                 {
                     return;
                 }
+                form.FormId = childId;
                 if (TeltaNexApplication.IDisplayPanel != null)
                 {
                     TeltaNexApplication.IDisplayPanel.DisplayPanel(new FormProxy(form, form.FormId, null, FormTypes.View));

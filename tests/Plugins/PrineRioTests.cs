@@ -5,12 +5,14 @@ using System.Windows.Forms;
 using GarveFen;
 using NUnit.Framework;
 using PrineRio;
+using TELTANEX.VALRIBEX.Components;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Graphs;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.TeltaNexApp;
 using TELTANEX.VALRIBEX.Tests.AccessControl;
 using TELTANEX.VALRIBEX.Tests.Controls;
+using TELTANEX.VALRIBEX.Tests.Panels;
 using Amp = PrineRio.PrineRio;
 
 namespace TELTANEX.VALRIBEX.Tests.Plugins
@@ -212,6 +214,32 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             Assert.IsNull(master.FormFactory(new FormId(0, 0, (uint)CQPanels.INTERNAL)));
             Assert.IsInstanceOf<XTi2MasterXOverForm>(XTi2MasterChannelFormManager.GetMasterFormProxy(new FormId(0, 0, 4),
                 new List<PanelNodeChannel> { new PanelNodeChannel("Amp 5", first.ClassName, 143, 5, new List<Channel> { new Channel("Output 1", 1, eChannelType.Output) }) }));
+        }
+
+        // The master panel, run from the panel list, opens its windows in the host, each with an
+        // id of its own.
+        [Test]
+        public void TheMasterPanelsWindowsOpenWithTheirOwnIds()
+        {
+            Amp first = Make<Amp>(5);
+            DesignerHost host = new DesignerHost();
+            MasterControlPanelManager manager = new MasterControlPanelManager();
+            manager.Initialize();
+            manager.AddMasterControlPanel(new MasterControlPanelType("XTi 2 Master Panel", typeof(XTi2MasterProductForm).FullName,
+                typeof(XTi2MasterProductForm).Assembly.Location, new List<ushort> { 143 }));
+            MasterPanelPresenter.Instance.Initialize(null, manager, host);
+            MasterPanelPresenter.Instance.AddPanel(new MasterControlPanelItem(typeof(XTi2MasterProductForm).FullName, "", "Amps",
+                new List<PanelNode> { new PanelNode("Amp 5", first.ClassName, 143, 5) }));
+            MasterPanelPresenter.Instance.ActivatePanel("Amps");
+            Form master = host.Running[manager.GetFormId("Amps").ToString()];
+            master.Show();
+
+            ((Button)master.Controls.Find("Limiter 2", true)[0]).PerformClick();
+            ((Button)master.Controls.Find("Delay", true)[0]).PerformClick();
+            host.CloseAll();
+            Assert.AreEqual(2, host.Displayed.Count);
+            Assert.AreEqual(2, host.Displayed[0].Type);
+            Assert.AreNotEqual(host.Displayed[0], host.Displayed[1]);
         }
     }
 }
