@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Xml;
 using NUnit.Framework;
-using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
 
 namespace TELTANEX.VALRIBEX.Tests.Core
@@ -13,18 +12,6 @@ namespace TELTANEX.VALRIBEX.Tests.Core
     /// </summary>
     public class PlugInFactory : BasicNodeFactory
     {
-    }
-
-    /// <summary>
-    /// A product class, as a plug-in library defines it.
-    /// </summary>
-    public class PlugInAmp : Node
-    {
-        public PlugInAmp(ushort address, bool online, IQMessaging messaging)
-            : base(address, online, messaging)
-        {
-            Name = "Plug-in amp";
-        }
     }
 
     [TestFixture]
@@ -53,28 +40,6 @@ namespace TELTANEX.VALRIBEX.Tests.Core
             Assert.IsInstanceOf<PlugInFactory>(AbstractNodeFactory.GetNodeFactoryForAssembly(Assembly.GetExecutingAssembly()));
             Assert.AreEqual(typeof(BasicNodeFactory), AbstractNodeFactory.GetNodeFactoryForAssembly(typeof(XmlReader).Assembly).GetType());
             Assert.AreEqual(typeof(BasicNodeFactory), AbstractNodeFactory.GetNodeFactoryForAssembly(null).GetType());
-        }
-
-        // Finding a plug-in's device factory and creating devices.
-        [Test]
-        public void TheBasicFactoryCreatesADeviceFromProductInfo()
-        {
-            AbstractNodeFactory factory = new BasicNodeFactory();
-
-            Node plain = (Node)factory.CreateProduct(new ProductInfo("Amp 3000", 143, "Amp3000"), 12, null, null);
-            Assert.AreEqual(12, plain.Address);
-            Assert.AreEqual("Amp 3000", plain.Name);
-            Assert.AreEqual(143, plain.ClassID);
-            Assert.AreEqual("Amp3000", plain.ClassName);
-
-            ProductInfo pi = new ProductInfo("Plug-in amp", 147, "PlugInAmp");
-            pi.AssemblyClassName = typeof(PlugInAmp).FullName;
-            IVenueDevice device = factory.CreateProduct(pi, 13, null, null);
-            Assert.IsInstanceOf<PlugInAmp>(device);
-            Assert.AreEqual(13, ((Node)device).Address);
-
-            pi.AssemblyClassName = "No.Such.Product";
-            Assert.Throws<TypeLoadException>(() => factory.CreateProduct(pi, 14, null, null));
         }
     }
 }

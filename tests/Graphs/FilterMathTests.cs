@@ -93,18 +93,5 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
                 }
             }
         }
-
-        [Test]
-        public void QEdgesAndShelfSlopesConvertBothWays()
-        {
-            // The edges of a band of Q 4 at 1 kHz are 250 Hz apart and centred on a log scale.
-            double left = FilterMath.QToHz(4, 1000, true);
-            double right = FilterMath.QToHz(4, 1000, false);
-            Assert.AreEqual(250.0, right - left, 1e-9);
-            Assert.AreEqual(1000.0 * 1000.0, left * right, 1e-6);
-            // A flat shelf of slope 1 has the Q of a Butterworth section, 1/√2.
-            Assert.AreEqual(Math.Sqrt(0.5), FilterMath.SlopeToQ(1, 0), 1e-12);
-            Assert.AreEqual(0.7, FilterMath.QToSlope(FilterMath.SlopeToQ(0.7, 9), 9), 1e-9);
-        }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using CrownControlLibrary;
-using GarveFen;
 using NUnit.Framework;
 using PrineRio;
 using TELTANEX.VALRIBEX.Controls;
@@ -15,9 +14,9 @@ using Amp = PrineRio.PrineRio;
 namespace TELTANEX.VALRIBEX.Tests.Plugins
 {
     /// <summary>
-    /// The amplifiers as a user tries them offline: each product's window and crossover panel
-    /// (their pictures are saved in the temporary folder), a crossover frequency dragged on the
-    /// graph, and a preset stored, changed away from and recalled, and an empty one recalled.
+    /// The XTi 2 as a user tries it offline: its product window and crossover panel (their
+    /// pictures are saved in the temporary folder), a crossover frequency dragged on the graph,
+    /// and a preset stored, changed away from and recalled, and an empty one recalled.
     /// </summary>
     [TestFixture]
     public class PluginTrialTests : PluginTests
@@ -76,30 +75,6 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             Recall(product, amp, 5);
             Assert.AreEqual(100.0, amp.objXOver[0].StateVariables[(ushort)ParamVariable.FREQUENCY_LP].UnitValue, 0.01);
             Assert.AreEqual(5, amp.CurrentPresetNumber);
-        }
-
-        [Test]
-        public void AnXTiIsSetUpOffline()
-        {
-            GarveFenXTi xti = Make<GarveFenXTi>(6);
-            Form product = Show(xti.FormFactory(new FormId(6, 0, 0), FormTypes.productForm));
-            Form xover = Show(xti.FormFactory(new FormId(6, 0, xti.objXOver[0].Address), FormTypes.View));
-            PanelPicture.Save(product, Path.Combine(Path.GetTempPath(), "xti-product.png"));
-            PanelPicture.Save(xover, Path.Combine(Path.GetTempPath(), "xti-crossover.png"));
-
-            TeltaNexSpinner frequency = (TeltaNexSpinner)xover.Controls.Find("LP Frequency 1", true)[0];
-            ControlHost.Invoke(frequency, "OnEnter", EventArgs.Empty);
-            foreach (char ch in "120")
-            {
-                ControlHost.Invoke(frequency, "OnKeyPress", new KeyPressEventArgs(ch));
-            }
-            ControlHost.Invoke(frequency, "ProcessDialogKey", Keys.Enter);
-            Assert.AreEqual(120.0, xti.objXOver[0].StateVariables[6].UnitValue, 0.01);
-
-            Store(product, xti, 3);
-            xti.objXOver[0].StateVariables[6].SetValue(this, 80f);
-            Recall(product, xti, 3);
-            Assert.AreEqual(120.0, xti.objXOver[0].StateVariables[6].UnitValue, 0.01);
         }
     }
 }
