@@ -1,7 +1,7 @@
 namespace TELTANEX.VALRIBEX.Storage.Presets
 {
     /// <summary>
-    /// Finds custom panels (the panels users build in the panel designer) by name or id through the manager the host registers in Manager. While no
+    /// Finds custom panels (the panels users build in the panel designer) by name or id through the manager registered in Manager (the custom panel model). While no
     /// manager is registered every lookup finds nothing: null ids and names, no panel names.
     /// </summary>
     public static class CustomPanels

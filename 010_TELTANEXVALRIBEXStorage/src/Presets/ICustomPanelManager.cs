@@ -1,9 +1,9 @@
 namespace TELTANEX.VALRIBEX.Storage.Presets
 {
     /// <summary>
-    /// The keeper of a kind of user-built panels (custom panels, room panels), which the host hands
-    /// to CustomPanels.Manager or RoomPanels.Manager at start-up. Lookups by name and by id, and the
-    /// panels' presets.
+    /// The keeper of a kind of user-built panels (custom panels, room panels), registered in
+    /// CustomPanels.Manager (by the custom panel model) or RoomPanels.Manager. Lookups by name and
+    /// by id, and the panels' presets.
     /// </summary>
     public interface ICustomPanelManager
     {
