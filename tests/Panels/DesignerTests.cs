@@ -381,18 +381,40 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             Caretaker.Instance.Undo();
             Assert.AreNotEqual("Gain", label.Text);
 
-            // The panel is renamed in the grid; undo and redo rename it in the list too.
+            // The panel is renamed in the grid; undo and redo rename it in the list and the
+            // window title too.
             string oldName = designer.CustomForm.PanelName;
             Select(designer, designer.CustomForm);
             _host.Grid.Edit("PanelNameWithUpdate", "Balcony");
             Assert.AreSame(designer.CustomForm, CustomPanelModel.Instance.GetCustomPanel("Balcony"));
+            Assert.AreEqual("Balcony", designer.Text);
             Caretaker.Instance.Undo();
             Assert.AreEqual(oldName, designer.CustomForm.PanelName);
+            Assert.AreEqual(oldName, designer.Text);
             Caretaker.Instance.Redo();
             Assert.AreEqual("Balcony", designer.CustomForm.PanelName);
+            Assert.AreEqual("Balcony", designer.Text);
             Assert.AreSame(designer.CustomForm, CustomPanelModel.Instance.GetCustomPanel("Balcony"));
             Assert.AreSame(designer, ControlPanelForm.LookupControlPanelForm(designer.CustomForm.FormId));
             Assert.AreSame(label, ControlPanelForm.FindControl(designer, label.Site.Name));
+        }
+
+        [Test]
+        public void APanelLinkNamedAfterACustomPanelOpensIt()
+        {
+            CustomControlPanel target = _presenter.PanelFactory("Stage mix");
+            CustomPanelModel.Instance.AddPanel(target.Name, target, true);
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexPanelLink link = Insert<TeltaNexPanelLink>(designer);
+            Select(designer, link);
+            _host.Grid.Edit("PanelLink", "Stage mix");
+            FormId id = designer.CustomForm.FormId;
+            designer.Close();
+
+            // The running panel's link opens the panel it names.
+            Control running = CustomPanelModel.Instance.GetFormProxy(id).Form.Controls[0];
+            ControlHost.Mouse(running, "OnMouseClick", 5, 5);
+            CollectionAssert.AreEqual(new[] { target.FormId }, _host.Displayed);
         }
 
         [Test]
