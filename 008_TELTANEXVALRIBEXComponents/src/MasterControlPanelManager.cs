@@ -441,8 +441,9 @@ namespace TELTANEX.VALRIBEX.Components
                             temp.PanelContainerType = ipi.PanelContainerType;
                         }
 
-                        // The proxy carries the requested id, which is the child id for child
-                        // forms.
+                        // The form and its proxy carry the requested id, which is the child id
+                        // for child forms.
+                        temp.FormId = formId;
                         FormProxy fp = new FormProxy(temp, formId, new FormsAvailable((byte)FormSigAvailability.NotFixed), FormTypes.Custom);
                         return fp;
                     }

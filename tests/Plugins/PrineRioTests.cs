@@ -228,6 +228,9 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             manager.AddMasterControlPanel(new MasterControlPanelType("XTi 2 Master Panel", typeof(XTi2MasterProductForm).FullName,
                 typeof(XTi2MasterProductForm).Assembly.Location, new List<ushort> { 143 }));
             MasterPanelPresenter.Instance.Initialize(null, manager, host);
+            // A second master panel takes the next slot, which its windows' ids carry.
+            MasterPanelPresenter.Instance.AddPanel(new MasterControlPanelItem(typeof(XTi2MasterProductForm).FullName, "", "Others",
+                new List<PanelNode> { new PanelNode("Amp 5", first.ClassName, 143, 5) }));
             MasterPanelPresenter.Instance.AddPanel(new MasterControlPanelItem(typeof(XTi2MasterProductForm).FullName, "", "Amps",
                 new List<PanelNode> { new PanelNode("Amp 5", first.ClassName, 143, 5) }));
             MasterPanelPresenter.Instance.ActivatePanel("Amps");
@@ -240,6 +243,7 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             Assert.AreEqual(2, host.Displayed.Count);
             Assert.AreEqual(2, host.Displayed[0].Type);
             Assert.AreNotEqual(host.Displayed[0], host.Displayed[1]);
+            Assert.AreEqual(manager.GetFormId("Amps").ID & 0xFF, (host.Displayed[0].ID >> 16) & 0xFF);
         }
     }
 }
