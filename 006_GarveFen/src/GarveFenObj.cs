@@ -66,13 +66,13 @@ namespace GarveFen
                     // lists only itself.
                     if (sv.ID == 40)
                     {
-                        sv.BuddyGroup = BuddyProcessingGroups.Group1;
+                        sv.BuddyGroup = BuddyProcessingGroups.PEQ;
                         sv.BudType = BuddyType.SetAll;
                         sv.Buddies = new int[]{40};            
                     }
                     else
                     {
-                        sv.BuddyGroup = BuddyProcessingGroups.Group1;
+                        sv.BuddyGroup = BuddyProcessingGroups.PEQ;
                         // Rounds the ID down to a multiple of five, so IDs form blocks of five.
                         // For example, ID 17 gives base 15, buddies 15 to 19 plus 40, and type
                         // Index2.
@@ -109,7 +109,7 @@ namespace GarveFen
             {
                 foreach (CrownBaseSV sv in this.StateVariables.Collection)
                 {
-                    sv.BuddyGroup = BuddyProcessingGroups.Group1;
+                    sv.BuddyGroup = BuddyProcessingGroups.PEQ;
                     // Same five-block rule as class 50, but without SV 40. For example, ID 7 gives
                     // buddies 5 to 9 and type Index2.
                     int base5 = sv.ID;
@@ -142,9 +142,9 @@ namespace GarveFen
             {
                 foreach (CrownBaseSV sv in this.StateVariables.Collection)
                 {
-                    // Only IDs 0, 1, 5, 6 and 10 join Group2 and share one buddy list. Any other
+                    // Only IDs 0, 1, 5, 6 and 10 join BANDPASS and share one buddy list. Any other
                     // ID gets int.MaxValue as a marker and keeps the buddies it already had.
-                    sv.BuddyGroup = BuddyProcessingGroups.Group2;
+                    sv.BuddyGroup = BuddyProcessingGroups.BANDPASS;
                     switch (sv.ID)
                     {
                         case 0: sv.BudType = BuddyType.XOver0; break;

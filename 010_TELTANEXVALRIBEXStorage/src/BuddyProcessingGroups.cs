@@ -10,8 +10,6 @@ namespace TELTANEX.VALRIBEX.Storage
     {
         // Device and channel grouping
         CHANNEL = 0,
-        Group1,
-        Group2,
         MotorControl,
 
         // Frequency/gain (EQ) graph curves

@@ -101,7 +101,7 @@ namespace TELTANEX.VALRIBEX.Tests.Catalogue
     /// <summary>
     /// The test product's parameters that other devices' panels may use.
     /// </summary>
-    [WidgetFriendly(BuddyProcessingGroups.Group1)]
+    [WidgetFriendly(BuddyProcessingGroups.PEQ)]
     public enum CatalogueParameters
     {
         [Description("Gain")]

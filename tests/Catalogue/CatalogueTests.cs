@@ -65,7 +65,7 @@ namespace TELTANEX.VALRIBEX.Tests.Catalogue
             Assert.IsTrue(cache.Elements("ControlAttributeInfo").Any(e => (string)e.Attribute("ToolboxName") == "Test - Knob"));
             XElement monitor = cache.Elements("MasterControlPanelType").Single(e => (string)e.Attribute("Name") == "Test Monitor");
             Assert.AreEqual("MONITOR", (string)monitor.Attribute("PanelGenus"));
-            XElement shared = cache.Elements("CollaborationInfoEx").Single(e => (string)e.Attribute("Type") == "Group1");
+            XElement shared = cache.Elements("CollaborationInfoEx").Single(e => (string)e.Attribute("Type") == "PEQ");
             CollectionAssert.AreEqual(new[] { "Gain", "Mute" }, shared.Elements("Parameter").Select(e => e.Value));
         }
 
@@ -82,7 +82,7 @@ namespace TELTANEX.VALRIBEX.Tests.Catalogue
             Assert.IsTrue(host.Completed);
             Assert.IsTrue(File.Exists(CachePath));
             Assert.AreEqual("Test - Knob", host.Controls.Single(c => c.ClassName == typeof(CatalogueKnob).FullName).ToolboxName);
-            Assert.IsTrue(DllLoader.CollaborationInfoListEx.Any(c => c.Type == BuddyProcessingGroups.Group1 && c.NodeClassIDList.Contains(9001)));
+            Assert.IsTrue(DllLoader.CollaborationInfoListEx.Any(c => c.Type == BuddyProcessingGroups.PEQ && c.NodeClassIDList.Contains(9001)));
             Node amp = (Node)NodeCollectionManager.CreateProduct("Stage", "TestAmp", 60, false, null, true, "\\");
             Assert.IsInstanceOf<CatalogueAmp>(amp);
             Assert.AreEqual("Stage", amp.Name);
@@ -128,7 +128,7 @@ namespace TELTANEX.VALRIBEX.Tests.Catalogue
             product.TreeViewImages = new[] { "a.png", "b.png" };
             product.ToolBoxImage = new Bitmap(3, 2);
             CollaborationInfoEx shared = new CollaborationInfoEx();
-            shared.Type = BuddyProcessingGroups.Group2;
+            shared.Type = BuddyProcessingGroups.BANDPASS;
             shared.NubIdx.Add(7);
             shared.Parameter.Add("Gain");
             shared.NodeClassIDList.Add(9001);
@@ -152,7 +152,7 @@ namespace TELTANEX.VALRIBEX.Tests.Catalogue
             CollectionAssert.AreEqual(new ushort[] { 9002 }, productRead.SecondaryClassIDs);
             CollaborationInfoEx sharedRead = new CollaborationInfoEx();
             sharedRead.FromXml(cache.Element("CollaborationInfoEx"));
-            Assert.AreEqual(BuddyProcessingGroups.Group2, sharedRead.Type);
+            Assert.AreEqual(BuddyProcessingGroups.BANDPASS, sharedRead.Type);
             CollectionAssert.AreEqual(new uint[] { 7 }, sharedRead.NubIdx);
             CollectionAssert.AreEqual(new[] { "Gain" }, sharedRead.Parameter);
             CollectionAssert.AreEqual(new ushort[] { 9001 }, sharedRead.NodeClassIDList);

@@ -15,7 +15,7 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
     [TestFixture]
     public class EQGraphTests : GraphDeviceTests
     {
-        private static void Drag(Control c, int x, int y, int toX, int toY)
+        internal static void Drag(Control c, int x, int y, int toX, int toY)
         {
             ControlHost.Mouse(c, "OnMouseDown", x, y);
             ControlHost.Mouse(c, "OnMouseMove", toX, toY);

@@ -188,6 +188,34 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             Assert.IsTrue(Field<TeltaNexPanel>(xover, "pnlIndependent").Visible);
         }
 
+        // An output EQ dropped on an EQ graph becomes a channel of its four bands; the bands of a
+        // new device are off at 0 dB, and a drag from the 0 dB line switches band 1 on and moves
+        // it. A dropped crossover becomes a crossover curve.
+        [Test]
+        public void ADroppedOutputEqShowsItsBandsAndADragMovesThem()
+        {
+            Amp amp = Make<Amp>(5);
+            TeltaNexEQGraph graph = new TeltaNexEQGraph();
+            graph.Size = new System.Drawing.Size(500, 300);
+            graph.AttachObject(amp.objOutputEQ[0]);
+            double[] centres = Array.ConvertAll(graph.Channels[0].Curves, c => ((TeltaNexParametricEQCurve)c).CenterFreq);
+            Assert.AreEqual(new double[] { 100, 1000, 4000, 10000 }, centres);
+            using (ControlHost.Show(graph))
+            {
+                graph.Refresh();
+                int x = (int)graph.ConvertFreqToX(100) + graph.MarginWidth;
+                int y = (int)graph.ConvertGainToY(0) + graph.MarginHeight;
+                Graphs.EQGraphTests.Drag(graph, x, y, x + 60, y - 40);
+                StateVariableCollection band1 = amp.objOutputEQ[0].StateVariables;
+                Assert.AreEqual(1.0, band1[0].UnitValue);
+                Assert.AreEqual(graph.ConvertXToFreq(x + 60 - graph.MarginWidth), band1[1].UnitValue, 2.0);
+                Assert.AreEqual(graph.ConvertYToGain(y - 40 - graph.MarginHeight), band1[3].UnitValue, 0.5);
+            }
+            TeltaNexEQGraph xover = new TeltaNexEQGraph();
+            xover.AttachObject(amp.objXOver[0]);
+            Assert.IsInstanceOf<TeltaNexCrossoverCurve>(xover.Channels[0].Curves[0]);
+        }
+
         // The master panel of two amplifiers drives both, and makes the master windows its
         // buttons ask for.
         [Test]
