@@ -157,6 +157,46 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             Assert.AreEqual(5.0, band2.GainDB, 1e-6);
             Assert.IsInstanceOf<UndoPeqGraph>(LastUndo());
         }
+
+        [Test]
+        public void ATwoChannelGraphOfTheSetupDialogIsSavedAndLoadedOnAPanel()
+        {
+            TeltaNexEQGraph graph = new TeltaNexEQGraph();
+            graph.Name = "graph";
+            Action<GraphAPSForm> assign = f =>
+            {
+                Assign(Field<GraphAPSControl>(f, "graphAPSControl"), "Gain", "3 Gain");
+                Field<Button>(f, "okButton").PerformClick();
+            };
+            Script(
+                On<Graph_ParamsForm>(f => Field<Button>(f, "setupButton").PerformClick()),
+                On<SpawnGraphForm>(f => { f.ChannelCount = 2; f.ParametricCount = 1; Field<Button>(f, "okButton").PerformClick(); }),
+                On<Graph_ParamsForm>(f => Field<Button>(f, "setupCurveButton").PerformClick()),
+                On(assign),
+                On<Graph_ParamsForm>(f => { Field<ComboBox>(f, "channelCombo").SelectedIndex = 1; Field<Button>(f, "setupCurveButton").PerformClick(); }),
+                On(assign),
+                On<Graph_ParamsForm>(f => Field<Button>(f, "okButton").PerformClick()));
+            Assert.IsTrue(EQGraphEditor.EditGraph(graph));
+            Assert.AreEqual(2, graph.Channels.Length);
+            string xml;
+            using (CustomControlPanel panel = new CustomControlPanel())
+            {
+                panel.FormId = new Storage.FormId(0, 0, 7);
+                panel.Controls.Add(graph);
+                xml = panel.ToStringData();
+            }
+            using (CustomControlPanel copy = new CustomControlPanel())
+            {
+                copy.FromStringData(xml);
+                TeltaNexEQGraph loaded = (TeltaNexEQGraph)copy.FindChildControl("graph");
+                Assert.AreEqual(2, loaded.Channels.Length);
+                TeltaNexEQCurve band = loaded.Channels[1].Curves[0];
+                Assert.AreSame(loaded, band.ParentGraph);
+                _device.Band(0, 3).SetValue(this, 5f);
+                Assert.AreEqual(5.0, ((TeltaNexParametricEQCurve)band).GainDB, 1e-6);
+            }
+        }
+
         [Test]
         public void ADroppedBandParameterAsksWhetherToAddAChannelOrABand()
         {

@@ -405,20 +405,21 @@ namespace TELTANEX.VALRIBEX.Graphs
 			TeltaNexEQCurve curve = c as TeltaNexEQCurve;
 			if (curve != null)
 			{
-				curve.ParentGraph = _parentGraph;
 				curve.ParentChannel = this;
 				_loadedCurves.Add(curve);
 			}
 		}
 
 		/// <summary>
-		/// The curves read join the graph's controls over its plot area and are attached to
-		/// their parameters.
+		/// The curves read get their graph only now, once they have read their XML (reading,
+		/// a curve with a graph walks the graph's channels, the later ones still empty), join the
+		/// graph's controls over its plot area and are attached to their parameters.
 		/// </summary>
 		protected override void CurvesLoaded()
 		{
 			foreach (TeltaNexEQCurve curve in _loadedCurves)
 			{
+				curve.ParentGraph = _parentGraph;
 				if (_parentGraph != null)
 				{
 					_parentGraph.Controls.Add(curve);

@@ -60,7 +60,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 
 		/// <summary>
 		/// Takes in a control read from the channel's saved curves: a curve of the right kind
-		/// is given the channel and graph and kept.
+		/// is given the channel (a dynamics curve also the graph) and kept.
 		/// </summary>
 		protected abstract void AddLoadedCurve(Control c);
 
