@@ -60,6 +60,43 @@ namespace TELTANEX.VALRIBEX.Tests.Hosted
         }
 
         [Test]
+        public void ASelectorButtonSwitchesItsBandOffOnBothDevices()
+        {
+            Amp left = Make<Amp>(34), right = Make<Amp>(35);
+            TeltaNexFormBase form = new TeltaNexFormBase();
+            form.ClientSize = new Size(520, 400);
+            TeltaNexEQGraph graph = new TeltaNexEQGraph();
+            graph.Name = "graph";
+            graph.Size = new Size(500, 300);
+            TeltaNexSelectorPanel selector = new TeltaNexSelectorPanel();
+            selector.Name = "bands";
+            selector.Bounds = new Rectangle(0, 310, 500, 60);
+            form.Controls.Add(graph);
+            form.Controls.Add(selector);
+            form.Show();
+            new ChannelControlManager().AttachToNodes(new Node[] { left, right }, graph);
+            selector.GraphName = "graph";
+            graph.SelectorPanelName = "bands";
+            selector.RedoGraph();
+
+            // Button "1" is band 3 (state variables 10 to 14) of each channel's input EQ, which
+            // the graph switches on.
+            ((TeltaNexParametricEQCurve)graph.Channels[0].Curves[0]).Active = true;
+            TeltaNexSelectorButton first = selector.Buttons[0];
+            ControlHost.Mouse(first, "OnMouseDown", 5, 5, MouseButtons.Right);
+            Assert.AreEqual("Set Inactive", first.ContextMenuStrip.Items[0].Text);
+            first.ContextMenuStrip.Items[0].PerformClick();
+            foreach (Amp amp in new Amp[] { left, right })
+            {
+                foreach (Object eq in amp.objInputEQ)
+                {
+                    Assert.AreEqual(0.0, eq.StateVariables[10].UnitValue);
+                }
+            }
+            Assert.AreEqual("Mixed State Editor", first.ContextMenuStrip.Items[first.ContextMenuStrip.Items.Count - 1].Text);
+        }
+
+        [Test]
         public void TheMonitorFollowsADeviceAndIsResetTo124()
         {
             Amp amp = Make<Amp>(33);

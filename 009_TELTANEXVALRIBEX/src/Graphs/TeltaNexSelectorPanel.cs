@@ -291,11 +291,14 @@ namespace TELTANEX.VALRIBEX.Graphs
 				b.CurveIndex = curve.CurveIndex;
 				b.ButtonText = curve.CurveLabel;
 				b.IsSelected = curve.IsSelected;
+				// Every active parameter of the band: a band may span several devices.
 				List<StateVariableItem> items = new List<StateVariableItem>();
-				StateVariableItem active = curve.GetPrimarySVItem(StateVariableItem.NubIndex.ACTIVE);
-				if (active != null && active.nubIdx == StateVariableItem.NubIndex.ACTIVE)
+				foreach (StateVariableItem svi in curve.StateVariableItems)
 				{
-					items.Add(active);
+					if (svi.nubIdx == StateVariableItem.NubIndex.ACTIVE)
+					{
+						items.Add(svi);
+					}
 				}
 				BindButton(b, items.ToArray());
 			}
