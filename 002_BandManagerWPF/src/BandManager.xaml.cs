@@ -304,7 +304,7 @@ namespace BandManager_WPF
         }
 
         /// <summary>
-        /// One EQ graph for the output EQs of all the selected devices.
+        /// One EQ graph for the input EQs of all the selected devices.
         /// </summary>
         private void EQ_Click(object sender, RoutedEventArgs e)
         {
@@ -314,7 +314,7 @@ namespace BandManager_WPF
                 return;
             }
             TeltaNexFormBase form = new TeltaNexFormBase();
-            form.Text = "Output EQ";
+            form.Text = "Input EQ";
             form.ClientSize = new System.Drawing.Size(600, 300);
             TeltaNexEQGraph graph = new TeltaNexEQGraph();
             graph.Size = form.ClientSize;

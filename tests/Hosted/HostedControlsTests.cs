@@ -15,7 +15,7 @@ namespace TELTANEX.VALRIBEX.Tests.Hosted
 {
     /// <summary>
     /// The hosted controls of 003 on XTi 2 amplifiers made offline through the product catalogue:
-    /// one EQ graph over the equalizers of two devices, and the monitor strip of a device.
+    /// one EQ graph over the input EQs of two devices, and the monitor strip of a device.
     /// </summary>
     [TestFixture]
     public class HostedControlsTests : PluginTests
@@ -32,7 +32,7 @@ namespace TELTANEX.VALRIBEX.Tests.Hosted
             Assert.AreEqual(new string[] { "1", "2", "3", "4", "5", "6", "LF", "HF" }, labels);
             Assert.AreEqual(4, graph.Channels[0].Curves[0].Parameters.Length);
 
-            // Curve "1" is band 3 (state variables 10 to 14) of each channel's equalizer: it is
+            // Curve "1" is band 3 (state variables 10 to 14) of each channel's input EQ: it is
             // switched on and its handle dragged up and right from 125 Hz and 0 dB.
             using (ControlHost.Show(graph))
             {
