@@ -29,18 +29,37 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             }
         }
 
+        /// <summary>
+        /// Runs a test against the device stand-in (started by the test) with the program's
+        /// discovery on the venue, which adds found devices to it or not.
+        /// </summary>
+        private static void WithStandIn(bool autoPopulate, Action<StandInNetwork, DiscoveryManager> test)
+        {
+            StandInNetwork standIn = new StandInNetwork(new IPEndPoint(IPAddress.Loopback, 0));
+            DiscoveryManager dm = new DiscoveryManager();
+            TestPreferences preferences = new TestPreferences();
+            preferences.VenueView_AutoPopulateOnDisco = autoPopulate;
+            dm.NetworkPrefs = preferences;
+            NodeCollectionManager.Instance.DiscoveryManager = dm;
+            try
+            {
+                test(standIn, dm);
+            }
+            finally
+            {
+                NodeCollectionManager.Synchronizer = null;
+                dm.StopNetworking();
+                NodeCollectionManager.Instance.DiscoveryManager = null;
+                standIn.Dispose();
+            }
+        }
+
         // The device gets the values set offline, and the meters of the amplifier's window are
         // subscribed and move with the device.
         [Test]
         public void AnXTi2OfTheVenueGoesOnline()
         {
-            StandInNetwork standIn = new StandInNetwork(new IPEndPoint(IPAddress.Loopback, 0));
-            DiscoveryManager dm = new DiscoveryManager();
-            TestPreferences preferences = new TestPreferences();
-            preferences.VenueView_AutoPopulateOnDisco = false;
-            dm.NetworkPrefs = preferences;
-            NodeCollectionManager.Instance.DiscoveryManager = dm;
-            try
+            WithStandIn(false, delegate(StandInNetwork standIn, DiscoveryManager dm)
             {
                 dm.StartNetworking(new IPEndPoint(IPAddress.Loopback, standIn.Port));
                 Amp amp = Make<Amp>(21);
@@ -54,14 +73,28 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
                 WaitFor(() => amp.Online);
                 WaitFor(() => 12.5f.Equals(device.GetValue(amp.objDelay[1].IQAddress, 1)));
                 WaitFor(() => !(-60f).Equals(amp.objAmpMonitor[0].StateVariables[2].Value));
-            }
-            finally
+            });
+        }
+
+        // A device of the venue made before networking starts (a venue opened first, or -demo)
+        // opens its window; once networking starts, the window's meter subscriptions reach the
+        // device.
+        [Test]
+        public void AWindowOpensOnADeviceMadeBeforeNetworkingStarts()
+        {
+            WithStandIn(false, delegate(StandInNetwork standIn, DiscoveryManager dm)
             {
-                NodeCollectionManager.Synchronizer = null;
-                dm.StopNetworking();
-                NodeCollectionManager.Instance.DiscoveryManager = null;
-                standIn.Dispose();
-            }
+                Amp amp = Make<Amp>(22);
+                Form product = amp.FormFactory(new FormId(22, 0, 0), FormTypes.CrownProductDefault).Form;
+                product.Show();
+                NodeCollectionManager.Synchronizer = product;
+                standIn.AddDevice(22, 143, amp.ClassName, "Stage\\Left", "1.0.0");
+                standIn.Start();
+                dm.StartNetworking(new IPEndPoint(IPAddress.Loopback, standIn.Port));
+
+                WaitFor(() => amp.Online);
+                WaitFor(() => !(-60f).Equals(amp.objAmpMonitor[0].StateVariables[2].Value));
+            });
         }
     }
 }

@@ -26,7 +26,7 @@ namespace TELTANEX.VALRIBEX.Networking
 
         private INetworkPreferences _networkPrefs;
         private Router _network;
-        private IQMessaging _messaging;
+        private readonly IQMessaging _messaging = new IQMessaging();
         private Timer _discoveryTimer;
         private readonly List<DetectedNode> _onlineNodes = new List<DetectedNode>();
 
@@ -40,6 +40,12 @@ namespace TELTANEX.VALRIBEX.Networking
         public event NodeOnlineOfflineHandler NodeOnline;
         public event NodeOnlineOfflineHandler NodeOffline;
 
+        public DiscoveryManager()
+        {
+            _messaging.ReceiveDiscoInfo += new IQMessaging.ReceiveDiscoInfoHandler(Messaging_ReceiveDiscoInfo);
+            _messaging.ReceiveFrame += new FrameReceivedHandler(Messaging_ReceiveFrame);
+        }
+
         /// <summary>
         /// The network settings the host program keeps.
         /// </summary>
@@ -50,7 +56,8 @@ namespace TELTANEX.VALRIBEX.Networking
         }
 
         /// <summary>
-        /// The channel to the devices; null until networking is started.
+        /// The program's channel to the devices, which the devices are made with; it sends nothing
+        /// while networking is not started.
         /// </summary>
         public IQMessaging Messaging
         {
@@ -88,13 +95,11 @@ namespace TELTANEX.VALRIBEX.Networking
                 return;
             }
             _network = new Router(deviceEndPoint);
-            _messaging = new IQMessaging(_network);
+            _messaging.Network = _network;
             if (_networkPrefs != null && _networkPrefs.AppIQNetAddrInfo != 0)
             {
                 _messaging.MyNode = _networkPrefs.AppIQNetAddrInfo;
             }
-            _messaging.ReceiveDiscoInfo += new IQMessaging.ReceiveDiscoInfoHandler(Messaging_ReceiveDiscoInfo);
-            _messaging.ReceiveFrame += new FrameReceivedHandler(Messaging_ReceiveFrame);
             Router.GlobalNetwork = _network;
             IQMessaging.GlobalMessaging = _messaging;
             _network.Start();
@@ -124,9 +129,9 @@ namespace TELTANEX.VALRIBEX.Networking
             {
                 IQMessaging.GlobalMessaging = null;
             }
+            _messaging.Network = null;
             _network.Dispose();
             _network = null;
-            _messaging = null;
         }
 
         /// <summary>

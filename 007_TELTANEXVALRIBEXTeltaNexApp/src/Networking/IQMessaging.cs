@@ -27,7 +27,7 @@ namespace TELTANEX.VALRIBEX.Networking
 
         private static IQMessaging _globalMessaging;
 
-        private readonly Router _network;
+        private Router _network;
         private ushort _myNode = DEFAULT_NODE;
         private readonly Queue<KeyValuePair<StateVariable, object>> _received = new Queue<KeyValuePair<StateVariable, object>>();
         private bool _processingPosted;
@@ -65,11 +65,7 @@ namespace TELTANEX.VALRIBEX.Networking
         /// </summary>
         public IQMessaging(Router network)
         {
-            _network = network;
-            if (network != null)
-            {
-                network.FrameReceived += new FrameReceivedHandler(Receive);
-            }
+            Network = network;
         }
 
         /// <summary>
@@ -81,9 +77,24 @@ namespace TELTANEX.VALRIBEX.Networking
             set { _globalMessaging = value; }
         }
 
+        /// <summary>
+        /// The network sent over and received from; null while there is none (sends go nowhere).
+        /// </summary>
         public Router Network
         {
             get { return _network; }
+            set
+            {
+                if (_network != null)
+                {
+                    _network.FrameReceived -= new FrameReceivedHandler(Receive);
+                }
+                _network = value;
+                if (value != null)
+                {
+                    value.FrameReceived += new FrameReceivedHandler(Receive);
+                }
+            }
         }
 
         /// <summary>
@@ -110,9 +121,10 @@ namespace TELTANEX.VALRIBEX.Networking
         /// </summary>
         protected virtual void Send(IQFRAME frame)
         {
-            if (_network != null)
+            Router network = _network;
+            if (network != null)
             {
-                _network.Send(frame);
+                network.Send(frame);
             }
         }
 
