@@ -228,6 +228,12 @@ namespace TELTANEX.VALRIBEX.Storage
             set { _messaging = value; }
         }
 
+        /// <summary>
+        /// True for a device found on the network that the venue did not hold: when it comes
+        /// online its own state is read, rather than the venue's values sent to it.
+        /// </summary>
+        public bool ReadFromDevice { get; set; }
+
         public VirtualDeviceCollection VirtualDevices
         {
             get { return _virtualDevices; }

@@ -1,8 +1,8 @@
 // Stand-in for CrownControlLibrary's node base: the engine of a device model. It builds the model
 // from the product's virtual device factory when the node is made (for a new or discovered
 // device, or from a venue file), keeps the device's windows and presets, encodes preset values,
-// reads and writes preset files, and pushes the model to the device and keeps its meters
-// subscribed when the device comes online.
+// reads and writes preset files, and pushes the model to the device (or, for a device found on
+// the network, reads the device's state) and keeps its meters subscribed when it comes online.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -208,14 +208,23 @@ namespace CrownControlLibrary
         #region Device
 
         /// <summary>
-        /// A device that came online gets the model's values (presets included) and is asked
-        /// again for the values that are shown.
+        /// A device that came online gets the model's values (presets included), or, when it was
+        /// found on the network (ReadFromDevice), has its own read into the model once; either
+        /// way it is asked again for the values that are shown.
         /// </summary>
         private void CrownBaseNode_NodeOnlineStatusChanged(Node node)
         {
             if (Online)
             {
-                SendData(true);
+                if (ReadFromDevice)
+                {
+                    ReadFromDevice = false;
+                    RequestData();
+                }
+                else
+                {
+                    SendData(true);
+                }
                 ReSubscribe();
             }
         }

@@ -96,5 +96,38 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
                 WaitFor(() => !(-60f).Equals(amp.objAmpMonitor[0].StateVariables[2].Value));
             });
         }
+
+        // A device found on the network that the venue did not hold keeps the values it has:
+        // the venue's device made for it reads them instead of sending its own.
+        [Test]
+        public void AFoundXTi2KeepsItsValues()
+        {
+            WithStandIn(true, delegate(StandInNetwork standIn, DiscoveryManager dm)
+            {
+                Amp model = Make<Amp>(24);
+                StandInDevice device = standIn.AddDevice(23, 143, model.ClassName, "Stage\\Left", "1.0.0");
+                SV_DATA_VAL[] delay = { new SV_DATA_VAL(1, eSvValueTypes.SV_DT_FLOAT, 7.5f) };
+                device.Handle(new IQFRAME(new IQNetHeader(eIQMessageType.MultiSvSet, model.objDelay[1].IQAddress, new IQNetAddress(1), 0),
+                    IQMessaging.EncodeSvValues(delay)), new IPEndPoint(IPAddress.Loopback, 1));
+                Form synchronizer = new Form();
+                synchronizer.Show();
+                NodeCollectionManager.Synchronizer = synchronizer;
+                standIn.Start();
+                dm.StartNetworking(new IPEndPoint(IPAddress.Loopback, standIn.Port));
+
+                WaitFor(() => NodeCollectionManager.Instance.GetNodeByAddress(23) != null);
+                Amp found = (Amp)NodeCollectionManager.Instance.GetNodeByAddress(23);
+                try
+                {
+                    WaitFor(() => 7.5f.Equals(found.objDelay[1].StateVariables[1].Value));
+                    Assert.AreEqual(7.5f, device.GetValue(found.objDelay[1].IQAddress, 1));
+                }
+                finally
+                {
+                    NodeCollectionManager.Instance.RemoveNode(23);
+                    found.Dispose();
+                }
+            });
+        }
     }
 }

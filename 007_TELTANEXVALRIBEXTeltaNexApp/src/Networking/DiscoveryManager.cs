@@ -371,7 +371,8 @@ namespace TELTANEX.VALRIBEX.Networking
 
         /// <summary>
         /// A node for a found device: the product with its class name, made by the product's
-        /// plug-in, or a plain node when no product has that class name.
+        /// plug-in, or a plain node when no product has that class name. It reads the device's
+        /// state when it goes online.
         /// </summary>
         private Node CreateNode(DetectedNode device)
         {
@@ -391,6 +392,7 @@ namespace TELTANEX.VALRIBEX.Networking
                 node.ClassName = device.ClassName;
             }
             node.Name = name;
+            node.ReadFromDevice = true;
             return node;
         }
     }
