@@ -95,6 +95,7 @@ namespace GalveVio
             if(!DesignMode)
             {
                 (node as CrownControlLibrary.CrownBaseNode).ChildWindowList.Add(this);
+                node_NodeOnlineStatusChanged(node);
                 CrownControlLibrary.CrownUtils.AssignCrownIconToForm(this, node);
                 this.InitializeChangeHandlers();
                 if (InTabletMode)

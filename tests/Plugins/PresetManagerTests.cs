@@ -43,7 +43,8 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
         }
 
         // A device window is titled with the device, registers with it while open, takes the
-        // device's icon, says when the device is offline, and follows a new device name.
+        // device's icon, says whenever the device is offline (from the start too), and follows a
+        // new device name.
         [Test]
         public void ADeviceWindowFollowsItsDevice()
         {
@@ -52,14 +53,14 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             delay.Show();
             Application.DoEvents();
 
-            Assert.AreEqual("5 - Amp 5 - Delay Settings", delay.Text);
+            Assert.AreEqual("5 - Amp 5 - Delay Settings [OFFLINE]", delay.Text);
             Assert.Contains(delay, amp.ChildWindowList);
             Assert.IsNotNull(delay.Icon);
             amp.Online = true;
+            Assert.AreEqual("5 - Amp 5 - Delay Settings", delay.Text);
             amp.Online = false;
             Assert.AreEqual("5 - Amp 5 - Delay Settings [OFFLINE]", delay.Text);
             amp.Online = true;
-            Assert.AreEqual("5 - Amp 5 - Delay Settings", delay.Text);
             amp.Name = "Stage Left";
             Assert.AreEqual("5 - Stage Left - Delay Settings", delay.Text);
             delay.Close();

@@ -99,7 +99,7 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             {
                 Assert.IsInstanceOf(window.Value, Window(amp, window.Key), window.Key.ToString("X6"));
             }
-            Assert.AreEqual("5 - Amp 5 - Limiter Settings - Channel 2", Window(amp, 0x066E02).Text);
+            Assert.AreEqual("5 - Amp 5 - Limiter Settings - Channel 2 [OFFLINE]", Window(amp, 0x066E02).Text);
         }
 
         // The output mode window bridges the amplifier, which flags channel 2 and closes the
