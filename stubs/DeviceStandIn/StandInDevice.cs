@@ -383,8 +383,9 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// Sends the meter subscribers whose time has come a level between -60 and 0 that follows
-        /// a slow wave, a different one per parameter.
+        /// Sends the meter subscribers whose time has come a value that follows a slow wave, a
+        /// different one per parameter: a level between -60 and +3 dB (over 0 the signal clips),
+        /// or, for parameter 4 (an amplifier channel's temperature), between 20 and 100 degrees.
         /// </summary>
         public void SendMeters(DateTime now)
         {
@@ -398,7 +399,7 @@ namespace DeviceStandIn
                     {
                         s.LastSent = now;
                         double phase = now.TimeOfDay.TotalSeconds * Math.PI * 2 / 3 + s.SubscribeeID;
-                        float level = (float)(-30 + 30 * Math.Sin(phase));
+                        float level = (float)(s.SubscribeeID == 4 ? 60 + 40 * Math.Sin(phase) : -28.5 + 31.5 * Math.Sin(phase));
                         Send(s.To, eIQMessageType.MultiSvSet, s.Subscriber, new IQNetAddress(_address, s.Object.vd, s.Object.Obj),
                             IQMessaging.EncodeSvValues(new SV_DATA_VAL[] { new SV_DATA_VAL(s.SubscriberID, eSvValueTypes.SV_DT_FLOAT, level) }));
                     }

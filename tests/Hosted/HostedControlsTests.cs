@@ -1,9 +1,12 @@
 using System.Drawing;
+using System.Net;
 using System.Windows.Forms;
 using BandManagerHostedControls;
+using DeviceStandIn;
 using NUnit.Framework;
 using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Graphs;
+using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
 using TELTANEX.VALRIBEX.Tests.AccessControl;
 using TELTANEX.VALRIBEX.Tests.Controls;
@@ -77,6 +80,29 @@ namespace TELTANEX.VALRIBEX.Tests.Hosted
             {
                 Assert.IsFalse(c.Visible, c.Name);
             }
+        }
+
+        // The monitor's clip and temperature indicators follow the device, played by the stand-in.
+        [Test]
+        public void TheMonitorShowsClipAndTemperature()
+        {
+            PluginOnlineTests.WithStandIn(false, delegate(StandInNetwork standIn, DiscoveryManager dm)
+            {
+                Amp amp = Make<Amp>(34);
+                DeviceMonitorForm monitor = new DeviceMonitorForm(34);
+                monitor.Show();
+                NodeCollectionManager.Synchronizer = monitor;
+                standIn.AddDevice(34, 143, amp.ClassName, "Stage\\Left", "1.0.0");
+                standIn.Start();
+                dm.StartNetworking(new IPEndPoint(IPAddress.Loopback, standIn.Port));
+
+                foreach (string name in new string[] { "_inputClip1", "_outputClip2", "_tempIndicator1", "_tempIndicator2" })
+                {
+                    StateVariable sv = AccessControlTests.Field<TeltaNexImgList>(monitor, name).StateVariableItems[0].SV;
+                    object first = sv.Value;
+                    PluginOnlineTests.WaitFor(() => !first.Equals(sv.Value));
+                }
+            });
         }
     }
 }

@@ -18,7 +18,7 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
     [TestFixture]
     public class PluginOnlineTests : PluginTests
     {
-        private static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             DateTime end = DateTime.Now.AddSeconds(10);
             while (!condition())
@@ -33,7 +33,7 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
         /// Runs a test against the device stand-in (started by the test) with the program's
         /// discovery on the venue, which adds found devices to it or not.
         /// </summary>
-        private static void WithStandIn(bool autoPopulate, Action<StandInNetwork, DiscoveryManager> test)
+        internal static void WithStandIn(bool autoPopulate, Action<StandInNetwork, DiscoveryManager> test)
         {
             StandInNetwork standIn = new StandInNetwork(new IPEndPoint(IPAddress.Loopback, 0));
             DiscoveryManager dm = new DiscoveryManager();
