@@ -46,8 +46,10 @@ namespace Example
                     NodeCollectionManager.Instance.AddNode((Node)NodeCollectionManager.CreateProduct("Stage", "XTi 2 Series", 1, false, null, true, "\\"));
                 }
             };
+            // Devices going offline is handed to the window's thread, so networking stops while
+            // the window is still there.
+            _main.FormClosing += delegate { dm.StopNetworking(); };
             Application.Run(_main);
-            dm.StopNetworking();
         }
 
         /// <summary>
