@@ -167,10 +167,11 @@ namespace BandManager_WPF
             {
                 File.Copy(_venueFile, _venueFile + ".bak", true);
             }
-            using (VenueFileWriter writer = new VenueFileWriter(_venueFile, 2))
+            List<IVenueDevice> devices = NodeCollectionManager.Instance.RootNodeCollection.Cast<IVenueDevice>().ToList();
+            using (VenueFileWriter writer = new VenueFileWriter(_venueFile, 1 + devices.Count))
             {
                 writer.WriteVenueHeader();
-                writer.WriteDevices(NodeCollectionManager.Instance.RootNodeCollection.Cast<IVenueDevice>().ToList(), false);
+                writer.WriteDevices(devices, false);
                 writer.Close();
             }
             IsDirty = false;

@@ -26,7 +26,7 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
     [TestFixture]
     public class VenueFileTests
     {
-        private const ushort Left = 7101, Right = 7102;
+        private const ushort Left = 7101, Right = 7102, Centre = 7103;
         private string _file;
 
         [SetUp]
@@ -43,6 +43,7 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
         {
             NodeCollectionManager.Instance.RemoveNode(Left);
             NodeCollectionManager.Instance.RemoveNode(Right);
+            NodeCollectionManager.Instance.RemoveNode(Centre);
             File.Delete(_file);
         }
 
@@ -131,6 +132,33 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
             Assert.AreEqual(Color.Olive.ToArgb(), ((Bitmap)panel.BackgroundImageInfo.Image).GetPixel(1, 1).ToArgb());
             CustomPanelModel.Instance.RemovePanel(panel.FormId);
             CollectionAssert.AreEqual(new ushort[] { Left, Right }, MasterControlPanelManager.Instance.GetPanel("Amps").Nodes.Select(n => n.Address));
+        }
+
+        // The main window's Save: the venue's devices, as the header and one section per device,
+        // with the writer told of every section; all three devices open again.
+        [Test]
+        public void AVenueOfThreeDevicesSavedAsTheMainWindowSavesItOpensWithAllThree()
+        {
+            foreach (CatalogueAmp amp in new[] { Amp(Left, "Left", 0f, 0), Amp(Centre, "Centre", 0f, 0), Amp(Right, "Right", 0f, 0) })
+            {
+                NodeCollectionManager.Instance.AddNode(amp);
+            }
+            List<IVenueDevice> devices = NodeCollectionManager.Instance.RootNodeCollection.Cast<IVenueDevice>().ToList();
+            using (VenueFileWriter writer = new VenueFileWriter(_file, 1 + devices.Count))
+            {
+                writer.WriteVenueHeader();
+                writer.WriteDevices(devices, false);
+                writer.Close();
+            }
+            NodeCollectionManager.Instance.RemoveNode(Left);
+            NodeCollectionManager.Instance.RemoveNode(Centre);
+            NodeCollectionManager.Instance.RemoveNode(Right);
+
+            VenueFileReader reader = new VenueFileReader(_file);
+            reader.ReadDevices(TeltaNexStrings.ROOT_WORKGROUP, Rectangle.Empty, new List<DeviceConflictData>());
+            reader.Close();
+
+            CollectionAssert.IsSubsetOf(new[] { "Left", "Centre", "Right" }, NodeCollectionManager.Instance.RootNodeCollection.Select(n => n.Name));
         }
 
         // A device of the file whose address the open venue already uses is set aside, with its
