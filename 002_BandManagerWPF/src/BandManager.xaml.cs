@@ -39,6 +39,9 @@ namespace BandManager_WPF
         private LaunchNetworkingWindowsForNCM _networkingWindows;
         private DiscoveryDialog _discoveryDialog;
         private string _venueFile;
+        // "Always use this answer" ticked in the backup prompt: later saves take its stored answer
+        // without asking.
+        private bool _alwaysBackupAnswer;
 
         /// <summary>
         /// The start-up checks, before any window: the crash handler, the old preferences file,
@@ -163,9 +166,16 @@ namespace BandManager_WPF
                 }
                 _venueFile = dialog.FileName;
             }
-            else if (File.Exists(_venueFile) && new SavePromptDialog(this).ShowDialog() == true)
+            else if (File.Exists(_venueFile))
             {
-                File.Copy(_venueFile, _venueFile + ".bak", true);
+                SavePromptDialog backupPrompt = new SavePromptDialog(this);
+                backupPrompt.IsAlwaysChecked = _alwaysBackupAnswer;
+                bool backup = backupPrompt.ShowDialog() == true;
+                _alwaysBackupAnswer = backupPrompt.IsAlwaysChecked;
+                if (backup)
+                {
+                    File.Copy(_venueFile, _venueFile + ".bak", true);
+                }
             }
             List<IVenueDevice> devices = NodeCollectionManager.Instance.RootNodeCollection.Cast<IVenueDevice>().ToList();
             using (VenueFileWriter writer = new VenueFileWriter(_venueFile, 1 + devices.Count))
