@@ -141,6 +141,18 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
             Assert.IsNull(NodeCollectionManager.Instance.GetNodeByAddress(11));
         }
 
+        // The re-order window's Finish swaps two devices (12 -> 11, 11 -> 12): each venue node
+        // follows its own device to the other's address.
+        [Test]
+        public void SwappedDevicesTakeTheirNodesAlong()
+        {
+            _dm.ReaddressDevice(12, 11);
+            _dm.ReaddressDevice(11, 12);
+
+            WaitFor(() => _first.Guid.Equals(NodeCollectionManager.Instance.GetGuidForNode(12)) && _second.Guid.Equals(NodeCollectionManager.Instance.GetGuidForNode(11))
+                && NodeCollectionManager.Instance.GetNodeByAddress(12)?.Name == "Left" && NodeCollectionManager.Instance.GetNodeByAddress(11)?.Name == "Right");
+        }
+
         // A renamed device reports its new name, and a device told to locate itself does.
         [Test]
         public void RenameAndLocateReachTheDevice()

@@ -29,6 +29,10 @@ namespace TELTANEX.VALRIBEX.Networking
         private IQMessaging _messaging;
         private Timer _discoveryTimer;
         private readonly List<DetectedNode> _onlineNodes = new List<DetectedNode>();
+        /// <summary>
+        /// The venue node of each device told to take another address, until it answers there.
+        /// </summary>
+        private readonly Dictionary<DetectedNode, Node> _readdressed = new Dictionary<DetectedNode, Node>();
 
         /// <summary>
         /// A device now answers at another address (old, new).
@@ -184,7 +188,7 @@ namespace TELTANEX.VALRIBEX.Networking
 
         /// <summary>
         /// Tells the online device at oldAddress to take newAddress; once it answers there, the
-        /// AddressChanged listeners are told and its node moves with it.
+        /// AddressChanged listeners are told and its node moves with it (see MoveNode).
         /// </summary>
         public void ReaddressDevice(ushort oldAddress, ushort newAddress)
         {
@@ -192,6 +196,10 @@ namespace TELTANEX.VALRIBEX.Networking
             if (node == null || _messaging == null)
             {
                 return;
+            }
+            lock (_readdressed)
+            {
+                _readdressed[node] = NodeCollectionManager.Instance.GetNodeByAddress(oldAddress);
             }
             _messaging.SendSetAddress(node.Guid.Guid, newAddress, (NETWORK_ID)node.NetInfo.netType, node.NetInfo,
                                       new IQNetAddress(oldAddress), _messaging.MyAddress, 0);
@@ -285,7 +293,7 @@ namespace TELTANEX.VALRIBEX.Networking
             if (oldAddress != info.NodeAddress)
             {
                 _network.Sessions.Close(oldAddress);
-                IQMessaging.RunOnUIThread(delegate { NodeCollectionManager.Instance.ChangeNodeAddress(oldAddress, info.NodeAddress); });
+                IQMessaging.RunOnUIThread(delegate { MoveNode(node, oldAddress, info.NodeAddress); });
                 if (AddressChanged != null)
                 {
                     AddressChanged(oldAddress, info.NodeAddress);
@@ -303,6 +311,40 @@ namespace TELTANEX.VALRIBEX.Networking
             if (Convert.ToBase64String(oldPassword) != Convert.ToBase64String(info.AdminPassword) && AdminPasswordChanged != null)
             {
                 AdminPasswordChanged(info.NodeAddress, info.AdminPassword);
+            }
+        }
+
+        /// <summary>
+        /// A device answers at a new address: its venue node takes it. For a readdressed device
+        /// that is the node it had when it was told; when the node of another device readdressed
+        /// with it still holds the address (a swap or a rotation), the two nodes change places,
+        /// and that node moves on when its own device answers.
+        /// </summary>
+        private void MoveNode(DetectedNode device, ushort oldAddress, ushort newAddress)
+        {
+            NodeCollectionManager ncm = NodeCollectionManager.Instance;
+            Node node;
+            bool swap;
+            lock (_readdressed)
+            {
+                if (_readdressed.TryGetValue(device, out node))
+                {
+                    _readdressed.Remove(device);
+                }
+                Node holder = ncm.GetNodeByAddress(newAddress);
+                swap = node != null && holder != null && _readdressed.ContainsValue(holder);
+            }
+            ushort from = node != null ? node.Address : oldAddress;
+            ushort free = NodeCollection.ACTIVE_DEVICE_ADDRESS_START;
+            if (swap && ncm.GetNewNodeAddrBlock(false, ref free, 1, 1))
+            {
+                ncm.ChangeNodeAddress(newAddress, free);
+                ncm.ChangeNodeAddress(from, newAddress);
+                ncm.ChangeNodeAddress(free, from);
+            }
+            else
+            {
+                ncm.ChangeNodeAddress(from, newAddress);
             }
         }
 
