@@ -25,13 +25,13 @@ namespace BandManager_WPF
                 NodeCollection ungrouped = NodeCollectionManager.Instance.FindNodeCollectionByPath(UNGROUPED_PATH);
                 NodeCollection restoreGroup = null;
                 // More than two pieces after the split means a workgroup plus a group, so the
-                // second piece is looked up as a top-level path with a leading backslash;
+                // second piece is looked up as a top-level path between backslashes;
                 // otherwise the first piece is the group path.
                 string[] groups = node.GroupPath.Split(TeltaNexStrings.WORKGROUP_SEPARATOR.ToCharArray());
                 if (groups.Length > 2)
                 {
                     //Theres a workgroup and a node collection (group)
-                    restoreGroup = NodeCollectionManager.Instance.FindNodeCollectionByPath("\\" + groups[1]);
+                    restoreGroup = NodeCollectionManager.Instance.FindNodeCollectionByPath("\\" + groups[1] + TeltaNexStrings.WORKGROUP_SEPARATOR);
                 }
                 else
                 {

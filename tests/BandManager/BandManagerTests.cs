@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Xml.Linq;
 using BandManager_WPF;
 using NUnit.Framework;
 using TELTANEX.VALRIBEX.Storage;
@@ -7,7 +8,8 @@ using TELTANEX.VALRIBEX.Tests.Controls;
 namespace TELTANEX.VALRIBEX.Tests.BandManager
 {
     /// <summary>
-    /// The parts of the WPF program that need no WPF: Mute All and the network preferences.
+    /// The parts of the WPF program that need no WPF: Mute All, the network preferences and
+    /// moving a device between the master and the ungrouped group.
     /// </summary>
     [TestFixture]
     public class BandManagerTests
@@ -75,6 +77,25 @@ namespace TELTANEX.VALRIBEX.Tests.BandManager
                 {
                     NodeCollectionManager.Instance.NodeNameChanged -= listener;
                 }
+            }
+        }
+
+        // A device of the master group moved to the ungrouped devices is in that group only.
+        [Test]
+        public void ADeviceMovedOutOfTheMasterGroupLeavesIt()
+        {
+            XElement element = XElement.Parse("<Group LocationX='0' LocationY='0' SizeW='0' SizeH='0' ScrollPosX='0' ScrollPosY='0'/>");
+            NodeCollection master = NodeCollection.FromXml(element, @"\Band Manager Master Group\", 1, 1);
+            NodeCollection ungrouped = NodeCollection.FromXml(element, @"\Band Manager Ungrouped\", 1, 1);
+            using (TestDevice device = new TestDevice(4105))
+            {
+                NodeCollectionManager.Instance.MoveToNodeCollection(device.Node, null, master, true);
+
+                NodeCollectionManager.Instance.ChangeNodeGroupPath(4105, ungrouped.Path);
+
+                CollectionAssert.DoesNotContain(master, device.Node);
+                CollectionAssert.Contains(ungrouped, device.Node);
+                Assert.AreEqual(ungrouped.Path, device.Node.GroupPath);
             }
         }
 
