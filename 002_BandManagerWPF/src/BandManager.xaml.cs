@@ -90,6 +90,7 @@ namespace BandManager_WPF
             _navigation.FormHostArea = formHost;
             _navigation.AddHomePageControl(homePage);
             _navigation.CurrentFormChanged += Navigation_CurrentFormChanged;
+            _navigation.SetNavButtonStates();
             _masterMute.MuteAbortedEvent += delegate { muteAllButton.IsChecked = false; };
 
             DeskTopCollection.Instance["LaunchFirmwareUpdate"] = new VoidFunctionDelegate(delegate { new FWSimple().Show(); });
@@ -337,6 +338,7 @@ namespace BandManager_WPF
         private void Navigation_CurrentFormChanged()
         {
             deviceFormTitle.Text = _navigation.CurrentForm == null ? "Devices" : historyCombo.Text;
+            _navigation.SetNavButtonStates();
         }
 
         #region IDisplayPanel, ISimpleFormHost, IAdvancedHostForm
