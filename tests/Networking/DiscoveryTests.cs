@@ -141,16 +141,28 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
             Assert.IsNull(NodeCollectionManager.Instance.GetNodeByAddress(11));
         }
 
-        // The re-order window's Finish swaps two devices (12 -> 11, 11 -> 12): each venue node
-        // follows its own device to the other's address.
+        // The re-order window's Finish swaps two devices (12 -> 11, 11 -> 12) on the program's
+        // UI thread: each venue node follows its own device to the other's address.
         [Test]
         public void SwappedDevicesTakeTheirNodesAlong()
         {
-            _dm.ReaddressDevice(12, 11);
-            _dm.ReaddressDevice(11, 12);
+            using (System.Windows.Forms.Control ui = new System.Windows.Forms.Control())
+            {
+                ui.CreateControl();
+                NodeCollectionManager.Synchronizer = ui;
+                try
+                {
+                    _dm.ReaddressDevice(12, 11);
+                    _dm.ReaddressDevice(11, 12);
 
-            WaitFor(() => _first.Guid.Equals(NodeCollectionManager.Instance.GetGuidForNode(12)) && _second.Guid.Equals(NodeCollectionManager.Instance.GetGuidForNode(11))
-                && NodeCollectionManager.Instance.GetNodeByAddress(12)?.Name == "Left" && NodeCollectionManager.Instance.GetNodeByAddress(11)?.Name == "Right");
+                    NetworkFormsTests.Pump(() => _first.Guid.Equals(NodeCollectionManager.Instance.GetGuidForNode(12)) && _second.Guid.Equals(NodeCollectionManager.Instance.GetGuidForNode(11))
+                        && NodeCollectionManager.Instance.GetNodeByAddress(12)?.Name == "Left" && NodeCollectionManager.Instance.GetNodeByAddress(11)?.Name == "Right");
+                }
+                finally
+                {
+                    NodeCollectionManager.Synchronizer = null;
+                }
+            }
         }
 
         // A renamed device reports its new name, and a device told to locate itself does.
