@@ -39,6 +39,9 @@ namespace BandManager_WPF
         private LaunchNetworkingWindowsForNCM _networkingWindows;
         private DiscoveryDialog _discoveryDialog;
         private string _venueFile;
+        // "Always use this answer" ticked in the backup prompt: later saves take its stored answer
+        // without asking.
+        private bool _alwaysBackupAnswer;
 
         /// <summary>
         /// The start-up checks, before any window: the crash handler, the old preferences file,
@@ -87,6 +90,7 @@ namespace BandManager_WPF
             _navigation.FormHostArea = formHost;
             _navigation.AddHomePageControl(homePage);
             _navigation.CurrentFormChanged += Navigation_CurrentFormChanged;
+            _navigation.SetNavButtonStates();
             _masterMute.MuteAbortedEvent += delegate { muteAllButton.IsChecked = false; };
 
             DeskTopCollection.Instance["LaunchFirmwareUpdate"] = new VoidFunctionDelegate(delegate { new FWSimple().Show(); });
@@ -163,14 +167,22 @@ namespace BandManager_WPF
                 }
                 _venueFile = dialog.FileName;
             }
-            else if (File.Exists(_venueFile) && new SavePromptDialog(this).ShowDialog() == true)
+            else if (File.Exists(_venueFile))
             {
-                File.Copy(_venueFile, _venueFile + ".bak", true);
+                SavePromptDialog backupPrompt = new SavePromptDialog(this);
+                backupPrompt.IsAlwaysChecked = _alwaysBackupAnswer;
+                bool backup = backupPrompt.ShowDialog() == true;
+                _alwaysBackupAnswer = backupPrompt.IsAlwaysChecked;
+                if (backup)
+                {
+                    File.Copy(_venueFile, _venueFile + ".bak", true);
+                }
             }
-            using (VenueFileWriter writer = new VenueFileWriter(_venueFile, 2))
+            List<IVenueDevice> devices = NodeCollectionManager.Instance.RootNodeCollection.Cast<IVenueDevice>().ToList();
+            using (VenueFileWriter writer = new VenueFileWriter(_venueFile, 1 + devices.Count))
             {
                 writer.WriteVenueHeader();
-                writer.WriteDevices(NodeCollectionManager.Instance.RootNodeCollection.Cast<IVenueDevice>().ToList(), false);
+                writer.WriteDevices(devices, false);
                 writer.Close();
             }
             IsDirty = false;
@@ -326,6 +338,7 @@ namespace BandManager_WPF
         private void Navigation_CurrentFormChanged()
         {
             deviceFormTitle.Text = _navigation.CurrentForm == null ? "Devices" : historyCombo.Text;
+            _navigation.SetNavButtonStates();
         }
 
         #region IDisplayPanel, ISimpleFormHost, IAdvancedHostForm
