@@ -198,7 +198,7 @@ namespace TELTANEX.VALRIBEX.Networking
         public void ReaddressDevice(ushort oldAddress, ushort newAddress)
         {
             DetectedNode node = GetOnlineNode(oldAddress) as DetectedNode;
-            if (node == null || _messaging == null)
+            if (node == null)
             {
                 return;
             }
@@ -216,7 +216,7 @@ namespace TELTANEX.VALRIBEX.Networking
         /// </summary>
         public void ChangeName(ushort address, string name)
         {
-            if (_messaging == null || GetOnlineNode(address) == null)
+            if (GetOnlineNode(address) == null)
             {
                 return;
             }
