@@ -179,13 +179,14 @@ namespace BandManager_WPF
                 }
             }
             List<IVenueDevice> devices = NodeCollectionManager.Instance.RootNodeCollection.Cast<IVenueDevice>().ToList();
+            bool written;
             using (VenueFileWriter writer = new VenueFileWriter(_venueFile, 1 + devices.Count))
             {
                 writer.WriteVenueHeader();
-                writer.WriteDevices(devices, false);
+                written = writer.WriteDevices(devices, false);
                 writer.Close();
             }
-            IsDirty = false;
+            IsDirty = !written;
         }
 
         /// <summary>

@@ -108,8 +108,9 @@ namespace TELTANEX.VALRIBEX.Storage
         /// <summary>
         /// True when the current user may read the parameter, or change it when write is true:
         /// always while access control is off or the parameter's device is not under it, and for
-        /// the administrator; otherwise the parameter's access rights must allow it for the user's
-        /// permission set there (a user with no set there has no right).
+        /// the administrator; otherwise the user's permission set there must be enabled (as for
+        /// HasAccess) and the parameter's access rights must allow it for that set (a user with no
+        /// set there has no right).
         /// </summary>
         public static bool HasParameterRight(StateVariable sv, bool write)
         {
@@ -119,7 +120,7 @@ namespace TELTANEX.VALRIBEX.Storage
             {
                 return true;
             }
-            return role != AccessControlInfo.RoleIndex.None
+            return role != AccessControlInfo.RoleIndex.None && HasAccess(node.Address)
                 && (write ? AccessControlInfo.CanWrite(sv.AccessRights, (int)role) : AccessControlInfo.CanRead(sv.AccessRights, (int)role));
         }
 

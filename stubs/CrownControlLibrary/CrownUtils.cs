@@ -39,12 +39,12 @@ namespace CrownControlLibrary
 
         /// <summary>
         /// Titles a device window: the title label shows the title, the window "address - name -
-        /// title".
+        /// title", tagged " [OFFLINE]" while the device is offline.
         /// </summary>
         public static void SetupTitles(Node node, Form form, TeltaNexLabel lblTitle, string title)
         {
             lblTitle.Text = title;
-            form.Text = node.Address + " - " + node.Name + " - " + title;
+            form.Text = node.Address + " - " + node.Name + " - " + title + (node.Online ? "" : " [OFFLINE]");
         }
 
         /// <summary>

@@ -26,6 +26,9 @@ namespace DeviceStandIn
         public StandInNetwork(IPEndPoint endPoint)
         {
             _client = new UdpClient(endPoint);
+            // A device coming online gets its attribute requests in one burst (278 for an XTi 2),
+            // more than the system's default receive buffer holds.
+            _client.Client.ReceiveBufferSize = 1 << 20;
         }
 
         public IPAddress LocalAddress

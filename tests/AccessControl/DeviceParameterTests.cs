@@ -112,5 +112,66 @@ namespace TELTANEX.VALRIBEX.Tests.AccessControl
                 Assert.AreEqual((byte)1, mute.Value);
             }
         }
+
+        [Test]
+        public void AUserOfADisabledSetCannotChangeTheMute()
+        {
+            _device.Node.NodeManager.GetDeviceRole(AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_2).Enabled = false;
+            TeltaNexCheckBox box = TestDevice.Bind(new TeltaNexCheckBox(), TestDevice.MuteId);
+            using (ControlHost.Show(box))
+            {
+                LogInUserWithSet(AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_2);
+                Assert.IsFalse(box.IsWriteable);
+                ControlHost.Mouse(box, "OnMouseClick", 5, 5);
+                Assert.AreEqual((byte)0, _device[TestDevice.MuteId].Value);
+            }
+        }
+
+        // A control on a tab page that is hidden at a log-in takes the user's rights when the
+        // page is shown.
+        [Test]
+        public void AnEncoderOnAPageShownAfterALogInCannotTurnAGainTheUserMayNotWrite()
+        {
+            StateVariable gain = _device[TestDevice.GainId];
+            gain.AccessRights = 0x20;
+            gain.SetValue(this, -20f);
+            TeltaNexRotaryEncoder encoder = FaderKnobTests.Encoder();
+            TeltaNexTabControl2 tabs = new TeltaNexTabControl2();
+            tabs.Size = new System.Drawing.Size(200, 150);
+            TeltaNexTabPage2 first = new TeltaNexTabPage2();
+            TeltaNexTabPage2 second = new TeltaNexTabPage2();
+            second.Controls.Add(encoder);
+            tabs.Controls.Add(first);
+            tabs.Controls.Add(second);
+            using (ControlHost.Show(tabs))
+            {
+                LogInUserWithSet(AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_2);
+                tabs.SelectedTab = second;
+                ControlHost.Mouse(encoder, "OnMouseWheel", 5, 5, MouseButtons.None, 240);
+                Assert.AreEqual(-20.0, gain.UnitValue, 0.01);
+            }
+        }
+
+        // A user who may read the mute again sees its value, which changed while the box could
+        // not show it.
+        [Test]
+        public void AUserWhoRegainsReadRightsSeesTheMutesValue()
+        {
+            StateVariable mute = _device[TestDevice.MuteId];
+            mute.AccessRights = 0x02;
+            mute.Value = 1;
+            TeltaNexCheckBox box = TestDevice.Bind(new TeltaNexCheckBox(), TestDevice.MuteId);
+            using (ControlHost.Show(box))
+            {
+                LogInUserWithSet(AccessControlInfo.RoleIndex.ROLE_INDEX_LEVEL_2);
+                Assert.IsFalse(box.IsReadable);
+                mute.SetValue(this, 0f);
+                Session.CurrentUser = AccessControlManager.AdminUser;
+                Application.DoEvents();
+                Assert.AreEqual(ButtonState.Normal, box.m_State);
+                ControlHost.Mouse(box, "OnMouseClick", 5, 5);
+                Assert.AreEqual((byte)1, mute.Value);
+            }
+        }
     }
 }

@@ -378,7 +378,7 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             Assert.AreEqual(fader.KnobImage.Size, fader.KnobSize);
         }
 
-        private TeltaNexRotaryEncoder Encoder()
+        internal static TeltaNexRotaryEncoder Encoder()
         {
             RotEncParams p = new RotEncParams();
             p.iAddr = new IQNetAddress(TestDevice.Address, 0, TestDevice.ObjectAddress);

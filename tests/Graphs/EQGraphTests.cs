@@ -59,7 +59,6 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
                 int hpY = (int)graph.ConvertGainToY(xover.ComputeGainDB(100));
                 Drag(graph, hpX + mw, hpY + mh, hpX + mw + 50, hpY + mh);
                 Assert.AreEqual(graph.ConvertXToFreq(hpX + 50), _device.Xover.StateVariables[GraphDevice.HpFreq].UnitValue, 1.0);
-                Assert.AreEqual(FilterType.HighPassLinkwitzRiley_24db, xover.HighpassSlopeType);
             }
         }
 

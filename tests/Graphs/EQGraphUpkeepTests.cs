@@ -126,6 +126,9 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
 
             graph.AttachObject(_device.Xover);
             TeltaNexCrossoverCurve xover = (TeltaNexCrossoverCurve)graph.Channels[1].Curves[0];
+            // The filter type is no buddy: bound as a crossover window binds it.
+            xover.StateVariableItems = new StateVariableItem[] { new StateVariableItem(_device.Xover, GraphDevice.HpType, (ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE) };
+            xover.Attach();
             System.Collections.ICollection types = new SlopeTypeConverter().GetStandardValues(new Context(xover, "HighpassSlopeType"));
             CollectionAssert.AreEqual(new string[] { "HighPassButterworth_24db", "HighPassLinkwitzRiley_24db" }, types);
             types = new FilterTypeConverter().GetStandardValues(new Context(graph.Channels[0].Curves[0], "Filter"));

@@ -15,7 +15,7 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
     /// A device with the blocks the graphs show: an EQ object of three bands of five parameters
     /// each, at 250 Hz, 1 kHz and 4 kHz with the gains BandGains (active, frequency, Q, gain, filter type, at IDs band*5 + 0..4, grouped as buddies
     /// the way device models group them), a compressor object (active, gain, knee, ratio,
-    /// threshold), a crossover object (highpass and lowpass frequency and type, gain) and an AGC
+    /// threshold), a crossover object (highpass and lowpass enable, frequency and type, gain) and an AGC
     /// object (active, target, maximum gain, window, low threshold, limiter threshold).
     /// </summary>
     public sealed class GraphDevice : IDisposable
@@ -24,7 +24,7 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
         public const uint EqAddress = 0x010101;
         public const uint CompAddress = 0x010102;
         public const uint XoverAddress = 0x010103;
-        public const ushort HpFreq = 0, HpType = 1, LpFreq = 5, LpType = 6, XoverGain = 10;
+        public const ushort HpEnable = 0, HpFreq = 1, HpType = 2, LpEnable = 5, LpFreq = 6, LpType = 7, XoverGain = 10;
         public const uint AgcAddress = 0x010104;
         public const ushort AgcActive = 0, AgcTarget = 1, AgcGain = 2, AgcWindow = 3, AgcLow = 4, AgcLimit = 5;
         public const ushort CompActive = 0, CompGain = 1, CompKnee = 2, CompRatio = 3, CompThreshold = 4;
@@ -70,13 +70,17 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             Xover = new Object(70, XoverAddress, nm);
             Xover.Name = "Crossover";
             nm.Objects.Add(Xover);
-            int[] xover = { HpFreq, HpType, LpFreq, LpType, XoverGain };
+            int[] xover = { HpEnable, HpFreq, LpEnable, LpFreq, XoverGain };
             group = BuddyProcessingGroups.BANDPASS;
-            Add(Xover, new StateVariable(0), HpFreq, "HP Frequency", 20, 20000, 100, eSvUnits.HZ, BuddyType.XOver0, group, xover);
-            Add(Xover, new FilterSV(FilterType.HighPassButterworth_24db, FilterType.HighPassLinkwitzRiley_24db), HpType, "HP Type", 0, 1, 1, eSvUnits.None, BuddyType.XOver1, group, xover);
-            Add(Xover, new StateVariable(0), LpFreq, "LP Frequency", 20, 20000, 8000, eSvUnits.HZ, BuddyType.XOver5, group, xover);
-            Add(Xover, new FilterSV(FilterType.LowPassButterworth_24db, FilterType.LowPassLinkwitzRiley_24db), LpType, "LP Type", 0, 1, 1, eSvUnits.None, BuddyType.XOver6, group, xover);
+            Add(Xover, new ActiveSV(), HpEnable, "HP Enable", 0, 1, 1, eSvUnits.None, BuddyType.XOver0, group, xover);
+            Add(Xover, new StateVariable(0), HpFreq, "HP Frequency", 20, 20000, 100, eSvUnits.HZ, BuddyType.XOver1, group, xover);
+            Add(Xover, new ActiveSV(), LpEnable, "LP Enable", 0, 1, 1, eSvUnits.None, BuddyType.XOver5, group, xover);
+            Add(Xover, new StateVariable(0), LpFreq, "LP Frequency", 20, 20000, 8000, eSvUnits.HZ, BuddyType.XOver6, group, xover);
             Add(Xover, new StateVariable(0), XoverGain, "Gain", -20, 10, 0, eSvUnits.DB, BuddyType.XOver10, group, xover);
+            // The filter types are no buddies, as on the amplifiers; a crossover window binds them.
+            group = (BuddyProcessingGroups)int.MaxValue;
+            Add(Xover, new FilterSV(FilterType.HighPassButterworth_24db, FilterType.HighPassLinkwitzRiley_24db), HpType, "HP Type", 0, 1, 1, eSvUnits.None, BuddyType.None, group, null);
+            Add(Xover, new FilterSV(FilterType.LowPassButterworth_24db, FilterType.LowPassLinkwitzRiley_24db), LpType, "LP Type", 0, 1, 1, eSvUnits.None, BuddyType.None, group, null);
             Agc = new Object(80, AgcAddress, nm);
             Agc.Name = "AGC";
             nm.Objects.Add(Agc);

@@ -44,7 +44,7 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
 
         // A device window is titled with the device, registers with it while open, takes the
         // device's icon, says whenever the device is offline (from the start too), and follows a
-        // new device name.
+        // new device name (offline too).
         [Test]
         public void ADeviceWindowFollowsItsDevice()
         {
@@ -60,8 +60,9 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             Assert.AreEqual("5 - Amp 5 - Delay Settings", delay.Text);
             amp.Online = false;
             Assert.AreEqual("5 - Amp 5 - Delay Settings [OFFLINE]", delay.Text);
-            amp.Online = true;
             amp.Name = "Stage Left";
+            Assert.AreEqual("5 - Stage Left - Delay Settings [OFFLINE]", delay.Text);
+            amp.Online = true;
             Assert.AreEqual("5 - Stage Left - Delay Settings", delay.Text);
             delay.Close();
             Assert.AreEqual(0, amp.ChildWindowList.Count);

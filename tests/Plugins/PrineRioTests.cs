@@ -192,7 +192,7 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
 
         // An output EQ dropped on an EQ graph becomes a channel of its four bands; the bands of a
         // new device are off at 0 dB, and a drag from the 0 dB line switches band 1 on and moves
-        // it. A dropped crossover becomes a crossover curve.
+        // it.
         [Test]
         public void ADroppedOutputEqShowsItsBandsAndADragMovesThem()
         {
@@ -213,9 +213,33 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
                 Assert.AreEqual(graph.ConvertXToFreq(x + 60 - graph.MarginWidth), band1[1].UnitValue, 2.0);
                 Assert.AreEqual(graph.ConvertYToGain(y - 40 - graph.MarginHeight), band1[3].UnitValue, 0.5);
             }
-            TeltaNexEQGraph xover = new TeltaNexEQGraph();
-            xover.AttachObject(amp.objXOver[0]);
-            Assert.IsInstanceOf<TeltaNexCrossoverCurve>(xover.Channels[0].Curves[0]);
+        }
+
+        // A dropped crossover becomes a crossover curve bound as the crossover window binds it:
+        // it shows the device's enabled highpass and its lowpass, and a drag moves the highpass.
+        [Test]
+        public void ADroppedCrossoverShowsTheDevicesFrequenciesAndADragMovesThem()
+        {
+            Amp amp = Make<Amp>(5);
+            StateVariableCollection xover = amp.objXOver[0].StateVariables;
+            xover[(ushort)ParamVariable.ENABLE_HP].Value = 1;
+            xover[(ushort)ParamVariable.FREQUENCY_HP].SetValue(this, 339.6f);
+            xover[(ushort)ParamVariable.FREQUENCY_LP].SetValue(this, 8000f);
+            TeltaNexEQGraph graph = new TeltaNexEQGraph();
+            graph.Size = new System.Drawing.Size(500, 300);
+            graph.AttachObject(amp.objXOver[0]);
+            TeltaNexCrossoverCurve curve = (TeltaNexCrossoverCurve)graph.Channels[0].Curves[0];
+            Assert.IsTrue(curve.HighpassActive);
+            Assert.AreEqual(339.6, curve.HighpassFrequency, 0.5);
+            Assert.AreEqual(8000.0, curve.LowpassFrequency, 1.0);
+            using (ControlHost.Show(graph))
+            {
+                graph.Refresh();
+                int x = (int)graph.ConvertFreqToX(339.6) + graph.MarginWidth;
+                int y = (int)graph.ConvertGainToY(curve.ComputeGainDB(339.6)) + graph.MarginHeight;
+                Graphs.EQGraphTests.Drag(graph, x, y, x + 40, y);
+                Assert.AreEqual(graph.ConvertXToFreq(x + 40 - graph.MarginWidth), xover[(ushort)ParamVariable.FREQUENCY_HP].UnitValue, 2.0);
+            }
         }
 
         // The master panel of two amplifiers drives both, and makes the master windows its

@@ -270,7 +270,8 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
         }
 
         // Sections go through compression and come back, including those the writer and the
-        // reader name differently: window sets, logic statements (one with no parameters),
+        // reader name differently: window sets, logic statements (one with no parameters, which
+        // is saved again and runs),
         // composite groupings with the band mapping, and the access-control settings.
         [Test]
         public void SectionsReadBackThroughCompression()
@@ -314,6 +315,17 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
                 CollectionAssert.AreEqual(new[] { "Note", "Clip" }, statements.Select(s => s.Name));
                 Assert.AreEqual(4, statements[1].Threshold);
                 Assert.AreEqual(CatalogueAmp.GainId, statements[1].StateVariableItems.Single().svID);
+                // The rule with no parameters is saved again and runs.
+                Assert.IsEmpty(statements[0].StateVariableItems);
+                using (VenueFileWriter writer = new VenueFileWriter(_file, 1))
+                {
+                    writer.WriteLogicStatements(statements);
+                    writer.Close();
+                }
+                RuleEngine engine = new RuleEngine();
+                engine.SetRuleStatements(statements);
+                Assert.AreEqual(2, engine.RuleStatements.Count);
+                engine.Dispose();
                 CompositeBandMapping.Initialize(group);
                 Assert.IsInstanceOf<PEQ_Params>(CompositeBandMapping.GetParameters(2).Single());
                 SAUser read = AccessControlManager.CurrentSession.FindUser("stage manager");

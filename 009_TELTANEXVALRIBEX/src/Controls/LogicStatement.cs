@@ -427,8 +427,8 @@ namespace TELTANEX.VALRIBEX.Controls
             r.Read();
             if (readStateVariables == true)
             {
-                // An empty or absent StateVariableItems element leaves the existing list
-                // untouched.
+                // An absent StateVariableItems element leaves the existing list untouched; an
+                // empty one (a rule with no parameters) gives an empty list.
                 if (r.Name == "StateVariableItems" && r.IsEmptyElement == false)
                 {
                     // Throws when Length is missing or not an integer.
@@ -465,6 +465,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 }
                 else if (r.Name == "StateVariableItems")
                 {
+                    _sviList = new List<StateVariableItem>();
                     r.Read(); // past <StateVariableItems Length="0" />, a rule with no parameters
                 }
                 r.ReadEndElement(); // </ LogicStatement >

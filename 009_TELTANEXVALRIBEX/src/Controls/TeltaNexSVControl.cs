@@ -53,7 +53,7 @@ namespace TELTANEX.VALRIBEX.Controls
         public TeltaNexSVControl()
         {
             _svChangedHandler = new SvChangeHandler(SvChanged);
-            _userChangedHandler = delegate { SvChanged(this, null, eSvChangeType.enAccessRights); };
+            _userChangedHandler = delegate { CurrentUserChanged(); };
             _controlAttachMode = ControlAttachMode.Unattached;
         }
 
@@ -368,7 +368,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 svi.stateCache = StateCacheUnused;
                 svi.AddToCLM(this);
             }
-            Subscribe();
+            SubscribeItems();
             AttachBandwidthHandler();
             Attached();
         }
@@ -443,9 +443,22 @@ namespace TELTANEX.VALRIBEX.Controls
 
         /// <summary>
         /// Starts taking the parameters' change notifications, and a log-in of another user, whose
-        /// rights on them may differ.
+        /// rights on them may differ. The rights and values are read again, as they may have
+        /// changed while the control took no notifications (as on a hidden tab page).
         /// </summary>
         public void Subscribe()
+        {
+            if (!_subscribed)
+            {
+                SubscribeItems();
+                CurrentUserChanged();
+            }
+        }
+
+        /// <summary>
+        /// Subscribes without showing the values again, as Attach does before Attached shows them.
+        /// </summary>
+        private void SubscribeItems()
         {
             if (!_subscribed)
             {
@@ -459,6 +472,28 @@ namespace TELTANEX.VALRIBEX.Controls
                 AccessControlManager.CurrentSession.CurrentUserChanged += _userChangedHandler;
                 _subscribed = true;
             }
+        }
+
+        /// <summary>
+        /// Reads the rights on the parameters again, then shows their values, which a control
+        /// the user could not read did not follow.
+        /// </summary>
+        private void CurrentUserChanged()
+        {
+            if (IsDisposed)
+            {
+                return;
+            }
+            if (InvokeRequired)
+            {
+                if (IsHandleCreated)
+                {
+                    BeginInvoke(new MethodInvoker(CurrentUserChanged));
+                }
+                return;
+            }
+            StateVariableAccessChanged();
+            StateVariableValueChanged();
         }
 
         /// <summary>

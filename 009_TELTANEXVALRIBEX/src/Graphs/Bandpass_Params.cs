@@ -5,8 +5,8 @@ namespace TELTANEX.VALRIBEX.Graphs
 {
     /// <summary>
     /// The parameters of one crossover (bandpass) band. A device marks its crossover parameters
-    /// by their IDs: XOver0 and XOver1 the highpass frequency and type, XOver5 and XOver6 the
-    /// lowpass frequency and type, XOver10 the band's gain.
+    /// by their IDs, as its crossover window binds them: XOver0 and XOver1 the highpass enable
+    /// and frequency, XOver5 and XOver6 the lowpass enable and frequency, XOver10 the band's gain.
     /// </summary>
     public class Bandpass_Params : GraphParamBase
     {
@@ -45,20 +45,20 @@ namespace TELTANEX.VALRIBEX.Graphs
             switch (type)
             {
                 case BuddyType.XOver0:
+                    svi.nubIdx = (ushort)CrossoverIndex.HIGHPASS_ENABLED;
+                    _HighpassEnabledSVI = svi;
+                    break;
+                case BuddyType.XOver1:
                     svi.nubIdx = (ushort)CrossoverIndex.HIGHPASS_FREQ;
                     _HighpassFrequencySVI = svi;
                     break;
-                case BuddyType.XOver1:
-                    svi.nubIdx = (ushort)CrossoverIndex.HIGHPASS_SLOPE_TYPE;
-                    _HighpassSlopeTypeSVI = svi;
-                    break;
                 case BuddyType.XOver5:
-                    svi.nubIdx = (ushort)CrossoverIndex.LOWPASS_FREQ;
-                    _LowpassFrequencySVI = svi;
+                    svi.nubIdx = (ushort)CrossoverIndex.LOWPASS_ENABLED;
+                    _LowpassEnabledSVI = svi;
                     break;
                 case BuddyType.XOver6:
-                    svi.nubIdx = (ushort)CrossoverIndex.LOWPASS_SLOPE_TYPE;
-                    _LowpassSlopeTypeSVI = svi;
+                    svi.nubIdx = (ushort)CrossoverIndex.LOWPASS_FREQ;
+                    _LowpassFrequencySVI = svi;
                     break;
                 case BuddyType.XOver10:
                 case BuddyType.Gain:
