@@ -114,13 +114,19 @@ namespace TELTANEX.VALRIBEX.Storage
         /// </summary>
         public static bool HasParameterRight(StateVariable sv, bool write)
         {
-            AccessControlInfo.RoleIndex role;
             Node node = sv.Node;
-            if (node == null || ControlledDevice(node.Address, out role) == null || role == AccessControlInfo.RoleIndex.AdminRole)
+            if (node == null)
             {
                 return true;
             }
-            return role != AccessControlInfo.RoleIndex.None && HasAccess(node.Address)
+            AccessControlInfo.RoleIndex role;
+            NodeManager nm = ControlledDevice(node.Address, out role);
+            if (nm == null || role == AccessControlInfo.RoleIndex.AdminRole)
+            {
+                return true;
+            }
+            DeviceRole deviceRole = nm.GetDeviceRole(role);
+            return deviceRole != null && deviceRole.Enabled
                 && (write ? AccessControlInfo.CanWrite(sv.AccessRights, (int)role) : AccessControlInfo.CanRead(sv.AccessRights, (int)role));
         }
 
