@@ -232,7 +232,8 @@ namespace AssemblyPreparseUtility
                             DescriptionAttribute[] enumAttrs = (DescriptionAttribute[])field.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
                             // Add in the name description
-                            collaborationInfo.Parameter.Add(enumAttrs[0].Description);
+                            if (enumAttrs.Length > 0)
+                                collaborationInfo.Parameter.Add(enumAttrs[0].Description);
                         }
                     }
 
