@@ -234,7 +234,7 @@ namespace BandManager_WPF
 					}
 				}
 
-				if (_formHostArea != null && CurrentForm != null)
+				if (_formHostArea != null && CurrentForm.Form != null)
 				{
 					CurrentForm.Form.Text = string.Empty;
 					// A top-level Form cannot be hosted as a child control, so it is turned into a
@@ -446,6 +446,10 @@ namespace BandManager_WPF
 
 		private bool NavComboContains(Form form)
 		{
+			if (_navigationCombo == null)
+			{
+				return false;
+			}
 			foreach (FormTitleStorage storage in _navigationCombo.Items)
 			{
 				if (storage.FormProxy.Form == form)
