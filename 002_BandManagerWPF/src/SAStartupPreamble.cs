@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
+using System.Text.RegularExpressions;
 using System.Threading;
 using TELTANEX.VALRIBEX.TeltaNexEventLog;
 using TELTANEX.VALRIBEX.Networking;
@@ -401,8 +402,7 @@ namespace BandManager_WPF
                     // missing or unreadable, it is left as it was.
                     if (fileContents.Contains("<anyType xsi:type=\"xsd:string\">"))
                     {
-                        fileContents = fileContents.Replace("<anyType xsi:type=\"xsd:string\">", "<string>");
-                        fileContents = fileContents.Replace("</anyType>", "</string>");
+                        fileContents = Regex.Replace(fileContents, "<anyType xsi:type=\"xsd:string\">([^<]*)</anyType>", "<string>$1</string>");
                         File.WriteAllText(path, fileContents);
                     }
                 }
