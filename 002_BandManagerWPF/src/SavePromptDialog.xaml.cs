@@ -79,7 +79,8 @@ namespace BandManager_WPF
 
             base.ShowDialog();
             // This stores the text True or False, which Convert.ToBoolean reads back above.
-            rk.SetValue("DefaultBackup", DialogResult.ToString());
+            if (DisplayMode == DisplayModes.BACKUP_PROMPT)
+                rk.SetValue("DefaultBackup", DialogResult.ToString());
 
             return DialogResult;
         }
