@@ -18,9 +18,9 @@ namespace BandManager_WPF
         {
             if (setToEnglish)
             {
-                // Returns early so a repeated call does not overwrite the saved culture when the
-                // saved and current cultures are both en-US.
-                if (oldCulture != null && oldCulture.IetfLanguageTag == "en-US" && Thread.CurrentThread.CurrentCulture.IetfLanguageTag == "en-US")
+                // Returns early so a repeated call does not overwrite the saved culture when a
+                // culture is already saved and the current culture is en-US.
+                if (oldCulture != null && Thread.CurrentThread.CurrentCulture.IetfLanguageTag == "en-US")
                     return;
                 oldCulture = Thread.CurrentThread.CurrentCulture;
                 // Only CurrentCulture (formatting) changes; CurrentUICulture, which picks
@@ -36,7 +36,7 @@ namespace BandManager_WPF
 
         public static void ToSpecified(string newLocale)
         {
-            if (oldCulture != null && oldCulture.IetfLanguageTag == newLocale)
+            if (oldCulture != null && Thread.CurrentThread.CurrentCulture.IetfLanguageTag == newLocale)
                 return;
             oldCulture = Thread.CurrentThread.CurrentCulture;
             // An unknown tag throws CultureNotFoundException here. By then oldCulture already
