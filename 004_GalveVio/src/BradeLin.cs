@@ -103,8 +103,9 @@ namespace GalveVio
             {
                 PresetValidTimer = new Timer();
                 PresetValidTimer.Interval = 2000;  // set for 2 secs to start, but will get updated with node polling rate.
-                PresetValidTimer.Tick += new EventHandler(PresetValidTimer_Tick);
             }
+            PresetValidTimer.Tick -= new EventHandler(PresetValidTimer_Tick);
+            PresetValidTimer.Tick += new EventHandler(PresetValidTimer_Tick);
             // The timer stays disabled until CreatePresetCompareSvs has rebuilt the compare list,
             // because a tick against an empty or partly built list would fail.
             PresetValidTimer.Enabled = false; // needed here to stop the timer from firing at some point and finding the comparesvs null
@@ -121,9 +122,10 @@ namespace GalveVio
             {
                 this.AttributesTimer = new System.Windows.Forms.Timer();
                 this.AttributesTimer.Interval = 1000; // set for 1 sec to start, but will get updated with node polling rate.
-                this.AttributesTimer.Tick += new System.EventHandler(AttributesTimer_Tick); 
-                this.AttributesTimer.Enabled = true;
             }
+            this.AttributesTimer.Tick -= new System.EventHandler(AttributesTimer_Tick);
+            this.AttributesTimer.Tick += new System.EventHandler(AttributesTimer_Tick); 
+            this.AttributesTimer.Enabled = true;
 
             // need svAttach notification for HP PX and H1-H8 as the filters are designed to have subscriptions on
             if (ClassID == (ushort)ProductClasses.eTeltaNexPX || ClassID == (ushort)ProductClasses.eTeltaNexPX2 ||
@@ -620,8 +622,8 @@ namespace GalveVio
                         anObj.SendGetSVAttributes();
                     }
                     count++;
-                    AttrIndex++;
                 }
+                AttrIndex++;
             }
         }
         #endregion
@@ -1490,8 +1492,9 @@ namespace GalveVio
                 {
                     Object obj = sv.Parent as CrownBaseObj;
                     // The display Hz SV sits two IDs below eMethod.
-                    CrownSV displayHz = (CrownSV)obj.StateVariables[(ushort)(sv.ID - 2)];  // 2 is diff between eMethod and eDisplayHz
-                    byte methodVal = (byte)sv.Value;
+                    StateVariable methodSV = obj.StateVariables[(ushort)(SVIDS.eMethod)];
+                    CrownSV displayHz = (CrownSV)obj.StateVariables[(ushort)(methodSV.ID - 2)];  // 2 is diff between eMethod and eDisplayHz
+                    byte methodVal = (byte)methodSV.Value;
                     // Display Hz can be edited only for 6 dB and shelf filters, and is read-only
                     // for every other method.
                     switch (methodVal)
