@@ -576,6 +576,9 @@ namespace GalveVio
               case FilterType.LowPassLinkwitzRiley_48db:
                 Value = (int)CequelLowPassFilterTypes.LinkWitzRiley48;
                 break;
+              case FilterType.LowPassButterworth_48db:
+                Value = (int)CequelLowPassFilterTypes.ButterWorth48;
+                break;
               default:
                 // Types not listed here are stored as Butterworth 6 dB/oct.
                 Value = (int)CequelLowPassFilterTypes.ButterWorth6;
@@ -602,6 +605,9 @@ namespace GalveVio
                 break;
               case FilterType.HighPassLinkwitzRiley_48db:
                 Value = (int)CequelHighPassFilterTypes.LinkWitzRiley48;
+                break;
+              case FilterType.HighPassButterworth_48db:
+                Value = (int)CequelHighPassFilterTypes.ButterWorth48;
                 break;
               default:
                 Value = (int)CequelHighPassFilterTypes.ButterWorth6;
@@ -701,16 +707,24 @@ namespace GalveVio
               usableFilters[8] = FilterType.HighPassButterworth_12db;
               break;
             case (ushort)SVClasses.SV_CEQUEL_LPF_FILTER:
-              usableFilters = new FilterType[3];
-              usableFilters[0] = FilterType.LowPassButterworth_12db;
-              usableFilters[1] = FilterType.LowPassButterworth_18db;
-              usableFilters[2] = FilterType.LowPassButterworth_24db;
+              usableFilters = new FilterType[7];
+              usableFilters[0] = FilterType.LowPass_6db;
+              usableFilters[1] = FilterType.LowPassButterworth_12db;
+              usableFilters[2] = FilterType.LowPassButterworth_18db;
+              usableFilters[3] = FilterType.LowPassButterworth_24db;
+              usableFilters[4] = FilterType.LowPassLinkwitzRiley_24db;
+              usableFilters[5] = FilterType.LowPassLinkwitzRiley_48db;
+              usableFilters[6] = FilterType.LowPassButterworth_48db;
               break;
             case (ushort)SVClasses.SV_CEQUEL_HPF_FILTER:
-              usableFilters = new FilterType[3];
-              usableFilters[0] = FilterType.HighPassButterworth_12db;
-              usableFilters[1] = FilterType.HighPassButterworth_18db;
-              usableFilters[2] = FilterType.HighPassButterworth_24db;
+              usableFilters = new FilterType[7];
+              usableFilters[0] = FilterType.HighPass_6db;
+              usableFilters[1] = FilterType.HighPassButterworth_12db;
+              usableFilters[2] = FilterType.HighPassButterworth_18db;
+              usableFilters[3] = FilterType.HighPassButterworth_24db;
+              usableFilters[4] = FilterType.HighPassLinkwitzRiley_24db;
+              usableFilters[5] = FilterType.HighPassLinkwitzRiley_48db;
+              usableFilters[6] = FilterType.HighPassButterworth_48db;
               break;
             case (ushort)SVClasses.SV_FERQUENCY_RESPONSE:
               usableFilters = new FilterType[3];
