@@ -58,7 +58,7 @@ namespace GalveVio
             // yields null and the call throws.
             helpFileName = (node as CrownControlLibrary.CrownBaseNode).GetHelpChmName();
 
-            // This handler is never removed in this class, so the node keeps a reference to the
+            // This handler is removed in OnClosed, so the node does not keep a reference to the
             // form after it closes.
             this.node.NodeOnlineStatusChanged += new TELTANEX.VALRIBEX.Storage.Node.NodeOnlineStatusChangedHandler(node_NodeOnlineStatusChanged);
         }
@@ -151,6 +151,7 @@ namespace GalveVio
 
             this.UnInitializeChangeHandlers();
             (node as CrownControlLibrary.CrownBaseNode).ChildWindowList.Remove(this);
+            this.node.NodeOnlineStatusChanged -= new TELTANEX.VALRIBEX.Storage.Node.NodeOnlineStatusChangedHandler(node_NodeOnlineStatusChanged);
             // Cleanup runs before the base call. This keeps the form's registrations in step with
             // ChildWindowList until the base close completes.
             base.OnClosed(e);
