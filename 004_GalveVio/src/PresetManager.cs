@@ -205,7 +205,7 @@ namespace GalveVio
 
 			// Each subscription is guarded by Contains because a node may lack some of these state
 			// variables.
-			if (this.presetObject.StateVariables.Contains(mNode.GetLastPresetSVID()))
+			if (this.presetObject != null && this.presetObject.StateVariables.Contains(mNode.GetLastPresetSVID()))
 			{
 				this.presetObject.StateVariables[mNode.GetLastPresetSVID()].SvChanged += new SvChangeHandler(LastPresetSVChanged);
 				// The handler is called once at once so that the form shows the current value
@@ -222,13 +222,13 @@ namespace GalveVio
                     }
                 }
             }
-			if (this.presetObject.StateVariables.Contains(mNode.GetPresetValidSVID()))
+			if (this.presetObject != null && this.presetObject.StateVariables.Contains(mNode.GetPresetValidSVID()))
 			{
 				this.presetObject.StateVariables[mNode.GetPresetValidSVID()].SvChanged += new SvChangeHandler(PresetValidSVChanged);
 				PresetValidSVChanged(this, this.presetObject.StateVariables[mNode.GetPresetValidSVID()], eSvChangeType.AppNotification);
 			}
 
-			if (this.presetObject.StateVariables.Contains(CrownControlLibrary.CrownUtilsPresets.GetPresetColorSVID(mNode)))
+			if (this.presetObject != null && this.presetObject.StateVariables.Contains(CrownControlLibrary.CrownUtilsPresets.GetPresetColorSVID(mNode)))
 			{
 				this.presetObject.StateVariables[CrownControlLibrary.CrownUtilsPresets.GetPresetColorSVID(mNode)].SvChanged += new SvChangeHandler(PresetColorSVChanged);
 			}
@@ -372,6 +372,7 @@ namespace GalveVio
 				if (colors.Length != presets.Length)
 				{
 					PopulatePresetArray();
+					UpdateFormToPresetArray();
 				}
 				else
 				{
@@ -444,8 +445,8 @@ namespace GalveVio
 
 			// The array length follows the node's name ID list. Entry i takes its ID, data ID,
 			// name and color from index i of the node's lists and its label from labelNames[i].
-			// The data ID list and color list must therefore be at least as long as the name ID
-			// list, and there are only fifty label names.
+			// The data ID list must therefore be at least as long as the name ID list, and there
+			// are only fifty label names. A missing color entry reads as 0.
 			presets = new PresetObjects[nameIDs.Length];
 			for (ushort i = 0; i < presets.Length; i++)
 			{
@@ -456,7 +457,7 @@ namespace GalveVio
 				presets[i].presetNumber = mNode.PresetNameIDToPresetNr(presets[i].presetNameID);
 				presets[i].presetName = presetObject.StateVariables[presets[i].presetNameID].ParameterValue;
 				presets[i].presetLabelName = labelNames[i];
-				presets[i].presetColor = colors[i];
+				presets[i].presetColor = i < colors.Length ? colors[i] : (byte)0;
 			}
 		}
 
@@ -523,6 +524,11 @@ namespace GalveVio
 			}
 
 			//** update the current preset to be highlighted
+			// A preset number outside the array falls back to preset 1.
+			if (presetNr < 1 || presetNr > presets.Length)
+			{
+				presetNr = 1;
+			}
 			this.selectedPresetIndex = (ushort)(presetNr - 1);
 			if (this.pnlBackground.Controls[presets[this.selectedPresetIndex].presetLabelName] is TeltaNexLabel)
 			{
