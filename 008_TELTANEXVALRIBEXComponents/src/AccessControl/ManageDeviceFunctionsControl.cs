@@ -250,12 +250,26 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
             // earlier selection; it only enables the Apply button, so repeats do no harm.
             _devFunctionGrid.DeviceRoleInfoChanged += new PropertyChangedEventHandler(_devFunctionGrid_DeviceRoleInfoChanged);
 
-            // A device with no roles in the session leaves the previous device's grid and checkbox
-            // texts showing.
+            // A device with no roles in the session gets an empty grid, default checkbox and column
+            // texts and disabled checkboxes.
             if (devRoleList.Count > 0)
             {
+                cbDisableRole1.Enabled = cbDisableRole2.Enabled = cbDisableRole3.Enabled = cbDisableRole4.Enabled = true;
                 _devFunctionGrid.DeviceFunctions = ConvertRolesToDeviceFunctions(devRoleList);
                 SetRoleNamesFromDevice(devRoleList);
+            }
+            else
+            {
+                _devFunctionGrid.DeviceFunctions = new List<DeviceFunction>();
+                cbDisableRole1.Enabled = cbDisableRole2.Enabled = cbDisableRole3.Enabled = cbDisableRole4.Enabled = false;
+                cbDisableRole1.Text = String.Format("Disable {0}", getRoleName(null, 1));
+                _devFunctionGrid.SetRoleDescription(1, getRoleName(null, 1));
+                cbDisableRole2.Text = String.Format("Disable {0}", getRoleName(null, 2));
+                _devFunctionGrid.SetRoleDescription(2, getRoleName(null, 2));
+                cbDisableRole3.Text = String.Format("Disable {0}", getRoleName(null, 3));
+                _devFunctionGrid.SetRoleDescription(3, getRoleName(null, 3));
+                cbDisableRole4.Text = String.Format("Disable {0}", getRoleName(null, 4));
+                _devFunctionGrid.SetRoleDescription(4, getRoleName(null, 4));
             }
         }
 
