@@ -386,7 +386,8 @@ namespace TELTANEX.VALRIBEX.Components
             }
             // get the preset. This will be true if a preset exists, but has been deleted from the intention of the copy
             // user  
-            newForm.PanelPresets = form.PanelPresets;
+            if (form != null)
+                newForm.PanelPresets = form.PanelPresets;
             
             newForm.ResumeLayout(); 
             // Setting up the copy marks the panel as changed, so the flag is cleared afterwards
