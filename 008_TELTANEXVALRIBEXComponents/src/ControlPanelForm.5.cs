@@ -90,10 +90,12 @@ namespace TELTANEX.VALRIBEX.Components
                         if (newControl.ControlType == eControlCompatibility.NotApplicable
                                 || (primary.ControlCompatibility & newControl.ControlType) != primary.ControlCompatibility)
                         {
+                            lHost.DestroyComponent(newControl);
                             MessageBox.Show("The target control is incompatible with source state variable", "Morphing Problem", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            // Returning here leaves the method before the undo entry is added and
-                            // before any old control is destroyed, for the whole list.
-                            return;
+                            // Leaving the loop here keeps only the controls already replaced, so the
+                            // undo entry and the destroy loop below cover exactly those.
+                            oldCtrlList = oldCtrlList.GetRange(0, newCtrlList.Count);
+                            break;
                         }
                     }
                 }
@@ -184,6 +186,11 @@ namespace TELTANEX.VALRIBEX.Components
 
                 // add new control to control list
                 newCtrlList.Add(newControl);
+            }
+
+            if (newCtrlList.Count == 0)
+            {
+                return;
             }
 
             // add undo operation to caretaker
