@@ -322,7 +322,7 @@ namespace TELTANEX.VALRIBEX.Components
                 // Some controls have no parent yet, so wait for their parents to change
                 if (!onlyCustomForms)
                 {
-                    foreach (Control ctrl in ctrls)
+                    foreach (Control ctrl in _ctrls)
                     {
                         ctrl.ParentChanged += new EventHandler(UndoCreateControl_ParentChanged);
                     }
