@@ -933,13 +933,13 @@ namespace TELTANEX.VALRIBEX.Components
 							   "Unable to find the property '" + inPropertyName + "' to make undo action.  ");
 					return;
 				}
-				// For a sub-property, the stored old and new values are the same parent object
-				// taken from the control, not copies. The second SetValue therefore overwrites the
-				// first, and both fields end up holding the old sub-value.
+				// For a sub-property, the stored old and new values are separate shallow copies of
+				// the parent object taken from the control, each then given its own sub-value.
 				if (this.isChildProperty)
 				{
-					this.oldValue = Property.GetValue(comp, null);
-					this.newValue = this.oldValue;
+					Object currentValue = Property.GetValue(comp, null);
+					this.oldValue = CopyParentValue(currentValue);
+					this.newValue = CopyParentValue(currentValue);
 
 					foreach (PropertyInfo c in this.oldValue.GetType().GetProperties())
 					{
@@ -972,6 +972,16 @@ namespace TELTANEX.VALRIBEX.Components
 					this.oldValue = oldValue;
 					this.newValue = newValue;
 				}
+			}
+
+			private static Object CopyParentValue(Object value)
+			{
+				// A Font owns a native handle that a memberwise copy would free twice; its
+				// sub-properties are read-only, so it is kept as it is.
+				if (value is IDisposable)
+					return value;
+				MethodInfo clone = typeof(Object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+				return clone.Invoke(value, null);
 			}
 
 			public String GetPropertyDisplayName(PropertyInfo pi)
