@@ -404,8 +404,8 @@ namespace TELTANEX.VALRIBEX.Components
                 // when writing fails.
                 TeltaNexCulture.PushSerializationVenueCulture();
 
-                // Only exports wrap the output in a Panels root; otherwise the final
-                // WriteEndElement closes an element the caller must already have opened.
+                // Only exports wrap the output in a Panels root, and only then is a final
+                // WriteEndElement written.
                 if (isExport)
                 {
                     xtw.WriteStartElement("Panels");
@@ -439,8 +439,11 @@ namespace TELTANEX.VALRIBEX.Components
                     }
                 }
 
-                // Closes Panels on export, or the caller's enclosing element otherwise.
-                xtw.WriteEndElement();
+                // Closes Panels on export.
+                if (isExport)
+                {
+                    xtw.WriteEndElement();
+                }
 
                 xtw.Flush();
             }
@@ -516,8 +519,14 @@ namespace TELTANEX.VALRIBEX.Components
                                 if (TeltaNexCulture.SerializationCulture.Equals(TeltaNexCulture.VenueCulture) == false)
                                 {
                                     TeltaNexCulture.PushVenueCulture(TeltaNexCulture.SerializationCulture);
-                                    newPanel.FromXml(xtrArray);
-                                    TeltaNexCulture.PopVenueCulture();
+                                    try
+                                    {
+                                        newPanel.FromXml(xtrArray);
+                                    }
+                                    finally
+                                    {
+                                        TeltaNexCulture.PopVenueCulture();
+                                    }
                                 }
                                 else
                                 {
