@@ -329,6 +329,10 @@ namespace TELTANEX.VALRIBEX.Components
             int index = OPTIONS_START;
             for (int i = 0; i < options.Length; i++)
             {
+                while (msg[index] == 0)
+                {
+                    index++;
+                }
                 options[i].FromByteArray(msg, index);
                 index += options[i].length + 2;
             }
@@ -340,8 +344,13 @@ namespace TELTANEX.VALRIBEX.Components
 
             // Stops at the 255 end marker, at the end of the buffer, or at an option whose
             // declared length runs past the buffer, which keeps FillOptions within bounds.
-            for (int j = OPTIONS_START; j < msg.Length && msg[j] != 255; j += msg[j + 1] + 2)
+            for (int j = OPTIONS_START; j < msg.Length && msg[j] != 255; j += msg[j] == 0 ? 1 : msg[j + 1] + 2)
             {
+                if (msg[j] == 0)
+                {
+                    continue;
+                }
+
                 if (j + 1 >= msg.Length || j + 2 + msg[j + 1] > msg.Length)
                 {
                     break;
