@@ -251,6 +251,7 @@ namespace TELTANEX.VALRIBEX.Components
         {
             GroupingWizardData gwd = new GroupingWizardData();
             gwd.panelName = this.panelName;
+            gwd.panelTitle = this.panelTitle;
             // didFinish is copied so the copy reports the same completion state as the source.
             gwd.didFinish = didFinish;
 
