@@ -811,7 +811,10 @@ namespace TELTANEX.VALRIBEX.Components
 					OnlineNode node = _DiscoManager.GetOnlineNode( nodeAddress );
 					// The path column is rebuilt from the node, so a name change and a venue
 					// change both refresh the same text.
-					listView.Items[node_a].SubItems[2].Text = node.GetPath();
+					if ( node != null )
+					{
+						listView.Items[node_a].SubItems[2].Text = node.GetPath();
+					}
 					break;
 				}
 			}
