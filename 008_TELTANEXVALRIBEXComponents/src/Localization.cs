@@ -24,11 +24,17 @@ namespace TELTANEX.VALRIBEX.Components
             double sum = 0;
             double factor = 1;
             int currPointCount = 0;
+            bool negative = false;
             foreach (char c in str)
             {
                 if (c == '.' || c== ',')
                 {
                     currPointCount++;
+                    continue;
+                }
+                if (c == '-')
+                {
+                    negative = true;
                     continue;
                 }
                 // No digit check; other characters add their code offset.
@@ -45,7 +51,7 @@ namespace TELTANEX.VALRIBEX.Components
                     sum += digit / factor;
                 }
             }
-            return sum;
+            return negative ? -sum : sum;
         }
     }
 }
