@@ -925,7 +925,7 @@ namespace TELTANEX.VALRIBEX.Components
         public bool IsChildOfMasterPanel(FormId childId)
         {
             FormId parent = MapChildToParent(childId);
-            return parent == null ? false : true;
+            return (parent == null || parent == childId) ? false : true;
         }
 
         /// <summary>
@@ -975,7 +975,7 @@ namespace TELTANEX.VALRIBEX.Components
                         foreach (PanelNode temp in mcpItem.Nodes)
                         {
                             PanelNodeChannel tempChan = temp as PanelNodeChannel;
-                            if (tempChan != null)
+                            if (tempChan != null && temp.IsNodeEqual(nodeAddressOld))
                             {
                                 if (!_channelAddrChangeDictionary.ContainsKey(mcpItem))
                                     _channelAddrChangeDictionary.Add(mcpItem, tempChan.Channels);
