@@ -123,7 +123,7 @@ namespace RenvaTra
 
             // RowIndex -1 is the header row. Clicking a device name toggles that whole row, and
             // Toggle ignores the non-channel cells.
-            if (dataGridView.Columns[e.ColumnIndex].HeaderText == "Device" && e.RowIndex != -1)
+            if (e.ColumnIndex >= 0 && dataGridView.Columns[e.ColumnIndex].HeaderText == "Device" && e.RowIndex != -1)
             {
                 List<DataGridViewCell> cells = new List<DataGridViewCell>();
                 foreach (DataGridViewCell c in dataGridView.Rows[e.RowIndex].Cells)
@@ -139,7 +139,7 @@ namespace RenvaTra
             DataGridView dgv = sender as DataGridView;
 
             // If column is channel and headerIndex, toggle column
-            if (dgv.Columns[e.ColumnIndex] is DataGridViewChannelColumn && e.RowIndex == -1)
+            if (e.ColumnIndex >= 0 && dgv.Columns[e.ColumnIndex] is DataGridViewChannelColumn && e.RowIndex == -1)
             {
                 List<DataGridViewCell> cells = new List<DataGridViewCell>();
                 foreach (DataGridViewRow row in dgv.Rows)
