@@ -160,7 +160,7 @@ namespace TELTANEX.VALRIBEX.Components
                         // Put back at its old index, so the order of _statements stays the same.
                         _statements.Insert(index, presetTriggerForm.Statement);
 
-                        RuleListListBox.Items.Insert(selectionIndex, _statements[index].Name);
+                        selectionIndex = RuleListListBox.Items.Add(_statements[index].Name);
 
                         // Selected before SetItemChecked for the ItemCheck lookup. By now the
                         // edited statement is back in _statements, so the handler can find it.
