@@ -181,6 +181,10 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
                 // StateChanged handler attached.
                 if (value != null)
                 {
+                    if (_searchText != null)
+                    {
+                        _searchText.StateChanged -= _searchText_StateChange;
+                    }
                     _searchText = value;
                     _searchText.StateChanged += new StateChangedHandler(_searchText_StateChange);
                 }
