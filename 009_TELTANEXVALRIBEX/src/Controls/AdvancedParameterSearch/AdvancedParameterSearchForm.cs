@@ -297,7 +297,7 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
                 foreach (IQNetAddress val in _searchEngine.ObjectList)
                 {
                     Node node = nMgr.GetNodeByAddress(val.node);
-                    TELTANEX.VALRIBEX.Storage.Object obj = node.FindObjectByAddress(val);
+                    TELTANEX.VALRIBEX.Storage.Object obj = node != null ? node.FindObjectByAddress(val) : null;
                     if (obj != null)
                     {
                         ListViewItem svItem = new ListViewItem(obj.Name);
