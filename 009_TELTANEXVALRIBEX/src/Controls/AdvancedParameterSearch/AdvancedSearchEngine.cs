@@ -133,6 +133,8 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
 					{
 						_searchStringHasInvalidChars = true;
                         _nodeList.Clear();
+						_objList.Clear();
+						return;
 					}
 				
 					this.CollectResults();
