@@ -288,11 +288,10 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
                     //Store a copy of the item in the cache
                     if (viewCache != null)
                     {
-                        // Stored at the absolute index instead of itemIndex - firstItem, so this
-                        // matches the read above only while firstItem is 0.
-                        if (viewCache.Length > itemIndex)
+                        // Stored at itemIndex - firstItem, so this matches the read above.
+                        if (itemIndex >= firstItem && viewCache.Length > itemIndex - firstItem)
                         {
-                            viewCache[itemIndex] = retVal;
+                            viewCache[itemIndex - firstItem] = retVal;
                         }
                     }
                 }
