@@ -218,9 +218,9 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
                     if (viewCache != null)
                     {
                         //Store a copy of the item in the cache
-                        if (viewCache.Length > itemIndex)
+                        if (itemIndex >= firstItem && viewCache.Length > itemIndex - firstItem)
                         {
-                            viewCache[itemIndex] = retVal;
+                            viewCache[itemIndex - firstItem] = retVal;
                         }
                     }
                 }
@@ -250,7 +250,10 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
                     ISVBuddiesEx sviBuddyEx = sviEx.SV as ISVBuddiesEx;
                     // Each part ends with ", ", so the built text always ends with a trailing
                     // separator.
-                    retVal += WriteString(sviBuddyEx.MyBuddyType, sviEx.svID);
+                    if (sviBuddyEx != null)
+                    {
+                        retVal += WriteString(sviBuddyEx.MyBuddyType, sviEx.svID);
+                    }
                 }
                                         
             }
@@ -262,7 +265,10 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
                 {
                     StateVariableItem sviB = CreateSVIFromSVID(obj, (ushort)i);
                     ISVBuddies sviBuddy = sviB.SV as ISVBuddies;
-                    retVal += WriteString(sviBuddy.MyBuddyType, sviB.svID);
+                    if (sviBuddy != null)
+                    {
+                        retVal += WriteString(sviBuddy.MyBuddyType, sviB.svID);
+                    }
                 }
             }
             return retVal;
