@@ -455,7 +455,13 @@ namespace TELTANEX.VALRIBEX.Controls
                     {
                         // Go through each control here
                         List<TeltaNexControl> cc = new List<TeltaNexControl>(_Links[obj.IQAddress].Controls);
-                        Monitor.Exit(this);
+                        // Every level of the lock held by the nested UpdateLinks calls is let go.
+                        int lockDepth = 0;
+                        while (Monitor.IsEntered(this))
+                        {
+                            Monitor.Exit(this);
+                            lockDepth++;
+                        }
                         try
                         {
                             foreach (TeltaNexControl ctl in cc)
@@ -468,7 +474,8 @@ namespace TELTANEX.VALRIBEX.Controls
                         {
                             // Re-entered in finally so the lock count stays balanced for the
                             // enclosing lock statement even if a control throws.
-                            Monitor.Enter(this);
+                            for (int i = 0; i < lockDepth; i++)
+                                Monitor.Enter(this);
                         }
 
                         // Remove link
