@@ -63,6 +63,8 @@ namespace TELTANEX.VALRIBEX.Controls
         /// <param name="inPanel"></param>
         public CustomControlPanel(CustomControlPanel inPanel)
         {
+            InitializeCustomControlPanel();
+            CopyTeltaNexFormBase(inPanel);
             hideCursor = inPanel.hideCursor;
             hideCursorCount = inPanel.hideCursorCount;
             GroupingWizardGenerated = inPanel.GroupingWizardGenerated;
@@ -70,14 +72,12 @@ namespace TELTANEX.VALRIBEX.Controls
             PanelImageUpdate = inPanel.PanelImageUpdate;
             loadSize = inPanel.loadSize;
             startLoc = inPanel.startLoc;
-            startBehavior = inPanel.startBehavior;
+            StartBehavior = inPanel.startBehavior;
             PanelPresets = inPanel.PanelPresets;
             _hasSystemFunctions = inPanel._hasSystemFunctions;
 
-            CopyTeltaNexFormBase(inPanel);
             FormId = inPanel.FormId;
             Name = inPanel.Name;
-            InitializeCustomControlPanel();
         }
 
         private void InitializeCustomControlPanel()
