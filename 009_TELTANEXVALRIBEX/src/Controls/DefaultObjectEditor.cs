@@ -155,7 +155,7 @@ namespace TELTANEX.VALRIBEX.Controls
 						this.teltaNexTextBox[i].TabStop = true;
 						this.teltaNexTextBox[i].Text = "teltaNexTextBox1";
 						this.teltaNexTextBox[i].TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
-						this.teltaNexSliderH[i].Attach(new StateVariableItem((Object)O, i, 0));
+						this.teltaNexTextBox[i].Attach(new StateVariableItem((Object)O, i, 0));
 						this.Controls.Add(this.teltaNexTextBox[i]);
 						this.Controls.Add(this.teltaNexSliderH[i]);
 						this.Controls.Add(this.label[i]);
@@ -174,16 +174,16 @@ namespace TELTANEX.VALRIBEX.Controls
 				this.vScrollBar1.Location = new System.Drawing.Point(425, 0);
 				this.vScrollBar1.Size  = new Size(17, 530);
 				this.vScrollBar1.Minimum = 0;
-				this.vScrollBar1.Maximum = cur - 530;
 				this.vScrollBar1.SmallChange = 25;
 				this.vScrollBar1.LargeChange = 50;
-				this.vScrollBar1.Scroll += new System.Windows.Forms.ScrollEventHandler(this.vScrollBar1_Scroll);
+				this.vScrollBar1.Maximum = cur - 530 + this.vScrollBar1.LargeChange - 1;
 			}
 			else
 			{
 				this.ClientSize = new System.Drawing.Size(425, cur);
 				vScrollBar1.Visible = false;
 			}
+			this.vScrollBar1.Scroll += new System.Windows.Forms.ScrollEventHandler(this.vScrollBar1_Scroll);
 			this.Name = "DefaultObjectEditor";
 			this.Text = O.Name + " (" + O.Node.Address + "," + O.VirtualDevice.Index + "," +
 				O.Address  + ")";
@@ -193,7 +193,7 @@ namespace TELTANEX.VALRIBEX.Controls
 		private	void menuItem2_Click(object sender, System.EventArgs e)
 		{
 			saveFileDialog1.Filter="Object File (*.hpo)|*.hpo";
-			saveFileDialog1.ShowDialog();
+			if (saveFileDialog1.ShowDialog() != DialogResult.OK) return;
 			string filename=saveFileDialog1.FileName;
 			if (filename.Length > 0)
 			{
@@ -225,7 +225,7 @@ namespace TELTANEX.VALRIBEX.Controls
 		private	void menuItem3_Click(object sender, System.EventArgs e)
 		{
 			openFileDialog1.Filter="Object File (*.hpo)|*.hpo";
-			openFileDialog1.ShowDialog();
+			if (openFileDialog1.ShowDialog() != DialogResult.OK) return;
 			string filename=openFileDialog1.FileName;
 			if (filename.Length > 0)
 			{
@@ -321,7 +321,7 @@ namespace TELTANEX.VALRIBEX.Controls
 				// The width of 440 leaves room for the 17-pixel bar; 425 is used without it.
 				this.ClientSize = new System.Drawing.Size(440, height);
 				this.vScrollBar1.Size  = new Size(17, height);
-				this.vScrollBar1.Maximum = cur - height;
+				this.vScrollBar1.Maximum = cur - height + this.vScrollBar1.LargeChange - 1;
 				this.vScrollBar1.Visible = true;
 			}
 			else
