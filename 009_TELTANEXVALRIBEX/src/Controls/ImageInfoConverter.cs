@@ -85,7 +85,10 @@ namespace TELTANEX.VALRIBEX.Controls
             else if (destinationType == typeof(Image))
             {
                 ImageInfoItem rgi = value as ImageInfoItem;
-                return rgi.Image;
+                if (rgi != null)
+                {
+                    return rgi.Image;
+                }
             }
             return base.ConvertTo(context, culture, value, destinationType);
         }
