@@ -29,7 +29,7 @@ namespace TELTANEX.VALRIBEX.Controls
             {
                 return UITypeEditorEditStyle.None;
             }
-            return base.GetEditStyle(context);
+            return UITypeEditorEditStyle.Modal;
         }
 
         /// <summary>
