@@ -709,10 +709,13 @@ namespace TELTANEX.VALRIBEX.Controls
                     IHProContainer aContainer = aControl as IHProContainer;
                     if (aContainer != null)
                     {
-                        aContainer.Controls.Add(svControl);
+                        container = aContainer;
                         break;
                     }
                 }                    
+                container.Controls.Add(svControl);
+                controlList.Add(svControl);
+                svControl.Show();
             }           
 
         }
