@@ -158,7 +158,9 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
         {
             string[] customs = CustomPanels.GetCustomPanelNames();
 
-            return customs[0];
+            if (customs != null && customs.Length > 0) return customs[0];
+
+            return null;
         }
 
         // Master Panel Selectors
