@@ -635,10 +635,14 @@ namespace TELTANEX.VALRIBEX.Controls.SystemControlFunctions
                     if (r.Name == "Argument")
                     {
                         string type = r.GetAttribute("Type");
-                        // Moves onto the text node. An empty Argument element would leave the
-                        // reader on the next node instead.
-                        r.Read();   // Go to contents
-                        string argument = r.Value;
+                        // Moves onto the text node. A self-closing Argument element has no
+                        // contents, so it gives an empty argument.
+                        string argument = string.Empty;
+                        if (!r.IsEmptyElement)
+                        {
+                            r.Read();   // Go to contents
+                            argument = r.Value;
+                        }
                         switch (type)
                         {
                             case "System.String":
