@@ -549,13 +549,11 @@ namespace TELTANEX.VALRIBEX.Controls
 			measurementLength = orientation == TickOrientation.Vertical ? presetLength : presetWidth;
 			tickCenter = orientation == TickOrientation.Vertical ? ClientRectangle.Width/2 : ClientRectangle.Height/2;
 			
-			// With N major ticks the interval is (L/N)(1 + 1/N) - FontHeight/N, so the N-1 gaps
-			// span about L - FontHeight plus one extra interval. Example: L = 150, N = 5,
-			// FontHeight = 12 gives 30 + 6 - 2.4 = 33.6, and the last tick sits 134.4 pixels from
-			// the first.
+			// With N major ticks the N-1 gaps share the length L evenly. Example: L = 150, N = 5
+			// gives 37.5, and the last tick sits 150 pixels from the first.
 			majorTickInterval = majorTickCount == 0 ? 0 : measurementLength/majorTickCount;
-			if(majorTickCount != 0)
-				majorTickInterval = majorTickInterval + majorTickInterval/majorTickCount - FontHeight/majorTickCount;
+			if(majorTickCount > 1)
+				majorTickInterval = measurementLength/(majorTickCount - 1);
 
 			// The minor ticks split each major gap into minorTickCount + 1 equal parts. Example: a
 			// gap of 33.6 with 3 minor ticks gives steps of 8.4.
