@@ -260,6 +260,8 @@ namespace TELTANEX.VALRIBEX.Controls
 				{
 					m_StateIndicationList[index] = new StateIndicationItem(value[index]);
 				}
+				if (m_ValInx >= m_StateIndicationList.Length)
+					m_ValInx = 0;
 				m_hasUserList = true;
 				m_obsoleteValList = null;
 				InvalidateEx();
@@ -924,7 +926,7 @@ namespace TELTANEX.VALRIBEX.Controls
                         string val2 = svItem.SV.UnitPosToString(0, svItem.SV.UnitType, svItem.SV.UnitStringFormat, true);
 						
 						// Fallback after a failed validation. The first slot gets the position-1
-						// value. For an even count the value of position 0 goes to the
+						// value. For an even count above two the value of position 0 goes to the
 						// second-to-last slot, otherwise to the last slot. For example, 4 states
 						// give [v1, null, v0, null] and 3 states give [v1, null, v0]. The slots in
 						// between stay null, because the ForEach only assigns a lambda parameter
@@ -937,7 +939,7 @@ namespace TELTANEX.VALRIBEX.Controls
                             curStates.ToList().ForEach(delegate(string item) { item = String.Empty; });
                             curStates[0] = val1;
                             int iStatesCount = curStates.Length;
-                            if (iStatesCount % 2 == 0)
+                            if (iStatesCount % 2 == 0 && iStatesCount > 2)
                                 curStates[iStatesCount - 2] = val2;
                             else
                                 curStates[iStatesCount - 1] = val2;
