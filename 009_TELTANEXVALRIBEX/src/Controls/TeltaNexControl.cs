@@ -1561,11 +1561,15 @@ namespace TELTANEX.VALRIBEX.Controls
                     TeltaNexLog.Log(e);
                 }
 
-                // Only grouped drags shift copies to positions relative to the bounding box. A
-                // single control keeps its copied Location inside the ghost.
+                // Grouped drags shift copies to positions relative to the bounding box. A single
+                // control is placed at the ghost's origin.
                 if (GroupParent != null)
                 {
                     dupControl.Location = new Point(ctrl.Location.X - mins.X, ctrl.Location.Y - mins.Y);
+                }
+                else
+                {
+                    dupControl.Location = Point.Empty;
                 }
 
                 dupControl.Show();
@@ -1839,6 +1843,7 @@ namespace TELTANEX.VALRIBEX.Controls
                         // its background lines up with the parent's.
                         cloneRect = new Rectangle(Location.X, Location.Y, Width, Height);
                         dc.DrawImage(localbm, this.ClientRectangle, cloneRect, GraphicsUnit.Pixel);
+                        localbm.Dispose();
                     }
                 }
             }
