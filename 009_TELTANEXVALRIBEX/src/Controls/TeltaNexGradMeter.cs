@@ -884,14 +884,17 @@ namespace TELTANEX.VALRIBEX.Controls
             DrawBackground(dc, isVertical);
 
             // The meter image is a full-size cached gradient. It is rebuilt only when a color, a
-            // threshold, the fraction or the orientation changes, and each frame copies only the
-            // bar part of it.
-            if (m_redrawMeterImage)
+            // threshold, the fraction, the orientation or the control size changes, and each frame
+            // copies only the bar part of it.
+            if (m_redrawMeterImage || m_meterImage == null || m_meterImage.Width != this.Width || m_meterImage.Height != this.Height)
             {
                 m_redrawMeterImage = false;
-                // The cached image has this size when it is built. The style includes
-                // ResizeRedraw, but a resize alone does not set m_redrawMeterImage, so the old
-                // bitmap keeps being used until something else sets the flag.
+                // The cached image has this size when it is built; a later resize makes the
+                // sizes differ, so the image is built again for the new size.
+                if (m_meterImage != null)
+                {
+                    m_meterImage.Dispose();
+                }
                 m_meterImage = new Bitmap(this.Width, this.Height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
                 Graphics g = Graphics.FromImage(m_meterImage);
 
