@@ -128,10 +128,10 @@ namespace TELTANEX.VALRIBEX.Controls
 			}
 
 			m_defList = new MinMaxImg[2];
-			// At first the live list is the default list itself, not a copy. DrawFast falls back
+			// The live list holds copies of the default entries. DrawFast falls back
 			// to m_defList[0], so that entry must keep an image even after MinMaxArray is
 			// replaced.
-			m_MinMax = m_defList;
+			m_MinMax = new MinMaxImg[2];
 
 			m_defList[0] = new MinMaxImg();
 			m_defList[1] = new MinMaxImg();
@@ -147,6 +147,9 @@ namespace TELTANEX.VALRIBEX.Controls
 			m_defList[1].MaxString = "127";
 			m_defList[1].Image = imgOn.Image;
 			m_defList[1].ImageHandle = imgOn.Handle;
+
+			m_MinMax[0] = new MinMaxImg(m_defList[0]);
+			m_MinMax[1] = new MinMaxImg(m_defList[1]);
 
 			m_curImage = m_MinMax[0].Image;				// Set the current image to the first entry in the list.
 
