@@ -73,7 +73,7 @@ namespace TELTANEX.VALRIBEX.Controls
 
 		private System.Timers.Timer timeTimer;
 
-		private static bool timerStarted = false;
+		private bool timerStarted = false;
 
 		private OnOffAction m_ClickAction;
 
@@ -263,13 +263,29 @@ namespace TELTANEX.VALRIBEX.Controls
 
 				if (flashTimer != null)
 				{
-					flashTimer.Stop();
 					flashTimer.Elapsed -= new ElapsedEventHandler  (this.FlashTimerEvent);
-					flashTimer.Dispose();
-					flashTimer = null;		
-					// Clearing the shared flag lets the next control that loads create a new flash
-					// timer.
-					flashTimerStarted = false;
+					TeltaNexOnOffButton heir = null;
+					lock(flashInstances)
+					{
+						if (flashInstances.Count > 0)
+							heir = (TeltaNexOnOffButton)flashInstances[0];
+					}
+					if (heir != null)
+					{
+						// Another registered control takes over the shared flash timer.
+						flashTimer.Elapsed += new ElapsedEventHandler  (heir.FlashTimerEvent);
+						heir.flashTimer = flashTimer;
+						flashTimer = null;
+					}
+					else
+					{
+						flashTimer.Stop();
+						flashTimer.Dispose();
+						flashTimer = null;		
+						// Clearing the shared flag lets the next control that loads create a new flash
+						// timer.
+						flashTimerStarted = false;
+					}
 				}
 
 				if (m_ImageInfo != null)
@@ -1070,6 +1086,7 @@ namespace TELTANEX.VALRIBEX.Controls
 		protected SizeF ComputeDefaultTextSize(Graphics dc)
 		{			
 			bool NeedsToDispose = false;
+			Bitmap b = null;
 
 			// With no Graphics supplied, a temporary one is built from a bitmap the size of the
 			// control so text can be measured. It is disposed before returning.
@@ -1077,10 +1094,8 @@ namespace TELTANEX.VALRIBEX.Controls
 			{
 				NeedsToDispose = true;
 
-				using (Bitmap b = new Bitmap(Width, Height, PixelFormat.Format32bppPArgb))
-				{
-					dc = Graphics.FromImage (b);
-				}
+				b = new Bitmap(Width, Height, PixelFormat.Format32bppPArgb);
+				dc = Graphics.FromImage (b);
 			}
 
 			string s;
@@ -1132,7 +1147,10 @@ namespace TELTANEX.VALRIBEX.Controls
 			}
 
 			if ( NeedsToDispose == true ) 
+			{
 				dc.Dispose();
+				b.Dispose();
+			}
 
 			return ret;
 		}
@@ -1144,7 +1162,7 @@ namespace TELTANEX.VALRIBEX.Controls
 		/// <summary> Stops the godzilla duration timer </summary>	
 		protected void StopTimeTimer ()
 		{
-			// timerStarted is static, so it is shared by all instances of this class.
+			// timerStarted belongs to this instance, so each button tracks its own timer.
 			timerStarted = false;
 			if ( timeTimer != null )
 			{
@@ -1422,6 +1440,7 @@ namespace TELTANEX.VALRIBEX.Controls
 			// Finally draw ourself onto e.Graphics
 			gr.DrawImageUnscaled(bmpTemp, 0, 0, this.Width, this.Height);
 			dcTemp.Dispose();
+			bmpTemp.Dispose();
 		}
 
 		/// <summary> Custom control painting code. </summary>
@@ -1600,7 +1619,7 @@ namespace TELTANEX.VALRIBEX.Controls
 				}
 				else
 				{
-					if (!timerEventTriggered)
+					if (enableFlashing && !timerEventTriggered)
 					{
 						SolidBrush textOnBrush = new SolidBrush(stateIndicatorFlashOnItem.LabelColor);
 						DrawIndicationItem (stateIndicatorFlashOnItem, dc, rect, stringFormat, textOnBrush);	
@@ -1629,7 +1648,7 @@ namespace TELTANEX.VALRIBEX.Controls
 				}
 				else
 				{
-					if (!timerEventTriggered)
+					if (enableFlashing && !timerEventTriggered)
 					{
 						SolidBrush textOffBrush = new SolidBrush(stateIndicatorFlashOffItem.LabelColor);
 						DrawIndicationItem (stateIndicatorFlashOffItem, dc, rect, stringFormat, textOffBrush);
@@ -2199,6 +2218,7 @@ namespace TELTANEX.VALRIBEX.Controls
 
 				intervalString = (TimerIntervalEnum) Safe.ToEnum(typeof(TimerIntervalEnum), h["BlinkInterval"], intervalString);
 				textOffset = Safe.ToPoint(h["TextOffset"], textOffset);
+				_enableTextCentering = Safe.ToBool(h["CenterText"], _enableTextCentering);
 			}
 		}
 
@@ -2328,7 +2348,8 @@ namespace TELTANEX.VALRIBEX.Controls
 
 				if(stateIndications != null && stateIndications.Length > 0)
 				{
-					stateCount = stateIndications.Length;
+					if(states == null || stateIndications.Length < stateCount)
+						stateCount = stateIndications.Length;
 					hasStateIndications = true;
 				}
 
