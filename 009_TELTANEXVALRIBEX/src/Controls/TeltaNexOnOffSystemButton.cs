@@ -137,13 +137,13 @@ namespace TELTANEX.VALRIBEX.Controls
             }
             set
             {
-                // Replacing the list disposes every function in the old list, so a caller must not
-                // pass in a list that still shares functions it wants to keep; the new list is
-                // taken as is, not copied.
+                // Replacing the list disposes every function in the old list that is not also in
+                // the new list; the new list is taken as is, not copied.
                 foreach (SystemFunction sf in _systemFunctions)
                 {
                     sf.ConnectionChanged -= new ConnectionChangedDelegate(SystemFunction_ConnectionChanged);
-                    sf.Dispose();
+                    if (value == null || !value.Contains(sf))
+                        sf.Dispose();
                 }
 
                 if (value == null)
@@ -508,7 +508,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 {
                 SystemFunction sfNew = null;
                 // Only custom and master panel launch items produce a function; for any other type
-                // a null entry is put into the list.
+                // the drop is ignored.
                 if (pti.SystemFunctionType == SystemFunctionType.LaunchCustomPanel)
                     {
                     sfNew = new LaunchCustomPanelFunction(GetCustomPanelFormId(pti.ControlPanelNames[0]), pti.ControlPanelNames[0]);
@@ -517,6 +517,8 @@ namespace TELTANEX.VALRIBEX.Controls
                     {
                     sfNew = new LaunchMasterPanelFunction(pti.ControlPanelNames[0]);
                     }
+                if (sfNew == null)
+                    return;
                 //set this systemfunction to the sf list so that it gets inserted into the undo/redo queue
                 List<SystemFunction> lsfs = new List<SystemFunction>();
                 lsfs.Add(sfNew);
