@@ -114,6 +114,13 @@ namespace TELTANEX.VALRIBEX.Controls
                     _backgroundInfo = null;
                 }
 
+                Image cachedBackground = base.BackgroundImage;
+                base.BackgroundImage = null;
+                if (cachedBackground != null)
+                {
+                    cachedBackground.Dispose();
+                }
+
                 if (components != null)
                 {
                     components.Dispose();
@@ -1671,20 +1678,27 @@ namespace TELTANEX.VALRIBEX.Controls
             // A zero-sized bitmap cannot be created, so the cache is cleared instead.
             if (Height == 0 || Width == 0)
             {
+                Image staleBackground = base.BackgroundImage;
                 base.BackgroundImage = null;
+                if (staleBackground != null)
+                {
+                    staleBackground.Dispose();
+                }
                 return;
             }
 
             Bitmap bitmap;
+            Image oldBackground = null;
             // The existing cache bitmap is reused when its size still matches, which saves an
             // allocation on every repaint. Otherwise a new premultiplied bitmap is made, and the
-            // old one is not disposed here.
+            // old one is disposed once the new one is in place.
             if (base.BackgroundImage != null && base.BackgroundImage.Height == Height && base.BackgroundImage.Width == Width)
             {
                 bitmap = (Bitmap)base.BackgroundImage;
             }
             else
             {
+                oldBackground = base.BackgroundImage;
                 bitmap = new Bitmap(Width, Height, PixelFormat.Format32bppPArgb);
             }
 
@@ -1763,6 +1777,10 @@ namespace TELTANEX.VALRIBEX.Controls
             // The bitmap is stored in the base BackgroundImage, while the public BackgroundImage
             // property returns the user's source image kept in _backgroundImageOrig.
             base.BackgroundImage = bitmap;
+            if (oldBackground != null)
+            {
+                oldBackground.Dispose();
+            }
 
 
             gr2.ResetClip();
