@@ -546,7 +546,7 @@ namespace TELTANEX.VALRIBEX.Controls
 		
 		public void DrawIndicator(int state, Graphics dc, Rectangle rect, StringFormat stringFormat)
 		{
-			SolidBrush currentBrush = new SolidBrush(_activeIndicationItem.LabelColor);
+			SolidBrush currentBrush = new SolidBrush(_currentIndicationItem.LabelColor);
 			DrawIndicationItem(_currentIndicationItem, dc, rect, stringFormat, currentBrush);
 			currentBrush.Dispose();
 
