@@ -2726,6 +2726,8 @@ namespace TELTANEX.VALRIBEX.Controls
             this.m_MeterSepAngle = Safe.ToDouble(h["SepAngle"]);
             this.m_MeterSegAngle = Safe.ToDouble(h["SegAngle"]);
             this.m_MeterNumSegs = Safe.ToInt(h["NumSegs"]);
+            // The end angle is not saved; it is where the saved segments and gaps end.
+            this.m_MeterEndAngle = Math.Round(this.m_MeterStartAngle + this.m_MeterNumSegs * this.m_MeterSegAngle + (this.m_MeterNumSegs - 1) * this.m_MeterSepAngle, 6);
             this.m_MeterOnColor = Safe.ToColor(h["OnColor"]);
             this.m_MeterOffColor = Safe.ToColor(h["OffColor"]);
             this.m_MeterSegBorderColor = Safe.ToColor(h["SegBorder"]);
