@@ -1004,6 +1004,8 @@ namespace TELTANEX.VALRIBEX.Controls
 			m_guts.SepAngle = Safe.ToDouble(h["SepAngle"], m_guts.SepAngle);
 			m_guts.SegAngle = Safe.ToDouble(h["SegAngle"], m_guts.SegAngle);
 			m_guts.NumSegs = Safe.ToInt(h["NumSegs"], m_guts.NumSegs);
+			// The end angle is not saved; it is where the saved segments and gaps end.
+			m_guts.EndAngle = Math.Round(m_guts.StartAngle + m_guts.NumSegs * m_guts.SegAngle + (m_guts.NumSegs - 1) * m_guts.SepAngle, 6);
 			m_guts.OffColor = Safe.ToColor(h["OffColor"], m_guts.OffColor);
 			m_guts.SegBorderColor = Safe.ToColor(h["SegBorder"], m_guts.SegBorderColor);
 			m_guts.Sec1Color = Safe.ToColor(h["Sec1Color"], m_guts.Sec1Color);
