@@ -1467,8 +1467,7 @@ namespace TELTANEX.VALRIBEX.Controls
 			h.Add("Sec2Color", Safe.FromColor( m_Sec2Color));
 			h.Add("Sec3Color", Safe.FromColor( m_Sec3Color));
 			// The getters are used here, not the fields, so gain-reduction thresholds are saved
-			// without the leading minus. On load they are read straight into the fields, without
-			// it.
+			// without the leading minus. On load the minus is put back, as the setters do.
 			h.Add("Sec2Threshold", FormatInCurrentLocale(Sec2ThValue));
 			h.Add("Sec3Threshold", FormatInCurrentLocale(Sec3ThValue));
 			h.Add("DisplayScale", m_DisplayScale.ToString());
@@ -1535,6 +1534,8 @@ namespace TELTANEX.VALRIBEX.Controls
 			// defaults of 0.5 and 0.75 apply.
 			m_Sec2ThValue	= Safe.ToString(h["Sec2Threshold"],	 m_Sec2ThValue);
 			m_Sec3ThValue	= Safe.ToString(h["Sec3Threshold"],	 m_Sec3ThValue);
+			if (m_GainReduction && !string.IsNullOrEmpty(m_Sec2ThValue) && !m_Sec2ThValue.StartsWith("-")) m_Sec2ThValue = "-" + m_Sec2ThValue;
+			if (m_GainReduction && !string.IsNullOrEmpty(m_Sec3ThValue) && !m_Sec3ThValue.StartsWith("-")) m_Sec3ThValue = "-" + m_Sec3ThValue;
 			// These go through the property setters, so the default tick data is regenerated and
 			// the range checks apply. The fields read above are assigned without any checks.
 			DisplayScale	= Safe.ToBool(h["DisplayScale"], m_DisplayScale);
