@@ -264,7 +264,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 else
                 {
                     media.IsPaused = false;
-                    command = "play " + media.ID;
+                    command = (media.IsLooping ? string.Format("play {0} repeat", media.ID) : string.Format("play {0}", media.ID));
                     if ((error = mciSendString(command, null, 0, IntPtr.Zero)) != 0)
                         this.Error(error, command);
                 }
@@ -294,7 +294,7 @@ namespace TELTANEX.VALRIBEX.Controls
         }
 
         /// <summary>
-        /// After this call, the table is emptied without sending close, so the next Play opens the
+        /// After this call, every alias is closed and the table is emptied, so the next Play opens the
         /// file again under a new alias.
         /// </summary>
         public void StopAll()
@@ -308,6 +308,14 @@ namespace TELTANEX.VALRIBEX.Controls
                 cmd = "stop " + media.ID;
                 if ((error = mciSendString(cmd, null, 0, IntPtr.Zero)) != 0)
                     this.Error(error, cmd);
+
+                if (media.IsOpened)
+                {
+                    cmd = "close " + media.ID;
+                    if ((error = mciSendString(cmd, null, 0, IntPtr.Zero)) != 0)
+                        this.Error(error, cmd);
+                    media.IsOpened = false;
+                }
             }
             mediaList.Clear();
         }
