@@ -838,10 +838,10 @@ namespace TELTANEX.VALRIBEX.Controls
 					else
 					{
 						setpointNew					= SVValue - inc;
-						if (   inc > 0 && setpointNew > m_MinVal)
-							setpointNew				= m_MinVal;
-						else if (inc < 0 && setpointNew < m_MaxVal)
+						if (   inc > 0 && setpointNew < m_MaxVal)
 							setpointNew				= m_MaxVal;
+						else if (inc < 0 && setpointNew > m_MinVal)
+							setpointNew				= m_MinVal;
 					}
 					SVValue = setpointNew;
 				}
@@ -1110,9 +1110,9 @@ namespace TELTANEX.VALRIBEX.Controls
 
 					double		newValue	= sv.UnitStringToValueAttributed(newString, GetSVUnits(sv));
 
-					// This range test assumes MaxVal ≥ MinVal. With an inverted range, every typed
-					// value is rejected.
-					if (newValue <= m_MaxVal && newValue >= m_MinVal)
+					// This range test accepts values between MinVal and MaxVal in either order, so
+					// inverted ranges work too.
+					if (newValue <= Math.Max(m_MaxVal, m_MinVal) && newValue >= Math.Min(m_MaxVal, m_MinVal))
 					{
 						SVString				= newString;
 						if(newString != m_textBox.Text)						
