@@ -498,8 +498,8 @@ namespace TELTANEX.VALRIBEX.Controls
 				//this takes care of conversion between rel/ur values
 				double nv = svi.SV.UnitBumpToUnitValue(ninc);
 				//make sure nv is in range.
-				if (nv > m_MaxVal)	nv = m_MaxVal;
-				if (nv < m_MinVal)	nv = m_MinVal;
+				if (nv > Math.Max(m_MaxVal, m_MinVal))	nv = Math.Max(m_MaxVal, m_MinVal);
+				if (nv < Math.Min(m_MaxVal, m_MinVal))	nv = Math.Min(m_MaxVal, m_MinVal);
 				SVValue = nv;
 				return;
 			}
@@ -514,8 +514,8 @@ namespace TELTANEX.VALRIBEX.Controls
 				if (m_MaxVal > m_MinVal)	nv += ninc;
 				else nv -= ninc;
 
-				if (nv > m_MaxVal)	nv = m_MaxVal;
-				if (nv < m_MinVal)	nv = m_MinVal;
+				if (nv > Math.Max(m_MaxVal, m_MinVal))	nv = Math.Max(m_MaxVal, m_MinVal);
+				if (nv < Math.Min(m_MaxVal, m_MinVal))	nv = Math.Min(m_MaxVal, m_MinVal);
 				SVValue = nv;
 				return;
 			}
@@ -541,9 +541,9 @@ namespace TELTANEX.VALRIBEX.Controls
 		/// <returns>true if the key was processed by the control; otherwise, false.</returns>
 		protected override bool ProcessDialogKey(Keys keyData)
 		{
-			// When the control is not writeable, arrow keys are not consumed here and base
-			// processing is skipped as well.
-			if (!IsWriteable) return false;
+			// When the control is not writeable, arrow keys are not consumed here and are left
+			// to base processing.
+			if (!IsWriteable) return base.ProcessDialogKey(keyData);
 
 			// Up and Right both increment, and Down and Left both decrement, so a single key press
 			// moves by exactly one increment.
