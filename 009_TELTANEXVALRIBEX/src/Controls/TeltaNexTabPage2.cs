@@ -93,6 +93,10 @@ namespace TELTANEX.VALRIBEX.Controls
                 {
                     _backgroundInfo = null;
                 }
+                if (_backgroundImageFixed != null)
+                {
+                    _backgroundImageFixed.Dispose();
+                }
 			}
 			base.Dispose(disposing);
 		}
@@ -910,13 +914,17 @@ namespace TELTANEX.VALRIBEX.Controls
             Bitmap b;
             // The existing bitmap is reused when the size still matches, avoiding a new allocation
             // on every colour or image change; otherwise a fresh bitmap of the current size
-            // replaces it.
+            // replaces it, and the old one is disposed.
             if (this._backgroundImageFixed != null && _backgroundImageFixed.Height == this.Height && _backgroundImageFixed.Width == this.Width)
             {
                 b = (Bitmap)_backgroundImageFixed;
             }
             else
             {
+                if (this._backgroundImageFixed != null)
+                {
+                    this._backgroundImageFixed.Dispose();
+                }
                 b = new Bitmap(this.Width, this.Height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
             }
 
@@ -1143,11 +1151,15 @@ namespace TELTANEX.VALRIBEX.Controls
 				ImageLibrarian.Instance.MarkItem(this._backgroundInfo.Handle);
 			}
 
-			// Every child is cast to IImageInfoItem; a child that does not implement it makes this
-			// loop throw InvalidCastException.
-			foreach (IImageInfoItem iiii in this.Controls)
+			// Every child that implements IImageInfoItem marks its images; other children are
+			// skipped.
+			foreach (Control c in this.Controls)
 			{
-				iiii.MarkImages();
+				IImageInfoItem iiii = c as IImageInfoItem;
+				if (iiii != null)
+				{
+					iiii.MarkImages();
+				}
 			}
 		}
 
