@@ -243,7 +243,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 err.Append("Compile Exception: " + cx.ToString());
             }
 
-            if (r.Errors.HasErrors)
+            if (r != null && r.Errors.HasErrors)
             {
                 err.Append("Compiler Errors :" + "\r\n");
                 foreach (CompilerError ce in r.Errors)
