@@ -127,12 +127,12 @@ namespace TELTANEX.VALRIBEX.GraphicsControls
         }
 
         /// <summary>
-        /// The field starts at EmptyBrush while DefaultValue says SolidBrush, so the designer
-        /// treats SolidBrush as the unmodified value.
+        /// The field starts at EmptyBrush, matching DefaultValue, so the designer treats
+        /// EmptyBrush as the unmodified value.
         /// </summary>
         [Description("The type of background fill."),
         DisplayName("Paint Style"),
-        DefaultValue(typeof(PaintStyle), "SolidBrush"),
+        DefaultValue(typeof(PaintStyle), "EmptyBrush"),
         Category("\t\t\t\t\tAppearance"),
         PropertyOrder(230)]
         public PaintStyle PaintStyle
