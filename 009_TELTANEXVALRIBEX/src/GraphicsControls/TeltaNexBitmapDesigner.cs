@@ -72,7 +72,7 @@ namespace TELTANEX.VALRIBEX.GraphicsControls
 
                     IDesignerHost host = (IDesignerHost)m_designerCtrl.Site.Container;
                     IUndoControl undo = (IUndoControl)host.GetService(typeof(IUndoControl));
-                    undo.CreatePropertyChangedAction(m_designerCtrl, "Image", oldImage, newImage);
+                    undo.CreatePropertyChangedAction(m_designerCtrl, "ImageInfo", oldImage, newImage);
                 }
             }
         }

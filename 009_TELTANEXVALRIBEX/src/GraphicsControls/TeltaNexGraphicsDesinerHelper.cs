@@ -27,7 +27,7 @@ namespace TELTANEX.VALRIBEX.GraphicsControls
 			IUndoControl undo = host == null ? null : host.GetService(typeof(IUndoControl)) as IUndoControl;
 			if (undo != null)
 			{
-				undo.CreatePropertyChangedAction(bitmap, "Image", oldImage, newImage);
+				undo.CreatePropertyChangedAction(bitmap, "ImageInfo", oldImage, newImage);
 			}
 		}
 	}
