@@ -1035,8 +1035,8 @@ namespace TELTANEX.VALRIBEX.Graphs
                 this._controlAttachMode = ControlAttachMode.Unattached;
             }
 
-            // Each item overwrites the mode, so the last item decides it. A missing state variable
-            // in an earlier item is kept only in the alert text.
+            // A missing state variable in any item marks the mode detached. A valid item does not
+            // clear an earlier detached or unattached mode.
             foreach ( StateVariableItem iteme in this._StateVariableItems )
             {
                 if ( iteme.SV == null )
@@ -1071,7 +1071,6 @@ namespace TELTANEX.VALRIBEX.Graphs
                 {
                     if ( this._parentGraph != null )
                         this._parentGraph.ControlAttachMode = ControlAttachMode.Attached;
-                    this._controlAttachMode = ControlAttachMode.Attached;
                 }
             }
             if ( ( this._parameterList != null ) && ( this._parameterList.Count != 0 ) && ( this._StateVariableItems.Count == 0 ) )
