@@ -433,6 +433,8 @@ namespace TELTANEX.VALRIBEX.Graphs
 						}
 						else
 						{
+							bgb.Dispose();
+							bitmap.Dispose();
 							return;
 						}
 					}
@@ -450,6 +452,8 @@ namespace TELTANEX.VALRIBEX.Graphs
 						}
 						else
 						{
+							bgb.Dispose();
+							bitmap.Dispose();
 							return;
 						}
 					}
@@ -656,10 +660,10 @@ namespace TELTANEX.VALRIBEX.Graphs
 			brush.Dispose();
 			outlinePen.Dispose();
 
-			// The offscreen graphics is disposed only after the copy, and the bitmap itself is
-			// never disposed here.
+			// The offscreen graphics and the bitmap are disposed only after the copy.
 			g.DrawImageUnscaled( bitmap, _drawX, _drawY, Width, Height);
 			bgb.Dispose();
+			bitmap.Dispose();
 		}
 
         public void PaintTransparentBackground(Control c, Bitmap b) {}
