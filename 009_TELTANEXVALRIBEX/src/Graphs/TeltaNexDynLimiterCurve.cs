@@ -37,6 +37,7 @@ namespace TELTANEX.VALRIBEX.Graphs
             // Parent graph and channel are shared references, not copies.
             this._parentGraph = curve._parentGraph;
             this._parentChannel = curve._parentChannel;
+            this._xAxisUnits = curve._xAxisUnits;
             _ratio = Double.PositiveInfinity;
 
         }
