@@ -319,7 +319,7 @@ namespace TELTANEX.VALRIBEX.Graphs
             AlertString = s_unattachedChString;
         }
 
-        public TeltaNexDynProcessorGraph(TeltaNexDynProcessorGraph graph) : base()
+        public TeltaNexDynProcessorGraph(TeltaNexDynProcessorGraph graph) : this()
         {
             // The copy clones the channels and state variable items but none of the appearance
             // settings. When the source has no channels, the type is not copied either.
@@ -473,8 +473,16 @@ namespace TELTANEX.VALRIBEX.Graphs
             if (_channels != null && _channels.Count > 0)
             {
                 _numChannels = _channels.Count;
+                if (_selectedChannel != null)
+                    _selectedChannel.IsSelected = false;
+                if (_selectedCurve != null)
+                    _selectedCurve.IsSelected = false;
                 _selectedChannel = _channels[0];
                 _selectedChannel.IsSelected = true;
+                _selectedChannelNumber = 0;
+                _selectedCurve = (_selectedChannel.Curves != null && _selectedChannel.Curves.Count > 0) ? _selectedChannel.Curves[0] : null;
+                if (_selectedCurve != null)
+                    _selectedCurve.IsSelected = true;
             }
             else
                 _numChannels = 0;
@@ -1655,8 +1663,11 @@ namespace TELTANEX.VALRIBEX.Graphs
                     channel.Draw(dc);
                 }
 
-                // New brushes and pens are created for every channel while only the last ones are
-                // disposed after the loop. The font created per channel is never disposed.
+                // New brushes, pens and a font are created for every channel, and the previous
+                // ones are disposed before they are replaced.
+                labelBrush.Dispose();
+                normalBrush.Dispose();
+                normalPen.Dispose();
                 labelBrush = new SolidBrush(channel.ChannelColor);
                 if (channel.IsSelected)
                 {
@@ -1668,6 +1679,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                 {
                     Wash = Color.FromArgb(16, channel.ChannelColor.R, channel.ChannelColor.G, channel.ChannelColor.B);
                 }
+                labelBrush.Dispose();
                 labelBrush = new SolidBrush(channel.ChannelColor);
                 normalBrush = new SolidBrush(Wash);
                 normalPen = new Pen(normalBrush);
@@ -1693,6 +1705,7 @@ namespace TELTANEX.VALRIBEX.Graphs
                         dc.DrawString(channel.ChannelLabel, myFont, labelBrush,
                                 channel.ChannelLabelPos.X - twoDigitAdjust, channel.ChannelLabelPos.Y);
                     }
+                    myFont.Dispose();
                 }
             }
             labelBrush.Dispose();
