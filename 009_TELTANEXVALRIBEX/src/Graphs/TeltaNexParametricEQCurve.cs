@@ -59,7 +59,7 @@ namespace TELTANEX.VALRIBEX.Graphs
             this.Width = curve.Width;
             this.Active = curve.Active;
             this.BandNumber = curve.BandNumber;
-            this._biquadCoeffs = (BiquadCoeff[])curve._biquadCoeffs.Clone();
+            this._biquadCoeffs = curve._biquadCoeffs != null ? (BiquadCoeff[])curve._biquadCoeffs.Clone() : null;
             this.BlockLabel = curve.BlockLabel;
             this.CenterFreq = curve.CenterFreq;
             this._centerNub = curve._centerNub;
