@@ -101,10 +101,10 @@ namespace TELTANEX.VALRIBEX.Storage
         /// <returns>the list of your data</returns>
         public override object GetData(string format)
         {
-            // Only the exact name "Node" yields data, and the caller gets the live list rather
-            // than a copy, so its changes show up here. Any other name, including the full type
-            // name that GetDataPresent accepts, returns null.
-            if (format == "Node")
+            // Only the names that GetDataPresent accepts yield data, and the caller gets the live
+            // list rather than a copy, so its changes show up here. Any other name returns null.
+            if (format == "Node" ||
+                format == "TELTANEX.VALRIBEX.Storage.Node")
                 return _nodes;
             else
                 return null;
