@@ -343,15 +343,15 @@ namespace TELTANEX.VALRIBEX.Controls
             get {return _systemFunctions;}
             set
             {
-                // The old functions are disposed even if the same list is assigned back, so the
-                // new value must hold fresh instances.
+                // The old functions are disposed unless the new list holds them too.
                 foreach (SystemFunction function in _systemFunctions)
                 {
                     if (function.Type != SystemFunctionType.None)
                     {
                         function.ConnectionChanged -= new ConnectionChangedDelegate(SystemFunction_ConnectionChanged);
                     }
-                    function.Dispose();
+                    if (value == null || !value.Contains(function))
+                        function.Dispose();
                 }
                 if (value == null)
                 {
@@ -921,9 +921,8 @@ namespace TELTANEX.VALRIBEX.Controls
             PanelToolboxItem dragging = drgevent.Data.GetData("TELTANEX.VALRIBEX.Controls.PanelToolboxItem") as PanelToolboxItem;
             if (dragging != null)
             {
-                // Any dropped type other than the two launch functions leaves toFunction null. A
-                // null entry is then added and the existing functions are still disposed. The
-                // first panel name is always used.
+                // Any dropped type other than the two launch functions leaves toFunction null, and
+                // the drop is ignored. The first panel name is always used.
                 SystemFunction toFunction = null;
                 if (dragging.SystemFunctionType == SystemFunctionType.LaunchCustomPanel)
                 {
@@ -933,6 +932,8 @@ namespace TELTANEX.VALRIBEX.Controls
                 {
                     toFunction = new LaunchMasterPanelFunction(dragging.ControlPanelNames[0]);
                 }
+                if (toFunction == null)
+                    return;
                 List<SystemFunction> functions = new List<SystemFunction>();
                 functions.Add(toFunction);
                 // Assigning through the property disposes and unhooks the old functions and hooks
@@ -1319,8 +1320,8 @@ namespace TELTANEX.VALRIBEX.Controls
                     errorReported++;
                 }
             }
-            // This goes through the property, which also disposes the functions in the old list,
-            // including the ones just moved into the new list.
+            // This goes through the property, which disposes the functions in the old list that
+            // were not moved into the new list.
             SystemFunctions = systemFunctions;
             if(errorReported > 0)
                 TeltaNexLog.Log(0, logType.Error, logCategory.Design, logPriority.Management, DateTime.Now, "Custom Control Panel", "Duplicate was unable to assign the incremented/decremented parameter, because it does not exist or is invalid.  Check your parameter Indexing increment/decrement values.");
