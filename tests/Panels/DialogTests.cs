@@ -151,6 +151,37 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
         }
 
         [Test]
+        public void ARenamedRuleMovesInTheListAndLeavesTheOthersTicksAlone()
+        {
+            List<LogicStatement> rules = new List<LogicStatement>();
+            foreach (string name in new[] { "Rule A", "Rule B", "Rule C" })
+            {
+                LogicStatement rule = new LogicStatement();
+                rule.Name = name;
+                rule.IsEnabled = name != "Rule B";
+                rules.Add(rule);
+            }
+            using (TeltaNexRuleEditor editor = new TeltaNexRuleEditor(rules))
+            {
+                editor.Show();
+                CheckedListBox list = Field<CheckedListBox>(editor, "RuleListListBox");
+                list.SelectedIndex = 0;
+                // The user renames the first rule so that it sorts last.
+                Dialogs.Answer<TeltaNexPresetTriggerForm>(delegate(TeltaNexPresetTriggerForm rule)
+                {
+                    PropertyGrid grid = (PropertyGrid)rule.Controls.Find("_propertyGrid", true)[0];
+                    TypeDescriptor.GetProperties(grid.SelectedObject)["Name"].SetValue(grid.SelectedObject, "Rule D");
+                    ((Button)rule.AcceptButton).PerformClick();
+                });
+                Field<Button>(editor, "ModifyRuleButton").PerformClick();
+
+                Assert.AreEqual("Rule D", editor.Statements[0].Name);
+                Assert.IsFalse(editor.Statements[1].IsEnabled);
+                Assert.IsTrue(list.GetItemChecked(list.FindStringExact("Rule D")));
+            }
+        }
+
+        [Test]
         public void GroupPanelDataNumbersItsGroupsAndPagesAndCopiesThem()
         {
             GroupingWizardData data = new GroupingWizardData();

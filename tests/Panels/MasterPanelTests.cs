@@ -140,6 +140,27 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
         }
 
         [Test]
+        public void AChannelPanelsDeviceKeepsItsOwnChannelsAtANewAddress()
+        {
+            PanelNodeChannel other = new PanelNodeChannel("Amp 2", _device.Node.ClassName, _device.Node.ClassID, 4002,
+                new List<Channel> { new Channel("Out A", 1, eChannelType.Output) });
+            PanelNodeChannel mine = new PanelNodeChannel(_device.Node.Name, _device.Node.ClassName, _device.Node.ClassID, TestDevice.Address,
+                new List<Channel> { new Channel("Out B", 2, eChannelType.Output) });
+            _manager.AddPanel(new MasterChannelPanelItem("Channels", "", "Mains", new List<PanelNode> { other, mine }));
+            NodeCollectionManager.Instance.ChangeNodeAddress(TestDevice.Address, 4011);
+            try
+            {
+                List<PanelNode> nodes = _manager.GetPanel("Mains").Nodes;
+                Assert.AreEqual("Out A", ((PanelNodeChannel)nodes.Find(n => n.Address == 4002)).Channels[0].Name);
+                Assert.AreEqual("Out B", ((PanelNodeChannel)nodes.Find(n => n.Address == 4011)).Channels[0].Name);
+            }
+            finally
+            {
+                NodeCollectionManager.Instance.ChangeNodeAddress(4011, TestDevice.Address);
+            }
+        }
+
+        [Test]
         public void TheDeviceChooserGivesThePanelTheChosenDevices()
         {
             Node second = new Node(4002, false, null);

@@ -4,6 +4,7 @@ using CrownControlLibrary;
 using GalveVio;
 using NUnit.Framework;
 using TELTANEX.VALRIBEX.Controls;
+using TELTANEX.VALRIBEX.Graphs;
 using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
 using Amp = PrineRio.PrineRio;
@@ -49,6 +50,22 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             Assert.AreEqual("LP Butterworth 12dB/oct", amp.objXOver[0].StateVariables[7].UnitStrings[1]);
             Assert.IsTrue(amp.objAmpMonitor[0].StateVariables[2].IsSensor);
             Assert.IsFalse(amp.objAmpOutput[0].StateVariables[2].IsSensor);
+        }
+
+        // A crossover's filter type offers its seven types in the order of their texts, and
+        // each type set reads back as that type.
+        [Test]
+        public void ACrossoverOffersEachFilterTypeItShows()
+        {
+            Amp amp = Make<Amp>(5);
+            CrownSV type = (CrownSV)amp.objXOver[0].StateVariables[7];
+
+            Assert.AreEqual(7, type.UnitStrings.Length);
+            Assert.AreEqual(type.UnitStrings.Length, type.UsableFilters.Length);
+            Assert.AreEqual(FilterType.LowPass_6db, type.UsableFilters[0]);
+            Assert.AreEqual(FilterType.LowPassButterworth_12db, type.UsableFilters[1]);
+            type.Filter = FilterType.LowPassButterworth_48db;
+            Assert.AreEqual(FilterType.LowPassButterworth_48db, type.Filter);
         }
 
         // Initialising a node gives it a venue recall per preset, the channels the grouping

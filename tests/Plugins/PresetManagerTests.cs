@@ -42,7 +42,7 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             return (string)amp.PresetObj.StateVariables[amp.PresetNameID(preset)].Value;
         }
 
-        // A device window is titled with the device, registers with it while open, takes the
+        // A device window is titled with the device, registers with it only while open, takes the
         // device's icon, says whenever the device is offline (from the start too), and follows a
         // new device name (offline too).
         [Test]
@@ -66,6 +66,8 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             Assert.AreEqual("5 - Stage Left - Delay Settings", delay.Text);
             delay.Close();
             Assert.AreEqual(0, amp.ChildWindowList.Count);
+            amp.Online = false;
+            Assert.AreEqual("5 - Stage Left - Delay Settings", delay.Text);
         }
 
         // The preset manager shows the fifty presets by name on their colour, the last recalled
