@@ -238,6 +238,8 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
                 Rectangle all = new Rectangle(0, 0, 40, 150);
                 List<int> major = Runs(bmp, true, IsRed, all);
                 Assert.AreEqual(5, major.Count, "five major ticks down the scale");
+                Assert.AreEqual(150 - ticks.Font.Height / 2, major[4], 2, "the last at the end of the scale");
+                Assert.AreEqual(major[4] - major[3], major[1] - major[0], 2, "even gaps");
                 Assert.AreEqual(3 * 4, Runs(bmp, true, IsBlue, all).Count, "three minor ticks in each gap");
                 Assert.AreEqual(0, Runs(bmp, false, IsRed, all)[0]);
                 Assert.Less(Runs(bmp, false, IsRed, all).Count, 2);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.Reflection;
 using System.Threading;
@@ -100,6 +101,46 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
                 Assert.AreEqual((byte)0, mute.Value);
                 Assert.IsFalse(button.State);
             }
+        }
+
+        // On/off, latching and momentary buttons.
+        [Test]
+        public void TwoTimedButtonsPressedInTurnBothLetGoWhenTheirTimeRunsOut()
+        {
+            TeltaNexOnOffButton first = TestDevice.Bind(new TeltaNexOnOffButton(), TestDevice.MuteId);
+            TeltaNexOnOffButton second = TestDevice.Bind(new TeltaNexOnOffButton(), TestDevice.ModeId);
+            second.OnValue = "High";
+            second.OffValue = "Low";
+            first.TimerInterval = second.TimerInterval = 50;
+            using (ControlHost.Show(first, second))
+            {
+                ControlHost.Mouse(first, "OnMouseDown", 5, 5);
+                ControlHost.Mouse(second, "OnMouseDown", 5, 5);
+                for (int i = 0; i < 40 && (first.State || second.State); i++)
+                {
+                    Thread.Sleep(50);
+                    Application.DoEvents();
+                }
+                Assert.AreEqual((byte)0, _device[TestDevice.MuteId].Value);
+                Assert.AreEqual((byte)1, _device[TestDevice.ModeId].Value);
+            }
+        }
+
+        // On/off, latching and momentary buttons.
+        [Test]
+        public void AButtonSavedWithCentringOffKeepsItsTextOffsetWhenLoaded()
+        {
+            TeltaNexOnOffButton button = new TeltaNexOnOffButton();
+            button.EnableTextCentering = false;
+            button.TextOffset = new Point(3, 4);
+            Hashtable saved = new Hashtable();
+            button.WriteProperties(saved);
+
+            TeltaNexOnOffButton copy = new TeltaNexOnOffButton();
+            copy.ReadProperties(saved);
+            copy.Size = new Size(120, 50);
+            Assert.IsFalse(copy.EnableTextCentering);
+            Assert.AreEqual(new Point(3, 4), copy.TextOffset);
         }
 
         // On/off, latching and momentary buttons.
@@ -370,6 +411,34 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
                     {
                         AssertColor(Color.Lime, BarSegment(bitmap, meter, 2));
                         AssertColor(Color.Black, BarSegment(bitmap, meter, 5));
+                    }
+                }
+            }
+        }
+
+        // The segmented bar meter.
+        [Test]
+        public void AGainReductionBarKeepsItsThresholdZonesWhenSavedAndLoaded()
+        {
+            TeltaNexSegMeter meter = TestDevice.Bind(new TeltaNexSegMeter(), TestDevice.MeterId);
+            meter.GainReduction = true;
+            meter.Sec2ThValue = "45 dB";
+            meter.Sec3ThValue = "15 dB";
+            Hashtable saved = new Hashtable();
+            meter.WriteProperties(saved);
+            TeltaNexSegMeter copy = new TeltaNexSegMeter();
+            copy.ReadProperties(saved);
+            TestDevice.Bind(copy, TestDevice.MeterId);
+            using (ControlHost.Show(meter, copy))
+            {
+                TeltaNexMeterBase.StopMeters();
+                Level.SetValue(this, -60);
+                using (Bitmap before = Paint(meter))
+                using (Bitmap after = Paint(copy))
+                {
+                    for (int i = 0; i < 8; i++)
+                    {
+                        AssertColor(BarSegment(before, meter, i), BarSegment(after, copy, i));
                     }
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -431,6 +432,26 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
                 _freq.SetValue(this, 20f);
                 CollectionAssert.AreEqual(new bool[] { false, false }, RingEnds(encoder));
             }
+        }
+
+        // The rotary encoder with its LED ring.
+        [Test]
+        public void ACustomEndingAngleOfTheRingSurvivesSavingAndLoading()
+        {
+            TeltaNexRotaryEncoder encoder = Encoder();
+            TeltaNexSegDial dial = new TeltaNexSegDial();
+            encoder.EndAngle = dial.EndAngle = 90;
+            Hashtable encoderSaved = new Hashtable();
+            Hashtable dialSaved = new Hashtable();
+            encoder.WriteProperties(encoderSaved);
+            dial.WriteProperties(dialSaved);
+
+            TeltaNexRotaryEncoder encoderCopy = new TeltaNexRotaryEncoder();
+            encoderCopy.ReadProperties(encoderSaved);
+            TeltaNexSegDial dialCopy = new TeltaNexSegDial();
+            dialCopy.ReadProperties(dialSaved);
+            Assert.AreEqual(90.0, encoderCopy.EndAngle, 1e-6, "encoder");
+            Assert.AreEqual(90.0, dialCopy.EndAngle, 1e-6, "dial");
         }
 
         // The rotary encoder with its LED ring.
