@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using NUnit.Framework;
 using TELTANEX.VALRIBEX.Controls;
@@ -225,6 +226,31 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
                 ControlHost.Mouse(mute, "OnMouseDown", 5, 5);
                 Assert.AreEqual((byte)1, _device[TestDevice.MuteId].Value);
                 Assert.AreEqual((byte)1, second[TestDevice.MuteId].Value);
+            }
+        }
+
+        // A device without a form of its own opens the default editor: a row per parameter, each
+        // with a text box bound to that parameter and showing its value.
+        [Test]
+        public void TheDefaultObjectEditorsTextBoxesShowTheirOwnParametersValues()
+        {
+            FieldInfo shown = typeof(TeltaNexTextBox).GetField("_textBox", BindingFlags.Instance | BindingFlags.NonPublic);
+            using (DefaultObjectEditor editor = new DefaultObjectEditor(_device.Obj))
+            {
+                editor.Show();
+                Application.DoEvents();
+                List<string> texts = new List<string>();
+                foreach (Control c in editor.Controls)
+                {
+                    if (c is TeltaNexTextBox)
+                    {
+                        Assert.AreSame(_device[(ushort)((c.Top - 15) / 25)], ((TeltaNexTextBox)c).GetPrimarySV());
+                        texts.Add(((TextBoxComp)shown.GetValue(c)).Text);
+                    }
+                }
+                Assert.AreEqual(5, texts.Count);
+                CollectionAssert.Contains(texts, "0 dB");
+                CollectionAssert.Contains(texts, "Stage left");
             }
         }
     }

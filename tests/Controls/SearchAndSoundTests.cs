@@ -85,6 +85,29 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             }
         }
 
+        // A device search holding a character a search cannot take lists no device, not the
+        // devices the search before it found.
+        [Test]
+        public void ADeviceSearchWithABadCharacterListsNoDevices()
+        {
+            using (Form form = new Form())
+            {
+                APSControl search = new APSControl();
+                form.Controls.Add(search);
+                form.Show();
+                search.Initialize();
+                TextBox box = Field<TextBox>(search, "_deviceSearchBox");
+                ListView devices = Field<ListView>(search, "_deviceListView");
+
+                box.Text = "Amp";
+                Application.DoEvents();
+                Assert.AreEqual(1, devices.Items.Count);
+                box.Text = "Amp*";
+                Application.DoEvents();
+                Assert.AreEqual(0, devices.Items.Count);
+            }
+        }
+
         /// <summary>
         /// A silent 16-bit mono wave file of the given length at 8000 samples a second.
         /// </summary>

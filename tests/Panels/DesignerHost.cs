@@ -144,7 +144,8 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
         }
 
         /// <summary>
-        /// Types a new value into the row of a property of the shown objects, as the user does.
+        /// Types a new value into the row of a property of the shown objects, as the user does. A
+        /// sub-property is named under its parent, as "ControlLocation.X".
         /// </summary>
         public void Edit(string property, object value)
         {
@@ -153,14 +154,34 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             {
                 root = root.Parent;
             }
-            GridItem row = Find(root, property);
+            GridItem row = FindPath(root, property);
             object oldValue = row.Value;
             foreach (object component in SelectedObjects)
             {
-                row.PropertyDescriptor.SetValue(component, value);
+                if (property.Contains("."))
+                {
+                    // As the grid does: the sub-value is set on a copy of the parent's value,
+                    // which then goes back to the component.
+                    object parent = row.Parent.PropertyDescriptor.GetValue(component);
+                    row.PropertyDescriptor.SetValue(parent, value);
+                    row.Parent.PropertyDescriptor.SetValue(component, parent);
+                }
+                else
+                {
+                    row.PropertyDescriptor.SetValue(component, value);
+                }
             }
             Refresh();
-            OnPropertyValueChanged(new PropertyValueChangedEventArgs(Find(root, property) ?? row, oldValue));
+            OnPropertyValueChanged(new PropertyValueChangedEventArgs(FindPath(root, property) ?? row, oldValue));
+        }
+
+        private static GridItem FindPath(GridItem item, string path)
+        {
+            foreach (string property in path.Split('.'))
+            {
+                item = item == null ? null : Find(item, property);
+            }
+            return item;
         }
 
         private static GridItem Find(GridItem item, string property)

@@ -227,6 +227,29 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
         }
 
         [Test]
+        public void MorphingStopsAtAControlItsParameterDoesNotSuitAndTheEarlierOneIsUndone()
+        {
+            _device[TestDevice.MeterId].DeveloperIsWritable = false;
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexButton mute = Insert<TeltaNexButton>(designer, TestDevice.MuteId);
+            TeltaNexButton level = Insert<TeltaNexButton>(designer, TestDevice.MeterId);
+            Select(designer, mute, level);
+            OpenMenu(designer);
+            ToolStripMenuItem morph = (ToolStripMenuItem)typeof(ControlPanelForm)
+                .GetField("morphToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(designer);
+            Dialogs.Click("OK");
+            morph.DropDownItems[0].PerformClick();
+
+            Assert.AreEqual(2, designer.CustomForm.Controls.Count);
+            Assert.IsTrue(mute.IsDisposed);
+            Assert.AreSame(level, designer.CustomForm.Controls[0]);
+            Assert.AreEqual(TestDevice.MuteId, ((TeltaNexSVControl)designer.CustomForm.Controls[1]).StateVariableItems[0].svID);
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(2, designer.CustomForm.Controls.Count);
+            Assert.AreEqual(typeof(TeltaNexButton), designer.CustomForm.Controls[1].GetType());
+        }
+
+        [Test]
         public void ALabelNamesTheParameterAndParametersAreRemovedWithUndo()
         {
             ControlPanelForm designer = NewPanelInDesigner();
@@ -397,6 +420,21 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             Assert.AreSame(designer.CustomForm, CustomPanelModel.Instance.GetCustomPanel("Balcony"));
             Assert.AreSame(designer, ControlPanelForm.LookupControlPanelForm(designer.CustomForm.FormId));
             Assert.AreSame(label, ControlPanelForm.FindControl(designer, label.Site.Name));
+        }
+
+        [Test]
+        public void ALocationEditedInThePropertyGridIsUndoneAndRedone()
+        {
+            ControlPanelForm designer = NewPanelInDesigner();
+            TeltaNexLabel label = Insert<TeltaNexLabel>(designer);
+            int oldX = label.Left;
+            Select(designer, label);
+            _host.Grid.Edit("ControlLocation.X", oldX + 50);
+            Assert.AreEqual(oldX + 50, label.Left);
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(oldX, label.Left);
+            Caretaker.Instance.Redo();
+            Assert.AreEqual(oldX + 50, label.Left);
         }
 
         [Test]
