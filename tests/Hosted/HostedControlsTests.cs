@@ -17,7 +17,7 @@ using Object = TELTANEX.VALRIBEX.Storage.Object;
 namespace TELTANEX.VALRIBEX.Tests.Hosted
 {
     /// <summary>
-    /// The hosted controls of 003 on XTi 2 amplifiers made offline through the product catalogue:
+    /// The hosted controls on XTi 2 amplifiers made offline through the product catalogue:
     /// one EQ graph over the input EQs of two devices, and the monitor strip of a device.
     /// </summary>
     [TestFixture]
