@@ -1491,9 +1491,8 @@ namespace GalveVio
                 if (sv.Parent is CrownBaseObj)
                 {
                     Object obj = sv.Parent as CrownBaseObj;
-                    // The display Hz SV sits two IDs below eMethod.
                     StateVariable methodSV = obj.StateVariables[(ushort)(SVIDS.eMethod)];
-                    CrownSV displayHz = (CrownSV)obj.StateVariables[(ushort)(methodSV.ID - 2)];  // 2 is diff between eMethod and eDisplayHz
+                    CrownSV displayHz = (CrownSV)obj.StateVariables[(ushort)(SVIDS.eDisplayHz)];
                     byte methodVal = (byte)methodSV.Value;
                     // Display Hz can be edited only for 6 dB and shelf filters, and is read-only
                     // for every other method.

@@ -343,8 +343,8 @@ namespace TELTANEX.VALRIBEX.Controls
 
 		private static ImageInfoItem ReadImage(object handle, ImageInfoItem current)
 		{
-			int h = Safe.ToInt(handle, -1);
-			if (h == -1)
+			int h = Safe.ToInt(handle, ImageInfoItem.BogusHandle);
+			if (h == ImageInfoItem.BogusHandle)
 			{
 				return current;
 			}

@@ -766,11 +766,11 @@ namespace TELTANEX.VALRIBEX.Controls
         /// </summary>
         public void MarkImages()
         {
-            if (m_backgroundImageOrig != null && (m_backgroundInfo == null || m_backgroundInfo.Handle == -1))
+            if (m_backgroundImageOrig != null && (m_backgroundInfo == null || m_backgroundInfo.Handle == ImageInfoItem.BogusHandle))
             {
                 m_backgroundInfo = ImageLibrarian.Instance.LookupResource(m_backgroundImageOrig, ResType.FILE);
             }
-            if (m_backgroundInfo != null && m_backgroundInfo.Handle != -1)
+            if (m_backgroundInfo != null && m_backgroundInfo.Handle != ImageInfoItem.BogusHandle)
             {
                 ImageLibrarian.Instance.MarkItem(m_backgroundInfo.Handle);
             }
@@ -962,7 +962,7 @@ namespace TELTANEX.VALRIBEX.Controls
                 // Every kind of control the parameter needs must be one the new control is; a
                 // control of no kind (no flag set) shows no parameter.
                 if (primary != null && primary.SV != null &&
-                    (newCtrl.ControlType == (eControlCompatibility)0 ||
+                    (newCtrl.ControlType == eControlCompatibility.NotApplicable ||
                      (primary.ControlCompatibility & newCtrl.ControlType) != primary.ControlCompatibility))
                 {
                     MessageBox.Show(this, "The target control is incompatible with source state variable", "Morphing Problem", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1353,11 +1353,11 @@ namespace TELTANEX.VALRIBEX.Controls
                 w.WriteAttributeString("Font", Safe.FromFont(Font));
             }
             // An image not yet in the library is entered now, so the file refers to it by handle.
-            if (m_backgroundImageOrig != null && (m_backgroundInfo == null || m_backgroundInfo.Handle == -1))
+            if (m_backgroundImageOrig != null && (m_backgroundInfo == null || m_backgroundInfo.Handle == ImageInfoItem.BogusHandle))
             {
                 m_backgroundInfo = ImageLibrarian.Instance.LookupResource(m_backgroundImageOrig, ResType.FILE);
             }
-            if (m_backgroundImageOrig != null && m_backgroundInfo != null && m_backgroundInfo.Handle != -1)
+            if (m_backgroundImageOrig != null && m_backgroundInfo != null && m_backgroundInfo.Handle != ImageInfoItem.BogusHandle)
             {
                 w.WriteAttributeString("BackgroundHandle", m_backgroundInfo.Handle.ToString());
             }
@@ -1427,7 +1427,7 @@ namespace TELTANEX.VALRIBEX.Controls
             BackgroundImageLayout = (ImageLayout)Safe.ToEnum(typeof(ImageLayout), r.GetAttribute("BackgroundImageLayout"), BackgroundImageLayout);
             if (r.GetAttribute("BackgroundHandle") != null)
             {
-                int handle = ImageLibrarian.Instance.GetForwardingHandle(Safe.ToInt(r.GetAttribute("BackgroundHandle"), -1));
+                int handle = ImageLibrarian.Instance.GetForwardingHandle(Safe.ToInt(r.GetAttribute("BackgroundHandle"), ImageInfoItem.BogusHandle));
                 ImageInfoItem info = ImageLibrarian.Instance.LookupResource(handle);
                 if (info == null)
                 {

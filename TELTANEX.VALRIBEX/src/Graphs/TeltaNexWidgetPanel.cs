@@ -25,7 +25,7 @@ namespace TELTANEX.VALRIBEX.Graphs
 		private WidgetAssignment[] _widgetAssignments = new WidgetAssignment[0];
 		private string _graphName;
 		private WidgetCollaborationType _graphCollaboration = WidgetCollaborationType.PEQ;
-		private int _activeCurveIndex = -1;
+		private int _activeCurveIndex = TeltaNexEQCurve.BogusCurveIndex;
 
 		public TeltaNexWidgetPanel()
 		{

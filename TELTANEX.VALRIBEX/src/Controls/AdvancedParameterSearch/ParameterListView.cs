@@ -340,7 +340,7 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
         private bool IsKindAccepted(StateVariable sv)
         {
             eControlCompatibility kinds = StateVariableItem.ComputeControlCompatibility(sv);
-            return _controlType != (eControlCompatibility)0 && (kinds & _controlType) == kinds;
+            return _controlType != eControlCompatibility.NotApplicable && (kinds & _controlType) == kinds;
         }
 
         /// <summary>
