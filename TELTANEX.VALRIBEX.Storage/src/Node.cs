@@ -435,7 +435,7 @@ namespace TELTANEX.VALRIBEX.Storage
                 attribList[i] = new ATTRIB_DATA();
                 attribList[i].ID = _faults[i].AttribID;
                 attribList[i].Type = eSvValueTypes.VT_BOOL;
-                attribList[i].Val = (int)0;
+                attribList[i].Val = 0;
             }
             _messaging.SendGetAttributesInfo(attribList, new IQNetAddress(IQAddress));
         }

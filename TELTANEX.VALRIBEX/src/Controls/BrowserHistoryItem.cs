@@ -45,7 +45,7 @@ namespace TELTANEX.VALRIBEX.Controls
             if (_address != 0)
             {
                 // Part 0 and index 0 of the device address name the device's main panel.
-                return navigator.NavigateToPanel(new FormId(_address, (byte)0, 0));
+                return navigator.NavigateToPanel(new FormId(_address, 0, 0));
             }
             return navigator.NavigateToVenue(_tag);
         }

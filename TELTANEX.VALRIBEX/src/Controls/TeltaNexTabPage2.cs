@@ -1155,10 +1155,10 @@ namespace TELTANEX.VALRIBEX.Controls
 			// skipped.
 			foreach (Control c in this.Controls)
 			{
-				IImageInfoItem iiii = c as IImageInfoItem;
-				if (iiii != null)
+				IImageInfoItem imageItem = c as IImageInfoItem;
+				if (imageItem != null)
 				{
-					iiii.MarkImages();
+					imageItem.MarkImages();
 				}
 			}
 		}
