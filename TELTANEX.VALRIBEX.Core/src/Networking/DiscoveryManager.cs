@@ -193,17 +193,26 @@ namespace TELTANEX.VALRIBEX.Networking
 
         /// <summary>
         /// Tells the online device at oldAddress to take newAddress; once it answers there, the
-        /// AddressChanged listeners are told and its node moves with it (see MoveNode).
+        /// AddressChanged listeners are told and its node moves with it (see MoveNode). When a
+        /// device readdressed before it already answers at oldAddress (a rotation), the one that
+        /// is still to move is told.
         /// </summary>
         public void ReaddressDevice(ushort oldAddress, ushort newAddress)
         {
-            DetectedNode node = GetOnlineNode(oldAddress) as DetectedNode;
-            if (node == null)
-            {
-                return;
-            }
+            DetectedNode node = null;
             lock (_readdressed)
             {
+                foreach (DetectedNode n in OnlineNodeList)
+                {
+                    if (n.NodeAddress == oldAddress && (node == null || _readdressed.ContainsKey(node)))
+                    {
+                        node = n;
+                    }
+                }
+                if (node == null)
+                {
+                    return;
+                }
                 _readdressed[node] = NodeCollectionManager.Instance.GetNodeByAddress(oldAddress);
             }
             _messaging.SendSetAddress(node.Guid.Guid, newAddress, (NETWORK_ID)node.NetInfo.netType, node.NetInfo,
