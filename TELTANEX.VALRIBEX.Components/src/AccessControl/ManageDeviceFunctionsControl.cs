@@ -380,11 +380,12 @@ namespace TELTANEX.VALRIBEX.Components.AccessControl
                 tempRoleList.Add(role3);
                 tempRoleList.Add(role4);
 
-                // Retries every 100 ms until the node collection accepts the change, blocking the
-                // calling UI thread meanwhile; a permanent refusal never returns.
-                while (!NodeCollectionManager.Instance.ChangeNodeRoleInformation(node2Change, tempRoleList))
+                // Retries every 100 ms, up to ten times, while the node collection refuses the
+                // change; the calling UI thread is blocked meanwhile, so a device that refuses for
+                // good (one without a node manager) is given up on.
+                for (int tries = 0; tries < 10 && !NodeCollectionManager.Instance.ChangeNodeRoleInformation(node2Change, tempRoleList); tries++)
                 {
-                    Thread.Sleep(100);  // Just give the main thread a chance to run.
+                    Thread.Sleep(100);
                 }
             }
         }
