@@ -43,9 +43,10 @@ namespace TELTANEX.VALRIBEX.Controls {
         private List<string>                    _eventList          = new List<string>();
         /// <summary>
         /// This timer is static and shared by every instance. Only one initial-state flush is ever
-        /// pending, and it covers the nodes of all instances.
+        /// pending, and it covers the nodes of all instances. GoActive queues nodes on a thread-pool
+        /// thread, which has no message loop to run a forms timer, so this one ticks on the pool.
         /// </summary>
-        private static System.Windows.Forms.Timer _nodeStateTimer;
+        private static System.Timers.Timer _nodeStateTimer;
         /// <summary>
         /// Captured at construction. Active and inactive actions run only when this is non-null, so
         /// an instance built on a thread with no context never plays sound or recalls presets.
@@ -384,12 +385,12 @@ namespace TELTANEX.VALRIBEX.Controls {
                                 {
                                     if (_nodeStateTimer == null)
                                     {
-                                        _nodeStateTimer = new System.Windows.Forms.Timer();
+                                        _nodeStateTimer = new System.Timers.Timer();
                                         // 250 ms debounce. Each newly queued node stops and
                                         // restarts the timer, so the initial-state requests go out
                                         // once, 250 ms after the last node was queued.
                                         _nodeStateTimer.Interval = 250;
-                                        _nodeStateTimer.Tick += new System.EventHandler(NodeStateTimer_Tick);
+                                        _nodeStateTimer.Elapsed += new System.Timers.ElapsedEventHandler(NodeStateTimer_Tick);
                                         _nodeStateTimer.Start();
                                     }
                                     else
