@@ -438,10 +438,10 @@ namespace TELTANEX.VALRIBEX.Controls
                     {
                         // Reads until the closing StateVariableItems tag. Each StateVariableItem
                         // element becomes an attached item, and any other element is passed to
-                        // DeserializeSVITag.
+                        // DeserializeSVITag with the item read before it.
+                        StateVariableItem currentItem = null;
                         while (r.Read())
                         {
-                            StateVariableItem currentItem = null;
                             if (r.Name == "StateVariableItem" && r.NodeType == XmlNodeType.Element)
                             {
                                 currentItem = StateVariableItem.FromXml(r);
@@ -520,12 +520,10 @@ namespace TELTANEX.VALRIBEX.Controls
             sb.Append(_isSingleShot);
             sb.Append(_isEnabled);
             sb.Append(_ready);
-            sb.Append(_fired);
-            sb.Append(_active);
             sb.Append(_momentaryPresetEnabled);
             if (_soundItem != null)
             {
-                sb.Append(_soundItem.ToString());
+                sb.Append(_soundItem.GetHashCode());
             }
             if (_sviList != null)
             {
@@ -537,12 +535,12 @@ namespace TELTANEX.VALRIBEX.Controls
                     }
                 }
             }
-            return sb.GetHashCode();
+            return sb.ToString().GetHashCode();
         }
 
         /// <summary>
-        /// Compares the condition, every string and flag except Fired and Active, and the
-        /// SoundItem. Threshold is not part of the comparison.
+        /// Compares the condition, every string and flag except Fired and Active, the SoundItem
+        /// and the parameters of the items. Threshold is not part of the comparison.
         /// </summary>
         public bool Equals(LogicStatement other)
         {
@@ -592,6 +590,13 @@ namespace TELTANEX.VALRIBEX.Controls
                 }
                 else if (_sviList != null && other._sviList != null && _sviList.Count == other._sviList.Count)
                 {
+                    // Items are compared in order by the parameter they point at.
+                    for (int i = 0; i < _sviList.Count; i++)
+                    {
+                        StateVariableItem a = _sviList[i], b = other._sviList[i];
+                        if (a != b && (a == null || b == null || a.NodeAddr != b.NodeAddr || !Object.Equals(a.iAddr, b.iAddr) || a.svID != b.svID))
+                            return false;
+                    }
                     return true;
                 }
                 
