@@ -304,15 +304,15 @@ namespace TELTANEX.VALRIBEX.Controls
                 if (_viewMenu == null)
                     return;
 
-                // Basic is disabled while the current form is Full_Featured, and Normal while it
-                // is Simple.
+                // Basic is disabled while the current form is Simple, and Normal while it is
+                // Normal, as UpdateModeMenu leaves them.
                 menuEntry = CreateMenuEntry("&Basic", count, new EventHandler(OnClickSimple));
 
-                if (FormType == FormTypes.TypeNormal && menuEntry != null)
+                if (FormType == FormTypes.TypeSimple && menuEntry != null)
                     menuEntry.Enabled = false;
                 normalEntry = CreateMenuEntry("&Normal", count++, new EventHandler(OnClickNormal));
 
-                if (FormType == FormTypes.TypeSimple && normalEntry != null)
+                if (FormType == FormTypes.TypeNormal && normalEntry != null)
                     normalEntry.Enabled = false;
 				// A separator is added only when the View menu already had items, to divide them
 				// from the mode entries.
