@@ -142,6 +142,11 @@ namespace TELTANEX.VALRIBEX.Graphs
 						}
 					}
 				}
+				else {
+					// No active item yet (a copy being made, or a curve not attached): the field
+					// alone keeps the state.
+					_active = value;
+				}
 				this.InvalidateHelper();
 			}
 		}

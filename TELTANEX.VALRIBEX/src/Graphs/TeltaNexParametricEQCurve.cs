@@ -366,8 +366,9 @@ namespace TELTANEX.VALRIBEX.Graphs
 
                 // Update associated SV right away
                 StateVariableItem svi = this.GetPrimarySVItem( StateVariableItem.NubIndex.ACTIVE );
-                // The active state is only stored when the primary item's SV supports it.
-                // Otherwise the field stays unchanged but the curve still redraws.
+                // The active state is stored when the primary item's SV supports it, and when
+                // there is no item yet (a copy being made). Otherwise the field stays unchanged
+                // but the curve still redraws.
                 if ( svi != null && svi.SV != null && svi.SV is IHProActiveSV )
                 {
                     this._active = value;
@@ -386,6 +387,10 @@ namespace TELTANEX.VALRIBEX.Graphs
                             nsvi.SV.FireChangeNotification( this, eSvChangeType.ActiveChangeType );
                         }
                     }
+                }
+                else if ( svi == null )
+                {
+                    this._active = value;
                 }
 
                 this.InvalidateHelper();
