@@ -23,6 +23,7 @@ namespace TELTANEX.VALRIBEX.Components.Services {
             IComponentChangeService icsd = (IComponentChangeService) _designSurface.GetService(typeof (IComponentChangeService));
             icsd.ComponentAdded += new ComponentEventHandler(ComponentAdd);
             icsd.ComponentRemoving += new ComponentEventHandler(ComponentRemove);
+            icsd.ComponentRename += new ComponentRenameEventHandler(ComponentRename);
         }
 
         public void Dispose() {
@@ -31,6 +32,7 @@ namespace TELTANEX.VALRIBEX.Components.Services {
                 if (icsd != null) {
                     icsd.ComponentAdded -= new ComponentEventHandler(ComponentAdd);
                     icsd.ComponentRemoving -= new ComponentEventHandler(ComponentRemove);
+                    icsd.ComponentRename -= new ComponentRenameEventHandler(ComponentRename);
                 }
                 _designSurface = null;
             }
@@ -47,6 +49,11 @@ namespace TELTANEX.VALRIBEX.Components.Services {
         private void ComponentRemove(object sender, ComponentEventArgs e) {
             string name = e.Component.Site.Name;
             dictionary.Remove(name);
+        }
+
+        private void ComponentRename(object sender, ComponentRenameEventArgs e) {
+            dictionary.Remove(e.OldName);
+            dictionary[e.NewName] = e.NewName;
         }
 
 
@@ -89,7 +96,7 @@ namespace TELTANEX.VALRIBEX.Components.Services {
 
             // The counter starts at 1 and stops at the first free suffix; with "Button1" and
             // "Button2" in use, the result is "Button3". Only names seen through ComponentAdded
-            // count, and the container argument is not consulted.
+            // and ComponentRename count, and the container argument is not consulted.
             int counter = 0;
             do {
                 counter++;
