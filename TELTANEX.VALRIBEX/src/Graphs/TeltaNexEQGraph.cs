@@ -404,13 +404,15 @@ namespace TELTANEX.VALRIBEX.Graphs
 				else
 				{
 					newCurves.Insert(0, curve);
-					curve.BandNumber = i;
 				}
 			}
 
 			// Control blocks are built from the selected channel's curve array, so they are
-			// rebuilt after the array is replaced.
+			// rebuilt after the array is replaced. Each kept curve's band number is its new
+			// place in the array, which selection looks curves up by.
 			channel.Curves = newCurves.ToArray();
+			for (int i = 0; i < channel.Curves.Length; i++)
+				channel.Curves[i].BandNumber = i;
 
 			this.RedoControlBlocks();
 		}
