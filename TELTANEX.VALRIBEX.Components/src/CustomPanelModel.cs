@@ -367,7 +367,7 @@ namespace TELTANEX.VALRIBEX.Components
         /// </summary>
         /// <param name="writeStream">the stream to read from</param>
         /// <param name="panelNames">a list of panel names to save</param>
-        /// <returns>the stream that was passed in</returns>
+        /// <returns>the stream that was passed in, or null when writing failed</returns>
         public Stream SavePanels(Stream writeStream, List<string> panelNames, bool isExport)
         {
             List<FormId> panelIds = new List<FormId>();
@@ -390,7 +390,7 @@ namespace TELTANEX.VALRIBEX.Components
         /// </summary>
         /// <param name="writeStream">the stream to read from</param>
         /// <param name="panelIds">a list of panel names to save</param>
-        /// <returns>the stream that was passed in</returns>
+        /// <returns>the stream that was passed in, or null when writing failed</returns>
         public Stream SavePanels(Stream writeStream, List<FormId> panelIds, bool isExport)
         {
             // The writer is not closed, so the caller keeps ownership of the stream and gets it
@@ -450,6 +450,7 @@ namespace TELTANEX.VALRIBEX.Components
             catch (Exception ex)
             {
                 TeltaNexEventLog.TeltaNexLog.Log(ex);
+                return null;
             }
             finally
             {

@@ -312,10 +312,10 @@ namespace TELTANEX.VALRIBEX.Components
                         return;
                     }
 
-                    newPanel.PanelPresets = new PresetCollection(sourcePanel.PanelPresets, newPanel.FormId);
-
                     //Reset the FormId
                     newPanel.FormId = _panelModel.CreateNewCustomPanelFormId();
+
+                    newPanel.PanelPresets = new PresetCollection(sourcePanel.PanelPresets, newPanel.FormId);
 
                     //Add the new CustomControlPanel to the model
                     _panelModel.AddPanel(newPanel.Name, newPanel, true);
@@ -626,14 +626,15 @@ namespace TELTANEX.VALRIBEX.Components
             }
 
             Stream stream = new FileStream(str, FileMode.OpenOrCreate);
+            bool saved = false;
             if (stream != null)
             {
                 
-                // The stream returned by SavePanels is the one that gets closed.
-                stream = _panelModel.SavePanels(stream, PanelNames, true);
+                // SavePanels gives null when writing failed; the file is closed either way.
+                saved = _panelModel.SavePanels(stream, PanelNames, true) != null;
                 stream.Close();
             }
-            return true;
+            return saved;
         }
  
         #endregion Interface Implementation
