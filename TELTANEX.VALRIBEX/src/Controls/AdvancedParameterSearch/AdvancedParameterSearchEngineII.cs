@@ -805,9 +805,9 @@ namespace TELTANEX.VALRIBEX.Controls.AdvancedParameterSearch
         /// <param name="sv"></param>
         private void AddStateVariableToResults(StateVariable sv)
         {
-            // move the values left for IQAddress with 8 bits for SVID
-            // this is how v5 does it, so, its how we do it as well.
-            ulong newKey = ((Storage.Object)(sv.Parent)).IQAddress.Obj << 8 | sv.ID;
+            // The key is the state variable's address: device, object and SV ID, so the same
+            // object and SV on another device is kept too.
+            ulong newKey = new SVAddress(((Storage.Object)(sv.Parent)).IQAddress, sv.ID).Address;
             // make sure we are not going to double add the same thing.
             if (!_stateVariableDictionary.ContainsKey(newKey))
                 _stateVariableDictionary.Add(newKey, sv);
