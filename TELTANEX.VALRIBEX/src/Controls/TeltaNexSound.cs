@@ -143,14 +143,16 @@ namespace TELTANEX.VALRIBEX.Controls
             command = "";
             error = 0;
 
-            // The file is opened only if it is not already in the table, because Dictionary.Add in
-            // Open would throw on a duplicate key.
+            // The file is opened only if it is not already in the table.
             if (!mediaList.ContainsKey(fileName))
                 this.Open(fileName);
         }
 
         public void Open(String fileName)
         {
+            // A file already in the table keeps its open alias.
+            if (mediaList.ContainsKey(fileName))
+                return;
             //open the source file.
             MediaObject media = new MediaObject(fileName);
             // The path is quoted so that spaces survive MCI parsing. The alias lets later commands
