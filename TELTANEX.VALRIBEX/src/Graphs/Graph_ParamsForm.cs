@@ -417,7 +417,8 @@ namespace TELTANEX.VALRIBEX.Graphs
             curveTypeString = "<err>";
           curveCombo.Items.Add(string.Format("{0}: {1}", curve.CurveLabel, curveTypeString));
         }
-        curveCombo.SelectedIndex = 0;
+        // A channel without curves leaves nothing to select.
+        curveCombo.SelectedIndex = curveCombo.Items.Count > 0 ? 0 : -1;
         setupCurveButton.Enabled = true;
       }
 
