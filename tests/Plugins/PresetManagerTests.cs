@@ -150,7 +150,8 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
         }
 
         // The arrange buttons move the selected preset one slot down or a column across, moving
-        // the presets between back by one, and the current preset follows its preset.
+        // the presets between back by one, and the current preset follows its preset; a move
+        // onto the locked first preset moves nothing, and the current preset stays.
         [Test]
         public void TheArrangeButtonsMoveAPreset()
         {
@@ -158,6 +159,12 @@ namespace TELTANEX.VALRIBEX.Tests.Plugins
             amp.RecallPreset(2);
             PresetManager manager = Open(amp);
             ControlHost.Invoke(manager, "SelectAPreset", (ushort)2);
+
+            TeltaNexMomentaryButton up = Field<TeltaNexMomentaryButton>(manager, "btnUp");
+            ControlHost.Invoke(manager, "ArrangeButtons_MouseDown", up, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+            Assert.AreEqual("Factory Default", Name(amp, 1));
+            Assert.AreEqual("Subwoofer Crossover", Name(amp, 2));
+            Assert.AreEqual(2.0, amp.PresetObj.StateVariables[amp.GetLastPresetSVID()].UnitValue);
 
             TeltaNexMomentaryButton down = Field<TeltaNexMomentaryButton>(manager, "btnDown");
             ControlHost.Invoke(manager, "ArrangeButtons_MouseDown", down, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
