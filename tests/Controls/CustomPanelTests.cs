@@ -7,6 +7,7 @@ using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Controls.SystemControlFunctions;
 using TELTANEX.VALRIBEX.Networking;
 using TELTANEX.VALRIBEX.Storage;
+using TELTANEX.VALRIBEX.Tests.Networking;
 
 namespace TELTANEX.VALRIBEX.Tests.Controls
 {
@@ -33,6 +34,27 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
             {
                 MutedChannel = number;
                 return true;
+            }
+        }
+
+        /// <summary>
+        /// A device whose firmware does not report its faults by itself, with a fan fault, that
+        /// counts the requests for its initial fault state.
+        /// </summary>
+        private class FanFaultNode : Node
+        {
+            public int InitialStateRequests;
+
+            public FanFaultNode(ushort address) : base(address, true, null)
+            {
+                ClassName = "Amp";
+                VirtualDevices.Add(new NodeManager(1, this));
+                Faults = new[] { new NodeFaultAttribute(7, "Fan fault") };
+            }
+
+            public override void SendDeviceEventInitialState()
+            {
+                System.Threading.Interlocked.Increment(ref InitialStateRequests);
             }
         }
 
@@ -172,6 +194,31 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
                 StringAssert.EndsWith(DeviceStateLogic.FAULT_STR, item.Text);
                 Bitmap image = (Bitmap)item.Image;
                 Assert.AreEqual(Color.Red.ToArgb(), image.GetPixel(image.Width / 2, image.Height / 2).ToArgb());
+            }
+        }
+
+        // A system LED watching a device's own fault, on a device whose firmware does not report
+        // its faults by itself, asks the device for its fault state shortly after it goes live.
+        [Test]
+        public void ASystemLedAsksItsDeviceForItsFaultStateWhenItGoesLive()
+        {
+            FanFaultNode amp = new FanFaultNode(4101);
+            NodeCollectionManager.Instance.AddNode(amp);
+            try
+            {
+                TeltaNexSystemLed led = new TeltaNexSystemLed();
+                DeviceStateLogic logic = new DeviceStateLogic();
+                logic.Nodes.Add(DeviceStateLogic.GetNodeString(amp));
+                logic.NodeEventList.Add("Fan fault");
+                led.DeviceStateLogic = logic;
+                using (ControlHost.Show(led))
+                {
+                    NetworkFormsTests.Pump(() => amp.InitialStateRequests > 0, 2);
+                }
+            }
+            finally
+            {
+                NodeCollectionManager.Instance.RemoveNode(amp.Address);
             }
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using NUnit.Framework;
 using TELTANEX.VALRIBEX.Controls;
@@ -35,7 +36,8 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
 
         // Typing a keyword in the search window keeps only what matches it, a parameter's
         // object included; a keyword nothing matches empties the lists, and emptying the box
-        // lists everything again.
+        // lists everything again. With a second device of the same kind, a keyword lists the
+        // matching parameter of each device.
         [Test]
         public void TheSearchWindowNarrowsByAKeywordAndWidensWhenEmptied()
         {
@@ -59,6 +61,12 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
                 box.Text = "";
                 CollectionAssert.AreEqual(new[] { "Amp" }, Rows(devices));
                 Assert.AreEqual(6, parameters.Items.Count);
+
+                using (new TestDevice(4002))
+                {
+                    box.Text = "Gain";
+                    CollectionAssert.AreEqual(new[] { "Gain", "Gain" }, Rows(parameters));
+                }
             }
         }
 
@@ -135,7 +143,8 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
         }
 
         // A play-sound function opens the file through the system's media player, which reads
-        // its length, and plays it.
+        // its length, and plays it. Opening the file again keeps it open once, and it still
+        // plays, stops and closes.
         [Test]
         public void APlaySoundFunctionOpensAndPlaysTheFile()
         {
@@ -145,6 +154,10 @@ namespace TELTANEX.VALRIBEX.Tests.Controls
                 new PlayAudioFunction(file, true).Execute();
                 TeltaNexSound sound = SoundLibrarian.Instance.LookupResource(file, ResType.FILE).Sound;
                 StringAssert.Contains("MediaObject: " + file + ".1500", sound.ToString());
+                sound.Stop(file);
+                sound.Open(file);
+                Assert.AreEqual(1, Regex.Matches(sound.ToString(), Regex.Escape(file)).Count);
+                sound.Play(file, false);
                 sound.Stop(file);
                 sound.Close(file);
             }
