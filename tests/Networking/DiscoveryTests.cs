@@ -141,8 +141,9 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
             Assert.IsNull(NodeCollectionManager.Instance.GetNodeByAddress(11));
         }
 
-        // The re-order window's Finish swaps two devices (12 -> 11, 11 -> 12) on the program's
-        // UI thread: each venue node follows its own device to the other's address.
+        // The re-order window's Finish swaps two devices on the program's UI thread, even when the
+        // device told first already answers at the other's address before the other is told:
+        // each venue node follows its own device to the other's address.
         [Test]
         public void SwappedDevicesTakeTheirNodesAlong()
         {
@@ -152,8 +153,11 @@ namespace TELTANEX.VALRIBEX.Tests.Networking
                 NodeCollectionManager.Synchronizer = ui;
                 try
                 {
-                    _dm.ReaddressDevice(12, 11);
-                    _dm.ReaddressDevice(11, 12);
+                    OnlineNode a = _dm.OnlineNodeList[0], b = _dm.OnlineNodeList[1];
+                    ushort aAt = a.NodeAddress, bAt = b.NodeAddress;
+                    _dm.ReaddressDevice(aAt, bAt);
+                    WaitFor(() => a.NodeAddress == bAt);
+                    _dm.ReaddressDevice(bAt, aAt);
 
                     NetworkFormsTests.Pump(() => _first.Guid.Equals(NodeCollectionManager.Instance.GetGuidForNode(12)) && _second.Guid.Equals(NodeCollectionManager.Instance.GetGuidForNode(11))
                         && NodeCollectionManager.Instance.GetNodeByAddress(12)?.Name == "Left" && NodeCollectionManager.Instance.GetNodeByAddress(11)?.Name == "Right");
