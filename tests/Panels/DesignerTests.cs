@@ -466,6 +466,18 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             Assert.AreNotEqual(first, second);
             // Names come from the toolbox name without its punctuation.
             StringAssert.StartsWith("ButtonOnOff", first);
+
+            // Both are deleted one after the other and undo brings the last back under its own
+            // name; a new button then gets a name that is free.
+            Select(designer, designer.CustomForm.Controls[1]);
+            Click(designer, "deleteToolStripMenuItem");
+            Select(designer, designer.CustomForm.Controls[0]);
+            Click(designer, "deleteToolStripMenuItem");
+            Caretaker.Instance.Undo();
+            Assert.AreEqual(first, designer.CustomForm.Controls[0].Site.Name);
+            designer.InsertControl(typeof(TeltaNexOnOffButton));
+            Assert.AreEqual(2, designer.CustomForm.Controls.Count);
+            Assert.AreNotEqual(designer.CustomForm.Controls[0].Site.Name, designer.CustomForm.Controls[1].Site.Name);
         }
 
         [Test]
@@ -491,6 +503,9 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             Assert.AreEqual(panel.FormId, loaded[0].FormId);
             Assert.AreEqual(1, loaded[0].Controls.Count);
             Assert.AreEqual(new Point(12, 34), loaded[0].Controls[0].Location);
+
+            // Saving into a stream too small for the panels gives no stream back.
+            Assert.IsNull(CustomPanelModel.Instance.SavePanels(new MemoryStream(new byte[16]), new List<string> { panel.Name }, true));
         }
     }
 }

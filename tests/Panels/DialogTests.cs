@@ -181,6 +181,24 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             }
         }
 
+        // The rule editor treats a rule watching another parameter as a changed rule; a rule that
+        // only fired meanwhile is the same rule and hashes alike.
+        [Test]
+        public void ARuleWatchingAnotherParameterDiffersAndAFiredRuleIsTheSame()
+        {
+            LogicStatement rule = new LogicStatement();
+            rule.Name = "Clip";
+            rule.StateVariableItems = new List<StateVariableItem> { TestDevice.ItemFor(TestDevice.GainId) };
+            LogicStatement other = new LogicStatement(rule);
+            other.StateVariableItems = new List<StateVariableItem> { TestDevice.ItemFor(TestDevice.MuteId) };
+            Assert.IsFalse(rule.Equals(other));
+
+            LogicStatement fired = new LogicStatement(rule);
+            fired.Fired = true;
+            Assert.IsTrue(rule.Equals(fired));
+            Assert.AreEqual(rule.GetHashCode(), fired.GetHashCode());
+        }
+
         [Test]
         public void GroupPanelDataNumbersItsGroupsAndPagesAndCopiesThem()
         {

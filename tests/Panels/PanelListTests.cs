@@ -10,6 +10,7 @@ using TELTANEX.VALRIBEX.Controls;
 using TELTANEX.VALRIBEX.Gui.Wizard;
 using TELTANEX.VALRIBEX.SAEngine.Undo;
 using TELTANEX.VALRIBEX.Storage;
+using TELTANEX.VALRIBEX.Storage.Presets;
 using TELTANEX.VALRIBEX.Tests.Controls;
 
 namespace TELTANEX.VALRIBEX.Tests.Panels
@@ -68,11 +69,15 @@ namespace TELTANEX.VALRIBEX.Tests.Panels
             _model.PanelNameChanged += (id, name) => renamed.Add(name);
             _presenter.RenamePanel(stage.FormId, "Stage", "Main stage");
             CollectionAssert.AreEqual(new[] { "Main stage" }, renamed);
+            stage.PanelPresets.Add(new PanelPreset(stage.FormId, "Main stage", 1, "Show"));
             _presenter.DuplicatePanels(new List<string> { "Main stage" });
             Assert.AreEqual(2, Names().Count);
             CustomControlPanel copy = _model.GetCustomPanel(Names()[0] == "Main stage" ? Names()[1] : Names()[0]);
             Assert.AreNotEqual(stage.FormId, copy.FormId);
             Assert.AreEqual(1, copy.Controls.Count);
+            // The copy's presets belong to the copy.
+            Assert.AreEqual(copy.FormId, copy.PanelPresets.PanelId);
+            Assert.AreEqual(copy.FormId, copy.PanelPresets.GetPreset(1).PanelId);
 
             _presenter.RemovePanels(new List<string> { "Main stage" });
             Assert.AreEqual(1, Names().Count);
