@@ -101,6 +101,22 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             }
         }
 
+        // Lowering the band count in the graph setup removes the last band: the crossover behind
+        // it moves up, and selecting it by its band number, as selector panels do, still finds it.
+        [Test]
+        public void ACrossoverMovedUpByARemovedBandIsSelectedByItsBandNumber()
+        {
+            TeltaNexEQGraph graph = new TeltaNexEQGraph();
+            graph.SetChannelCount(1);
+            graph.SetNumParametricCurvesPerChannel(2);
+            graph.SetNumCrossoverCurvesPerChannel(1);
+            graph.SpawnGraphCurveHierarchy();
+            TeltaNexCrossoverCurve xover = (TeltaNexCrossoverCurve)graph.Channels[0].Curves[2];
+            graph.RemoveCurves(-1, 0, 0, 0, graph.Channels[0]);
+            graph.SetSelectedCurve(xover.BandNumber, 0);
+            Assert.AreSame(xover, graph.SelectedCurve);
+        }
+
         [Test]
         public void TheMenuSetsTheSelectedBandInactiveAndResetsIt()
         {

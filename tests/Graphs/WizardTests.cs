@@ -230,5 +230,44 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
             _device.Band(1, 3).SetValue(this, 7f);
             Assert.AreEqual(7.0, band2.GainDB, 1e-6);
         }
+
+        // A band and a de-esser switched off on a graph bound to no device are still off after
+        // the setup dialog is cancelled and puts its copies of the channels back.
+        [Test]
+        public void CancellingTheSetupDialogKeepsUnboundCurvesOff()
+        {
+            TeltaNexEQGraph graph = new TeltaNexEQGraph();
+            graph.SetChannelCount(1);
+            graph.SetNumParametricCurvesPerChannel(1);
+            graph.SetNumDeEsserCurvesPerChannel(1);
+            graph.SpawnGraphCurveHierarchy();
+            foreach (TeltaNexEQCurve curve in graph.Channels[0].Curves)
+                curve.Active = false;
+            Script(On<Graph_ParamsForm>(f => Field<Button>(f, "Cancel_Button").PerformClick()));
+            Assert.IsFalse(EQGraphEditor.EditGraph(graph));
+            Assert.IsInstanceOf<TeltaNexDeEsserCurve>(graph.Channels[0].Curves[1]);
+            foreach (TeltaNexEQCurve curve in graph.Channels[0].Curves)
+                Assert.IsFalse(curve.Active, curve.CurveLabel);
+        }
+
+        // A graph of an EQ channel and a crossover channel: setting the crossovers to none in the
+        // setup leaves the second channel without curves, and picking it selects no curve.
+        // The dialog is shown here without its own message loop, so that a fault reaches the test.
+        [Test]
+        public void ChoosingAChannelLeftWithoutCurvesSelectsNoCurve()
+        {
+            TeltaNexEQGraph graph = GraphDevice.EQGraph();
+            graph.AttachObject(_device.Xover);
+            using (Graph_ParamsForm form = new Graph_ParamsForm())
+            {
+                form.Graph = graph;
+                form.Show();
+                Script(On<SpawnGraphForm>(f => { f.CrossoverCount = 0; Field<Button>(f, "okButton").PerformClick(); }));
+                Field<Button>(form, "setupButton").PerformClick();
+                Assert.AreEqual(0, graph.Channels[1].Curves.Length);
+                Field<ComboBox>(form, "channelCombo").SelectedIndex = 1;
+                Assert.AreEqual(-1, Field<ComboBox>(form, "curveCombo").SelectedIndex);
+            }
+        }
     }
 }
