@@ -251,7 +251,8 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
         }
 
         // A graph of an EQ channel and a crossover channel: setting the crossovers to none in the
-        // setup leaves the second channel without curves, and picking it selects no curve.
+        // setup leaves the second channel without curves, and picking it selects no curve; with no
+        // bands either, the first channel shown after the setup selects none.
         // The dialog is shown here without its own message loop, so that a fault reaches the test.
         [Test]
         public void ChoosingAChannelLeftWithoutCurvesSelectsNoCurve()
@@ -266,6 +267,12 @@ namespace TELTANEX.VALRIBEX.Tests.Graphs
                 Field<Button>(form, "setupButton").PerformClick();
                 Assert.AreEqual(0, graph.Channels[1].Curves.Length);
                 Field<ComboBox>(form, "channelCombo").SelectedIndex = 1;
+                Assert.AreEqual(-1, Field<ComboBox>(form, "curveCombo").SelectedIndex);
+
+                // With no bands either, the first channel, shown when the setup closes, is empty.
+                Script(On<SpawnGraphForm>(f => { f.ParametricCount = 0; Field<Button>(f, "okButton").PerformClick(); }));
+                Field<Button>(form, "setupButton").PerformClick();
+                Assert.AreEqual(0, graph.Channels[0].Curves.Length);
                 Assert.AreEqual(-1, Field<ComboBox>(form, "curveCombo").SelectedIndex);
             }
         }

@@ -191,7 +191,7 @@ namespace TELTANEX.VALRIBEX.Graphs
       // Setting the index raises channelCombo_SelectedIndexChanged, which fills curveCombo for the
       // first channel.
       channelCombo.SelectedIndex = 0;
-      curveCombo.SelectedIndex = 0;
+      curveCombo.SelectedIndex = curveCombo.Items.Count > 0 ? 0 : -1;
     }
 
     void setupButton_Click(object sender, EventArgs e)
