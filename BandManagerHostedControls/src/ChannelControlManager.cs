@@ -86,10 +86,6 @@ namespace BandManagerHostedControls
                 eqChan.ChannelNumber = i;
                 eqChan.ConvertToCustomAction = TELTANEX.VALRIBEX.Controls.ControlConvertCustom.Convert;
                 eqChan.ConvertToCustomDelegate = null;
-                // The plot area is the graph size minus a margin on each side. For example, a
-                // 400x200 graph with 10-pixel margins gives 380x180. It is set before the curves
-                // are made, as each curve takes the channel's size.
-                eqChan.Size = new System.Drawing.Size(graphWidth - (2 * marginWidth), graphHeight - (2 * marginHeight));
                 eqChan.Curves = CreateEQCurves(_graph, eqChan, numEQCurves, numBPCurves);
                 eqChan.GroupID = new Guid("00000000-0000-0000-0000-000000000000");
                 eqChan.Grouping = "Un-grouped";
@@ -97,6 +93,9 @@ namespace BandManagerHostedControls
                 eqChan.Location = new System.Drawing.Point(0, 0);
                 eqChan.Name = "eqChannel" + (i + 1).ToString();
                 eqChan.ParentGraph = _graph;
+                // The plot area is the graph size minus a margin on each side. For example, a
+                // 400x200 graph with 10-pixel margins gives 380x180.
+                eqChan.Size = new System.Drawing.Size(graphWidth - (2 * marginWidth), graphHeight - (2 * marginHeight));
                 eqChan.StateVariableItems = new TELTANEX.VALRIBEX.Controls.StateVariableItem[0];
                 eqChan.SumCurveColor = System.Drawing.Color.LightGray;
                 eqChan.SumCurveStale = true;
