@@ -271,7 +271,7 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
 
         // Sections go through compression and come back, including those the writer and the
         // reader name differently: window sets, logic statements (one with no parameters, which
-        // is saved again and runs),
+        // is saved again and runs, and a new one whose parameter list was never set),
         // composite groupings with the band mapping, and the access-control settings.
         [Test]
         public void SectionsReadBackThroughCompression()
@@ -296,7 +296,7 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
                 using (VenueFileWriter writer = new VenueFileWriter(_file, 4))
                 {
                     writer.WriteWindowSets(new List<FormStateCollection> { new FormStateCollection("Show"), new FormStateCollection("Rehearsal") });
-                    writer.WriteLogicStatements(new List<LogicStatement> { noParameters, statement });
+                    writer.WriteLogicStatements(new List<LogicStatement> { noParameters, statement, new LogicStatement { Name = "Blank" } });
                     writer.WriteCompositeTree();
                     writer.WriteAccessControl();
                     writer.Close();
@@ -312,11 +312,12 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
                 CollectionAssert.AreEqual(new[] { "Show", "Rehearsal" }, reader.ReadWindowSets().Select(s => s.Name));
                 reader.Close();
 
-                CollectionAssert.AreEqual(new[] { "Note", "Clip" }, statements.Select(s => s.Name));
+                CollectionAssert.AreEqual(new[] { "Note", "Clip", "Blank" }, statements.Select(s => s.Name));
                 Assert.AreEqual(4, statements[1].Threshold);
                 Assert.AreEqual(CatalogueAmp.GainId, statements[1].StateVariableItems.Single().svID);
                 // The rule with no parameters is saved again and runs.
                 Assert.IsEmpty(statements[0].StateVariableItems);
+                Assert.IsEmpty(statements[2].StateVariableItems);
                 using (VenueFileWriter writer = new VenueFileWriter(_file, 1))
                 {
                     writer.WriteLogicStatements(statements);
@@ -324,7 +325,7 @@ namespace TELTANEX.VALRIBEX.Tests.Venue
                 }
                 RuleEngine engine = new RuleEngine();
                 engine.SetRuleStatements(statements);
-                Assert.AreEqual(2, engine.RuleStatements.Count);
+                Assert.AreEqual(3, engine.RuleStatements.Count);
                 engine.Dispose();
                 CompositeBandMapping.Initialize(group);
                 Assert.IsInstanceOf<PEQ_Params>(CompositeBandMapping.GetParameters(2).Single());

@@ -347,10 +347,10 @@ namespace TELTANEX.VALRIBEX.Controls
             {
                 w.WriteStartElement("StateVariableItems");
                 // FromXML sizes the list from this Length value and skips reading the items when
-                // it is 0.
-                w.WriteAttributeString("Length", _sviList.Count.ToString());
+                // it is 0. A rule whose list was never set is written as one with no parameters.
+                w.WriteAttributeString("Length", _sviList == null ? "0" : _sviList.Count.ToString());
 
-                foreach (StateVariableItem sv in _sviList)
+                foreach (StateVariableItem sv in _sviList ?? new List<StateVariableItem>())
                 {
                     sv.ToXml(w);
                     // The tag hook runs only for items whose Tag is set, and its output follows
